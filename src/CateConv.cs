@@ -1,0 +1,372 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Data;
+using publicType;
+
+/// <summary>
+/// This converter maps a field's raw bytes to a double for editing, and maps an edited double back
+/// to bytes of the same width. Signedness and width come from the HexFieldContentL2 parameter, and
+/// that parameter must not be null.
+/// </summary>
+public class HexValueConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        HexFieldContentL2 param = parameter as HexFieldContentL2;
+
+        if (value == null) return 0;
+
+        DataType loaddatetype = DataType.SByte;
+
+        switch (param.CreateControl.SelectItem)
+        {
+            case CreateControlTypeDef.Int:
+                // Only field widths of 1, 2, 3, 4 and 8 bytes are decoded. Any other width shows
+                // 0. Three bytes are read as 32-bit after padding.
+                if (param.CntLimit == 1) loaddatetype = DataType.SByte;
+                else if (param.CntLimit == 2) loaddatetype = DataType.Int16;
+                else if (param.CntLimit == 3) loaddatetype = DataType.Int32;
+                else if (param.CntLimit == 4) loaddatetype = DataType.Int32;
+                else if (param.CntLimit == 8) loaddatetype = DataType.Int64;
+                else return 0;
+                break;
+            case CreateControlTypeDef.UInt:
+                if (param.CntLimit == 1) loaddatetype = DataType.Byte;
+                else if (param.CntLimit == 2) loaddatetype = DataType.UInt16;
+                else if (param.CntLimit == 3) loaddatetype = DataType.UInt32;
+                else if (param.CntLimit == 4) loaddatetype = DataType.UInt32;
+                else if (param.CntLimit == 8) loaddatetype = DataType.UInt64;
+                else return 0;
+                break;
+            case CreateControlTypeDef.Float:
+                loaddatetype = DataType.Float;
+                break;
+            case CreateControlTypeDef.Double:
+                loaddatetype = DataType.Double;
+                break;
+            default:
+                return 0;
+        }
+
+        byte[] datebuff;
+
+        // Big-endian data is reversed to least-significant-first before widening, so the padding
+        // byte below lands at the high end.
+        if (param.HasBigEndian && param.IsBigEndian)
+        {
+            datebuff = ((byte[])value).Reverse().ToArray();
+        }
+        else
+        {
+            datebuff = (byte[])value;
+        }
+
+        if (param.CntLimit == 3)
+        {
+            if (param.CreateControl.SelectItem == CreateControlTypeDef.UInt)
+            {
+                // A 24-bit unsigned field gets a zero high byte so it can be read as a 4-byte
+                // UInt32. For example, 01 00 80 becomes 01 00 80 00, which is 8388609.
+                datebuff = datebuff.Concat(new byte[1]).ToArray();
+            }
+            else if (param.CreateControl.SelectItem == CreateControlTypeDef.Int)
+            {
+                //24bit需要扩充，最高位的扩充成1，，最低位是0
+                byte[] needToAdd = new byte[1];//多了1个8bit,补最高位
+                // After any reversal, index 2 is the most significant of the three bytes, so its
+                // top bit is the sign. FE FF FF becomes FE FF FF FF, which reads as -2.
+                if ((datebuff[2] & 0x80) != 0)//最高位是什么补什么
+                {
+                    needToAdd[0] = 0xff;
+                }
+                datebuff = datebuff.Concat(needToAdd).ToArray();
+            }
+        }
+
+        double dest = 0;
+
+        switch (loaddatetype)
+        {
+            case DataType.SByte:
+                // The cast reinterprets the raw byte as signed, so 0xFF reads as -1.
+                dest = (double)(sbyte)datebuff[0];
+                break;
+            case DataType.Byte:
+                dest = datebuff[0];
+                break;
+            case DataType.Int16:
+                dest = (double)BitConverter.ToInt16(datebuff, 0);
+                break;
+            case DataType.UInt16:
+                dest = (double)BitConverter.ToUInt16(datebuff, 0);
+                break;
+            case DataType.Int32:
+                dest = (double)BitConverter.ToInt32(datebuff, 0);
+                break;
+            case DataType.UInt32:
+                dest = (double)BitConverter.ToUInt32(datebuff, 0);
+                break;
+            case DataType.Int64:
+                dest = (double)BitConverter.ToInt64(datebuff, 0);
+                break;
+            case DataType.UInt64:
+                dest = (double)BitConverter.ToUInt64(datebuff, 0);
+                break;
+            // Float and Double do not check CntLimit. The buffer must hold at least 4 or 8 bytes,
+            // or BitConverter throws.
+            case DataType.Float:
+                dest = (double)BitConverter.ToSingle(datebuff, 0);
+                break;
+            case DataType.Double:
+                dest = (double)BitConverter.ToDouble(datebuff, 0);
+                break;
+            default:
+                return 0;
+        }
+
+        return dest;
+    }
+
+    /// <summary>
+    /// The value is clamped to the target type's range, rounded to an integer where the type needs
+    /// one, and returned in the field's byte order.
+    /// </summary>
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        HexFieldContentL2 param = parameter as HexFieldContentL2;
+
+        // A null edit leaves the field's current bytes unchanged.
+        if (value == null) return param.HexData;
+
+        // The value must be a boxed double, or the unboxing throws InvalidCastException.
+        double srcData = (double)value;
+        DataType loaddatetype = DataType.SByte;
+        byte[] datebuff;
+
+        switch (param.CreateControl.SelectItem)
+        {
+            case CreateControlTypeDef.Int:
+                if (param.CntLimit == 1) loaddatetype = DataType.SByte;
+                else if (param.CntLimit == 2) loaddatetype = DataType.Int16;
+                else if (param.CntLimit == 3) loaddatetype = DataType.Int32;
+                else if (param.CntLimit == 4) loaddatetype = DataType.Int32;
+                else if (param.CntLimit == 8) loaddatetype = DataType.Int64;
+                else return param.HexData;
+                break;
+            case CreateControlTypeDef.UInt:
+                if (param.CntLimit == 1) loaddatetype = DataType.Byte;
+                else if (param.CntLimit == 2) loaddatetype = DataType.UInt16;
+                else if (param.CntLimit == 3) loaddatetype = DataType.UInt32;
+                else if (param.CntLimit == 4) loaddatetype = DataType.UInt32;
+                else if (param.CntLimit == 8) loaddatetype = DataType.UInt64;
+                else return param.HexData;
+                break;
+            case CreateControlTypeDef.Float:
+                loaddatetype = DataType.Float;
+                break;
+            case CreateControlTypeDef.Double:
+                loaddatetype = DataType.Double;
+                break;
+            default:
+                return param.HexData;
+        }
+
+        switch (loaddatetype)
+        {
+            case DataType.SByte:
+                // A single byte needs no byte-order handling, so these cases return before the
+                // reversal step.
+                if (srcData > 127) { return new sbyte[] { 0x7F }; }
+                if (srcData < -128) { return new sbyte[] { -128 }; }
+                return new sbyte[] { DoubleToSByte(srcData) };
+            case DataType.Byte:
+                if (srcData > 255) return new byte[] { 0xFF };
+                if (srcData < 0) return new byte[] { 0 };
+                return new byte[] { DoubleToByte(srcData) };
+            case DataType.Int16:
+                // Each clamp runs before System.Convert, which throws OverflowException for values
+                // outside the target range.
+                if (srcData > Int16.MaxValue) //数值太大
+                {
+                    datebuff = System.BitConverter.GetBytes(Int16.MaxValue);
+                }
+                else if (srcData < Int16.MinValue)
+                {
+                    datebuff = System.BitConverter.GetBytes(Int16.MinValue);
+                }
+                else
+                {
+                    datebuff = System.BitConverter.GetBytes(DoubleToInt16(srcData));
+                }
+                break;
+            case DataType.UInt16:
+                if (srcData > 65535) //数值太大
+                {
+                    datebuff = System.BitConverter.GetBytes(UInt16.MaxValue);
+                }
+                else if (srcData < 0)
+                {
+                    datebuff = System.BitConverter.GetBytes(UInt16.MinValue);
+                }
+                else
+                {
+                    datebuff = System.BitConverter.GetBytes(DoubleToUInt16(srcData));
+                }
+                break;
+            case DataType.Int32:
+                if (srcData > Int32.MaxValue) //数值太大
+                {
+                    datebuff = Int32ToBytes(Int32.MaxValue);
+                }
+                else if (srcData < Int32.MinValue)
+                {
+                    datebuff = Int32ToBytes(Int32.MinValue);
+                }
+                else
+                {
+                    datebuff = Int32ToBytes(DoubleToInt32(srcData));
+                }
+                break;
+            case DataType.UInt32:
+                if (srcData > UInt32.MaxValue) //数值太大
+                {
+                    datebuff = UInt32ToBytes(UInt32.MaxValue);
+                }
+                else if (srcData < UInt32.MinValue)
+                {
+                    datebuff = UInt32ToBytes(UInt32.MinValue);
+                }
+                else
+                {
+                    datebuff = UInt32ToBytes(DoubleToUInt32(srcData));
+                }
+                break;
+            case DataType.Int64:
+                if (srcData > Int64.MaxValue) //数值太大
+                {
+                    datebuff = Int64ToBytes(Int64.MaxValue);
+                }
+                else if (srcData < Int64.MinValue)
+                {
+                    datebuff = Int64ToBytes(Int64.MinValue);
+                }
+                else
+                {
+                    datebuff = Int64ToBytes(DoubleToInt64(srcData));
+                }
+                break;
+            case DataType.UInt64:
+                if (srcData > UInt64.MaxValue) //数值太大
+                {
+                    datebuff = UInt64ToBytes(UInt64.MaxValue);
+                }
+                else if (srcData < UInt64.MinValue)
+                {
+                    datebuff = UInt64ToBytes(UInt64.MinValue);
+                }
+                else
+                {
+                    datebuff = UInt64ToBytes(DoubleToUInt64(srcData));
+                }
+                break;
+            case DataType.Float:
+                // Single.MinValue is the most negative float, so out-of-range values clamp to
+                // about ±3.4e38.
+                if (srcData > Single.MaxValue) //数值太大
+                {
+                    datebuff = SingleToBytes(Single.MaxValue);
+                }
+                else if (srcData < Single.MinValue)
+                {
+                    datebuff = SingleToBytes(Single.MinValue);
+                }
+                else
+                {
+                    datebuff = SingleToBytes(DoubleToSingle(srcData));
+                }
+                break;
+            case DataType.Double:
+                // Any double fits in 8 bytes, so this case has no clamp.
+                datebuff = DoubleToBytes(NormalizeDouble(srcData));
+                break;
+            default:
+                return param.HexData;
+        }
+
+        //********************3个字节特殊处理****************
+        if (param.CntLimit == 3)
+        {
+            // This keeps the three low-order bytes of the four-byte Int32/UInt32 result. It has to
+            // run before the reversal below, or the wrong byte would be dropped.
+            datebuff = datebuff.Take(3).ToArray();
+        }
+
+        if (param.HasBigEndian && param.IsBigEndian)
+        {
+            return datebuff.Reverse().ToArray();
+        }
+
+        return datebuff;
+    }
+
+    /// <summary>
+    /// System.Convert rounds to the nearest integer, with ties going to even. So 2.5 becomes 2 and
+    /// 3.5 becomes 4.
+    /// </summary>
+    internal static sbyte DoubleToSByte(double b) => System.Convert.ToSByte(b);
+    internal static byte DoubleToByte(double b) => System.Convert.ToByte(b);
+    internal static byte[] Int16ToBytes(short b) => BitConverter.GetBytes(b);
+    internal static short DoubleToInt16(double b) => System.Convert.ToInt16(b);
+    internal static byte[] UInt16ToBytes(ushort b) => BitConverter.GetBytes(b);
+    internal static ushort DoubleToUInt16(double b) => System.Convert.ToUInt16(b);
+    internal static byte[] Int32ToBytes(int b) => BitConverter.GetBytes(b);
+    internal static int DoubleToInt32(double b) => System.Convert.ToInt32(b);
+    internal static byte[] UInt32ToBytes(uint b) => BitConverter.GetBytes(b);
+    internal static uint DoubleToUInt32(double b) => System.Convert.ToUInt32(b);
+    internal static byte[] Int64ToBytes(long b) => BitConverter.GetBytes(b);
+    internal static long DoubleToInt64(double b) => System.Convert.ToInt64(b);
+    internal static byte[] UInt64ToBytes(ulong b) => BitConverter.GetBytes(b);
+    internal static ulong DoubleToUInt64(double b) => System.Convert.ToUInt64(b);
+    internal static byte[] SingleToBytes(float b) => BitConverter.GetBytes(b);
+    internal static float DoubleToSingle(double b) => System.Convert.ToSingle(b);
+    internal static double NormalizeDouble(double b) => System.Convert.ToDouble(b);
+    internal static byte[] DoubleToBytes(double b) => BitConverter.GetBytes(b);
+    internal static short ReadInt16(byte[] b, int e) => BitConverter.ToInt16(b, e);
+    internal static ushort ReadUInt16(byte[] b, int e) => BitConverter.ToUInt16(b, e);
+    internal static int ReadInt32(byte[] b, int e) => BitConverter.ToInt32(b, e);
+    internal static uint ReadUInt32(byte[] b, int e) => BitConverter.ToUInt32(b, e);
+    internal static long ReadInt64(byte[] b, int e) => BitConverter.ToInt64(b, e);
+    internal static ulong ReadUInt64(byte[] b, int e) => BitConverter.ToUInt64(b, e);
+    internal static float ReadSingle(byte[] b, int e) => BitConverter.ToSingle(b, e);
+    internal static double ReadDouble(byte[] b, int e) => BitConverter.ToDouble(b, e);
+}
+
+/// <summary>
+/// This converter shows any convertible value as a double.
+/// </summary>
+public class ObjectToDoubleConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        try
+        {
+            double convValue = ObjectToDouble(value);
+
+            return convValue;
+        }
+        catch //如果转化失败
+        {
+            // Any conversion failure displays 0 instead of throwing into the binding.
+            return 0;
+        }
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        // ToString uses the current thread culture, not the culture argument.
+        return ((double)value).ToString();
+    }
+
+    internal static double ObjectToDouble(object b) => System.Convert.ToDouble(b);
+}

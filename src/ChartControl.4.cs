@@ -1,0 +1,339 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+public partial class ChartControl : Control
+{
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void BuildRows()
+	{
+		// Reset on every call so stale rows never survive an early return.
+		this.currentIndex = 0;
+		this.Annotations.Clear();
+		this.mouseX = this.MouseLocation.X;
+		bool flag = this.IsMoving;
+		if (!flag)
+		{
+			return;
+		}
+		// Sample under the mouse, rounded to the nearest cell. Example: offset 100, mouse 250,
+		// HeaderLeft 50, cellWidth 4 gives sample 75.
+		this.cursorX = (int)this.RoundValue(((double)this.scrollOffset + (double)this.mouseX - (double)this.HeaderLeft) / (double)this.cellWidth);
+		if (this.cursorX > this.pointCount - 1L)
+		{
+			this.cursorX = (int)this.pointCount - 1;
+		}
+		// Screen x of that sample relative to the first visible one. Example: HeaderLeft 50,
+		// sample 75, first 25, cellWidth 4, spacing 2 gives 252.
+		this.currentX = this.HeaderLeft + (this.cursorX - this.firstVisibleIndex) * this.cellWidth + this.itemSpacing;
+		// A cursor line outside the plot viewport leaves Annotations empty, so nothing is painted.
+		bool flag2 = this.currentX < this.HeaderLeft;
+		if (flag2)
+		{
+			return;
+		}
+		if (this.currentX >= this.viewportWidth + this.HeaderLeft)
+		{
+			return;
+		}
+		this.currentIndex = 0;
+		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+		// scrollMax tracks the longest row, counted in bytes of the default encoding, and later
+		// sizes the box width.
+		this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[0].Text).Length;
+		int num = 0;
+		foreach (DataSeries series in this.Series)
+		{
+			if (series.IsVisible)
+			{
+				num++;
+			}
+		}
+		this.contentHeight = (num + 5) * this.GetFontHeight(this.GetControlFont(this));
+		this.contentHeight += 10;
+		// If every visible series fits in the box, all are listed. Otherwise only series whose
+		// plotted point lies within 20 px of the mouse are listed.
+		bool flag3 = this.contentHeight <= this.GetHeight(this) - this.BottomPadding;
+		foreach (DataSeries series2 in this.Series)
+		{
+			if (!series2.IsVisible)
+			{
+				continue;
+			}
+			ScaleSettings scale = this.Columns[series2.Priority];
+			// Height of one column band: the plot height minus 8 px gaps between bands, shared
+			// equally. Example: height 600, HeaderTop 20, BottomPadding 30, 3 columns gives (600 -
+			// 20 - 30 - 16) / 3 = 178.
+			int num5 = (this.GetHeight(this) - this.HeaderTop - this.BottomPadding - (this.Columns.Count - 1) * 8) / this.Columns.Count;
+			// Pixel row of this series' value inside its band: band top plus the value's distance
+			// below Maximum, scaled to the band height. Example: Maximum 10, Minimum 0, value 7.5,
+			// band 178 gives ceil(0.25 * 177) = 45 px below the band top.
+			long num6 = this.HeaderTop + series2.Priority * num5 + series2.Priority * 8 + (long)this.CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorX]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
+			bool flag10 = this.AbsLong(this.MouseLocation.Y - num6) < 20L;
+			if (flag3 || flag10)
+			{
+				double num7 = series2.YValues[this.cursorX];
+				this.Annotations.Add(new LabelItem(this.ConcatFour("|", series2.Title, " = ", num7.ToString()), true, series2.Tint, flag10));
+				// Row 0 is the leading row and currentIndex counts the series rows added, so
+				// currentIndex + 1 is always the row just added. The later currentIndex + 2, + 3
+				// and + 4 offsets rely on this.
+				if (this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length)
+				{
+					this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+				}
+				this.currentIndex++;
+			}
+		}
+		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+		bool flag11 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+		if (flag11)
+		{
+			this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+		}
+		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+		bool flag13 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
+		if (flag13)
+		{
+			this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
+		}
+		string value = "";
+		string value2 = "";
+		if (this.stepCount == 1)
+		{
+			if (this.isVertical && this.cursorX < this.Labels.Count)
+			{
+				value = this.ConcatFour(this.Labels[this.cursorX], "", this.cursorX.ToString(), "");
+			}
+			else
+			{
+				value = this.cursorX.ToString();
+			}
+			this.Annotations.Add(new LabelItem(this.ConcatTwo("³ ", value), false, this.defaultColor, false));
+			bool flag14 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			if (flag14)
+			{
+				this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			}
+		}
+		else
+		{
+			int num8 = 2 * this.stepCount;
+			// Integer division groups the cursor into blocks of 2 * stepCount samples. Example:
+			// stepCount 3, cursorX 7 gives first 18 and last 23.
+			int num9 = num8 * (this.cursorX / 2);
+			int num10 = num9 + num8 - 1;
+			// Labels are used only when both ends of the range exist in Labels. Otherwise plain
+			// indices are shown.
+			if (this.isVertical && num9 < this.Labels.Count && num10 < this.Labels.Count)
+			{
+				value = this.ConcatFour(this.Labels[num9], "", num9.ToString(), "");
+				value2 = this.ConcatArray(new string[]
+				{
+					"",
+					this.Labels[num10],
+					"",
+					num10.ToString(),
+					""
+				});
+			}
+			else
+			{
+				value = num9.ToString();
+				value2 = this.ConcatTwo("", num10.ToString());
+			}
+			this.Annotations.Add(new LabelItem(this.ConcatTwo("", value), false, this.defaultColor, false));
+			bool flag16 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			if (flag16)
+			{
+				this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			}
+			this.Annotations.Add(new LabelItem(value2, false, this.defaultColor, false));
+			bool flag17 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
+			if (flag17)
+			{
+				this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
+			}
+		}
+		if (this.ShowSpacingAndSampling)
+		{
+			// The spacing row is shown only when a cell is wider than one pixel.
+			if (this.cellWidth > 1)
+			{
+				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+				this.Annotations.Add(new LabelItem(this.ConcatTwo(this.cellWidth.ToString(), ""), false, this.defaultColor, false));
+				bool flag15 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				if (flag15)
+				{
+					this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				}
+			}
+			if (this.stepCount > 1)
+			{
+				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+				int num11 = 2 * this.stepCount;
+				this.Annotations.Add(new LabelItem(this.ConcatTwo("", num11.ToString()), false, this.defaultColor, false));
+				bool flag18 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				if (flag18)
+				{
+					this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				}
+			}
+		}
+		// Width estimate: half the font size per byte plus margins. Example: 20 bytes at size 9
+		// gives 20 * 4 + 17 = 97, then 107 after the padding below.
+		this.contentWidth = this.scrollMax * ((int)this.GetFontSize(this.GetControlFont(this)) / 2) + 5 + 12;
+		// Recomputed from the real row count, replacing the estimate used above to decide which
+		// series to list.
+		this.contentHeight = this.Annotations.Count * this.GetFontHeight(this.GetControlFont(this));
+		this.contentHeight += 10;
+		this.contentWidth += 10;
+	}
+
+	private void PaintContent(Graphics b)
+	{
+		SelectionState state = new SelectionState();
+		bool flag4 = this.IsMoving;
+		if (!flag4)
+		{
+			return;
+		}
+		// The box sits 11 px right of the cursor line and 20 px below the mouse. It is pulled back
+		// inside the bottom padding and the right edge.
+		int num = this.currentX + 11;
+		int num2 = this.MouseLocation.Y + 20;
+		bool flag = num2 + this.contentHeight > this.GetHeight(this) - this.BottomPadding;
+		if (flag)
+		{
+			num2 = this.GetHeight(this) - this.BottomPadding - this.contentHeight;
+		}
+		bool flag2 = num + this.contentWidth > this.GetWidth(this);
+		if (flag2)
+		{
+			num = this.GetWidth(this) - this.contentWidth;
+		}
+		Point location = new Point(num, num2);
+		state.CurrentPoint = location;
+		state.OriginPoint = this.MouseLocation;
+		state.Bounds = new Rectangle(num, num2, this.contentWidth, this.contentHeight);
+		state.Labels = this.Annotations;
+		// Same viewport test as BuildRows. The line and box are drawn only when the cursor line is
+		// within the plot.
+		bool flag3 = this.currentX >= this.HeaderLeft;
+		if (flag3 && this.currentX < this.viewportWidth + this.HeaderLeft)
+		{
+			state.StartPoint = new Point(this.currentX, this.HeaderTop);
+			state.EndPoint = new Point(this.currentX, this.GetHeight(this) - this.BottomPadding);
+			state.IsActive = true;
+		}
+		if (!state.IsActive)
+		{
+			return;
+		}
+		Pen pen = this.CreatePen(this.gridColor2, 1f);
+		try
+		{
+			// Dashes 6 px on, 3 px off.
+			this.SetDashPattern(pen, new float[]
+			{
+				6f,
+				3f
+			});
+			this.DrawLineSegment(b, pen, state.StartPoint, state.EndPoint);
+		}
+		finally
+		{
+			bool flag5 = pen != null;
+			if (flag5)
+			{
+				this.DisposeObject(pen);
+			}
+		}
+		SolidBrush solidBrush = this.CreateSolidBrush(this.borderColor);
+		try
+		{
+			this.FillRect(b, solidBrush, state.Bounds);
+		}
+		finally
+		{
+			bool flag6 = solidBrush != null;
+			if (flag6)
+			{
+				this.DisposeObject(solidBrush);
+			}
+		}
+		int num3 = 0;
+		using (List<LabelItem>.Enumerator enumerator = state.Labels.GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				LabelItem item = enumerator.Current;
+				SolidBrush textBrush = this.CreateSolidBrush(this.rulerBoxForeColor);
+				try
+				{
+					this.DrawTextAt(b, item.Text, this.GetControlFont(this), textBrush, new Point
+					{
+						X = 5 + state.CurrentPoint.X,
+						Y = 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this))
+					});
+				}
+				finally
+				{
+					if (textBrush != null)
+					{
+						this.DisposeObject(textBrush);
+					}
+				}
+				bool isSelected = item.IsSelected;
+				if (isSelected)
+				{
+					// Selected rows get a 15 px colored bar at the row's mid-height, one font size
+					// in from the text start.
+					Pen pen2 = this.CreatePen(item.Foreground, 6f);
+					try
+					{
+						this.DrawLineSegment(b, pen2, new Point(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)), 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6), new Point(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) + 15, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6));
+					}
+					finally
+					{
+						bool flag7 = pen2 != null;
+						if (flag7)
+						{
+							this.DisposeObject(pen2);
+						}
+					}
+				}
+				bool isLocked = item.IsLocked;
+				if (isLocked)
+				{
+					SolidBrush solidBrush2 = this.CreateSolidBrush(item.Foreground);
+					try
+					{
+						// Locked rows get a small left-pointing triangle, 6 px tall, just before
+						// the bar position.
+						PointF[] points = new PointF[]
+						{
+							new PointF(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6 - 3),
+							new PointF(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6 + 3),
+							new PointF(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) - 9, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6)
+						};
+						this.FillPolygon(b, solidBrush2, points);
+					}
+					finally
+					{
+						bool flag8 = solidBrush2 != null;
+						if (flag8)
+						{
+							this.DisposeObject(solidBrush2);
+						}
+					}
+				}
+				num3++;
+			}
+		}
+	}
+}

@@ -1,0 +1,181 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+public partial class ChartControl : Control
+{
+  public void ArrangeItems(bool b = false)
+  {
+    int maxDigits = 0;
+    // Uses HeaderTop and BottomPadding from the previous call, since they are set further down.
+    // Eight pixels separate stacked plots. An empty Columns list throws DivideByZeroException
+    // here.
+    int plotHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
+    int labelWidth = 0;
+    foreach (ScaleSettings y in this.Columns)
+    {
+      // Snaps values within 1e-6 of a whole number, so float noise like 99.9999999 does not
+      // truncate to 99 in the int casts below.
+      if (AbsDouble(y.Maximum - FloorValue(y.Maximum)) < 1E-06)
+        y.Maximum = FloorValue(y.Maximum);
+      else if (AbsDouble(y.Maximum - CeilingValue(y.Maximum)) < 1E-06)
+        y.Maximum = CeilingValue(y.Maximum);
+
+      if (AbsDouble(y.Minimum - FloorValue(y.Minimum)) < 1E-06)
+        y.Minimum = FloorValue(y.Minimum);
+      else if (AbsDouble(y.Minimum - CeilingValue(y.Minimum)) < 1E-06)
+        y.Minimum = CeilingValue(y.Minimum);
+
+      y.Scale = y.Maximum - y.Minimum;
+      if (AbsDouble(y.Scale - FloorValue(y.Scale)) < 1E-06)
+        y.Scale = FloorValue(y.Scale);
+      else if (AbsDouble(y.Scale - CeilingValue(y.Scale)) < 1E-06)
+        y.Scale = CeilingValue(y.Scale);
+
+      int digits = MaxInt(GetLength(((int)y.Maximum).ToString()), GetLength(((int)y.Minimum).ToString()));
+      if (digits < 5) digits = 5;
+      if (maxDigits < digits) maxDigits = digits;
+      // Estimates each character as half the font size wide.
+      labelWidth = maxDigits * ((int)GetFontSize(GetControlFont(this)) / 2);
+      y.StartIndex = (int)FloorValue(y.Maximum);
+      y.EndIndex = (int)CeilingValue(y.Minimum);
+
+      y.Step = (uint)y.Scale;
+      uint step = 1U;
+      uint remaining = y.Step;
+      uint magnitude = 0U;
+      while (remaining != 0U)
+      {
+        magnitude++;
+        remaining /= 10U;
+      }
+      // Scales to the second-highest digit: a range of 340 has 3 digits, so magnitude is 10 and
+      // 340 falls in [250, 500), giving step 50.
+      magnitude = (uint)PowValue(10.0, magnitude - 2U);
+
+      if (magnitude != 0U)
+      {
+        if ((ulong)y.Step >= 10UL * magnitude && (ulong)y.Step < 25UL * magnitude)
+          step = (uint)(2.5 * magnitude);
+        if ((ulong)y.Step >= 25UL * magnitude && (ulong)y.Step < 50UL * magnitude)
+          step = 5U * magnitude;
+        if ((ulong)y.Step >= 50UL * magnitude && (ulong)y.Step < 100UL * magnitude)
+          step = 10U * magnitude;
+      }
+      else
+        step = 1U;
+
+      // Widens the step through 1, 2, 5, 10, 25, 50, 100, 250… until gridlines are at least 50 px
+      // apart. The cap stops growth near the uint limit.
+      while ((int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
+      {
+        if (step == 1U)
+          step = 2U;
+        else if (step == 2U)
+          step = 5U;
+        else if (step == 5U)
+          step = 10U;
+        else if (step == 10U)
+        {
+          step = 25U;
+          // Seeds magnitude so the 2.5·magnitude branch continues the sequence after 25.
+          magnitude = 10U;
+        }
+        else if (step == (uint)(2.5 * magnitude))
+          step = 5U * magnitude;
+        else if (step == 5U * magnitude)
+          step = 10U * magnitude;
+        else if (step == 10U * magnitude)
+        {
+          step = 25U * magnitude;
+          magnitude *= 10U;
+        }
+      }
+
+      y.Seed = step;
+      columnWidth = (int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum));
+    }
+
+    if (layoutPending)
+      HeaderLeft = labelWidth + 8 + 5;
+    else
+      HeaderLeft = 0;
+
+    if (isHorizontal)
+      HeaderTop = 40;
+    else
+      HeaderTop = 12;
+
+    if (isRightToLeft && isAutoSized)
+    {
+      BottomPadding = 51;
+      BandHeight = 22;
+    }
+    if (isRightToLeft && !isAutoSized)
+    {
+      BottomPadding = 29;
+      BandHeight = 0;
+    }
+    if (!isRightToLeft && isAutoSized)
+    {
+      BottomPadding = 30;
+      BandHeight = 22;
+    }
+    if (!isRightToLeft && !isAutoSized)
+    {
+      BottomPadding = 10;
+      BandHeight = 0;
+    }
+
+    DigitCount = maxDigits;
+    contentOffset = GetWidth(this) - HeaderLeft;
+    if (contentOffset < 0) contentOffset = 0;
+    contentExtent = GetHeight(this) - HeaderTop - BottomPadding;
+    if (contentExtent < 0) contentExtent = 0;
+
+    viewportWidth = GetWidth(this) - HeaderLeft;
+    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+    labelIndex = (int)(dataStartTicks - scrollOffset);
+    if (labelIndex > viewportWidth) labelIndex = viewportWidth;
+
+    InvalidateControl(this);
+  }
+
+  public void ComputeVisibleRange()
+  {
+    int first = (int)FloorValue((scrollOffset - 1.0) / cellWidth) + 1;
+    firstVisibleIndex = first;
+    // Cell i starts at i·cellWidth+1. With cellWidth 10 and scrollOffset 25, first is 3 and
+    // spacing is 5, so this steps back to the partly visible cell 2, with spacing −5.
+    itemSpacing = (int)((long)first * cellWidth + 1L - scrollOffset) - 1;
+    if (itemSpacing > 0)
+    {
+      firstVisibleIndex--;
+      itemSpacing -= cellWidth;
+    }
+
+    int last = (int)FloorValue(((double)scrollOffset + (double)viewportWidth - 1.0) / cellWidth) + 1;
+    firstVisibleIndex2 = last - 1;
+    long lastStart = firstVisibleIndex2 * cellWidth + 1;
+    minSpacing = (int)(viewportWidth - (lastStart - scrollOffset));
+    // Leftover room past the last start means one more partial cell is shown.
+    if (minSpacing > 0)
+      firstVisibleIndex2++;
+
+    if (firstVisibleIndex2 > pointCount - 1L)
+    {
+      firstVisibleIndex2 = (int)pointCount - 1;
+      minSpacing = 0;
+    }
+  }
+
+  protected virtual int MeasureTextWidth(string text, Font font)
+  {
+    // Counts encoded bytes, so multi-byte characters measure wider.
+    int length = GetBytes(GetDefaultEncoding(), text).Length;
+    if (IsBold(font))
+      return (int)(5f + length * (GetFontSize(font) / 2f + 2f));
+    return (int)(5f + length * (GetFontSize(font) / 2f));
+  }
+
+  protected virtual int GetTextLength(string text) => GetBytes(GetDefaultEncoding(), text).Length;
+}

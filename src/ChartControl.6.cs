@@ -1,0 +1,373 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+
+public partial class ChartControl : Control
+{
+    protected virtual void DrawChart(Graphics g)
+    {
+        int width = GetWidth(this);
+        int height = GetHeight(this);
+        int axisX = HeaderLeft - 1;
+
+        using (SolidBrush backBrush = CreateSolidBrush(GetBackColor(this)))
+        {
+            FillRect(g, backBrush, new Rectangle(0, HeaderTop, HeaderLeft, height - HeaderTop - BottomPadding));
+        }
+
+        if (layoutPending)
+        {
+            DrawTextAt(g, "", CreateFont("", 13f, GraphicsUnit.Pixel), CreateSolidBrush(defaultColor), new Point(5, HeaderTop - 30));
+            if (isAutoSized)
+            {
+                DrawTextAt(g, "", CreateFont("", 13f, GraphicsUnit.Pixel), CreateSolidBrush(defaultColor), new Point(5, height - BottomPadding + BandHeight - 11));
+            }
+        }
+
+        using (Pen gridPen = CreatePenFromColor(gridColor))
+        {
+            DrawLineInts(g, gridPen, HeaderLeft, height - BottomPadding + BandHeight, width, height - BottomPadding + BandHeight);
+            // Each band gets an equal share of the height after an 8-pixel gap between bands. For
+            // example, height 400, HeaderTop 40, BottomPadding 60 and 2 columns give (400 - 40 -
+            // 60 - 8) / 2 = 146. Columns must not be empty, or this division throws.
+            int bandHeight = (height - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
+            for (int i = 0; i < Columns.Count; i++)
+            {
+                int top = HeaderTop + i * bandHeight + i * 8;
+                int bottom = top + bandHeight - 1;
+                DrawLineInts(g, gridPen, axisX, top, axisX, bottom);
+            }
+        }
+
+        using (Pen barPen = CreatePenFromColor(barColor))
+        {
+            int bandHeight = (height - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
+            for (int i = 0; i < Columns.Count; i++)
+            {
+                ScaleSettings scale = Columns[i];
+                int bandTop = HeaderTop + i * bandHeight + i * 8;
+
+                if (layoutPending && showGrid)
+                {
+                    // Offset that brings the first value down to a multiple of the step.
+                    uint step = (uint)AbsInt(scale.StartIndex) % scale.Seed;
+                    // The first decrement moves StartIndex down to the nearest multiple of Seed.
+                    // For example, Start 47 and Seed 10 give step 7, so 47 becomes 40. Start -13
+                    // gives step 10 - 3 = 7, so -13 becomes -20. Seed must be nonzero.
+                    if (step == 0u)
+                    {
+                        step = scale.Seed;
+                    }
+                    else if (scale.StartIndex > 0 && scale.StartIndex < scale.Seed)
+                    {
+                        step = (uint)scale.StartIndex;
+                    }
+                    else if (scale.StartIndex < -(long)scale.Seed)
+                    {
+                        step = (uint)AbsInt(scale.StartIndex) % scale.Seed;
+                        step = scale.Seed - step;
+                    }
+                    else if (scale.StartIndex < 0)
+                    {
+                        step = (uint)((long)scale.Seed + scale.StartIndex);
+                    }
+
+                    long value = scale.StartIndex;
+                    // The loop walks downward from StartIndex to EndIndex and labels only
+                    // multiples of Seed.
+                    while (value >= scale.EndIndex)
+                    {
+                        if (value % scale.Seed == 0L)
+                        {
+                            // Once aligned, every later step is a full Seed.
+                            step = scale.Seed;
+                            // This maps Maximum to bandTop and Minimum to bandTop + bandHeight -
+                            // 1. For example, Max 100, Min 0, bandHeight 146 and value 40 give
+                            // 60/100 * 145 = 87 pixels down.
+                            int y = (int)(bandTop + (long)CeilingValue(((double)scale.Maximum - value) / (scale.Maximum - scale.Minimum) * (bandHeight - 1)));
+                            // A y outside 0..100000 gets neither a tick nor a label.
+                            if (y >= 0 && y <= 100000)
+                            {
+                                // showGrid2 hides only the 5-pixel tick mark. The number is still
+                                // drawn.
+                                if (!showGrid2)
+                                {
+                                    DrawLineInts(g, barPen, axisX, y, axisX - 5, y);
+                                }
+                                // Padding to DigitCount characters right-aligns the numbers
+                                // against the axis.
+                                DrawStringWithFormat(g, PadLeft(value.ToString(), DigitCount, ' '), GetControlFont(this), CreateSolidBrush(defaultColor),
+                                    new Point(7, y - GetFontHeight(GetControlFont(this)) / 2 + 2), GetGenericTypographic());
+                            }
+                        }
+                        value -= (int)step;
+                    }
+                }
+
+                // The translucent strip fills the 8-pixel gap below every band except the last.
+                if (i < Columns.Count - 1)
+                {
+                    using (SolidBrush separatorBrush = CreateSolidBrush(Color.FromArgb(55, gridColor.R, gridColor.G, gridColor.B)))
+                    {
+                        FillRect(g, separatorBrush, new Rectangle(axisX, bandTop + bandHeight, width, 8));
+                    }
+                }
+            }
+
+            using (SolidBrush bandBrush = CreateSolidBrush(Color.FromArgb(55, gridColor.R, gridColor.G, gridColor.B)))
+            {
+                // This strip is the same row that DrawScrollBar uses for the thumb.
+                FillRect(g, bandBrush, new Rectangle(axisX, height - BottomPadding, width, BandHeight));
+            }
+
+            int baseY = height - BottomPadding + BandHeight;
+            if (showStatistics && YAxisCount == 1)
+            {
+                // Ticks are spaced columnWidth apart from HeaderLeft to the right edge. For
+                // example, (800 - 60) / 50 rounds up to 15 ticks.
+                for (int tick = 0; tick < (int)CeilingValue((double)(width - HeaderLeft) / (double)columnWidth); tick++)
+                {
+                    DrawLineInts(g, barPen, HeaderLeft + columnWidth * tick, baseY, HeaderLeft + columnWidth * tick, baseY - 3);
+                }
+            }
+
+            // textX advances by each measured label width, so the labels sit side by side.
+            int textX = 0;
+            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(defaultColor), new Point(HeaderLeft + textX, baseY + 10));
+            textX += MeasureTextWidth("", GetControlFont(this));
+            Color labelColor = defaultColor;
+            Font labelFont = GetControlFont(this);
+            int labelY = baseY + 10;
+            // A cellWidth above 1 is shown in larger red bold and raised 5 pixels.
+            if (cellWidth > 1)
+            {
+                labelColor = Color.Red;
+                labelFont = CreateFontFromFamily(GetFontFamily(labelFont), GetFontSize(labelFont) + 5f, FontStyle.Bold, GraphicsUnit.Pixel);
+                labelY = baseY + 5;
+            }
+            DrawTextAt(g, cellWidth.ToString(), labelFont, CreateSolidBrush(labelColor), new Point(HeaderLeft + textX, labelY));
+            textX += MeasureTextWidth(cellWidth.ToString(), labelFont);
+
+            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(defaultColor), new Point(HeaderLeft + textX, baseY + 10));
+            textX += MeasureTextWidth("", GetControlFont(this));
+            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(defaultColor), new Point(HeaderLeft + textX, baseY + 10));
+            labelColor = defaultColor;
+            labelFont = GetControlFont(this);
+            labelY = baseY + 10;
+            if (stepCount > 1)
+            {
+                labelColor = Color.Red;
+                labelFont = CreateFontFromFamily(GetFontFamily(labelFont), GetFontSize(labelFont) + 5f, FontStyle.Bold, GraphicsUnit.Pixel);
+                labelY = baseY + 5;
+            }
+            textX += MeasureTextWidth("", GetControlFont(this));
+
+            string stepText;
+            if (stepCount == 1)
+            {
+                stepText = "";
+            }
+            else
+            {
+                // The displayed number is twice stepCount. For example, stepCount 3 shows 6.
+                stepText = ConcatTwo("", (2 * stepCount).ToString());
+            }
+            DrawTextAt(g, stepText, labelFont, CreateSolidBrush(labelColor), new Point(HeaderLeft + textX, labelY));
+        }
+    }
+
+    protected virtual void DrawScrollBar(Graphics g)
+    {
+        int overflow = 0;
+        using (SolidBrush brush = CreateSolidBrush(scrollBackColor))
+        {
+            // gripRect is kept so that HandleThumbDrag can read the thumb width.
+            gripRect = new Rectangle(HeaderLeft, GetHeight(this) - BottomPadding, 0, BandHeight);
+            // When the view runs past the data end, the overrun counts as extra extent, which
+            // shrinks the thumb.
+            if (scrollOffset + viewportWidth > dataStartTicks)
+            {
+                overflow = (int)(scrollOffset + viewportWidth - dataStartTicks);
+            }
+
+            if (dataStartTicks == 0L)
+            {
+                gripRect.Width = 0;
+                gripRect.X = 0;
+            }
+            else
+            {
+                // The thumb width is the viewport's share of the extent. For example, 600 / 3000 *
+                // 600 = 120.
+                gripRect.Width = (int)((double)viewportWidth / (double)(dataStartTicks + overflow) * viewportWidth);
+                // When everything fits in the viewport, the thumb is hidden with width 0.
+                if (gripRect.Width >= viewportWidth)
+                {
+                    gripRect.Width = 0;
+                    gripRect.X = 0;
+                }
+                else
+                {
+                    // The width is floored at 40 pixels so the thumb stays grabbable.
+                    if (gripRect.Width <= 40)
+                    {
+                        gripRect.Width = 40;
+                    }
+
+                    if (dataStartTicks - labelIndex != 0L)
+                    {
+                        // For example, offset 1200 of 2400 with a track of 600 - 120 places the
+                        // thumb at HeaderLeft + 240.
+                        gripRect.X = (int)CeilingValue((double)scrollOffset / (double)(dataStartTicks - labelIndex) * (viewportWidth - gripRect.Width)) + HeaderLeft;
+                    }
+                    else
+                    {
+                        gripRect.X = 0;
+                    }
+
+                    if (gripRect.X < 0)
+                    {
+                        gripRect.X = 0;
+                    }
+                }
+            }
+
+            SetSolidBrushColor(brush, thumbColor);
+            FillRect(g, brush, gripRect);
+        }
+    }
+
+    public virtual void HandleThumbDrag(int x)
+    {
+        int offset;
+        if (IsCapturing)
+        {
+            // While captured, DragOffset keeps the grab point under the cursor. A plain click
+            // centres the thumb on x instead.
+            offset = x - HeaderLeft - DragOffset;
+        }
+        else
+        {
+            offset = x - HeaderLeft - gripRect.Width / 2;
+        }
+
+        // For example, 100 points with cellWidth 3 give 298.
+        dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+        // This is the inverse of the thumb placement. It is skipped when the thumb fills the
+        // viewport, which also keeps the divisor nonzero.
+        if (viewportWidth != dataStartTicks && viewportWidth > gripRect.Width)
+        {
+            scrollOffset = (long)((double)offset / (double)(viewportWidth - gripRect.Width) * (dataStartTicks - labelIndex));
+            // The offset is clamped to 0..dataStartTicks - labelIndex.
+            if (scrollOffset < 0L)
+            {
+                scrollOffset = 0L;
+            }
+            else if (scrollOffset > dataStartTicks - labelIndex)
+            {
+                scrollOffset = dataStartTicks - labelIndex;
+            }
+        }
+        else
+        {
+            scrollOffset = 0L;
+        }
+
+        ArrangeItems(false);
+    }
+
+    public event ChartRenderer SeriesAdded
+    {
+        add
+        {
+            ChartRenderer current = renderer;
+            ChartRenderer previous;
+            // The combined list is built from a snapshot and published only if the field still
+            // holds that snapshot. Otherwise the loop retries, so concurrent subscriptions are not
+            // lost.
+            do
+            {
+                previous = current;
+                ChartRenderer combined = (ChartRenderer)(object)CombineDelegates(previous, value);
+                current = Interlocked.CompareExchange(ref renderer, combined, previous);
+            }
+            while ((object)current != (object)previous);
+        }
+        remove
+        {
+            ChartRenderer current = renderer;
+            ChartRenderer previous;
+            do
+            {
+                previous = current;
+                ChartRenderer reduced = (ChartRenderer)(object)RemoveDelegate(previous, value);
+                current = Interlocked.CompareExchange(ref renderer, reduced, previous);
+            }
+            while ((object)current != (object)previous);
+        }
+    }
+
+    public void AddSeries(string title, Color color, ChartStyle style = ChartStyle.Line, bool visible = true, int column = 0)
+    {
+        DataSeries series = new DataSeries();
+        // The four lists start empty, so later appends never meet null.
+        series.XValues = new List<double>();
+        series.YValues = new List<double>();
+        series.MinValues = new List<double>();
+        series.MaxValues = new List<double>();
+        series.Title = title;
+        if (StringEquals(ReplaceText(ReplaceText(ReplaceText(ReplaceText(title, "", ""), "", ""), "", ""), "", ""), ""))
+        {
+            // The number is the count before the add, so the first series gets 0.
+            series.Title = ConcatTwo("", Series.Count.ToString());
+        }
+        series.Tint = color;
+        series.Axis = style;
+        series.IsVisible = visible;
+        // An out-of-range column falls back to 0.
+        if (column >= Columns.Count)
+        {
+            column = 0;
+        }
+        series.Priority = column;
+        Series.Add(series);
+
+        int index = Series.Count - 1;
+        // The args carry the caller's title, not any substituted title.
+        ItemRemovedEventArgs args = new ItemRemovedEventArgs(title, color, index);
+        if (renderer != null)
+        {
+            renderer.Invoke(this, args);
+        }
+    }
+
+    public event HitTester ScrollChanged
+    {
+        add
+        {
+            HitTester current = hitTester;
+            HitTester previous;
+            do
+            {
+                previous = current;
+                HitTester combined = (HitTester)(object)CombineDelegates(previous, value);
+                current = Interlocked.CompareExchange(ref hitTester, combined, previous);
+            }
+            while ((object)current != (object)previous);
+        }
+        remove
+        {
+            HitTester current = hitTester;
+            HitTester previous;
+            do
+            {
+                previous = current;
+                HitTester reduced = (HitTester)(object)RemoveDelegate(previous, value);
+                current = Interlocked.CompareExchange(ref hitTester, reduced, previous);
+            }
+            while ((object)current != (object)previous);
+        }
+    }
+}

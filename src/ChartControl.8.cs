@@ -1,0 +1,411 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows.Forms;
+
+public partial class ChartControl : Control
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public string ValidateSeries(List<List<double>> data, List<string> labels = null)
+    {
+        object lockObject = this;
+        bool lockTaken = false;
+        try
+        {
+            EnterLock(lockObject, ref lockTaken);
+
+            // The order matters here, because data[0] is only read after data is known to be
+            // non-empty.
+            if (data.Count == 0)
+            {
+                return "NoSeries";
+            }
+            if (data[0].Count == 0)
+            {
+                return "EmptySeries";
+            }
+            if (data.Count != Series.Count)
+            {
+                return "SeriesCountMismatch";
+            }
+
+            int length = data[0].Count;
+            foreach (List<double> values in data)
+            {
+                if (values.Count != length)
+                {
+                    return "SeriesLengthMismatch";
+                }
+            }
+
+            // The sum is done in long so that adding the batch length cannot wrap past
+            // int.MaxValue before the comparison.
+            if ((long)Series[0].MinValues.Count + (long)length >= int.MaxValue)
+            {
+                return "CapacityExceeded";
+            }
+
+            if (labels == null)
+            {
+                // Missing labels become null entries, so Labels stays the same length as the raw
+                // values.
+                labels = new string[length].ToList();
+            }
+            if (labels.Count != length)
+            {
+                return "LabelCountMismatch";
+            }
+
+            // Without hasData the batch passes validation, but nothing is stored.
+            if (!hasData)
+            {
+                return "";
+            }
+
+            // At the cache limit everything is cleared, so the new batch starts a fresh history.
+            if (isEnabled && activeCount >= CacheSize)
+            {
+                ClearSeries();
+            }
+
+            int seriesCount = Series.Count;
+            // The first batch sets each series' range from scratch. Later batches only widen it,
+            // with Width holding the maximum and Height the minimum.
+            if (activeCount != 0)
+            {
+                for (int i = 0; i < Series.Count; i++)
+                {
+                    if (Series[i].Width < MaxOf(data[i]))
+                    {
+                        Series[i].Width = MaxOf(data[i]);
+                    }
+                    if (Series[i].Height > MinOf(data[i]))
+                    {
+                        Series[i].Height = MinOf(data[i]);
+                    }
+                }
+            }
+            else
+            {
+                for (int i = 0; i < Series.Count; i++)
+                {
+                    Series[i].Width = MaxOf(data[i]);
+                    Series[i].Height = MinOf(data[i]);
+                }
+            }
+
+            if (autoFitY)
+            {
+                LayoutLabels();
+            }
+
+            // If any append fails, all series are cleared so their lengths never disagree.
+            try
+            {
+                for (int i = 0; i < seriesCount; i++)
+                {
+                    Series[i].MinValues.AddRange(data[i]);
+                }
+                Labels.AddRange(labels);
+            }
+            catch (Exception)
+            {
+                ClearSeries();
+                return "AppendFailed";
+            }
+            // activeCount counts raw values, not display points.
+            activeCount = Series[0].MinValues.Count;
+
+            // A stepCount of 1 means no reduction, and raw values are shown directly.
+            if (stepCount == 1)
+            {
+                if (autoFitX)
+                {
+                    RebuildSeries(false);
+                }
+                else
+                {
+                    try
+                    {
+                        for (int i = 0; i < seriesCount; i++)
+                        {
+                            Series[i].YValues.AddRange(data[i]);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        ClearSeries();
+                        return "AppendFailed";
+                    }
+                    pointCount = Series[0].YValues.Count;
+                    // With 10 points and a cellWidth of 3, this is 9 * 3 + 1 = 28.
+                    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                    AdvanceTimeline(length);
+                }
+            }
+            else
+            {
+                // Each full bucket of 2 * stepCount raw values becomes exactly two display points,
+                // its minimum and maximum. For example, stepCount 4 gives a bucket of 8; 20
+                // pending values fill 2 buckets, consume 16, add 4 points and leave 4 values
+                // waiting.
+                int bucket = 2 * stepCount;
+                try
+                {
+                    for (int i = 0; i < seriesCount; i++)
+                    {
+                        Series[i].MaxValues.AddRange(data[i]);
+                    }
+                }
+                catch (Exception)
+                {
+                    ClearSeries();
+                    return "BufferFailed";
+                }
+
+                int pending = Series[0].MaxValues.Count;
+                if (pending >= bucket)
+                {
+                    // This rounds the pending count down to a multiple of the bucket size.
+                    int consumed = bucket * (pending / bucket);
+                    // When the new point pairs would run past viewportWidth under autoFitX, the
+                    // whole display is rebuilt instead of appending.
+                    if (autoFitX && (int)(dataStartTicks + 2 * (pending / bucket)) > viewportWidth)
+                    {
+                        RebuildSeries(false);
+                    }
+                    else
+                    {
+                        double max = 0d;
+                        double min = 0d;
+                        int maxIndex = 0;
+                        int minIndex = 0;
+                        for (int s = 0; s < seriesCount; s++)
+                        {
+                            List<double> buffer = Series[s].MaxValues;
+                            for (int i = 0; i < buffer.Count; i++)
+                            {
+                                if (i % bucket == 0)
+                                {
+                                    max = buffer[i];
+                                    min = buffer[i];
+                                    maxIndex = 0;
+                                    minIndex = 0;
+                                }
+                                else
+                                {
+                                    if (max < buffer[i])
+                                    {
+                                        max = buffer[i];
+                                        maxIndex = i;
+                                    }
+                                    if (min > buffer[i])
+                                    {
+                                        min = buffer[i];
+                                        minIndex = i;
+                                    }
+                                }
+                                if ((i + 1) % bucket == 0)
+                                {
+                                    // The indices reset to 0 at each bucket start, so whichever
+                                    // extreme was found later is written second and the pair keeps
+                                    // time order. When neither moved, both are 0 and max goes
+                                    // first.
+                                    if (maxIndex > minIndex)
+                                    {
+                                        Series[s].YValues.Add(min);
+                                        Series[s].YValues.Add(max);
+                                    }
+                                    else
+                                    {
+                                        Series[s].YValues.Add(max);
+                                        Series[s].YValues.Add(min);
+                                    }
+                                }
+                            }
+                            // Only whole buckets are removed, so the unfinished tail stays
+                            // buffered until a later batch completes it.
+                            buffer.RemoveRange(0, consumed);
+                        }
+                    }
+                    pointCount = Series[0].YValues.Count;
+                    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                    AdvanceTimeline(2 * (pending / bucket));
+                }
+            }
+
+            // frameStamp advances by the raw batch length, not by the number of points drawn.
+            frameStamp += (ulong)length;
+            ArrangeItems(true);
+            return "";
+        }
+        finally
+        {
+            if (lockTaken)
+            {
+                ExitLock(lockObject);
+            }
+        }
+    }
+
+    public event DragTracker RangeChanged
+    {
+        add
+        {
+            DragTracker current = dragTracker;
+            DragTracker previous;
+            // The loop retries until no other thread replaced the handler list between the read
+            // and the swap, so concurrent subscriptions are not lost.
+            do
+            {
+                previous = current;
+                DragTracker combined = (DragTracker)(object)CombineDelegates(previous, value);
+                current = Interlocked.CompareExchange(ref dragTracker, combined, previous);
+            }
+            while ((object)current != (object)previous);
+        }
+        remove
+        {
+            DragTracker current = dragTracker;
+            DragTracker previous;
+            // The same retry loop is used for removal as for adding.
+            do
+            {
+                previous = current;
+                DragTracker reduced = (DragTracker)(object)RemoveDelegate(previous, value);
+                current = Interlocked.CompareExchange(ref dragTracker, reduced, previous);
+            }
+            while ((object)current != (object)previous);
+        }
+    }
+
+    public void RaiseRangeChanged(int begin, int end)
+    {
+        if (dragTracker != null)
+        {
+            dragTracker.Invoke(this, begin, end);
+        }
+    }
+
+    private bool IsPowerOfTwo(int value)
+    {
+        if (LogValue(value, 2d) % 1d == 0d)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    private int RoundUpToPowerOfTwo(int value)
+    {
+        double exponent = CeilingValue(LogValue(value, 2d));
+        return (int)PowValue(2d, exponent);
+    }
+
+    private int RoundDownToPowerOfTwo(int value)
+    {
+        double exponent = FloorValue(LogValue(value, 2d));
+        return (int)PowValue(2d, exponent);
+    }
+
+    private void RebuildBuckets()
+    {
+        object lockObject = syncRoot;
+        bool lockTaken = false;
+        try
+        {
+            EnterLock(lockObject, ref lockTaken);
+            try
+            {
+                double max = 0d;
+                double min = 0d;
+                int maxIndex = 0;
+                int minIndex = 0;
+                int bucket = 0;
+                int index = 0;
+
+                // This recomputes every display point from the full raw history in MinValues. Any
+                // failure clears all series rather than leave them partly rebuilt.
+                for (int s = 0; s < Series.Count; s++)
+                {
+                    Series[s].YValues.Clear();
+                    // Without reduction there is nothing pending, so the buffer is emptied.
+                    if (stepCount == 1)
+                    {
+                        Series[s].YValues.AddRange(Series[s].MinValues);
+                        Series[s].MaxValues.Clear();
+                    }
+                    else
+                    {
+                        bucket = 2 * stepCount;
+                        index = 0;
+                        min = 0d;
+                        maxIndex = 0;
+                        minIndex = 0;
+
+                        foreach (double value in Series[s].MinValues)
+                        {
+                            if (index % bucket == 0)
+                            {
+                                max = value;
+                                min = value;
+                                maxIndex = 0;
+                                minIndex = 0;
+                            }
+                            else
+                            {
+                                if (max < value)
+                                {
+                                    max = value;
+                                    maxIndex = index;
+                                }
+                                if (min > value)
+                                {
+                                    min = value;
+                                    minIndex = index;
+                                }
+                            }
+                            if ((index + 1) % bucket == 0)
+                            {
+                                if (maxIndex <= minIndex)
+                                {
+                                    Series[s].YValues.Add(max);
+                                    Series[s].YValues.Add(min);
+                                }
+                                else
+                                {
+                                    Series[s].YValues.Add(min);
+                                    Series[s].YValues.Add(max);
+                                }
+                            }
+                            index++;
+                        }
+
+                        // The tail that does not fill a bucket is copied back as the pending
+                        // buffer, the same state that ValidateSeries leaves behind. For example,
+                        // activeCount 19 with bucket 8 consumes 16 and keeps 3.
+                        int consumed = bucket * (int)(activeCount / bucket);
+                        int remainder = (int)activeCount % bucket;
+                        Series[s].MaxValues = Series[s].MinValues.GetRange(consumed, remainder);
+                    }
+                }
+
+                pointCount = Series[0].YValues.Count;
+                dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+            }
+            catch (Exception)
+            {
+                ClearSeries();
+            }
+        }
+        finally
+        {
+            if (lockTaken)
+            {
+                ExitLock(lockObject);
+            }
+        }
+    }
+}

@@ -1,0 +1,734 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media;
+
+public class ColorPickerControl:UserControl,INotifyPropertyChanged,IComponentConnector,IStyleConnector
+{ 
+	public delegate void ColorChangedHandler(object source,Color color);
+	private object source;
+	private Color originalColor=Colors.White;
+	private Color selectedColor=Colors.White;
+	private double hue;
+	private double saturation=1;
+	private double hsvValue=1;
+	private double svWidth=256;
+	private double hueWidth=20;
+	private string preSetName=Module.eg<string>(814862309);
+	private ObservableCollection<Color> preSetColor=new ObservableCollection<Color>(){Color.FromArgb(255,255,0,0),Color.FromArgb(255,0,255,128),Color.FromArgb(255,128,255,255),Color.FromArgb(255,255,128,0)};
+	private System.Timers.Timer hsvTimer;
+	private System.Timers.Timer alphaTimer;
+	private bool isDraggingColor;
+	private bool isDraggingAlpha;
+	internal Canvas svCanvas;
+	internal Thumb svThumb;
+	internal Canvas hueCanvas;
+	internal Thumb hueThumb;
+	internal Border swatchBorder;
+	internal Border previewBorder;
+	internal Border originalSwatchBorder;
+	internal StackPanel rgbPanel;
+	internal StackPanel hsvPanel;
+	internal StackPanel hexPanel;
+	internal StackPanel alphaPanel;
+	internal Slider alphaSlider;
+	private bool contentLoaded;
+	public event ColorChangedHandler ColorChanged;
+	public event PropertyChangedEventHandler PropertyChanged;
+	public object Source
+	{
+		get
+		{
+			return source;
+		}
+		set
+		{
+			source=value;
+		}
+	}
+	protected virtual void RaisePropertyChanged([CallerMemberName]string b=null)
+	{
+		PropertyChanged?.Invoke(this,new PropertyChangedEventArgs(b));
+	}
+	public Color OriginalColor
+	{
+		get
+		{
+			return originalColor;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			originalColor=value;
+			RaisePropertyChanged(Module.ej<string>(-915414752));
+			SelectedColor=value;
+		}
+	}
+	public Color SelectedColor
+	{
+		get
+		{
+			return selectedColor;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			if(selectedColor==value)
+			{
+				return;
+			}
+			if((ColorR!=value.R||ColorG!=value.G||ColorB!=value.B)&&!isDraggingColor)
+			{
+				(double,double,double) hsv=RgbToHsv(value);
+				Hue=hsv.Item1;
+				Saturation=hsv.Item2;
+				Value=hsv.Item3;
+			}
+			selectedColor=value;
+			RaisePropertyChanged(Module.ei<string>(-1594075034));
+			RaisePropertyChanged(Module.eh<string>(438636545));
+			RaisePropertyChanged(Module.ei<string>(1619774558));
+			RaisePropertyChanged(Module.eg<string>(1061167830));
+			RaisePropertyChanged(Module.ei<string>(801560400));
+			ColorChanged?.Invoke(this.Source,value);
+		}
+	}
+	public byte ColorA
+	{
+		get
+		{
+			return selectedColor.A;
+		}
+	}
+	public byte ColorR
+	{
+		get
+		{
+			return selectedColor.R;
+		}
+	}
+	public byte ColorG
+	{
+		get
+		{
+			return selectedColor.G;
+		}
+	}
+	public byte ColorB
+	{
+		get
+		{
+			return selectedColor.B;
+		}
+	}
+	public double Hue
+	{
+		get
+		{
+			return hue;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			hue=value;
+			RaisePropertyChanged(Module.ei<string>(-936816169));
+			double b=value%360/360*hueCanvas.Height;
+			Canvas.SetTop(hueThumb,b-hueThumb.Height/2);
+		}
+	}
+	public double Saturation
+	{
+		get
+		{
+			return saturation;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			double b=0;
+			saturation=value;
+			RaisePropertyChanged(Module.eg<string>(-1176696994));
+			b=value*svCanvas.Width;
+			Canvas.SetLeft(svThumb,b-svThumb.Width/2);
+		}
+	}
+	public double Value
+	{
+		get
+		{
+			return hsvValue;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			hsvValue=value;
+			RaisePropertyChanged(Module.ek<string>(251953334));
+			double b=(1-value)*svCanvas.Height;
+			Canvas.SetTop(svThumb,b-svThumb.Height/2);
+		}
+	}
+	public double SVWidth
+	{
+		get
+		{
+			return svWidth;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			if(svWidth==value)
+			{
+				return;
+			}
+			svWidth=value;
+			RaisePropertyChanged(Module.eg<string>(-1722157481));
+			svCanvas.Width=value;
+			svCanvas.Height=value;
+			hueCanvas.Height=value;
+		}
+	}
+	public double HueWidth
+	{
+		get
+		{
+			return hueWidth;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			if(hueWidth==value)
+			{
+				return;
+			}
+			hueWidth=value;
+			RaisePropertyChanged(Module.ej<string>(-1264223438));
+			hueCanvas.Width=value;
+		}
+	}
+	public string PreSetName
+	{
+		get
+		{
+			return preSetName;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			if(preSetName==value)
+			{
+				return;
+			}
+			preSetName=value;
+			RaisePropertyChanged(Module.ei<string>(-1623578554));
+		}
+	}
+	public ObservableCollection<Color> PreSetColor
+	{
+		get
+		{
+			return preSetColor;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			if(preSetColor==value)
+			{
+				return;
+			}
+			preSetColor=value;
+			RaisePropertyChanged(Module.ej<string>(1153388105));
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ColorPickerControl()
+	{ 
+		this.InitializeComponent();
+		this.alphaSlider.ApplyTemplate();
+		(this.alphaSlider.Template.FindName(Module.ek<string>(-874861118),this.alphaSlider) as Track).Thumb.MouseEnter+=OnSliderThumbMouseEnter;
+		this.DataContext=this;
+		hsvTimer=new System.Timers.Timer(40);
+		hsvTimer.AutoReset=false;
+		hsvTimer.Elapsed+=OnHsvTimerElapsed;
+		alphaTimer=new System.Timers.Timer(40);
+		alphaTimer.AutoReset=false;
+		alphaTimer.Elapsed+=OnAlphaTimerElapsed;
+		this.Loaded+=(sender,e)=>{};
+	}
+	private void OnHsvTimerElapsed(object b,EventArgs e)
+	{
+		this.Dispatcher.Invoke(ApplyHsv);
+	}
+	private void OnAlphaTimerElapsed(object b,EventArgs e)
+	{
+		this.Dispatcher.Invoke(ApplyAlpha);
+	}
+	private void OnSvThumbDragDelta(object b,DragDeltaEventArgs e)
+	{
+		isDraggingColor=true;
+		double num=Canvas.GetLeft(svThumb)+e.HorizontalChange;
+		double num2=Canvas.GetTop(svThumb)+e.VerticalChange;
+		num=Math.Max(-svThumb.Width/2,Math.Min(num,svCanvas.Width-svThumb.Width/2));
+		num2=Math.Max(-svThumb.Height/2,Math.Min(num2,svCanvas.Height-svThumb.Height/2));
+		Canvas.SetLeft(svThumb,num);
+		Canvas.SetTop(svThumb,num2);
+		hsvTimer.Start();
+	}
+	private void OnSvCanvasMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	{
+		isDraggingColor=true;
+		Canvas canvas=b as Canvas;
+		if(canvas==null)
+		{
+			return;
+		}
+		Point point=e.GetPosition(canvas);
+		double num=point.X-svThumb.Width/2;
+		double num2=point.Y-svThumb.Height/2;
+		Canvas.SetLeft(svThumb,num);
+		Canvas.SetTop(svThumb,num2);
+		hsvTimer.Start();
+	}
+	private void OnSvThumbMouseEnter(object b,MouseEventArgs e)
+	{
+		if(e.LeftButton==MouseButtonState.Pressed)
+		{
+			MouseButtonEventArgs args=new MouseButtonEventArgs(e.MouseDevice,e.Timestamp,MouseButton.Left);
+			args.RoutedEvent=UIElement.MouseLeftButtonDownEvent;
+			(b as Thumb).RaiseEvent(args);
+		}
+	}
+	private void OnThumbDragCompleted(object b,DragCompletedEventArgs e)
+	{
+		isDraggingColor=false;
+	}
+	private void OnHueThumbDragDelta(object b,DragDeltaEventArgs e)
+	{
+		double num=0;
+		isDraggingColor=true;
+		num=Canvas.GetTop(hueThumb)+e.VerticalChange;
+		num=Math.Max(-hueThumb.Height/2,Math.Min(num,hueCanvas.Height-hueThumb.Height/2));
+		Canvas.SetTop(hueThumb,num);
+		hsvTimer.Start();
+	}
+	private void OnHueCanvasMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	{
+		isDraggingColor=true;
+		Canvas canvas=b as Canvas;
+		if(canvas==null)
+		{
+			return;
+		}
+		Point point=e.GetPosition(canvas);
+		double num=point.Y-hueThumb.Height/2;
+		Canvas.SetTop(hueThumb,num);
+		hsvTimer.Start();
+	}
+	private void OnHueThumbMouseEnter(object b,MouseEventArgs e)
+	{
+		if(e.LeftButton==MouseButtonState.Pressed)
+		{
+			MouseButtonEventArgs args=new MouseButtonEventArgs(e.MouseDevice,e.Timestamp,MouseButton.Left);
+			args.RoutedEvent=UIElement.MouseLeftButtonDownEvent;
+			(b as Thumb).RaiseEvent(args);
+		}
+	}
+	private void OnAlphaSliderDragStarted(object b,DragStartedEventArgs e)
+	{
+		isDraggingAlpha=true;
+	}
+	private void OnAlphaSliderDragCompleted(object b,DragCompletedEventArgs e)
+	{
+		isDraggingAlpha=false;
+	}
+	private void OnAlphaSliderValueChanged(object b,RoutedPropertyChangedEventArgs<double> e)
+	{
+		alphaTimer.Start();
+	}
+	private void UpdateColorFromHsv()
+	{
+		double hueY=Canvas.GetTop(hueThumb)+hueThumb.Height/2;
+		double svX=Canvas.GetLeft(svThumb)+svThumb.Width/2;
+		double svY=Canvas.GetTop(svThumb)+svThumb.Height/2;
+		double hueAngle=360*hueY/hueCanvas.Height;
+		double sat=svX/svCanvas.Width;
+		double brightness=1-svY/svCanvas.Height;
+		hueAngle%=360;
+		if(hueAngle<0)
+		{
+			hueAngle+=360;
+		}
+		double chroma=brightness*sat;
+		double x=chroma*(1-Math.Abs(hueAngle/60%2-1));
+		double m=brightness-chroma;
+		double red=0;
+		double green=0;
+		double blue=0;
+		if(hueAngle<60)
+		{
+			red=chroma;
+			green=x;
+		}
+		else if(hueAngle<120)
+		{
+			red=x;
+			green=chroma;
+		}
+		else if(hueAngle<180)
+		{
+			green=chroma;
+			blue=x;
+		}
+		else if(hueAngle<240)
+		{
+			green=x;
+			blue=chroma;
+		}
+		else if(hueAngle<300)
+		{
+			red=x;
+			blue=chroma;
+		}
+		else
+		{
+			red=chroma;
+			blue=x;
+		}
+		SelectedColor=Color.FromArgb(SelectedColor.A,(byte)((red+m)*255),(byte)((green+m)*255),(byte)((blue+m)*255));
+	}
+	private void UpdateAlphaFromSlider()
+	{
+		int num=(int)this.alphaSlider.Value;
+		if(num<0)
+		{
+			num=0;
+		}
+		if(num>255)
+		{
+			num=255;
+		}
+		Color color=SelectedColor;
+		SelectedColor=Color.FromArgb((byte)num,color.R,color.G,color.B);
+	}
+	private (double,double,double) RgbToHsv(Color b)
+	{
+		double red=b.R/255d;
+		double green=b.G/255d;
+		double blue=b.B/255d;
+		double max=Math.Max(red,Math.Max(green,blue));
+		double min=Math.Min(red,Math.Min(green,blue));
+		double delta=max-min;
+		double hueAngle=0;
+		if(delta!=0)
+		{
+			if(max==red)
+			{
+				hueAngle=(green-blue)/delta%6;
+			}
+			else if(max==green)
+			{
+				hueAngle=(blue-red)/delta+2;
+			}
+			else
+			{
+				hueAngle=(red-green)/delta+4;
+			}
+		}
+		hueAngle*=60;
+		if(hueAngle<0)
+		{
+			hueAngle+=360;
+		}
+		double sat=(max==0)?0:(delta/max);
+		return (hueAngle,sat,max);
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnChannelTextBoxLostFocus(object b,RoutedEventArgs e)
+	{
+		TextBox textBox=b as TextBox;
+		if(textBox==null)
+		{
+			return;
+		}
+		int num=0;
+		try
+		{
+			num=Convert.ToInt32(textBox.Text);
+			if(num<0)
+			{
+				num=0;
+			}
+			if(num>255)
+			{
+				num=255;
+			}
+		}
+		catch
+		{
+			return;
+		}
+		string tag=textBox.Tag as string;
+		Color color=SelectedColor;
+		if(tag==Module.ej<string>(-1613032124))
+		{
+			SelectedColor=Color.FromArgb(color.A,(byte)num,color.G,color.B);
+		}
+		else if(tag==Module.ei<string>(-966319689))
+		{
+			SelectedColor=Color.FromArgb(color.A,color.R,(byte)num,color.B);
+		}
+		else if(tag==Module.eg<string>(-92122882))
+		{
+			SelectedColor=Color.FromArgb(color.A,color.R,color.G,(byte)num);
+		}
+		else if(tag==Module.ek<string>(-1509031848))
+		{
+			SelectedColor=Color.FromArgb((byte)num,color.R,color.G,color.B);
+		}
+	}
+	private void OnPresetSwatchMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	{
+		Border border=b as Border;
+		if(border==null)
+		{
+			return;
+		}
+		try
+		{
+			Color color=(Color)border.DataContext;
+			SelectedColor=color;
+		}
+		catch
+		{
+		}
+	}
+	private void OnOriginalSwatchMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	{
+		SelectedColor=OriginalColor;
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnNumericPreviewTextInput(object b,TextCompositionEventArgs e)
+	{
+		if(new Regex(Module.eh<string>(-1457037765)).IsMatch(e.Text))
+		{
+			e.Handled=true;
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnNumericPreviewExecuted(object b,ExecutedRoutedEventArgs e)
+	{
+		if(e.Command==ApplicationCommands.Paste)
+		{
+			string text=Clipboard.GetText();
+			if(new Regex(Module.ek<string>(110426326)).IsMatch(text))
+			{
+				e.Handled=true;
+			}
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnHexPreviewTextInput(object b,TextCompositionEventArgs e)
+	{
+		if(new Regex(Module.ei<string>(-1915985620)).IsMatch(e.Text))
+		{
+			e.Handled=true;
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnHexPreviewExecuted(object b,ExecutedRoutedEventArgs e)
+	{
+		if(e.Command==ApplicationCommands.Paste)
+		{
+			string text=Clipboard.GetText();
+			if(new Regex(Module.ek<string>(-135895535)).IsMatch(text))
+			{
+				e.Handled=true;
+			}
+		}
+	}
+	private void OnTextBoxPreviewKeyDown(object b,KeyEventArgs e)
+	{
+		if(e.Key==Key.Return)
+		{
+			FocusManager.SetFocusedElement(FocusManager.GetFocusScope((TextBox)b),null);
+			Keyboard.ClearFocus();
+		}
+		else if(e.Key==Key.Space)
+		{
+			e.Handled=true;
+		}
+	}
+	private void OnControlMouseDown(object b,MouseButtonEventArgs e)
+	{
+		TextBox textBox=Keyboard.FocusedElement as TextBox;
+		if(textBox==null)
+		{
+			return;
+		}
+		FocusManager.SetFocusedElement(FocusManager.GetFocusScope(textBox),null);
+		Keyboard.ClearFocus();
+	}
+	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
+	[DebuggerNonUserCode]
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void InitializeComponent()
+	{
+		if(contentLoaded)
+		{
+			return;
+		}
+		contentLoaded=true;
+		Uri resourceLocator=new Uri(Module.ei<string>(-1390178528),UriKind.Relative);
+		Application.LoadComponent(this,resourceLocator);
+	}
+	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
+	[DebuggerNonUserCode]
+	internal Delegate CreateEventDelegate(Type b,string e)
+	{
+		return Delegate.CreateDelegate(b,this,e);
+	}
+	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	[DebuggerNonUserCode]
+	void IComponentConnector.Connect(int connectionId,object target)
+	{
+		switch(connectionId)
+		{
+			case 1:
+			{
+				((ColorPickerControl)target).MouseDown+=OnControlMouseDown;
+				return;
+			}
+			case 2:
+			{
+				svCanvas=(Canvas)target;
+				svCanvas.MouseLeftButtonDown+=OnSvCanvasMouseLeftButtonDown;
+				return;
+			}
+			case 3:
+			{
+				svThumb=(Thumb)target;
+				svThumb.DragDelta+=OnSvThumbDragDelta;
+				svThumb.DragCompleted+=OnThumbDragCompleted;
+				svThumb.MouseEnter+=OnSvThumbMouseEnter;
+				return;
+			}
+			case 4:
+			{
+				hueCanvas=(Canvas)target;
+				hueCanvas.MouseLeftButtonDown+=OnHueCanvasMouseLeftButtonDown;
+				return;
+			}
+			case 5:
+			{
+				hueThumb=(Thumb)target;
+				hueThumb.DragDelta+=OnHueThumbDragDelta;
+				hueThumb.DragCompleted+=OnThumbDragCompleted;
+				hueThumb.MouseEnter+=OnHueThumbMouseEnter;
+				return;
+			}
+			case 6:
+			{
+				swatchBorder=(Border)target;
+				return;
+			}
+			case 7:
+			{
+				previewBorder=(Border)target;
+				return;
+			}
+			case 8:
+			{
+				originalSwatchBorder=(Border)target;
+				originalSwatchBorder.MouseLeftButtonDown+=OnOriginalSwatchMouseLeftButtonDown;
+				return;
+			}
+			case 9:
+			{
+				rgbPanel=(StackPanel)target;
+				return;
+			}
+			case 10:
+			case 12:
+			case 14:
+			case 16:
+			{
+				((TextBox)target).PreviewKeyDown+=OnTextBoxPreviewKeyDown;
+				((TextBox)target).PreviewTextInput+=OnNumericPreviewTextInput;
+				((TextBox)target).AddHandler(CommandManager.PreviewExecutedEvent,new ExecutedRoutedEventHandler(OnNumericPreviewExecuted));
+				((TextBox)target).LostFocus+=OnChannelTextBoxLostFocus;
+				return;
+			}
+			case 11:
+			{
+				hsvPanel=(StackPanel)target;
+				return;
+			}
+			case 13:
+			{
+				hexPanel=(StackPanel)target;
+				return;
+			}
+			case 15:
+			{
+				alphaPanel=(StackPanel)target;
+				return;
+			}
+			case 17:
+			{
+				alphaSlider=(Slider)target;
+				alphaSlider.AddHandler(Thumb.DragStartedEvent,new DragStartedEventHandler(OnAlphaSliderDragStarted));
+				alphaSlider.AddHandler(Thumb.DragCompletedEvent,new DragCompletedEventHandler(OnAlphaSliderDragCompleted));
+				alphaSlider.ValueChanged+=OnAlphaSliderValueChanged;
+				return;
+			}
+			case 18:
+			{
+				((TextBox)target).PreviewKeyDown+=OnTextBoxPreviewKeyDown;
+				((TextBox)target).PreviewTextInput+=OnHexPreviewTextInput;
+				((TextBox)target).AddHandler(CommandManager.PreviewExecutedEvent,new ExecutedRoutedEventHandler(OnHexPreviewExecuted));
+				return;
+			}
+		}
+		contentLoaded=true;
+	}
+	[DebuggerNonUserCode]
+	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	void IStyleConnector.Connect(int connectionId,object target)
+	{
+		if(connectionId==19)
+		{
+			((Border)target).MouseLeftButtonDown+=OnPresetSwatchMouseLeftButtonDown;
+		}
+	}
+	private void OnSliderThumbMouseEnter(object b,MouseEventArgs e)
+	{
+		if(e.LeftButton==MouseButtonState.Pressed)
+		{
+			MouseButtonEventArgs args=new MouseButtonEventArgs(e.MouseDevice,e.Timestamp,MouseButton.Left);
+			args.RoutedEvent=UIElement.MouseLeftButtonDownEvent;
+			(b as Thumb).RaiseEvent(args);
+			alphaSlider.Focus();
+		}
+	}
+	private void ApplyHsv()
+	{
+		UpdateColorFromHsv();
+	}
+	private void ApplyAlpha()
+	{
+		if(isDraggingAlpha)
+		{
+			UpdateAlphaFromSlider();
+		}
+	}
+}

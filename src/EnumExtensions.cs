@@ -1,0 +1,30 @@
+public static class EnumExtensions {
+    public static string GetDescription(this System.Enum value) {
+        // The field is looked up by the ToString() name, so only values that match a single named
+        // member can have a description.
+        System.ComponentModel.DescriptionAttribute attribute = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>(GetFieldInfo(GetTypeOf(value), ToText(value)));
+        string text;
+        if (attribute == null) {
+            text = null;
+        } else {
+            text = GetDescriptionText(attribute);
+        }
+        // With no attribute, or a null Description, the enum name is returned.
+        if (text == null) {
+            text = ToText(value);
+        }
+        return text;
+    }
+    internal static System.Type GetTypeOf(object value) {
+        return value.GetType();
+    }
+    internal static string ToText(object value) {
+        return value.ToString();
+    }
+    internal static System.Reflection.FieldInfo GetFieldInfo(System.Type type, string name) {
+        return type.GetField(name);
+    }
+    internal static string GetDescriptionText(System.ComponentModel.DescriptionAttribute attribute) {
+        return attribute.Description;
+    }
+}

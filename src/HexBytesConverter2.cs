@@ -1,0 +1,32 @@
+using System;
+using System.Linq;
+using System.Windows.Data;
+
+// 定义MultiBinding转换器
+public class HexBytesConverter2 : IMultiValueConverter
+{
+    public object Convert(object[] value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+        if (value != null)
+        {
+            byte[] hexData = (byte[])value[0];
+            bool isBigEndian = (bool)value[1];
+            bool isChecked = (bool)value[2];
+
+            // Reversed only when big-endian and not checked; otherwise the input array itself is
+            // returned. Example: {1,2} becomes {2,1}.
+            if (isBigEndian)
+            {
+                if (!isChecked) hexData = hexData.Reverse().ToArray();
+            }
+            return hexData;
+        }
+        return null;
+    }
+
+    // ConvertBack在OneWay绑定中不会被调用
+    public object[] ConvertBack(object value, Type[] targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+        return new object[] { Binding.DoNothing, Binding.DoNothing };
+    }
+}

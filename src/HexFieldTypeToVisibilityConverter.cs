@@ -1,0 +1,26 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+public class HexFieldTypeToVisibilityConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+        // Unboxing throws if the value is null.
+        int line = (int)value;
+
+        // Only the bit3F field type shows the extra controls.
+        if ((int)line==(int)publicType.RecvHexFieldTypeDef.bit3F)
+        {
+            return Visibility.Visible;
+        }
+
+        return Visibility.Collapsed;
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter,
+        System.Globalization.CultureInfo culture)
+    {
+        return DependencyProperty.UnsetValue;
+    }
+}

@@ -1,0 +1,706 @@
+#pragma warning disable CS1591
+
+using ICSharpCode.AvalonEdit;
+using ICSharpCode.AvalonEdit.Document;
+using ICSharpCode.AvalonEdit.Highlighting;
+using ICSharpCode.AvalonEdit.Highlighting.Xshd;
+using MadWizard.WinUSBNet;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Management;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Markup;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Media3D;
+using System.Windows.Media.TextFormatting;
+using System.Windows.Threading;
+using System.Xml;
+
+
+/// <summary>
+/// Interaction logic for MainWindow.xaml
+/// </summary>
+public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+{
+    private static Dictionary<System.ConsoleKey, string> keyNames = new Dictionary<System.ConsoleKey, string>()
+    {
+        {ConsoleKey.UpArrow,@"\x1B[A"},
+        {ConsoleKey.DownArrow,@"\x1B[B"},
+        {ConsoleKey.RightArrow,@"\x1B[C"},
+        {ConsoleKey.LeftArrow,@"\x1B[D"},
+        {ConsoleKey.Home,@"\x1B[H"},
+        {ConsoleKey.End,@"\x1B[F"},
+        {ConsoleKey.Insert,@"\x1B[2~"},
+        {ConsoleKey.Delete,@"\x1B[3~"},
+        {ConsoleKey.PageUp,@"\x1B[5~"},
+        {ConsoleKey.PageDown,@"\x1B[6~"},
+        {ConsoleKey.F1,@"\x1B[[A"},
+        {ConsoleKey.F2,@"\x1B[[B"},
+        {ConsoleKey.F3,@"\x1B[[C"},
+        {ConsoleKey.F4,@"\x1B[[D"},
+        {ConsoleKey.F5,@"\x1B[[E"},
+        {ConsoleKey.F6,@"\x1B[17~"},
+        {ConsoleKey.F7,@"\x1B[18~"},
+        {ConsoleKey.F8,@"\x1B[19~"},
+        {ConsoleKey.F9,@"\x1B[20~"},
+        {ConsoleKey.F10,@"\x1B[21~"},
+        {ConsoleKey.F11,@"\x1B[23~"},
+        {ConsoleKey.F12,@"\x1B[24~"},
+    };
+
+    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    void System.Windows.Markup.IStyleConnector.Connect(int connectionId, object target)
+    {
+        System.Windows.EventSetter eventSetter;
+        switch (connectionId)
+        {
+            case 2:
+            case 3:
+                {
+                    eventSetter = CreateEventSetter();
+                    SetSetterEvent(eventSetter, System.Windows.UIElement.GotFocusEvent);
+                    SetSetterHandler(eventSetter, new System.Windows.RoutedEventHandler(OnInitItemSelected));
+                    GetStyleSetters((System.Windows.Style)(target)).Add(eventSetter);
+
+                    break;
+                }
+            case 7:
+                {
+                    eventSetter = CreateEventSetter();
+                    SetSetterEvent(eventSetter, System.Windows.Controls.MenuItem.ClickEvent);
+                    SetSetterHandler(eventSetter, new System.Windows.RoutedEventHandler(OnDeviceMenuClick));
+                    GetStyleSetters((System.Windows.Style)(target)).Add(eventSetter);
+
+                    break;
+                }
+            case 92:
+            case 93:
+            case 120:
+            case 121:
+                {
+                    AddRoutedHandler((System.Windows.Controls.TextBox)(target), System.Windows.Input.CommandManager.PreviewExecutedEvent, new System.Windows.Input.ExecutedRoutedEventHandler(OnPasteExecuted));
+                    AddPreviewTextInputHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.TextCompositionEventHandler(OnPreviewTextInput));
+                    AddKeyDownHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.KeyEventHandler(OnEnterKeyDown));
+
+                    break;
+                }
+            case 94:
+            case 122:
+                {
+                    AddPreviewTextInputHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.TextCompositionEventHandler(OnPreviewNumericInput));
+                    AddLostFocusHandler((System.Windows.Controls.TextBox)(target), new System.Windows.RoutedEventHandler(OnSpinBoxValidate));
+                    AddKeyDownHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.KeyEventHandler(OnKeyDownEntry));
+                    AddRoutedHandler((System.Windows.Controls.TextBox)(target), System.Windows.Input.CommandManager.PreviewExecutedEvent, new System.Windows.Input.ExecutedRoutedEventHandler(OnCommandExecuted));
+
+                    break;
+                }
+            case 95:
+            case 123:
+                {
+                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnWinShowClick));
+
+                    break;
+                }
+            case 96:
+            case 124:
+                {
+                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnSendClick));
+                    AddMouseDownHandler((System.Windows.Controls.Button)(target), new System.Windows.Input.MouseButtonEventHandler(EditSendPacket));
+
+                    break;
+                }
+            case 138:
+                {
+                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnRecvItemClick));
+
+                    break;
+                }
+            case 139:
+                {
+                    AddMouseDownHandler((System.Windows.Controls.TextBlock)(target), new System.Windows.Input.MouseButtonEventHandler(OnRecvTextBlockMouseDown));
+
+                    break;
+                }
+            case 140:
+                {
+                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnHexFieldButtonClick));
+
+                    break;
+                }
+            default:
+                {
+                    break;
+                }
+        }
+    }
+
+    private void SafeRefresh()
+    {
+        try
+        {
+            LoadSoftInfo();
+        }
+        catch
+        {
+        }
+    }
+
+    private void ResetView()
+    {
+        SetEnabled(RootGrid2, true);
+        SetProgressValue(SendProgress, 0);
+        SetText(StatusText, "");
+        SetVisibility(ProgressPanel, System.Windows.Visibility.Hidden);
+    }
+    private void FlushInput()
+    {
+        lock (inputLock)
+        {
+            if (State.FullClear && (GetEditorExtent(InputEditor) != 0d))
+            {
+                ClearEditor(InputEditor);
+            }
+            AppendEditorText(InputEditor, ToStringValue(inputBuffer));
+            ScrollEditorToEnd(InputEditor);
+            ClearBuilder(inputBuffer);
+        }
+    }
+    private void FlushOutput()
+    {
+        lock (errLogLock)
+        {
+            AppendEditorText(OutputEditor, ToStringValue(errLog));
+            ScrollEditorToEnd(OutputEditor);
+            ClearBuilder(errLog);
+        }
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void SendInitPackets()
+    {
+        foreach (var item_in in packetGroups[State.GroupSelectIndex].InitSendList)
+        {
+            publicType.PacketSendL1 item = item_in;
+            if (item.Checked)
+            {
+                MainWindow.SendResult retValue = SendCanPacket(item, item.FD, item.BRS, null);
+                if (retValue == MainWindow.SendResult.RetOK)
+                {
+                    WaitDelay(item.Delay);
+                }
+                else if (retValue == MainWindow.SendResult.RetTimeout)
+                {
+                    LogRx("⌛:Time Out");
+                    break;
+                }
+                else if (retValue == MainWindow.SendResult.RetNotOpen)
+                {
+                    LogRx("⚠️:Port not open");
+                    break;
+                }
+                else if (retValue == MainWindow.SendResult.RetDisconnect)
+                {
+                    LogRx("😶‍:Dis connect");
+                    break;
+                }
+                else if (retValue == MainWindow.SendResult.RetWaiting)
+                {
+                    LogRx("⌛");
+                    break;
+                }
+                else if (retValue == MainWindow.SendResult.RetBusy)
+                {
+                    LogRx("⚠️:Busy");
+                    break;
+                }
+                else
+                {
+                    break;
+                }
+            }
+        }
+        InvokeOnDispatcher(GetDispatcher(this), BindSendButton);
+    }
+    private void BindSendButton()
+    {
+        AddClickHandler(ConnectButton, OnStartClick);
+    }
+
+    internal static StringBuilder CreateStringBuilder()
+    {
+        return new StringBuilder();
+    }
+    internal static object CreateLockObject()
+    {
+        return new object();
+    }
+    internal static Stopwatch CreateStopwatch()
+    {
+        return new Stopwatch();
+    }
+    internal static EventWaitHandle CreateWaitHandle(bool initialState, EventResetMode mode)
+    {
+        return new EventWaitHandle(initialState, mode);
+    }
+    internal static Timer CreateTimer(TimerCallback callback, object state, int dueTime, int period)
+    {
+        return new Timer(callback, state, dueTime, period);
+    }
+    internal static bool ChangeTimer(Timer timer, int dueTime, int period)
+    {
+        return timer.Change(dueTime, period);
+    }
+    internal void SetWidth(double width)
+    {
+        this.Width = width;
+    }
+    internal void SetHeight(double height)
+    {
+        this.Height = height;
+    }
+    internal static void SetWindowState(Window window, WindowState state)
+    {
+        window.WindowState = state;
+    }
+    internal static void SetDataContext(FrameworkElement element, object context)
+    {
+        element.DataContext = context;
+    }
+    internal static void AssignDataContext(FrameworkElement element, object context)
+    {
+        element.DataContext = context;
+    }
+    internal static USBNotifier CreateUsbNotifier(string guid)
+    {
+        return new USBNotifier(guid);
+    }
+    internal static void AddArrivalHandler(USBNotifier notifier, USBEventHandler handler)
+    {
+        notifier.Arrival += handler;
+    }
+    internal static void AddRemovalHandler(USBNotifier notifier, USBEventHandler handler)
+    {
+        notifier.Removal += handler;
+    }
+    internal static TextDocument GetDocument(TextEditor editor)
+    {
+        return editor.Document;
+    }
+    internal static UndoStack GetUndoStack(TextDocument document)
+    {
+        return document.UndoStack;
+    }
+    internal static void SetUndoSizeLimit(UndoStack stack, int limit)
+    {
+        stack.SizeLimit = limit;
+    }
+    internal static void ClearUndoHistory(UndoStack stack)
+    {
+        stack.ClearAll();
+    }
+    internal static Assembly GetCurrentAssembly()
+    {
+        return Assembly.GetExecutingAssembly();
+    }
+    internal static AssemblyName GetAssemblyName(Assembly assembly)
+    {
+        return assembly.GetName();
+    }
+    internal static string GetAssemblyNameValue(AssemblyName name)
+    {
+        return name.Name;
+    }
+    internal static string ToLowerCase(string text)
+    {
+        return text.ToLower();
+    }
+    internal static string ConcatStrings(string first, string second)
+    {
+        return first + second;
+    }
+    internal static Stream GetManifestStream(Assembly assembly, string name)
+    {
+        return assembly.GetManifestResourceStream(name);
+    }
+    internal static XmlTextReader CreateXmlReader(Stream stream)
+    {
+        XmlTextReader reader = new XmlTextReader(stream);
+        reader.XmlResolver = null;
+        return reader;
+    }
+    internal static HighlightingManager GetHighlightingManager()
+    {
+        return HighlightingManager.Instance;
+    }
+    internal static IHighlightingDefinition LoadHighlighting(XmlReader reader, IHighlightingDefinitionReferenceResolver resolver)
+    {
+        return HighlightingLoader.Load(reader, resolver);
+    }
+    internal static void SetSyntaxHighlighting(TextEditor editor, IHighlightingDefinition definition)
+    {
+        editor.SyntaxHighlighting = definition;
+    }
+    internal static void DisposeObject(IDisposable disposable)
+    {
+        disposable.Dispose();
+    }
+    internal static Thread CreateThread(ThreadStart start)
+    {
+        return new Thread(start);
+    }
+    internal static void StartThread(Thread thread)
+    {
+        thread.Start();
+    }
+    internal static Process StartProcess(string fileName)
+    {
+        return Process.Start(fileName);
+    }
+    internal static Application GetCurrentApplication()
+    {
+        return Application.Current;
+    }
+    internal static WindowCollection GetWindows(Application application)
+    {
+        return application.Windows;
+    }
+    internal static IEnumerator GetWindowEnumerator(WindowCollection windows)
+    {
+        return windows.GetEnumerator();
+    }
+    internal static object ReadCurrent(IEnumerator enumerator)
+    {
+        return enumerator.Current;
+    }
+    internal static Type GetObjectType(object value)
+    {
+        return value.GetType();
+    }
+    internal static Type GetTypeFromHandle(RuntimeTypeHandle handle)
+    {
+        return Type.GetTypeFromHandle(handle);
+    }
+    internal static bool TypesEqual(Type first, Type second)
+    {
+        return first == second;
+    }
+    internal static bool ActivateWindow(Window window)
+    {
+        return window.Activate();
+    }
+    internal static void RestoreWindowState(Window window, WindowState state)
+    {
+        window.WindowState = state;
+    }
+    internal static bool MoveNextEntry(IEnumerator enumerator)
+    {
+        return enumerator.MoveNext();
+    }
+    internal static void SetOwnerWindow(Window window, Window owner)
+    {
+        window.Owner = owner;
+    }
+    internal static void ShowWindow(Window window)
+    {
+        window.Show();
+    }
+    internal static string GetElementName(FrameworkElement element)
+    {
+        return element.Name;
+    }
+    internal static bool StringsEqual(string first, string second)
+    {
+        return first == second;
+    }
+    internal static bool IsMenuItemChecked(MenuItem item)
+    {
+        return item.IsChecked;
+    }
+    internal static void SetHandled(RoutedEventArgs args, bool handled)
+    {
+        args.Handled = handled;
+    }
+    internal static string ReadEnvironmentVariable(string name)
+    {
+        return Environment.GetEnvironmentVariable(name);
+    }
+    internal static FileStream OpenFile(string path, FileMode mode)
+    {
+        return File.Open(path, mode);
+    }
+    internal static StreamReader CreateStreamReader(Stream stream)
+    {
+        return new StreamReader(stream);
+    }
+    internal static string ReadToEnd(TextReader reader)
+    {
+        return reader.ReadToEnd();
+    }
+    internal static void CloseReader(TextReader reader)
+    {
+        reader.Close();
+    }
+    internal static void CloseStream(Stream stream)
+    {
+        stream.Close();
+    }
+    internal static void SetItemsSource(ItemsControl control, IEnumerable source)
+    {
+        control.ItemsSource = source;
+    }
+    internal static void StartWorkerThread(Thread thread)
+    {
+        thread.Start();
+    }
+    internal static bool NotEqualStrings(string first, string second)
+    {
+        return first != second;
+    }
+    internal static Dispatcher GetDispatcher(DispatcherObject dispatcherObject)
+    {
+        return dispatcherObject.Dispatcher;
+    }
+    internal static void InvokeOnDispatcher(Dispatcher dispatcher, Action action)
+    {
+        dispatcher.Invoke(action);
+    }
+    internal static string SerializeToJson(object value)
+    {
+        return JsonConvert.SerializeObject(value);
+    }
+    internal static ManagementObjectSearcher CreateManagementSearcher(string query)
+    {
+        return new ManagementObjectSearcher(query);
+    }
+    internal static ManagementObjectCollection GetManagementObjects(ManagementObjectSearcher searcher)
+    {
+        return searcher.Get();
+    }
+    internal static ManagementObjectCollection.ManagementObjectEnumerator GetManagementEnumerator(ManagementObjectCollection collection)
+    {
+        return collection.GetEnumerator();
+    }
+    internal static ManagementBaseObject ReadManagementObject(ManagementObjectCollection.ManagementObjectEnumerator enumerator)
+    {
+        return enumerator.Current;
+    }
+    internal static object GetManagementProperty(ManagementBaseObject managementObject, string propertyName)
+    {
+        return managementObject[propertyName];
+    }
+    internal static string ToStringValue(object value)
+    {
+        return value.ToString();
+    }
+    internal static string TrimText(string text)
+    {
+        return text.Trim();
+    }
+    internal static bool MoveNextManagementObject(ManagementObjectCollection.ManagementObjectEnumerator enumerator)
+    {
+        return enumerator.MoveNext();
+    }
+    internal static string SubstringText(string text, int startIndex, int length)
+    {
+        return text.Substring(startIndex, length);
+    }
+    internal static bool DirectoryExists(string path)
+    {
+        return Directory.Exists(path);
+    }
+    internal static DirectoryInfo CreateDirectory(string path)
+    {
+        return Directory.CreateDirectory(path);
+    }
+    internal static FileStream CreateFileStream(string path, FileMode mode)
+    {
+        return new FileStream(path, mode);
+    }
+    internal static StreamWriter CreateStreamWriter(Stream stream)
+    {
+        return new StreamWriter(stream);
+    }
+    internal static void WriteText(TextWriter writer, string text)
+    {
+        writer.Write(text);
+    }
+    internal static void FlushWriter(TextWriter writer)
+    {
+        writer.Flush();
+    }
+    internal static void CloseWriter(TextWriter writer)
+    {
+        writer.Close();
+    }
+    internal static int GetExitCode()
+    {
+        return Environment.ExitCode;
+    }
+    internal static void ExitApplication(int exitCode)
+    {
+        Environment.Exit(exitCode);
+    }
+    internal static Rect GetRestoreBounds(Window window)
+    {
+        return window.RestoreBounds;
+    }
+    internal static WindowState GetWindowState(Window window)
+    {
+        return window.WindowState;
+    }
+    internal static USBInterfaceCollection GetUsbInterfaces(USBDevice device)
+    {
+        return device.Interfaces;
+    }
+    internal static USBInterface GetUsbInterface(USBInterfaceCollection interfaces, int index)
+    {
+        return interfaces[index];
+    }
+    internal static USBPipeCollection GetUsbPipes(USBInterface usbInterface)
+    {
+        return usbInterface.Pipes;
+    }
+    internal static USBPipe GetUsbPipe(USBPipeCollection pipes, byte address)
+    {
+        return pipes[address];
+    }
+    internal static IAsyncResult BeginReadPipe(USBPipe pipe, byte[] buffer, int offset, int length, AsyncCallback callback, object state)
+    {
+        return pipe.BeginRead(buffer, offset, length, callback, state);
+    }
+    internal static void AbortPipe(USBPipe pipe)
+    {
+        pipe.Abort();
+    }
+    internal static USBDeviceInfo[] GetUsbDevices(string guid)
+    {
+        return USBDevice.GetDevices(guid);
+    }
+    internal static int GetPid(USBDeviceInfo info)
+    {
+        return info.PID;
+    }
+    internal static int GetVid(USBDeviceInfo info)
+    {
+        return info.VID;
+    }
+    internal static USBDevice CreateUsbDevice(USBDeviceInfo info)
+    {
+        return new USBDevice(info);
+    }
+    internal static string GetDevicePath(USBDeviceInfo info)
+    {
+        return info.DevicePath;
+    }
+    internal static int GetBcdDevice(USBDeviceInfo info)
+    {
+        return info.BcdDevice;
+    }
+    internal static USBDeviceDescriptor GetDescriptor(USBDevice device)
+    {
+        return device.Descriptor;
+    }
+    internal static string GetPathName(USBDeviceDescriptor descriptor)
+    {
+        return descriptor.PathName;
+    }
+    internal static void DisposeUsbDevice(USBDevice device)
+    {
+        device.Dispose();
+    }
+    internal static object GetDataContext(FrameworkElement element)
+    {
+        return element.DataContext;
+    }
+    internal static string ToUpperCase(string text)
+    {
+        return text.ToUpper();
+    }
+    internal static bool EqualsText(string first, string second)
+    {
+        return string.Equals(first, second);
+    }
+    internal static KeyboardDevice GetKeyboardDevice(KeyboardEventArgs args)
+    {
+        return args.KeyboardDevice;
+    }
+    internal static ModifierKeys GetModifiers(KeyboardDevice device)
+    {
+        return device.Modifiers;
+    }
+    internal static Key GetKey(KeyEventArgs args)
+    {
+        return args.Key;
+    }
+    internal static int GetLength(StringBuilder builder)
+    {
+        return builder.Length;
+    }
+    internal static string ConcatFour(string first, string second, string third, string fourth)
+    {
+        return first + second + third + fourth;
+    }
+    internal static void EnterMonitor(object lockObject, ref bool lockTaken)
+    {
+        Monitor.Enter(lockObject, ref lockTaken);
+    }
+    internal static StringBuilder AppendText(StringBuilder builder, string text)
+    {
+        return builder.Append(text);
+    }
+    internal static void ExitMonitor(object lockObject)
+    {
+        Monitor.Exit(lockObject);
+    }
+    internal static DocumentLine GetLineByNumber(TextDocument document, int number)
+    {
+        return document.GetLineByNumber(number);
+    }
+    internal static int GetLineOffset(DocumentLine line)
+    {
+        return line.Offset;
+    }
+    internal static int GetLineLength(DocumentLine line)
+    {
+        return line.Length;
+    }
+    internal static string GetTextRange(TextDocument document, int offset, int length)
+    {
+        return document.GetText(offset, length);
+    }
+    internal static StringBuilder AppendLineText(StringBuilder builder, string text)
+    {
+        return builder.AppendLine(text);
+    }
+    internal static SaveFileDialog CreateSaveDialog()
+    {
+        return new SaveFileDialog();
+    }
+    internal static void SetFileName(FileDialog dialog, string fileName)
+    {
+        dialog.FileName = fileName;
+    }
+    internal static void SetFilter(FileDialog dialog, string filter)
+    {
+        dialog.Filter = filter;
+    }
+}
+#pragma warning restore CS1591

@@ -1,0 +1,65 @@
+using publicType;
+using System;
+using System.Windows;
+
+/// <summary>
+/// PacketLogWindow.xaml 的交互逻辑
+/// </summary>
+public partial class PacketLogWindow : Window
+{
+	private PacketRecvL1 DataPacket;
+
+	public PacketLogWindow(PacketRecvL1 data)
+	{
+		InitializeComponent();
+		DataPacket = data;
+	}
+
+	private void OnLoaded_Text(object sender, RoutedEventArgs e)
+	{
+		AppendLog("");
+		AppendLog("");
+		AppendLog("");
+		DateTime now = DateTime.Now;
+		// The millisecond part comes from a second DateTime.Now read, not from now.
+		string line = now.ToString("") + "" + DateTime.Now.Millisecond.ToString("") + "";
+		line += "";
+		AppendLog(line);
+	}
+
+	private void OnShowTextWindow_Closed(object sender, EventArgs e)
+	{
+		if (DataPacket != null)
+		{
+			// Clears LostCheck on the packet given at construction. This is skipped when null was
+			// passed.
+			DataPacket.LostCheck = false;
+		}
+		Window owner = base.Owner;
+		if (owner != null)
+		{
+			owner.Activate();
+		}
+	}
+
+	public void AppendLog(string str)
+	{
+		Action invoke = delegate
+		{
+			TextWindow.AppendText(str + "");
+			TextWindow.ScrollToEnd();
+		};
+		// Invoke is synchronous, so a caller on another thread waits until the text is appended
+		// and scrolled.
+		Dispatcher.Invoke(invoke);
+	}
+
+	public void SetStatus(string str)
+	{
+		Action invoke = delegate
+		{
+			StatusText.Text = str;
+		};
+		Dispatcher.Invoke(invoke);
+	}
+}

@@ -1,0 +1,36 @@
+using System.Windows;
+using System.Windows.Controls;
+using publicType;
+
+public partial class PacketSenderView : UserControl
+{
+    public PacketSendL1 Packet;
+
+    public delegate void PacketSendHandler(PacketSendL1 packet);
+
+    private int id = 1;
+
+    public PacketSenderView(int id = 1)
+    {
+        InitializeComponent();
+        this.id = id;
+    }
+
+    private void OnPacketTypeClick(object sender, RoutedEventArgs e)
+    {
+        // Only clicks from buttons bound to a ValueNameClass count; the click selects that type,
+        // then raises PacketSent with the current Packet.
+        ValueNameClass item = (e.OriginalSource as System.Windows.Controls.Button)?.DataContext as ValueNameClass;
+        if (item != null)
+        {
+            PacketTypeBox.SelectedItem = item;
+
+            if (PacketSent != null)
+            {
+                PacketSent(Packet);
+            }
+        }
+    }
+
+    public event PacketSendHandler PacketSent;
+}

@@ -1,0 +1,62 @@
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Display item for one bit. Separate marks where a divider follows the last bit of a byte.
+/// </summary>
+public class SeparatedTextModel : ObservableObject
+{
+	private bool show;
+	private bool separate;
+	private bool textShow;
+	public bool Show
+	{
+		get
+		{
+			return this.show;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			NotifyPropertyExtensions.SetProperty<bool>(this, ref this.show, value, this.CreatePropertyChangedAction(), "Show");
+		}
+	}
+	public bool Separate
+	{
+		get
+		{
+			return this.separate;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			NotifyPropertyExtensions.SetProperty<bool>(this, ref this.separate, value, this.CreatePropertyChangedAction(), "Separate");
+		}
+	}
+	public string Text
+	{
+		get
+		{
+			return this.text;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			NotifyPropertyExtensions.SetProperty<string>(this, ref this.text, value, this.CreatePropertyChangedAction(), "Text");
+			// TextShow tracks Text, so a null or empty label hides the label area.
+			this.TextShow = !string.IsNullOrEmpty(value);
+		}
+	}
+	public bool TextShow
+	{
+		get
+		{
+			return this.textShow;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			NotifyPropertyExtensions.SetProperty<bool>(this, ref this.textShow, value, this.CreatePropertyChangedAction(), "TextShow");
+		}
+	}
+	private string text = "";
+}

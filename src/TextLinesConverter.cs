@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Data;
+
+public class TextLinesConverter : IMultiValueConverter
+{
+	/// <summary>
+	/// Builds one item per byte, lit when the byte is non-zero. value[3] holds labels, one per
+	/// line. A missing line gives an empty label.
+	/// </summary>
+	public object Convert(object[] value, Type targetType, object parameter, CultureInfo culture)
+	{
+		string text = "";
+		try
+		{
+			// An unset or non-string label value returns null, because the failed cast is caught.
+			if (value[3] == DependencyProperty.UnsetValue)
+			{
+				return null;
+			}
+			text = (string)value[3];
+		}
+		catch
+		{
+			return null;
+		}
+		object obj2;
+		if (value[0] != null)
+		{
+			byte[] array = (byte[])value[0];
+			bool flag = (bool)value[1];
+			bool flag2 = (bool)value[2];
+			if (flag && flag2)
+			{
+				array = array.Reverse<byte>().ToArray<byte>();
+			}
+			// Labels split only on Environment.NewLine, so a lone "\n" leaves lines joined.
+			string[] array2 = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+			List<VisibleTextModel> list = new List<VisibleTextModel>();
+			int i = 0;
+			while (i < array.Length)
+			{
+				list.Add(new VisibleTextModel
+				{
+					Show = (array[i] != 0),
+					Text = ((i < array2.Length) ? array2[i].Trim() : "")
+				});
+				i++;
+			}
+			obj2 = list;
+		}
+		else
+		{
+			obj2 = null;
+		}
+		return obj2;
+	}
+	public object[] ConvertBack(object value, Type[] targetType, object parameter, CultureInfo culture)
+	{
+		return new object[]
+		{
+			Binding.DoNothing,
+			Binding.DoNothing
+		};
+	}
+}

@@ -1,0 +1,356 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Media;
+using JCAN.Properties;
+using UserControl = System.Windows.Controls.UserControl;
+
+public partial class MainWindow : Window
+{
+	/// <summary>
+	/// Rebuilds the cyclic panel when b is Cycle and the start-up panel for any other value, from
+	/// the send list of the selected group. Each editable field of an enabled message gets its own
+	/// control, and every control of that message holds the same Packet.
+	/// </summary>
+	private void BuildControls(publicType.ControlPannel b)
+	{
+		WrapPanel panel = new WrapPanel();
+		ObservableCollection<publicType.PacketSendL1> observableCollection = new ObservableCollection<publicType.PacketSendL1>();
+		if (b != publicType.ControlPannel.Cycle)
+		{
+			panel = this.InitButtonPanel;
+			observableCollection = this.packetGroups[this.State.GroupSelectIndex].InitSendList;
+		}
+		else
+		{
+			panel = this.CycleButtonPanel;
+			observableCollection = this.packetGroups[this.State.GroupSelectIndex].CycleSendList;
+		}
+		// Before the old controls are dropped, their ProcessPacket handlers are detached and their
+		// bindings cleared so they stop sending and release the field objects, which outlive the
+		// panel. Matching is by exact type, so separator borders and any derived control types are
+		// passed over.
+		foreach (object obj in panel.Children)
+		{
+			UIElement uielement = (UIElement)obj;
+			Type elementType = uielement.GetType();
+			if (elementType == typeof(TextFieldControl))
+			{
+				TextFieldControl textFieldControl = (TextFieldControl)uielement;
+				textFieldControl.ValueChanged -= this.ProcessPacket;
+				BindingOperations.ClearAllBindings(textFieldControl.ValueBox);
+				BindingOperations.ClearAllBindings(textFieldControl.HeaderText);
+			}
+			else if (elementType == typeof(BitFlagsControl))
+			{
+				BitFlagsControl bitFlagsControl = (BitFlagsControl)uielement;
+				bitFlagsControl.PacketSent -= this.ProcessPacket;
+				BindingOperations.ClearAllBindings(bitFlagsControl.HeaderText);
+				BindingOperations.ClearAllBindings(bitFlagsControl.ValueBox);
+			}
+			else if (elementType == typeof(ValueSliderControl))
+			{
+				ValueSliderControl valueSliderControl = (ValueSliderControl)uielement;
+				valueSliderControl.ValueChanged -= this.ProcessPacket;
+				BindingOperations.ClearAllBindings(valueSliderControl.ValueSlider);
+				BindingOperations.ClearAllBindings(valueSliderControl.ValueLabel);
+			}
+			else if (elementType == typeof(PacketSenderView))
+			{
+				PacketSenderView packetSenderView = (PacketSenderView)uielement;
+				packetSenderView.PacketSent -= this.ProcessPacket;
+				BindingOperations.ClearAllBindings(packetSenderView.PacketTypeBox);
+				BindingOperations.ClearAllBindings(packetSenderView.StatusText);
+				BindingOperations.ClearAllBindings(packetSenderView.PacketInput);
+			}
+			else if (elementType == typeof(HexFieldEditor))
+			{
+				HexFieldEditor hexFieldEditor = (HexFieldEditor)uielement;
+				hexFieldEditor.PacketNotified -= this.ProcessPacket;
+				BindingOperations.ClearAllBindings(hexFieldEditor.BitList);
+				BindingOperations.ClearAllBindings(hexFieldEditor.HeaderText);
+			}
+		}
+		// Children are cleared only after the detach loop above has run over them.
+		panel.Children.Clear();
+		for (int i = 0; i < observableCollection.Count; i++)
+		{
+			// Disabled messages get neither controls nor a separator bar.
+			if (!observableCollection[i].Enable)
+			{
+				continue;
+			}
+			SolidColorBrush solidColorBrush = Application.Current.FindResource("SecondaryBrush") as SolidColorBrush;
+			// Becomes true once any field of this message produces a control; if it stays false, a
+			// separator bar is added instead.
+			bool flag = false;
+			for (int j = 0; j < observableCollection[i].hexFieldContent.Count; j++)
+			{
+				publicType.HexFieldContentL2 hexFieldContentL = observableCollection[i].hexFieldContent[j];
+				// Fields without a CreateControl, and those set to None, add nothing and leave the
+				// flag unchanged.
+				if (hexFieldContentL.CreateControl == null)
+				{
+					continue;
+				}
+				publicType.CreateControlTypeDef selectItem = hexFieldContentL.CreateControl.SelectItem;
+				switch (selectItem)
+				{
+				case publicType.CreateControlTypeDef.None:
+					break;
+				case publicType.CreateControlTypeDef.Int:
+				case publicType.CreateControlTypeDef.UInt:
+				case publicType.CreateControlTypeDef.Float:
+				case publicType.CreateControlTypeDef.Double:
+				{
+					ValueSliderControl valueSliderControl = new ValueSliderControl();
+					valueSliderControl.ContainerBorder.Background = solidColorBrush;
+					valueSliderControl.Packet = observableCollection[i];
+					panel.Children.Add(valueSliderControl);
+					flag = true;
+					HexValueConverter hexValueConverter = new HexValueConverter();
+					// With an Explicit trigger, slider moves are written back to Value only when
+					// the control calls UpdateSource. The converter receives the whole field as
+					// its parameter, alongside Value.
+					valueSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Value", new object[0]),
+						Mode = BindingMode.TwoWay,
+						Converter = hexValueConverter,
+						ConverterParameter = hexFieldContentL,
+						Delay = 16,
+						UpdateSourceTrigger = UpdateSourceTrigger.Explicit
+					});
+					// Range and tick spacing follow the field's Slider settings, so changing them
+					// adjusts the live slider.
+					valueSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl.Slider,
+						Path = new PropertyPath("Maximum", new object[0])
+					});
+					valueSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl.Slider,
+						Path = new PropertyPath("Minimum", new object[0])
+					});
+					valueSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl.Slider,
+						Path = new PropertyPath("TickFrequency", new object[0])
+					});
+					// Numeric sliders show CntTargetDec, while the BCD slider below shows
+					// CreateControl.Value.
+					valueSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("CntTargetDec", new object[0])
+					});
+					valueSliderControl.ValueChanged += this.ProcessPacket;
+					continue;
+				}
+				case publicType.CreateControlTypeDef.Checkbox:
+				{
+					TextFieldControl textFieldControl = new TextFieldControl(hexFieldContentL.CntLimit);
+					textFieldControl.ContentBorder.Background = solidColorBrush;
+					textFieldControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("CntTargetDec", new object[0])
+					});
+					HexStringConverter hexStringConverter = new HexStringConverter();
+					// With the PropertyChanged trigger, every edit in the text box writes back to
+					// Value straight away, and each write passes through the converter.
+					textFieldControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Value", new object[0]),
+						Mode = BindingMode.TwoWay,
+						Converter = hexStringConverter,
+						ConverterParameter = hexFieldContentL,
+						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+					});
+					textFieldControl.ValueChanged += this.ProcessPacket;
+					textFieldControl.Packet = observableCollection[i];
+					panel.Children.Add(textFieldControl);
+					flag = true;
+					continue;
+				}
+				case publicType.CreateControlTypeDef.Radiobox:
+				{
+					BitFlagsControl bitFlagsControl = new BitFlagsControl(hexFieldContentL.CntLimit);
+					bitFlagsControl.ContentBorder.Background = solidColorBrush;
+					bitFlagsControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("CntTargetDec", new object[0])
+					});
+					HexStringConverter hexStringConverter = new HexStringConverter();
+					bitFlagsControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Value", new object[0]),
+						Mode = BindingMode.TwoWay,
+						Converter = hexStringConverter,
+						ConverterParameter = hexFieldContentL,
+						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+					});
+					bitFlagsControl.PacketSent += this.ProcessPacket;
+					bitFlagsControl.Packet = observableCollection[i];
+					panel.Children.Add(bitFlagsControl);
+					flag = true;
+					continue;
+				}
+				case publicType.CreateControlTypeDef.Switch:
+				{
+					HexFieldEditor hexFieldEditor = new HexFieldEditor(hexFieldContentL, hexFieldContentL.CntLimit);
+					hexFieldEditor.RowBorder.Background = solidColorBrush;
+					hexFieldEditor.Packet = observableCollection[i];
+					hexFieldEditor.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("CntTargetDec", new object[0])
+					});
+					// The bit list is rebuilt from x, y and Width together, so a change to any one
+					// of them regenerates the switches.
+					MultiBinding multiBinding = new MultiBinding();
+					multiBinding.Converter = new HexBytesConverter2();
+					multiBinding.Bindings.Add(new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("x", new object[0])
+					});
+					multiBinding.Bindings.Add(new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("y", new object[0])
+					});
+					multiBinding.Bindings.Add(new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Width", new object[0])
+					});
+					hexFieldEditor.BitList.SetBinding(ItemsControl.ItemsSourceProperty, multiBinding);
+					hexFieldEditor.PacketNotified += this.ProcessPacket;
+					panel.Children.Add(hexFieldEditor);
+					flag = true;
+					// Set so item templates in the bit list can bind to the field itself.
+					hexFieldEditor.BitList.DataContext = hexFieldContentL;
+					continue;
+				}
+				case publicType.CreateControlTypeDef.Enum:
+				{
+					PacketSenderView packetSenderView = new PacketSenderView(hexFieldContentL.CntLimit);
+					packetSenderView.PreviewBorder.Background = solidColorBrush;
+					packetSenderView.StatusText.SetBinding(TextBlock.TextProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("CntTargetDec", new object[0])
+					});
+					packetSenderView.PacketSent += this.ProcessPacket;
+					// The drop-down items come from the Enums list and are never written back.
+					packetSenderView.PacketTypeBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("Enums", new object[0]),
+						Mode = BindingMode.OneWay
+					});
+					HexStringConverter hexStringConverter = new HexStringConverter();
+					packetSenderView.PacketInput.SetBinding(TextBox.TextProperty, new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Value", new object[0]),
+						Mode = BindingMode.TwoWay,
+						Converter = hexStringConverter,
+						ConverterParameter = hexFieldContentL,
+						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+					});
+					BytesToIntegerConverter bytesToIntegerConverter = new BytesToIntegerConverter();
+					// The text box and the drop-down selection are both bound two-way to the same
+					// Value, so picking an entry updates the text and typing a value moves the
+					// selection.
+					packetSenderView.PacketTypeBox.SetBinding(Selector.SelectedValueProperty, new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Value", new object[0]),
+						Mode = BindingMode.TwoWay,
+						Converter = bytesToIntegerConverter,
+						ConverterParameter = hexFieldContentL
+					});
+					packetSenderView.Packet = observableCollection[i];
+					panel.Children.Add(packetSenderView);
+					flag = true;
+					continue;
+				}
+				case publicType.CreateControlTypeDef.BCD:
+				{
+					// Same slider control as the numeric types, but Value passes through
+					// BcdConverter, so slider positions map to BCD-coded bytes.
+					ValueSliderControl bcdSliderControl = new ValueSliderControl();
+					bcdSliderControl.ContainerBorder.Background = solidColorBrush;
+					bcdSliderControl.Packet = observableCollection[i];
+					panel.Children.Add(bcdSliderControl);
+					bcdSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
+					{
+						Source = hexFieldContentL,
+						Path = new PropertyPath("Value", new object[0]),
+						Mode = BindingMode.TwoWay,
+						Converter = new BcdConverter(),
+						ConverterParameter = hexFieldContentL,
+						Delay = 16,
+						UpdateSourceTrigger = UpdateSourceTrigger.Explicit
+					});
+					bcdSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl.Slider,
+						Path = new PropertyPath("Maximum", new object[0])
+					});
+					bcdSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl.Slider,
+						Path = new PropertyPath("Minimum", new object[0])
+					});
+					bcdSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl.Slider,
+						Path = new PropertyPath("TickFrequency", new object[0])
+					});
+					// Unlike the numeric sliders, the label binds to CreateControl.Value and not
+					// CntTargetDec.
+					bcdSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
+					{
+						Source = hexFieldContentL.CreateControl,
+						Path = new PropertyPath("Value", new object[0])
+					});
+					bcdSliderControl.ValueChanged += this.ProcessPacket;
+					flag = true;
+					continue;
+				}
+				}
+			}
+			// The separator keeps messages with no editable fields visible as their own entry in
+			// the wrap panel.
+			if (!flag)
+			{
+				Border border = new Border();
+				border.Width = 2.0;
+				border.Height = 20.0;
+				border.CornerRadius = new CornerRadius(1.0);
+				panel.Children.Add(border);
+				border.Background = Application.Current.FindResource("SecondaryBrush") as SolidColorBrush;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Sends the configured message using its own FD and BRS flags.
+	/// </summary>
+	private void OnStartClicked(object b, RoutedEventArgs e)
+	{
+		this.SendCanPacket(this.State.PacketSender, this.State.PacketSender.FD, this.State.PacketSender.BRS, null);
+	}
+}

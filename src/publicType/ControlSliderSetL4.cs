@@ -1,0 +1,33 @@
+namespace publicType
+{
+    /// <summary>
+    /// Slider range and step. The defaults give 0 to 100 in steps of 1, and SelectItem overrides
+    /// them for each control type.
+    /// </summary>
+    public class ControlSliderSetL4 : ViewModelBase
+    {
+
+        private double _SliderMax = 100;
+
+        public double SliderMax
+        {
+            get => _SliderMax;
+            set => this.MutateVerbose(ref _SliderMax, value, RaisePropertyChanged());
+        }
+
+        private double _SliderMin = 0;
+        public double SliderMin
+        {
+            get => _SliderMin;
+            set => this.MutateVerbose(ref _SliderMin, value, RaisePropertyChanged());
+
+        }
+
+        private double _SliderTick = 1;
+        public double SliderTick
+        {
+            get => _SliderTick;
+            set => this.MutateVerbose(ref _SliderTick, value, RaisePropertyChanged());
+        }
+    }
+}

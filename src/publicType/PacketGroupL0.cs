@@ -1,0 +1,170 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+namespace publicType;
+
+/// <summary>
+/// Holds one packet group; each list keeps every packet's Number equal to its current index.
+/// </summary>
+public class PacketGroupL0 : ViewModelBase
+{
+	public delegate void GroupControlCreate(ControlPannel locate);
+
+	private string _GroupName = "Test";
+
+	private GroupControlCreate _GroupControlCreateEvent;
+
+	public string GroupName
+	{
+		get
+		{
+			return _GroupName;
+		}
+		set
+		{
+			this.MutateVerbose(ref _GroupName, value, RaisePropertyChanged());
+		}
+	}
+
+	public ObservableCollection<PacketSendL1> InitSendList = new ObservableCollection<PacketSendL1>();
+
+	public ObservableCollection<PacketSendL1> CycleSendList = new ObservableCollection<PacketSendL1>();
+
+	public ObservableCollection<PacketRecvL1> RecvHexList = new ObservableCollection<PacketRecvL1>();
+
+	/// <summary>
+	/// A compare-exchange loop swaps the delegate: if another thread changed the field between read
+	/// and exchange, the loop retries with the fresh value, so no handler is lost.
+	/// </summary>
+	public event GroupControlCreate GroupControlCreateEvent
+	{
+		add
+		{
+			GroupControlCreate e; GroupControlCreate s;
+	GroupControlCreate b = _GroupControlCreateEvent;
+			do
+			{
+				e = b;
+				s = (GroupControlCreate)Delegate.Combine(e, value);
+				b = Interlocked.CompareExchange(ref _GroupControlCreateEvent, s, e);
+			}
+			while (b != e);
+		}
+		remove
+		{
+			GroupControlCreate e;
+	GroupControlCreate b = _GroupControlCreateEvent;
+			do
+			{
+				e = b;
+				GroupControlCreate s = (GroupControlCreate)Delegate.Remove(e, value);
+				b = Interlocked.CompareExchange(ref _GroupControlCreateEvent, s, e);
+			}
+			while (b != e);
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public PacketGroupL0()
+	{
+		// Renumbers every packet on any change. For example, removing the first of A, B, C leaves
+		// B at 0 and C at 1. A packet listed twice gets its first index both times.
+		InitSendList.CollectionChanged += delegate(object sender, NotifyCollectionChangedEventArgs args)
+		{
+			using IEnumerator<PacketSendL1> enumerator = InitSendList.GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				PacketSendL1 current;
+				PacketSendL1 packetSendL = (current = enumerator.Current);
+				current.Number = InitSendList.IndexOf(packetSendL);
+			}
+			// Only added or replacing items are subscribed. Reset carries no NewItems, so
+			// enumerating it would fail.
+			if (args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Replace)
+			{
+				IEnumerator enumerator2 = args.NewItems.GetEnumerator();
+				try
+				{
+					while (enumerator2.MoveNext())
+					{
+						((PacketSendL1)enumerator2.Current).ControlCreateEvent += InitControlCreateChanged;
+					}
+				}
+				finally
+				{
+					(enumerator2 as IDisposable)?.Dispose();
+				}
+			}
+			// Renumbering runs first, so listeners see current numbers. Replace raises no rebuild
+			// here.
+			if ((args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Move || args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Reset) && _GroupControlCreateEvent != null)
+			{
+				_GroupControlCreateEvent(ControlPannel.Init);
+			}
+		};
+		CycleSendList.CollectionChanged += delegate(object sender, NotifyCollectionChangedEventArgs args)
+		{
+			using IEnumerator<PacketSendL1> enumerator = CycleSendList.GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				PacketSendL1 current;
+				PacketSendL1 packetSendL = (current = enumerator.Current);
+				current.Number = CycleSendList.IndexOf(packetSendL);
+			}
+			if (args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Replace)
+			{
+				IEnumerator enumerator2 = args.NewItems.GetEnumerator();
+				try
+				{
+					while (enumerator2.MoveNext())
+					{
+						((PacketSendL1)enumerator2.Current).ControlCreateEvent += CycleControlCreateChanged;
+					}
+				}
+				finally
+				{
+					(enumerator2 as IDisposable)?.Dispose();
+				}
+			}
+			if ((args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Move || args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Reset) && _GroupControlCreateEvent != null)
+			{
+				_GroupControlCreateEvent(ControlPannel.Cycle);
+			}
+		};
+		// Receive packets are only renumbered; no panel is notified.
+		RecvHexList.CollectionChanged += delegate
+		{
+			using IEnumerator<PacketRecvL1> enumerator = RecvHexList.GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				PacketRecvL1 current;
+				PacketRecvL1 packetRecvL = (current = enumerator.Current);
+				current.Number = RecvHexList.IndexOf(packetRecvL);
+			}
+		};
+	}
+
+	/// <summary>
+	/// Forwards a packet's own rebuild request to the start-up panel.
+	/// </summary>
+	private void InitControlCreateChanged()
+	{
+		if (_GroupControlCreateEvent != null)
+		{
+			_GroupControlCreateEvent(ControlPannel.Init);
+		}
+	}
+
+	private void CycleControlCreateChanged()
+	{
+		if (_GroupControlCreateEvent != null)
+		{
+			_GroupControlCreateEvent(ControlPannel.Cycle);
+		}
+	}
+}
