@@ -243,6 +243,48 @@ public partial class MainWindow : Window
 		public string Path;
 	}
 
+	public enum SendResult
+	{
+		RetNone,
+		RetOK,
+		RetNotOpen,
+		RetDisconnect,
+		RetBusy,
+		RetWaiting,
+		RetTimeout
+	}
+
+	private sealed class DocumentState
+	{
+		internal void LoadDocumentInfo()
+		{
+			this.Document = GetDocument(this.forwarders.Owner.InputEditor);
+			this.LineCount = this.Document.LineCount;
+		}
+
+		public MainWindow.CallForwarders forwarders;
+
+		public ICSharpCode.AvalonEdit.Document.TextDocument Document;
+
+		public int LineCount;
+
+		public int StartLine;
+	}
+
+	private sealed class SelectedTextState
+	{
+		internal void ReadText()
+		{
+			this.SelectedText = this.state.forwarders.Owner.GetDocumentText(this.state.Document, this.state.StartLine, this.SelectionLength);
+		}
+
+		public MainWindow.DocumentState state;
+
+		public int SelectionLength;
+
+		public string SelectedText;
+	}
+
 	private sealed partial class CallForwarders
 	{
 		/// <summary>
@@ -324,9 +366,12 @@ public partial class MainWindow : Window
 			this.Owner.RefreshView();
 			this.Owner.ShowMessage(Module.eg<string>(-1617557473));
 		}
-
-		public SaveFileDialog SaveDialog;
-
-		public MainWindow Owner;
 	}
+}
+
+public enum UsbEndpoint
+{
+	none,
+	UsbEp2,
+	UsbEp3
 }

@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static publicType;
+using publicType;
 
 /// <summary>
 /// MainWindow.xaml 的交互逻辑
@@ -32,19 +32,19 @@ public partial class MainWindow : System.Windows.Window
             return;
         }
         // The JSON round trip stores a separate BitTimingConfig copy, so later changes to the
-        // dialog's css object do not reach State.FDCustom.
-        State.FDCustom = Newtonsoft.Json.JsonConvert.DeserializeObject<BitTimingConfig>(Newtonsoft.Json.JsonConvert.SerializeObject(canTimingWindow.css));
+        // dialog's Config object do not reach State.FDCustom.
+        State.FDCustom = Newtonsoft.Json.JsonConvert.DeserializeObject<BitTimingConfig>(Newtonsoft.Json.JsonConvert.SerializeObject(canTimingWindow.Config));
 
         List<byte> payload = new List<byte>();
         // Two header bytes: byte 0 is the enable flag, byte 1 stays zero.
         payload.AddRange(new byte[2]);
-        payload[0] = canTimingWindow.css.Enable ? (byte)1 : (byte)0;
+        payload[0] = canTimingWindow.Config.Enable ? (byte)1 : (byte)0;
         // Each field's width follows its type, and the byte order follows
         // BitConverter.IsLittleEndian on this machine.
-        payload.AddRange(BitConverter.GetBytes(canTimingWindow.css.Prescal));
-        payload.AddRange(BitConverter.GetBytes(canTimingWindow.css.Sjw));
-        payload.AddRange(BitConverter.GetBytes(canTimingWindow.css.Seg1));
-        payload.AddRange(BitConverter.GetBytes(canTimingWindow.css.Seg2));
+        payload.AddRange(BitConverter.GetBytes(canTimingWindow.Config.Prescal));
+        payload.AddRange(BitConverter.GetBytes(canTimingWindow.Config.Sjw));
+        payload.AddRange(BitConverter.GetBytes(canTimingWindow.Config.Seg1));
+        payload.AddRange(BitConverter.GetBytes(canTimingWindow.Config.Seg2));
         // The ASCII command name comes directly before the payload, with no separator or length.
         byte[] data = Enumerable.Concat(Encoding.ASCII.GetBytes("SetCanTiming"), payload).ToArray();
 

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 
-using static publicType;
+using publicType;
 
 #pragma warning disable CA2211
 public partial class MainWindow : Window
@@ -157,10 +157,9 @@ public partial class MainWindow : Window
         inputDialog.Owner = this;
         bool? res = inputDialog.ShowDialog();
 
-        State.DeviceID = inputDialog.ParsedValue;
-
         if (res == true)
         {
+            State.DeviceID = inputDialog.ParsedValue;
             // The payload is 0x80 followed by the bytes of the new address, sent to DEVICE_COMMON
             // with command 2.
             byte[] data = new byte[] { 0x80 }.Concat(toByteArray(inputDialog.ParsedValue)).ToArray();

@@ -138,7 +138,7 @@ public partial class MainWindow : Window
     /// <param name="e"></param>
     private void OnSaveConfigClick(object b, RoutedEventArgs e)
     {
-        State.SaveConfig();
+        SettingsRegistry.SaveSettings(State);
     }
 
     /// <summary>

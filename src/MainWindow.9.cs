@@ -372,7 +372,7 @@ public partial class MainWindow : System.Windows.Window, System.Windows.Markup.I
     }
     internal static Process StartProcess(string fileName)
     {
-        return Process.Start(fileName);
+        return Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
     }
     internal static Application GetCurrentApplication()
     {
@@ -701,6 +701,182 @@ public partial class MainWindow : System.Windows.Window, System.Windows.Markup.I
     internal static void SetFilter(FileDialog dialog, string filter)
     {
         dialog.Filter = filter;
+    }
+    internal static void SetEnabled(UIElement element, bool value)
+    {
+        element.IsEnabled = value;
+    }
+    internal static void SetProgressValue(System.Windows.Controls.Primitives.RangeBase range, double value)
+    {
+        range.Value = value;
+    }
+    internal static void SetText(TextBlock textBlock, string text)
+    {
+        textBlock.Text = text;
+    }
+    internal static void SetVisibility(UIElement element, Visibility value)
+    {
+        element.Visibility = value;
+    }
+    internal static double GetEditorExtent(TextEditor editor)
+    {
+        return editor.ExtentHeight;
+    }
+    internal static void ClearEditor(TextEditor editor)
+    {
+        editor.Clear();
+    }
+    internal static void AppendEditorText(TextEditor editor, string text)
+    {
+        editor.AppendText(text);
+    }
+    internal static void ScrollEditorToEnd(TextEditor editor)
+    {
+        editor.ScrollToEnd();
+    }
+    internal static StringBuilder ClearBuilder(StringBuilder builder)
+    {
+        return builder.Clear();
+    }
+    internal static void WaitDelay(int milliseconds)
+    {
+        Thread.Sleep(milliseconds);
+    }
+    internal static void AddClickHandler(System.Windows.Controls.Primitives.ButtonBase button, RoutedEventHandler handler)
+    {
+        button.Click += handler;
+    }
+    internal static StreamWriter CreateTextWriter(string path)
+    {
+        return new StreamWriter(path);
+    }
+    internal static string GetFileName(FileDialog dialog)
+    {
+        return dialog.FileName;
+    }
+    internal static int Min(int first, int second)
+    {
+        return Math.Min(first, second);
+    }
+    internal static void Sleep(int milliseconds)
+    {
+        Thread.Sleep(milliseconds);
+    }
+    internal static void DisposeWriter(IDisposable writer)
+    {
+        writer.Dispose();
+    }
+    internal static Encoding GetEncoding()
+    {
+        return Encoding.UTF8;
+    }
+    internal static Encoding GetTextEncoding()
+    {
+        return Encoding.UTF8;
+    }
+    internal static byte[] GetBytes(Encoding encoding, string text)
+    {
+        return encoding.GetBytes(text);
+    }
+    internal static string GetString(Encoding encoding, byte[] bytes)
+    {
+        return encoding.GetString(bytes);
+    }
+    internal static string ReplaceText(string text, string oldValue, string newValue)
+    {
+        return text.Replace(oldValue, newValue);
+    }
+    internal static uint ToUInt32(byte[] value, int startIndex)
+    {
+        return BitConverter.ToUInt32(value, startIndex);
+    }
+    internal static ushort ToUInt16(byte[] value, int startIndex)
+    {
+        return BitConverter.ToUInt16(value, startIndex);
+    }
+    internal static bool ToBoolean(byte[] value, int startIndex)
+    {
+        return BitConverter.ToBoolean(value, startIndex);
+    }
+    internal static byte[] toByteArray(ushort value)
+    {
+        return BitConverter.GetBytes(value);
+    }
+    internal static bool? GetIsChecked(System.Windows.Controls.Primitives.ToggleButton button)
+    {
+        return button.IsChecked;
+    }
+    internal static void SetIsChecked(System.Windows.Controls.Primitives.ToggleButton button, bool? value)
+    {
+        button.IsChecked = value;
+    }
+    internal static void SetDisplayMemberPath(ItemsControl control, string path)
+    {
+        control.DisplayMemberPath = path;
+    }
+    internal static void SetSelectedValuePath(System.Windows.Controls.Primitives.Selector selector, string path)
+    {
+        selector.SelectedValuePath = path;
+    }
+    internal static void SetSelectedValue(System.Windows.Controls.Primitives.Selector selector, object value)
+    {
+        selector.SelectedValue = value;
+    }
+    internal static void CopyToPointer(byte[] source, int startIndex, IntPtr destination, int length)
+    {
+        Marshal.Copy(source, startIndex, destination, length);
+    }
+    internal static void ResetStopwatch(Stopwatch stopwatch)
+    {
+        stopwatch.Reset();
+    }
+    internal static void StartStopwatch(Stopwatch stopwatch)
+    {
+        stopwatch.Start();
+    }
+    internal static void StopStopwatch(Stopwatch stopwatch)
+    {
+        stopwatch.Stop();
+    }
+    internal static TimeSpan GetElapsed(Stopwatch stopwatch)
+    {
+        return stopwatch.Elapsed;
+    }
+    internal static string GetDocumentsPath()
+    {
+        return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+    }
+    internal static IList eem(SelectionChangedEventArgs args)
+    {
+        return args.AddedItems;
+    }
+    internal static int een(ICollection collection)
+    {
+        return collection.Count;
+    }
+    internal static object eeo(System.Windows.Controls.Primitives.Selector selector)
+    {
+        return selector.SelectedValue;
+    }
+    internal static byte[] eep(uint value)
+    {
+        return BitConverter.GetBytes(value);
+    }
+    internal static uint eee(byte[] value, int startIndex)
+    {
+        return BitConverter.ToUInt32(value, startIndex);
+    }
+    internal static Encoding ebo()
+    {
+        return Encoding.UTF8;
+    }
+    internal static byte[] ebp(Encoding encoding, string text)
+    {
+        return encoding.GetBytes(text);
+    }
+    internal static void edx(byte[] source, int startIndex, IntPtr destination, int length)
+    {
+        Marshal.Copy(source, startIndex, destination, length);
     }
 }
 #pragma warning restore CS1591

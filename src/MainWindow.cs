@@ -304,7 +304,7 @@ public partial class MainWindow : Window
     {
         try
         {
-            System.Diagnostics.Process.Start("https://project-home.example");
+            System.Diagnostics.Process.Start(new ProcessStartInfo("https://project-home.example") { UseShellExecute = true });
         }
         catch
         {

@@ -355,12 +355,12 @@ public partial class MainWindow : Window
             // The command holds the enable flag, then a byte left at zero, then the four timing
             // fields in the machine's byte order. Their width follows the field types.
             configCmd.AddRange(new byte[2]);
-            configCmd[0] = tests.css.Enable ? (byte)1 : (byte)0;
+            configCmd[0] = tests.Config.Enable ? (byte)1 : (byte)0;
 
-            configCmd.AddRange(BitConverter.GetBytes(tests.css.Seg1));
-            configCmd.AddRange(BitConverter.GetBytes(tests.css.Prescal));
-            configCmd.AddRange(BitConverter.GetBytes(tests.css.Sjw));
-            configCmd.AddRange(BitConverter.GetBytes(tests.css.Seg2));
+            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Prescal));
+            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Sjw));
+            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Seg1));
+            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Seg2));
 
             // The ASCII command name comes right before the parameter bytes, with no separator.
             byte[] cmdarr = Encoding.ASCII.GetBytes("SET_CAN_MOD").Concat(configCmd).ToArray();
@@ -369,7 +369,7 @@ public partial class MainWindow : Window
             {
                 // The JSON round trip stores a new object, so later changes to the dialog's copy
                 // do not reach State.CANCustom.
-                State.CANCustom = JsonConvert.DeserializeObject<BitTimingConfig>(JsonConvert.SerializeObject(tests.css));
+                State.CANCustom = JsonConvert.DeserializeObject<BitTimingConfig>(JsonConvert.SerializeObject(tests.Config));
             }
         }
     }

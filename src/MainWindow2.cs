@@ -14,19 +14,9 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using publicType;
 
-public class MainWindow2 : System.Windows.Window, System.Windows.Markup.IComponentConnector
+public partial class MainWindow2 : System.Windows.Window
 {
   private MainWindow mainWindow;
-  private bool contentLoaded;
-  internal System.Windows.Controls.Label VersionLabel;
-  internal System.Windows.Shapes.Ellipse StatusEllipse;
-  internal System.Windows.Controls.TextBlock StatusText;
-  internal System.Windows.Controls.Label InfoLabel;
-  internal System.Windows.Controls.Label NameLabel;
-  internal System.Windows.Controls.Label CodeLabel;
-  internal System.Windows.Shapes.Ellipse UpgradeEllipse;
-  internal System.Windows.Controls.TextBlock UpgradeText;
-  internal System.Windows.Controls.CheckBox NoticeCheckBox;
 
   public MainWindow2(
     MainWindow mainWindow,
@@ -151,70 +141,6 @@ public class MainWindow2 : System.Windows.Window, System.Windows.Markup.ICompone
     }
   }
 
-  [DebuggerNonUserCode]
-  [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-  [MethodImpl(MethodImplOptions.NoInlining)]
-  public void InitializeComponent()
-  {
-    if (this.contentLoaded)
-      return;
-    this.contentLoaded = true;
-    Uri resourceLocator = MainWindow2.CreateUri("/dev_upgrade/ui/windows/solvalin/KpIfbKsBWBlOBlCenk.xaml", UriKind.Relative);
-    MainWindow2.LoadComponent(this, resourceLocator);
-  }
-
-  [DebuggerNonUserCode]
-  [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-  [EditorBrowsable(EditorBrowsableState.Never)]
-  void IComponentConnector.Connect(int connectionId, object target)
-  {
-    switch (connectionId)
-    {
-      case 1:
-        MainWindow2.AddLoaded((MainWindow2) target, new RoutedEventHandler(this.OnLoaded));
-        MainWindow2.AddClosed((MainWindow2) target, new EventHandler(this.OnClosed));
-        MainWindow2.AddClosing((MainWindow2) target, new CancelEventHandler(this.OnClosing));
-        break;
-      case 2:
-        this.VersionLabel = (Label) target;
-        break;
-      case 3:
-        this.StatusEllipse = (Ellipse) target;
-        break;
-      case 4:
-        this.StatusText = (TextBlock) target;
-        break;
-      case 5:
-        this.InfoLabel = (Label) target;
-        break;
-      case 6:
-        this.NameLabel = (Label) target;
-        break;
-      case 7:
-        this.CodeLabel = (Label) target;
-        break;
-      case 8:
-        this.UpgradeEllipse = (Ellipse) target;
-        break;
-      case 9:
-        this.UpgradeText = (TextBlock) target;
-        MainWindow2.AddLeftButtonUp(this.UpgradeText, new MouseButtonEventHandler(this.OnUpgradeTextClick));
-        break;
-      case 10:
-        MainWindow2.AddClick((Button) target, new RoutedEventHandler(this.OnVerifyClick));
-        break;
-      case 11:
-        MainWindow2.AddLeftButtonUp((TextBlock) target, new MouseButtonEventHandler(this.OnDownloadClick));
-        break;
-      case 12:
-        this.NoticeCheckBox = (CheckBox) target;
-        break;
-      default:
-        this.contentLoaded = true;
-        break;
-    }
-  }
-
   internal static void SetVisibility(UIElement element, Visibility visibility) => element.Visibility = visibility;
 
   internal static void SetContent(ContentControl control, object content) => control.Content = content;
@@ -238,7 +164,7 @@ public class MainWindow2 : System.Windows.Window, System.Windows.Markup.ICompone
 
   internal static void SetDataContext(FrameworkElement element, object dataContext) => element.DataContext = dataContext;
 
-  internal static Process StartProcess(string fileName) => Process.Start(fileName);
+  internal static Process StartProcess(string fileName) => Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
 
   internal static void SetOwner(Window window, Window owner) => window.Owner = owner;
 

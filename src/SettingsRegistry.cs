@@ -4,6 +4,27 @@ using System;
 public partial class SettingsRegistry
 {
     /// <summary>
+    /// 注册表路径 (HKEY_CURRENT_USER) 与各设置项的名称
+    /// </summary>
+    internal const string _regPath = "Software\\SOLVALIN\\CanTool";
+    private const string _KEY_FULLCLEAR = "FullClear";
+    private const string _KEY_SHOWLOGTIME = "ShowLogTime";
+    private const string _KEY_SHOWLINECOUNT = "ShowLineCount";
+    private const string _KEY_X_GROUP_INDEX = "GroupSelectIndex";
+    private const string _KEY_FIRM_PATH = "FirmPath";
+    private const string _KEY_PACK_PATH = "PackPath";
+    private const string _SYS_VERSION_NOTNOTICE = "SoftVersionNotNotice";
+    private const string _FIRM_VERSION_NOTNOTICE = "FirmVersionNotNotice";
+    private const string _KEY_DATA_SEND = "PacketSender";
+    private const string _KEY_WIN_WIDTH = "WinWidth";
+    private const string _KEY_WIN_HEIGHT = "WinHeight";
+    private const string _KEY_WIN_MAX = "IsMaxState";
+    private const string _KEY_X_FILTER_UT = "UT";
+    private const string _KEY_MODE = "Mode";
+    private const string _KEY_STANDARD_KEYS = "StdList";
+    private const string _KEY_EXTERN_KEYS = "ExtList";
+
+    /// <summary>
     /// 从注册表获取设置
     /// </summary>
     public static void LoadSettings(CanDeviceSettings ms1)
@@ -90,7 +111,7 @@ public partial class SettingsRegistry
 
                 // Runs only when every read above succeeded. Any exception skips the remaining
                 // reads and this call.
-                ms1.azj();
+                ms1.InitFilterLists();
             }
             catch (System.Exception)
             {
