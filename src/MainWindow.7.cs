@@ -1,4 +1,4 @@
-public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+public partial class MainWindow : System.Windows.Window
 {
 	private SendResult SendCommand(publicType.device_id_enum deviceId, byte msgId, byte[] payload)
 	{

@@ -37,7 +37,7 @@ using System.Xml;
 /// <summary>
 /// Interaction logic for MainWindow.xaml
 /// </summary>
-public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+public partial class MainWindow : System.Windows.Window
 {
     private static Dictionary<System.ConsoleKey, string> keyNames = new Dictionary<System.ConsoleKey, string>()
     {
@@ -64,94 +64,6 @@ public partial class MainWindow : System.Windows.Window, System.Windows.Markup.I
         {ConsoleKey.F11,@"\x1B[23~"},
         {ConsoleKey.F12,@"\x1B[24~"},
     };
-
-    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-    void System.Windows.Markup.IStyleConnector.Connect(int connectionId, object target)
-    {
-        System.Windows.EventSetter eventSetter;
-        switch (connectionId)
-        {
-            case 2:
-            case 3:
-                {
-                    eventSetter = CreateEventSetter();
-                    SetSetterEvent(eventSetter, System.Windows.UIElement.GotFocusEvent);
-                    SetSetterHandler(eventSetter, new System.Windows.RoutedEventHandler(OnInitItemSelected));
-                    GetStyleSetters((System.Windows.Style)(target)).Add(eventSetter);
-
-                    break;
-                }
-            case 7:
-                {
-                    eventSetter = CreateEventSetter();
-                    SetSetterEvent(eventSetter, System.Windows.Controls.MenuItem.ClickEvent);
-                    SetSetterHandler(eventSetter, new System.Windows.RoutedEventHandler(OnDeviceMenuClick));
-                    GetStyleSetters((System.Windows.Style)(target)).Add(eventSetter);
-
-                    break;
-                }
-            case 92:
-            case 93:
-            case 120:
-            case 121:
-                {
-                    AddRoutedHandler((System.Windows.Controls.TextBox)(target), System.Windows.Input.CommandManager.PreviewExecutedEvent, new System.Windows.Input.ExecutedRoutedEventHandler(OnPasteExecuted));
-                    AddPreviewTextInputHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.TextCompositionEventHandler(OnPreviewTextInput));
-                    AddKeyDownHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.KeyEventHandler(OnEnterKeyDown));
-
-                    break;
-                }
-            case 94:
-            case 122:
-                {
-                    AddPreviewTextInputHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.TextCompositionEventHandler(OnPreviewNumericInput));
-                    AddLostFocusHandler((System.Windows.Controls.TextBox)(target), new System.Windows.RoutedEventHandler(OnSpinBoxValidate));
-                    AddKeyDownHandler((System.Windows.Controls.TextBox)(target), new System.Windows.Input.KeyEventHandler(OnKeyDownEntry));
-                    AddRoutedHandler((System.Windows.Controls.TextBox)(target), System.Windows.Input.CommandManager.PreviewExecutedEvent, new System.Windows.Input.ExecutedRoutedEventHandler(OnCommandExecuted));
-
-                    break;
-                }
-            case 95:
-            case 123:
-                {
-                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnWinShowClick));
-
-                    break;
-                }
-            case 96:
-            case 124:
-                {
-                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnSendClick));
-                    AddMouseDownHandler((System.Windows.Controls.Button)(target), new System.Windows.Input.MouseButtonEventHandler(EditSendPacket));
-
-                    break;
-                }
-            case 138:
-                {
-                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnRecvItemClick));
-
-                    break;
-                }
-            case 139:
-                {
-                    AddMouseDownHandler((System.Windows.Controls.TextBlock)(target), new System.Windows.Input.MouseButtonEventHandler(OnRecvTextBlockMouseDown));
-
-                    break;
-                }
-            case 140:
-                {
-                    AddClickHandler((System.Windows.Controls.Button)(target), new System.Windows.RoutedEventHandler(OnHexFieldButtonClick));
-
-                    break;
-                }
-            default:
-                {
-                    break;
-                }
-        }
-    }
 
     private void SafeRefresh()
     {
