@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
-using JCAN.Properties;
 using UserControl = System.Windows.Controls.UserControl;
 
 public partial class MainWindow : Window
@@ -113,13 +112,13 @@ public partial class MainWindow : Window
 					panel.Children.Add(valueSliderControl);
 					flag = true;
 					HexValueConverter hexValueConverter = new HexValueConverter();
-					// With an Explicit trigger, slider moves are written back to Value only when
+					// With an Explicit trigger, slider moves are written back to HexData only when
 					// the control calls UpdateSource. The converter receives the whole field as
-					// its parameter, alongside Value.
+					// its parameter, alongside HexData.
 					valueSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Value", new object[0]),
+						Path = new PropertyPath("HexData", new object[0]),
 						Mode = BindingMode.TwoWay,
 						Converter = hexValueConverter,
 						ConverterParameter = hexFieldContentL,
@@ -131,24 +130,23 @@ public partial class MainWindow : Window
 					valueSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("Maximum", new object[0])
+						Path = new PropertyPath("SliderMax", new object[0])
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("Minimum", new object[0])
+						Path = new PropertyPath("SliderMin", new object[0])
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("TickFrequency", new object[0])
+						Path = new PropertyPath("SliderTick", new object[0])
 					});
-					// Numeric sliders show CntTargetDec, while the BCD slider below shows
-					// CreateControl.Value.
+					// Every control's header shows the name given to its control.
 					valueSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("CntTargetDec", new object[0])
+						Path = new PropertyPath("Name", new object[0])
 					});
 					valueSliderControl.ValueChanged += this.ProcessPacket;
 					continue;
@@ -160,15 +158,15 @@ public partial class MainWindow : Window
 					textFieldControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("CntTargetDec", new object[0])
+						Path = new PropertyPath("Name", new object[0])
 					});
 					HexStringConverter hexStringConverter = new HexStringConverter();
 					// With the PropertyChanged trigger, every edit in the text box writes back to
-					// Value straight away, and each write passes through the converter.
+					// HexData straight away, and each write passes through the converter.
 					textFieldControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Value", new object[0]),
+						Path = new PropertyPath("HexData", new object[0]),
 						Mode = BindingMode.TwoWay,
 						Converter = hexStringConverter,
 						ConverterParameter = hexFieldContentL,
@@ -187,13 +185,13 @@ public partial class MainWindow : Window
 					bitFlagsControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("CntTargetDec", new object[0])
+						Path = new PropertyPath("Name", new object[0])
 					});
 					HexStringConverter hexStringConverter = new HexStringConverter();
 					bitFlagsControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Value", new object[0]),
+						Path = new PropertyPath("HexData", new object[0]),
 						Mode = BindingMode.TwoWay,
 						Converter = hexStringConverter,
 						ConverterParameter = hexFieldContentL,
@@ -213,26 +211,26 @@ public partial class MainWindow : Window
 					hexFieldEditor.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("CntTargetDec", new object[0])
+						Path = new PropertyPath("Name", new object[0])
 					});
-					// The bit list is rebuilt from x, y and Width together, so a change to any one
-					// of them regenerates the switches.
+					// The bit list is rebuilt from HexData, HasBigEndian and IsBigEndian together,
+					// so a change to any one of them regenerates the switches.
 					MultiBinding multiBinding = new MultiBinding();
 					multiBinding.Converter = new HexBytesConverter2();
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("x", new object[0])
+						Path = new PropertyPath("HexData", new object[0])
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("y", new object[0])
+						Path = new PropertyPath("HasBigEndian", new object[0])
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Width", new object[0])
+						Path = new PropertyPath("IsBigEndian", new object[0])
 					});
 					hexFieldEditor.BitList.SetBinding(ItemsControl.ItemsSourceProperty, multiBinding);
 					hexFieldEditor.PacketNotified += this.ProcessPacket;
@@ -249,21 +247,21 @@ public partial class MainWindow : Window
 					packetSenderView.StatusText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("CntTargetDec", new object[0])
+						Path = new PropertyPath("Name", new object[0])
 					});
 					packetSenderView.PacketSent += this.ProcessPacket;
-					// The drop-down items come from the Enums list and are never written back.
+					// The drop-down items come from the VNEnum list and are never written back.
 					packetSenderView.PacketTypeBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Enums", new object[0]),
+						Path = new PropertyPath("VNEnum", new object[0]),
 						Mode = BindingMode.OneWay
 					});
 					HexStringConverter hexStringConverter = new HexStringConverter();
 					packetSenderView.PacketInput.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Value", new object[0]),
+						Path = new PropertyPath("HexData", new object[0]),
 						Mode = BindingMode.TwoWay,
 						Converter = hexStringConverter,
 						ConverterParameter = hexFieldContentL,
@@ -271,12 +269,12 @@ public partial class MainWindow : Window
 					});
 					BytesToIntegerConverter bytesToIntegerConverter = new BytesToIntegerConverter();
 					// The text box and the drop-down selection are both bound two-way to the same
-					// Value, so picking an entry updates the text and typing a value moves the
+					// HexData, so picking an entry updates the text and typing a value moves the
 					// selection.
 					packetSenderView.PacketTypeBox.SetBinding(Selector.SelectedValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Value", new object[0]),
+						Path = new PropertyPath("HexData", new object[0]),
 						Mode = BindingMode.TwoWay,
 						Converter = bytesToIntegerConverter,
 						ConverterParameter = hexFieldContentL
@@ -288,7 +286,7 @@ public partial class MainWindow : Window
 				}
 				case publicType.CreateControlTypeDef.BCD:
 				{
-					// Same slider control as the numeric types, but Value passes through
+					// Same slider control as the numeric types, but HexData passes through
 					// BcdConverter, so slider positions map to BCD-coded bytes.
 					ValueSliderControl bcdSliderControl = new ValueSliderControl();
 					bcdSliderControl.ContainerBorder.Background = solidColorBrush;
@@ -297,7 +295,7 @@ public partial class MainWindow : Window
 					bcdSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("Value", new object[0]),
+						Path = new PropertyPath("HexData", new object[0]),
 						Mode = BindingMode.TwoWay,
 						Converter = new BcdConverter(),
 						ConverterParameter = hexFieldContentL,
@@ -307,24 +305,22 @@ public partial class MainWindow : Window
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("Maximum", new object[0])
+						Path = new PropertyPath("SliderMax", new object[0])
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("Minimum", new object[0])
+						Path = new PropertyPath("SliderMin", new object[0])
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("TickFrequency", new object[0])
+						Path = new PropertyPath("SliderTick", new object[0])
 					});
-					// Unlike the numeric sliders, the label binds to CreateControl.Value and not
-					// CntTargetDec.
 					bcdSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Value", new object[0])
+						Path = new PropertyPath("Name", new object[0])
 					});
 					bcdSliderControl.ValueChanged += this.ProcessPacket;
 					flag = true;
