@@ -1,0 +1,4 @@
+// The XAML namespace URIs that src/*.xaml use for the replaced libraries.
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://icsharpcode.net/sharpdevelop/avalonedit", "ICSharpCode.AvalonEdit")]
