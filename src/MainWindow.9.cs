@@ -754,6 +754,14 @@ public partial class MainWindow : System.Windows.Window
     {
         return stopwatch.Elapsed;
     }
+    /// <summary>
+    /// The boot parameter's first byte tells whether the device starts the bus at power-up; the
+    /// bus toggle follows it.
+    /// </summary>
+    private void ApplyBootParam(byte[] value)
+    {
+        State.CANStatus = value.Length != 0 && value[0] != 0;
+    }
     internal static string GetDocumentsPath()
     {
         return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
