@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static publicType;
+using publicType;
 
 /// <summary>
 /// MainWindow.xaml 的交互逻辑

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 
-using static publicType;
+using publicType;
 
 #pragma warning disable CA2211
 public partial class MainWindow : Window

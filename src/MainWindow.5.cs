@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Controls;
-using static publicType;
+using publicType;
 
 public partial class MainWindow
 {

@@ -8,6 +8,7 @@ public partial class MessageDialog : Window
 	public MessageDialog(string titleStr, string messageStr, bool ynA_Btn = true)
 	{
 		InitializeComponent();
+		this.ynA_Btn = ynA_Btn;
 		Title = titleStr;
 		messageText.Text = messageStr;
 	}

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using static Module;
-using static publicType;
+using publicType;
 
 public partial class PacketRecvWindow : Window
 {

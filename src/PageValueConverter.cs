@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using NCalc;
-using static publicType;
+using publicType;
 
 public class PageValueConverter : IMultiValueConverter
     {

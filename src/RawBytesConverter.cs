@@ -191,10 +191,10 @@ public class RawBytesConverter : IMultiValueConverter
 		}
 		try
 		{
-			// The formula sees the value as "data". A parse error, a non-numeric result or any
+			// The formula sees the value as "value". A parse error, a non-numeric result or any
 			// exception falls back to the unformatted value.
 			NCalc.Expression expression = new NCalc.Expression(text, EvaluateOptions.IgnoreCase);
-			expression.Parameters["data"] = num;
+			expression.Parameters["value"] = num;
 			if (expression.HasErrors())
 			{
 				return num.ToString("f3");

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using System.Threading;
-using static publicType;
+using publicType;
 using System.Windows.Threading;
 using ICSharpCode.AvalonEdit.Document;
 

@@ -2,78 +2,77 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using WinUSBNet;
 using System.Windows.Controls;
 using publicType;
 namespace publicType{
-	public class PacketRecvReal : ViewModelBase
+	public class PacketRecvReal : ObservableObject
 	{
 		private bool _FD;
 		public bool FD
 		{
 			get { return _FD; }
-			set { this.MutateVerbose(ref _FD, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _FD, value, CreatePropertyChangedAction()); }
 		}
 
 		private ushort _TimeStamp;
 		public ushort TimeStamp
 		{
 			get { return _TimeStamp; }
-			set { this.MutateVerbose(ref _TimeStamp, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _TimeStamp, value, CreatePropertyChangedAction()); }
 		}
 
 		private bool _Remote;
 		public bool Remote
 		{
 			get { return _Remote; }
-			set { this.MutateVerbose(ref _Remote, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _Remote, value, CreatePropertyChangedAction()); }
 		}
 
 		private bool _BRS;
 		public bool BRS
 		{
 			get { return _BRS; }
-			set { this.MutateVerbose(ref _BRS, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _BRS, value, CreatePropertyChangedAction()); }
 		}
 
 		private IDTypeDef _IDType;
 		public IDTypeDef IDType
 		{
 			get { return _IDType; }
-			set { this.MutateVerbose(ref _IDType, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _IDType, value, CreatePropertyChangedAction()); }
 		}
 
 		private uint _ID;
 		public uint ID
 		{
 			get { return _ID; }
-			set { this.MutateVerbose(ref _ID, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _ID, value, CreatePropertyChangedAction()); }
 		}
 
 		public byte[] HexByteData
 		{
 			get { return _HexByteData; }
-			set { this.MutateVerbose(ref _HexByteData, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _HexByteData, value, CreatePropertyChangedAction()); }
 		}
 		private byte[] _HexByteData = new byte[0];
 
 		public byte DataLen
 		{
 			get { return _DataLen; }
-			set { this.MutateVerbose(ref _DataLen, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _DataLen, value, CreatePropertyChangedAction()); }
 		}
 		private byte _DataLen = 8;
 	}
 
 	[Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptOut)]
-	public class RecvHexFieldContentL2 : ViewModelBase
+	public class RecvHexFieldContentL2 : ObservableObject
 	{
 		public RecvHexFieldTypeDef HexType
 		{
 			get { return _HexType; }
 			set
 			{
-				this.MutateVerbose(ref _HexType, value, RaisePropertyChanged());
+				this.SetProperty(ref _HexType, value, CreatePropertyChangedAction());
 				// HexType must be stored first, because every lookup below indexes the table by
 				// the new HexType. Rows must stay in the same order as the RecvHexFieldTypeDef
 				// values.
@@ -136,6 +135,14 @@ namespace publicType{
 					new PropertyInit(RecvHexFieldTypeDef.FrameBrs,			10,    "H.BRS",			1,			ContentCntSetL3.Specified,	  new RecvContentDataConvertL3(),                                                                                   true,	true),
 					new PropertyInit(RecvHexFieldTypeDef.FrameTimeStamp,	10,    "H.时间戳",		2,			ContentCntSetL3.ByDataLength, new RecvContentDataConvertL3{Name="时间戳(*250)ns",SelectItem=RecvDataConvertTypeDef.MinValue,Expression="value*250.0", Indicate="250ns"},  true,  true),
 					new PropertyInit(RecvHexFieldTypeDef.FrameData,			10,    "H.数据",			64,			ContentCntSetL3.ByDataLength, new RecvContentDataConvertL3{Name="数据", SelectItem = RecvDataConvertTypeDef.HexString, OptSelectArray=null},									true,	true),
+					new PropertyInit(RecvHexFieldTypeDef.CustomByte1,		10,    "1字节",			1,			ContentCntSetL3.DataByte,     new RecvContentDataConvertL3(),																					false,	false),
+					new PropertyInit(RecvHexFieldTypeDef.CustomByte2,		10,    "2字节",			2,			ContentCntSetL3.DataByte,     new RecvContentDataConvertL3(),																					false,	false),
+					new PropertyInit(RecvHexFieldTypeDef.CustomByte3,		10,    "3字节",			3,			ContentCntSetL3.DataByte,     new RecvContentDataConvertL3(),																					false,	false),
+					new PropertyInit(RecvHexFieldTypeDef.CustomByte4,		10,    "4字节",			4,			ContentCntSetL3.DataByte,     new RecvContentDataConvertL3(),																					false,	false),
+					new PropertyInit(RecvHexFieldTypeDef.CustomByte8,		10,    "8字节",			8,			ContentCntSetL3.DataByte,     new RecvContentDataConvertL3(),																					false,	false),
+					new PropertyInit(RecvHexFieldTypeDef.CustomArray,		10,    "数组",			0,			ContentCntSetL3.Specified,    new RecvContentDataConvertL3{Name="数组", SelectItem = RecvDataConvertTypeDef.HexString},						false,	false),
+					new PropertyInit(RecvHexFieldTypeDef.CustomArrayAny,	10,    "不定长数组",		0,			ContentCntSetL3.ByDataLength, new RecvContentDataConvertL3{Name="数组", SelectItem = RecvDataConvertTypeDef.HexString},						false,	true),
+					new PropertyInit(RecvHexFieldTypeDef.bit3F,			10,    "位",				1,			ContentCntSetL3.DataByte,     new RecvContentDataConvertL3{Name="位", SelectItem = RecvDataConvertTypeDef.BitIndicator},					false,	false),
 					};			
 		private RecvHexFieldTypeDef _HexType;
 		private string _FieldName;
@@ -150,6 +157,12 @@ namespace publicType{
 		private bool _PanelShow;
 		private bool _isUpdatePending;
 		private System.Threading.Timer timerRefresh;
+		public RecvHexFieldContentL2()
+		{
+			_HexData = new byte[0];
+			// Created stopped; HexData and Number arm it for one tick.
+			timerRefresh = new System.Threading.Timer(timerRefreshCallback, null, Timeout.Infinite, 0);
+		}
 		[Newtonsoft.Json.JsonIgnore]
 		public string FieldName
 		{
@@ -186,7 +199,7 @@ namespace publicType{
 			get { return _CntLimit; }
 			set
 			{
-				this.MutateVerbose(ref _CntLimit, value, RaisePropertyChanged());
+				this.SetProperty(ref _CntLimit, value, CreatePropertyChangedAction());
 				// A limit of 0 leaves HexData as it is. Otherwise a 4-byte HexData with limit 2
 				// keeps its first 2 bytes, and a 1-byte HexData with limit 4 gets 3 zero bytes
 				// added.
@@ -208,7 +221,7 @@ namespace publicType{
 		public RecvContentDataConvertL3 DataConvert
 		{
 			get { return _DataConvert; }
-			set { this.MutateVerbose(ref _DataConvert, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _DataConvert, value, CreatePropertyChangedAction()); }
 		}
 		/// <summary>
 		/// Byte order only matters when a value spans several bytes. An Unknown field needs more
@@ -232,7 +245,8 @@ namespace publicType{
 			else if (hexType == RecvHexFieldTypeDef.FrameDataLength ||
 				hexType == RecvHexFieldTypeDef.FrameBrs ||
 				hexType == RecvHexFieldTypeDef.FrameTimeStamp ||
-				hexType == RecvHexFieldTypeDef.FrameData)
+				hexType == RecvHexFieldTypeDef.FrameData ||
+				hexType == RecvHexFieldTypeDef.CustomByte2 || hexType == RecvHexFieldTypeDef.CustomByte3 || hexType == RecvHexFieldTypeDef.CustomByte4 || hexType == RecvHexFieldTypeDef.CustomByte8)
 			{
 				if (DataConvert != null)
 				{
@@ -262,7 +276,7 @@ namespace publicType{
 			get { return _HasBigEndian; }
 			set
 			{
-				this.MutateVerbose(ref _HasBigEndian, value, RaisePropertyChanged());
+				this.SetProperty(ref _HasBigEndian, value, CreatePropertyChangedAction());
 				// When the choice is hidden, clearing IsBigEndian keeps a stale big-endian setting
 				// from still being applied.
 				if (!_HasBigEndian)
@@ -274,9 +288,9 @@ namespace publicType{
 		public bool IsBigEndian
 		{
 			get { return _IsBigEndian; }
-			set { this.MutateVerbose(ref _IsBigEndian, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _IsBigEndian, value, CreatePropertyChangedAction()); }
 		}
-		public bool PanelShow { get { return _PanelShow; } set { this.MutateVerbose(ref _PanelShow, value, RaisePropertyChanged()); } }
+		public bool PanelShow { get { return _PanelShow; } set { this.SetProperty(ref _PanelShow, value, CreatePropertyChangedAction()); } }
 		private double _Number;
 		[Newtonsoft.Json.JsonIgnore]
 		public double Number
@@ -336,32 +350,32 @@ namespace publicType{
 			// Stop the one-shot timer, then force notifications with the unchanged values so bound
 			// views re-read the latest data.
 			timerRefresh.Change(-1, 0);
-			this.MutateVerboseHard(ref _HexData, _HexData, RaisePropertyChanged());
-			this.MutateVerboseHard(ref _Number, _Number, RaisePropertyChanged());
+			this.SetAndRaise(ref _HexData, _HexData, CreatePropertyChangedAction(), nameof(HexData));
+			this.SetAndRaise(ref _Number, _Number, CreatePropertyChangedAction(), nameof(Number));
 			// Cleared last, so the next write to HexData or Number arms the timer again.
 			_isUpdatePending = false;
 		}
 	}//值的结构
 
 	[Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptOut)]
-	public class RecvContentDataConvertL3 : ViewModelBase
+	public class RecvContentDataConvertL3 : ObservableObject
 	{
 		[Newtonsoft.Json.JsonIgnore]
 		public RecvDataConvertTypeDef[] OptSelectArray {
 			get { return _OptSelectArray; }
-			set { this.MutateVerbose(ref _OptSelectArray, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _OptSelectArray, value, CreatePropertyChangedAction()); }
 		}
 		public string Name
 		{
 			get { return _Name; }
-			set { this.MutateVerbose(ref _Name, value, RaisePropertyChanged()); }		
+			set { this.SetProperty(ref _Name, value, CreatePropertyChangedAction()); }		
 		}																				
 		public event SelectItemChangedHandle CtrlChangedEvent;
 		public RecvDataConvertTypeDef SelectItem {
 			get { return _SelectItem; }
 			set
 			{
-				this.MutateVerbose(ref _SelectItem, value, RaisePropertyChanged());
+				this.SetProperty(ref _SelectItem, value, CreatePropertyChangedAction());
 				// The listener runs before VNEnum, FifoList and Indicate are reset below, so it
 				// sees the old collections.
 				if (CtrlChangedEvent != null)
@@ -380,7 +394,7 @@ namespace publicType{
 				}
 				if (value == RecvDataConvertTypeDef.Fifo)
 				{
-					FifoList = new NotifyingCollection<RecvFifoClass>();
+					FifoList = new NotifyingCollection<CurveChannelInfo>();
 				}
 				else
 				{
@@ -397,7 +411,7 @@ namespace publicType{
 		}
 		public bool ShowCurve {
 			get { return _ShowCurve; }
-			set { this.MutateVerbose(ref _ShowCurve, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _ShowCurve, value, CreatePropertyChangedAction()); }
 		}
 		public string Expression
 		{
@@ -406,35 +420,35 @@ namespace publicType{
 				// Writes are normalized before storing. For example "Value*MAX" is stored as
 				// "value*Max".
 				value = value.Replace("Value", "value").Replace("MIN", "Min").Replace("MAX", "Max");
-				this.MutateVerbose(ref _Expression, value, RaisePropertyChanged());
+				this.SetProperty(ref _Expression, value, CreatePropertyChangedAction());
 			}
 		}
 		public LineProperty Line
 		{
 			get { return _Line; }
-			set { this.MutateVerbose(ref _Line, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _Line, value, CreatePropertyChangedAction()); }
 		}
 		public string Indicate
 		{
 			get { return _Indicate; }
-			set { this.MutateVerbose(ref _Indicate, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _Indicate, value, CreatePropertyChangedAction()); }
 		}
 		public NotifyingCollection<ValueNameClass> VNEnum
 		{
 			get { return _VNEnum; }
-			set { this.MutateVerbose(ref _VNEnum, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _VNEnum, value, CreatePropertyChangedAction()); }
 		}
-		public NotifyingCollection<RecvFifoClass> FifoList
+		public NotifyingCollection<CurveChannelInfo> FifoList
 		{
 			get { return _FifoList; }
-			set { this.MutateVerbose(ref _FifoList, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _FifoList, value, CreatePropertyChangedAction()); }
 		}
 		private RecvDataConvertTypeDef[] _OptSelectArray;
 		private RecvDataConvertTypeDef _SelectItem;
 		private bool _ShowCurve;
 		private LineProperty _Line;
 		private NotifyingCollection<ValueNameClass> _VNEnum;
-		private NotifyingCollection<RecvFifoClass> _FifoList;
+		private NotifyingCollection<CurveChannelInfo> _FifoList;
 		private string _Name = "数据";
 		private string _Expression = "";
 		private string _Indicate = "";
@@ -442,7 +456,7 @@ namespace publicType{
 		public bool CurveOrderByChannel
 		{
 			get { return _CurveOrderByChannel; }
-			set { this.MutateVerbose(ref _CurveOrderByChannel, value, RaisePropertyChanged()); }
+			set { this.SetProperty(ref _CurveOrderByChannel, value, CreatePropertyChangedAction()); }
 		}
 		public delegate void SelectItemChangedHandle();
 

@@ -7,7 +7,7 @@ namespace publicType
     /// OptSelectArray is ignored, so JSON keeps the name, the selected type and its settings.
     /// </summary>
     [JsonObject(MemberSerialization.OptOut)]
-    public class ContentCreateCtrlL3:ViewModelBase
+    public class ContentCreateCtrlL3:ObservableObject
     {
         private CreateControlTypeDef[] _OptSelectArray;
 
@@ -15,7 +15,7 @@ namespace publicType
         public CreateControlTypeDef[] OptSelectArray
         {
             get => _OptSelectArray;
-            set => this.MutateVerbose(ref _OptSelectArray, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _OptSelectArray, value, CreatePropertyChangedAction());
 
         }
 
@@ -24,7 +24,7 @@ namespace publicType
         public string Name
         {
             get => _Name;
-            set => this.MutateVerbose(ref _Name, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _Name, value, CreatePropertyChangedAction());
 
         }
 
@@ -40,7 +40,7 @@ namespace publicType
             get => _SelectItem;
             set
             {
-                this.MutateVerbose(ref _SelectItem, value, RaisePropertyChanged());
+                this.SetProperty(ref _SelectItem, value, CreatePropertyChangedAction());
 
                 // Only numeric and BCD types get a slider. Any assignment, even of the same type,
                 // builds a fresh one and drops earlier limits.
@@ -105,14 +105,14 @@ namespace publicType
         public ControlSliderSetL4 Slider
         {
             get => _Slider;
-            set => this.MutateVerbose(ref _Slider, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _Slider, value, CreatePropertyChangedAction());
         }
 
         private ControlSwitchSetL4 _Switch;
         public ControlSwitchSetL4 Switch
         {
             get => _Switch;
-            set => this.MutateVerbose(ref _Switch, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _Switch, value, CreatePropertyChangedAction());
         }
 
 
@@ -120,7 +120,7 @@ namespace publicType
         public NotifyingCollection<ValueNameClass> VNEnum
         {
             get => _VNEnum;
-            set => this.MutateVerbose(ref _VNEnum, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _VNEnum, value, CreatePropertyChangedAction());
         }
 
 

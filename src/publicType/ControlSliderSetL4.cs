@@ -4,7 +4,7 @@ namespace publicType
     /// Slider range and step. The defaults give 0 to 100 in steps of 1, and SelectItem overrides
     /// them for each control type.
     /// </summary>
-    public class ControlSliderSetL4 : ViewModelBase
+    public class ControlSliderSetL4 : ObservableObject
     {
 
         private double _SliderMax = 100;
@@ -12,14 +12,14 @@ namespace publicType
         public double SliderMax
         {
             get => _SliderMax;
-            set => this.MutateVerbose(ref _SliderMax, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _SliderMax, value, CreatePropertyChangedAction());
         }
 
         private double _SliderMin = 0;
         public double SliderMin
         {
             get => _SliderMin;
-            set => this.MutateVerbose(ref _SliderMin, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _SliderMin, value, CreatePropertyChangedAction());
 
         }
 
@@ -27,7 +27,7 @@ namespace publicType
         public double SliderTick
         {
             get => _SliderTick;
-            set => this.MutateVerbose(ref _SliderTick, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _SliderTick, value, CreatePropertyChangedAction());
         }
     }
 }

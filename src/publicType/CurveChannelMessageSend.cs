@@ -5,7 +5,7 @@ namespace publicType
     /// <summary>
     /// Settings for sending curve channel data. Both flags start true.
     /// </summary>
-    public class CurveChannelMessageSend : ViewModelBase
+    public class CurveChannelMessageSend : ObservableObject
     {
         public ObservableCollection<CurveChannelInfo> CurveChannelList = new ObservableCollection<CurveChannelInfo>();
 
@@ -14,7 +14,7 @@ namespace publicType
         public bool TimeAsIndex
         {
             get => _TimeAsIndex;
-            set => this.MutateVerbose(ref _TimeAsIndex, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _TimeAsIndex, value, CreatePropertyChangedAction());
         }
 
         private bool _CurveOrderByChannel = true;
@@ -22,7 +22,7 @@ namespace publicType
         public bool CurveOrderByChannel
         {
             get => _CurveOrderByChannel;
-            set => this.MutateVerbose(ref _CurveOrderByChannel, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _CurveOrderByChannel, value, CreatePropertyChangedAction());
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace publicType
         public byte[] HexByteData
         {
             get => _HexByteData;
-            set => this.MutateVerbose(ref _HexByteData, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _HexByteData, value, CreatePropertyChangedAction());
         }
 
     }

@@ -1,6 +1,6 @@
 namespace publicType
 {
-    public class LineProperty : ViewModelBase
+    public class LineProperty : ObservableObject
     {
         /// <summary>
         /// New lines start with Defualt set to true.
@@ -9,28 +9,28 @@ namespace publicType
         public bool Defualt
         {
             get { return _Defualt; }
-            set { this.MutateVerbose(ref _Defualt, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _Defualt, value, CreatePropertyChangedAction()); }
         }
 
         private int _Type = 0;
         public int Type
         {
             get { return _Type; }
-            set { this.MutateVerbose(ref _Type, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _Type, value, CreatePropertyChangedAction()); }
         }
 
         private System.Windows.Media.Color _Color = DefaultColor();
         public System.Windows.Media.Color Color
         {
             get { return _Color; }
-            set { this.MutateVerbose(ref _Color, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _Color, value, CreatePropertyChangedAction()); }
         }
 
         private int _Axis = 0;
         public int Axis
         {
             get { return _Axis; }
-            set { this.MutateVerbose(ref _Axis, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _Axis, value, CreatePropertyChangedAction()); }
         }
 
         /// <summary>
@@ -42,35 +42,35 @@ namespace publicType
         }
     }
 
-    public class NameAndCurveNameList : ViewModelBase
+    public class NameAndCurveNameList : ObservableObject
     {
         private string _Name = "";
 
         public string Name
         {
             get { return _Name; }
-            set { this.MutateVerbose(ref _Name, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _Name, value, CreatePropertyChangedAction()); }
         }
         private System.Collections.Generic.List<string> _FieldNameList = new System.Collections.Generic.List<string>();
         /// <summary>
         /// List&lt;T&gt; raises no change events, so adding or removing names in place leaves bound
-        /// views unaware; only assigning a list through this setter goes through MutateVerbose.
+        /// views unaware; only assigning a list through this setter goes through SetProperty.
         /// </summary>
         public System.Collections.Generic.List<string> FieldNameList
         {
             get { return _FieldNameList; }
-            set { this.MutateVerbose(ref _FieldNameList, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _FieldNameList, value, CreatePropertyChangedAction()); }
         }
 
         private System.Collections.Generic.List<LineProperty> _PropertyList = new System.Collections.Generic.List<LineProperty>();
         /// <summary>
         /// As with FieldNameList, in-place edits to this list are not reported; assign a new list
-        /// to reach MutateVerbose.
+        /// to reach SetProperty.
         /// </summary>
         public System.Collections.Generic.List<LineProperty> PropertyList
         {
             get { return _PropertyList; }
-            set { this.MutateVerbose(ref _PropertyList, value, RaisePropertyChanged()); }
+            set { this.SetProperty(ref _PropertyList, value, CreatePropertyChangedAction()); }
         }
 
     }

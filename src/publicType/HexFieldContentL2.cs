@@ -9,7 +9,7 @@ namespace publicType
     /// again whenever HexType is set.
     /// </summary>
     [JsonObject(MemberSerialization.OptOut)]
-    public class HexFieldContentL2 : ViewModelBase
+    public class HexFieldContentL2 : ObservableObject
     {
         /// <summary>
         /// One table row per HexFieldTypeDef value; the enum's integer value is the row index.
@@ -39,6 +39,25 @@ namespace publicType
 
         private PropertyInit[] PropertyInitTable;
 
+        /// <summary>
+        /// Each instance builds its own table, so every field gets its own control objects. A
+        /// LengthLimit of 0 means the byte length is not fixed.
+        /// </summary>
+        public HexFieldContentL2()
+        {
+            _HexData = new byte[0];
+            PropertyInitTable = new PropertyInit[]{
+                // HexField,                    Weight, Name,     LengthLimit, ContentCntSetL3,           CreateControl,                                                                                                                                                                                          ReadOnly, OnlyOne
+                new PropertyInit(HexFieldTypeDef.Nummber,     10, "计数",    1, ContentCntSetL3.Specified, null,                                                                                                                                                                                                   false, false),
+                new PropertyInit(HexFieldTypeDef.CustomByte1, 10, "1字节",   1, ContentCntSetL3.DataByte,  new ContentCreateCtrlL3{OptSelectArray = new CreateControlTypeDef[]{CreateControlTypeDef.None, CreateControlTypeDef.Int, CreateControlTypeDef.UInt, CreateControlTypeDef.BCD, CreateControlTypeDef.Checkbox, CreateControlTypeDef.Radiobox, CreateControlTypeDef.Switch, CreateControlTypeDef.Enum}}, false, false),
+                new PropertyInit(HexFieldTypeDef.CustomByte2, 10, "2字节",   2, ContentCntSetL3.DataByte,  new ContentCreateCtrlL3{OptSelectArray = new CreateControlTypeDef[]{CreateControlTypeDef.None, CreateControlTypeDef.Int, CreateControlTypeDef.UInt, CreateControlTypeDef.BCD, CreateControlTypeDef.Enum}},                                                       false, false),
+                new PropertyInit(HexFieldTypeDef.CustomByte3, 10, "3字节",   3, ContentCntSetL3.DataByte,  null,                                                                                                                                                                                                   false, false),
+                new PropertyInit(HexFieldTypeDef.CustomByte4, 10, "4字节",   4, ContentCntSetL3.DataByte,  new ContentCreateCtrlL3{OptSelectArray = new CreateControlTypeDef[]{CreateControlTypeDef.None, CreateControlTypeDef.Int, CreateControlTypeDef.UInt, CreateControlTypeDef.Float, CreateControlTypeDef.BCD, CreateControlTypeDef.Enum}},                         false, false),
+                new PropertyInit(HexFieldTypeDef.CustomByte8, 10, "8字节",   8, ContentCntSetL3.DataByte,  new ContentCreateCtrlL3{OptSelectArray = new CreateControlTypeDef[]{CreateControlTypeDef.None, CreateControlTypeDef.Int, CreateControlTypeDef.UInt, CreateControlTypeDef.Double, CreateControlTypeDef.BCD, CreateControlTypeDef.Enum}},                        false, false),
+                new PropertyInit(HexFieldTypeDef.CustomArray, 10, "数组",    0, ContentCntSetL3.Specified, null,                                                                                                                                                                                                   false, false),
+            };
+        }
+
         private HexFieldTypeDef _HexType;
         public HexFieldTypeDef HexType
         {
@@ -48,7 +67,7 @@ namespace publicType
             }
             set
             {
-                this.MutateVerbose(ref _HexType, value, RaisePropertyChanged());
+                this.SetProperty(ref _HexType, value, CreatePropertyChangedAction());
                 // These go straight to the backing fields. CntLimit and CreateControl use their
                 // setters, so the data length and the control are updated too.
                 _FieldWeight = PropertyInitTable[(int)HexType].WeightInit;
@@ -61,12 +80,12 @@ namespace publicType
                 _CntSet = PropertyInitTable[(int)HexType].CntSetInit;
                 CreateControl = PropertyInitTable[(int)HexType].CreateControlInit;
                 // When the chosen control type changes, byte order is rechecked and the same
-                // CreateControl instance is passed to MutateVerboseHard.
+                // CreateControl instance is passed to SetAndRaise.
                 if (_CreateControl != null)
                     _CreateControl.CtrlChangedEvent += () =>
                     {
                         NeedBigEndian();
-                        this.MutateVerboseHard(ref _CreateControl, _CreateControl, RaisePropertyChanged());
+                        this.SetAndRaise(ref _CreateControl, _CreateControl, CreatePropertyChangedAction(), nameof(CreateControl));
                     };
                 // Runs last because the result depends on both CntLimit and CreateControl.
                 NeedBigEndian();
@@ -112,7 +131,7 @@ namespace publicType
             get => _CntLimit;
             set
             {
-                this.MutateVerbose(ref _CntLimit, value, RaisePropertyChanged());
+                this.SetProperty(ref _CntLimit, value, CreatePropertyChangedAction());
                 // 0 means no limit, so HexData keeps whatever length it has.
                 if (value == 0) return;
                 //強制數據長度
@@ -133,7 +152,7 @@ namespace publicType
         public ContentCreateCtrlL3 CreateControl
         {
             get => _CreateControl;
-            set => this.MutateVerbose(ref _CreateControl, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _CreateControl, value, CreatePropertyChangedAction());
         }
 
         private Boolean _HasBigEndian;
@@ -144,7 +163,7 @@ namespace publicType
             get => _HasBigEndian;
             set
             {
-                this.MutateVerbose(ref _HasBigEndian, value, RaisePropertyChanged());
+                this.SetProperty(ref _HasBigEndian, value, CreatePropertyChangedAction());
                 // Byte order can only be chosen where it applies, so losing the option also clears
                 // IsBigEndian.
                 if (_HasBigEndian == false) IsBigEndian = false;
@@ -155,7 +174,7 @@ namespace publicType
         public Boolean IsBigEndian
         {
             get => _IsBigEndian;
-            set => this.MutateVerbose(ref _IsBigEndian, value, RaisePropertyChanged());
+            set => this.SetProperty(ref _IsBigEndian, value, CreatePropertyChangedAction());
         }
 
         private byte[] _HexData;
@@ -177,7 +196,7 @@ namespace publicType
                         value = value.Concat(temp).ToArray();
                     }
                 }
-                this.MutateVerbose(ref _HexData, value, RaisePropertyChanged());
+                this.SetProperty(ref _HexData, value, CreatePropertyChangedAction());
             }
         }
 

@@ -1,6 +1,6 @@
 namespace publicType;
 
-public class LenListTypeDef : ViewModelBase
+public class LenListTypeDef : ObservableObject
 {
 	private byte _Len;
 
@@ -20,7 +20,7 @@ public class LenListTypeDef : ViewModelBase
 		}
 		set
 		{
-			this.MutateVerbose(ref _Len, value, RaisePropertyChanged());
+			this.SetProperty(ref _Len, value, CreatePropertyChangedAction());
 		}
 	}
 
@@ -32,7 +32,7 @@ public class LenListTypeDef : ViewModelBase
 		}
 		set
 		{
-			this.MutateVerbose(ref _Enable, value, RaisePropertyChanged());
+			this.SetProperty(ref _Enable, value, CreatePropertyChangedAction());
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace publicType;
 /// <summary>
 /// Holds one packet group; each list keeps every packet's Number equal to its current index.
 /// </summary>
-public class PacketGroupL0 : ViewModelBase
+public class PacketGroupL0 : ObservableObject
 {
 	public delegate void GroupControlCreate(ControlPannel locate);
 
@@ -27,7 +27,7 @@ public class PacketGroupL0 : ViewModelBase
 		}
 		set
 		{
-			this.MutateVerbose(ref _GroupName, value, RaisePropertyChanged());
+			this.SetProperty(ref _GroupName, value, CreatePropertyChangedAction());
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace publicType {
     /// blinking and error text.
     /// </summary>
     [JsonObject(MemberSerialization.OptOut)]
-    public class PacketRecvL1 : ViewModelBase {
+    public class PacketRecvL1 : ObservableObject {
         IDTypeDef _IDType;
         public IDTypeDef IDType {
             get => _IDType;
@@ -29,7 +29,7 @@ namespace publicType {
                 // new range: 11 bits for standard, 29 bits for extended. Switching to standard
                 // drops the high bits, e.g. 0x12345 becomes 0x345, and switching back does not
                 // restore them.
-                this.MutateVerbose(ref _IDType, value, RaisePropertyChanged());
+                this.SetProperty(ref _IDType, value, CreatePropertyChangedAction());
                 //根据ID类型自动规范ID范围数值
                 if(value == IDTypeDef.EXTENDED_ID) ID &= 0x1FFFFFFF;
                 else ID &= 0x7FF;
@@ -42,7 +42,7 @@ namespace publicType {
                 // Any assigned ID is cut to the range of the current type.
                 if(IDType == IDTypeDef.EXTENDED_ID) value &= 0x1FFFFFFF;
                 else value &= 0x7FF;
-                this.MutateVerbose(ref _ID, value, RaisePropertyChanged());               
+                this.SetProperty(ref _ID, value, CreatePropertyChangedAction());               
             }
         }
         bool _IsWinShow;
@@ -50,35 +50,35 @@ namespace publicType {
         public bool IsWinShow {
             get => _IsWinShow;
             set {
-                this.MutateVerbose(ref _IsWinShow, value, RaisePropertyChanged());
+                this.SetProperty(ref _IsWinShow, value, CreatePropertyChangedAction());
             }
         }
         int _Number;
         public int Number {
             get => _Number;
             set {
-                this.MutateVerbose(ref _Number, value, RaisePropertyChanged());
+                this.SetProperty(ref _Number, value, CreatePropertyChangedAction());
             }
         }
         bool _Checked;
         public bool Checked {
             get => _Checked;
             set {
-                this.MutateVerbose(ref _Checked, value, RaisePropertyChanged());
+                this.SetProperty(ref _Checked, value, CreatePropertyChangedAction());
             }
         }
         string _PacketName;
         public string PacketName {
             get => _PacketName;
             set {
-                this.MutateVerbose(ref _PacketName, value, RaisePropertyChanged());
+                this.SetProperty(ref _PacketName, value, CreatePropertyChangedAction());
             }
         }
-        HexFieldCollection<RecvHexFieldContentL2> _hexFieldContent;
-        public HexFieldCollection<RecvHexFieldContentL2> hexFieldContent {
+        NotifyingCollection<RecvHexFieldContentL2> _hexFieldContent;
+        public NotifyingCollection<RecvHexFieldContentL2> hexFieldContent {
             get => _hexFieldContent;
             set {
-                this.MutateVerbose(ref _hexFieldContent, value, RaisePropertyChanged());
+                this.SetProperty(ref _hexFieldContent, value, CreatePropertyChangedAction());
             }
         }
         /// <summary>
@@ -101,7 +101,7 @@ namespace publicType {
                 // Setting true starts a one-shot timer due in 160 ms (100 + 3600/60); period 0
                 // means it never repeats. Its callback runs on a thread-pool thread and sets
                 // false, which does not restart it.
-                this.MutateVerbose(ref _Shine, value, RaisePropertyChanged());
+                this.SetProperty(ref _Shine, value, CreatePropertyChangedAction());
 
                 //启动定时器
                 if(value) timerIntTwink.Change(100 + 3600/60, 0);          
@@ -175,7 +175,7 @@ namespace publicType {
                         //所有元素都没能加成功
                         if(msgs.Count == 0) {
                             // Returns before the flag is stored, so OpenCurve stays false.
-                            MessageBoxHelper.ShowConfirm("No curves can be drawn", "Error", null);
+                            Lengths.ShowConfirm("Error", "No curves can be drawn", null);
                             return;
                         }
 
@@ -187,7 +187,7 @@ namespace publicType {
                         foreach(Window item in Application.Current.Windows) {
                             if(item.GetType() == typeof(WindowTabCurve)) {
                                 wtc = (WindowTabCurve)item;                        
-                                ttc = TreeHelper.FindDescendant<TabablzControl>(wtc);
+                                ttc = VisualTreeHelpers.FindDescendant<TabablzControl>(wtc);
                                 break;
                             }
                         }
@@ -195,7 +195,7 @@ namespace publicType {
                             wtc = new WindowTabCurve();
                             ttc = wtc.Tab_Main;
                         } else if(ttc == null) {
-                            MessageBoxHelper.ShowConfirm("The curve window has no tab control", "Error", null);
+                            Lengths.ShowConfirm("Error", "The curve window has no tab control", null);
                             // Returns before the flag is stored, so OpenCurve stays false.
                             return;
                         }
@@ -237,10 +237,10 @@ namespace publicType {
                 }
                 // The flag is stored only after the window work, so the early returns above leave
                 // it unchanged.
-                this.MutateVerbose(ref _OpenCurve, value, RaisePropertyChanged());
+                this.SetProperty(ref _OpenCurve, value, CreatePropertyChangedAction());
             }
         }
-        LostWindow winLost;
+        PacketLogWindow winLost;
         bool _LostCheck;
         [JsonIgnore]
         public bool LostCheck {
@@ -256,7 +256,7 @@ namespace publicType {
                     }
 
                     //数据构建
-                    winLost = new LostWindow(this);
+                    winLost = new PacketLogWindow(this);
                     winLost.Title = PacketName + " - lost check";
                     winLost.Show();
                 } else {
@@ -265,7 +265,7 @@ namespace publicType {
                         winLost = null;
                     }
                 }
-                this.MutateVerbose(ref _LostCheck, value, RaisePropertyChanged());
+                this.SetProperty(ref _LostCheck, value, CreatePropertyChangedAction());
             }
         }
         /// <summary>
@@ -297,7 +297,7 @@ namespace publicType {
         public string ErrorTip {
             get => _ErrorTip;
             set {
-                this.MutateVerbose(ref _ErrorTip, value, RaisePropertyChanged());
+                this.SetProperty(ref _ErrorTip, value, CreatePropertyChangedAction());
             }
         }
 
@@ -309,6 +309,15 @@ namespace publicType {
         /// 曲线数据类型对应的字节数
         /// </summary>
         int[] unitcnt_table;
+
+        public PacketRecvL1() {
+            hexFieldContent = new NotifyingCollection<RecvHexFieldContentL2>();
+            hexFieldContent.CollectionChanged += HexListChanged;
+            UcCurveList = new List<UserControl_Curve>();
+            timerIntTwink = new Timer(timerIntTwinkCallback, null, Timeout.Infinite, 0);
+            //字节数按 curvetype 的顺序
+            unitcnt_table = new int[] { 1, 1, 2, 2, 3, 3, 4, 4, 4, 8 };
+        }
 
         /// <summary>
         /// 数据输入
@@ -430,16 +439,16 @@ namespace publicType {
 
                 //按表达式计算显示数值
                 string expression = item.DataConvert.Expression;
-                // A blank or whitespace-only formula means none. The raw value is passed as x0. A
+                // A blank or whitespace-only formula means none. The raw value is passed as value. A
                 // formula that fails to parse, throws, or returns a non-number, NaN or infinity
                 // leaves the raw value in place.
                 if(Regex.Replace(expression, @"[\s\n\r]+", "") != "") {
                     try {
                         var ncalc = new Expression(expression, EvaluateOptions.IgnoreCase);
-                        ncalc.Parameters["x0"] = number;
+                        ncalc.Parameters["value"] = number;
                         if(!ncalc.HasErrors()) {
                             object result = ncalc.Evaluate();
-                            if(MessageBoxHelper.IsNumericType(result)) {
+                            if(Lengths.IsNumericType(result)) {
                                 double tmp_double = Convert.ToDouble(result);
                                 if(!double.IsNaN(tmp_double) && !double.IsInfinity(tmp_double)) number = tmp_double;
                             }
@@ -472,7 +481,7 @@ namespace publicType {
                     // wrapped 0, so that step is not reported as lost.
                     uint last = ToUInt32(lastBytes.Concat(new byte[4]).ToArray(), 0);
                     //序列号不连续，给出前一包和后一包对比内容，显示数据有丢失疑似
-                    if(!MessageBoxHelper.PrefixEquals(GetBytes(last + 1), nowBytes, serialSize))
+                    if(!Lengths.PrefixEquals(GetBytes(last + 1), nowBytes, serialSize))
                         LostMsgShow(last, now, fieldNumLast, serialField);
                 }
 
@@ -517,7 +526,7 @@ namespace publicType {
             if(OpenCurve == false) return;
 
             //fifo元素按类型转换成数字并按表达式计算
-            double ReadFifoValue(RecvFifoClass fifo, byte[] field_content_cut) {
+            double ReadFifoValue(CurveChannelInfo fifo, byte[] field_content_cut) {
                 // Each channel has its own byte-order flag, applied before BitConverter reads the
                 // slice.
                 if(fifo.bigending) field_content_cut = field_content_cut.Reverse().ToArray();
@@ -566,7 +575,7 @@ namespace publicType {
                 if(Regex.Replace(fifo.expression, @"[\s\n\r]+", "") != "") {
                     try {
                         var ncalc = new Expression(fifo.expression, EvaluateOptions.IgnoreCase);
-                        ncalc.Parameters["x0"] = x0;
+                        ncalc.Parameters["value"] = x0;
                         if(!ncalc.HasErrors()) {
                             // Unlike field formulas in DataIn, a NaN or infinite result plots as 0
                             // here. A result Convert cannot turn into a double throws and is
@@ -623,7 +632,7 @@ namespace publicType {
                 if(item.DataConvert.CurveOrderByChannel) {
                     //按通道排列：先是第一个通道的全部数据，再是下一个通道
                     for(int j = 0; j < fifol; j++) {
-                        RecvFifoClass item2 = item.DataConvert.FifoList[j];
+                        CurveChannelInfo item2 = item.DataConvert.FifoList[j];
                         int unitsize = unitcnt_table[(int)item2.datatype];
                         for(int i = 0; i < fifocnt; i++) {
                             byte[] field_content_cut = fifo_array_all.Take(unitsize).ToArray();
@@ -635,7 +644,7 @@ namespace publicType {
                     //按组合排列：每组依次包含各个元素
                     for(int i = 0; i < fifocnt; i++) {
                         for(int j = 0; j < fifol; j++) {
-                            RecvFifoClass item2 = item.DataConvert.FifoList[j];
+                            CurveChannelInfo item2 = item.DataConvert.FifoList[j];
                             int unitsize = unitcnt_table[(int)item2.datatype];
                             byte[] field_content_cut = fifo_array_all.Take(unitsize).ToArray();
                             fifo_array_all.RemoveRange(0, unitsize);

@@ -13,7 +13,7 @@ namespace publicType
     /// field.
     /// </summary>
     [JsonObject(MemberSerialization.OptOut)]
-    public class PacketSendL1 : ViewModelBase
+    public class PacketSendL1 : ObservableObject
     {
         private int _Number;
         private bool _Checked = true;
@@ -31,29 +31,29 @@ namespace publicType
         private bool _Enable;
         private bool _Trigger;
         private bool _Shine;
-        [JsonIgnore] public bool IsWinShow { get => _IsWinShow; set => this.MutateVerbose(ref _IsWinShow, value, RaisePropertyChanged()); }
+        [JsonIgnore] public bool IsWinShow { get => _IsWinShow; set => this.SetProperty(ref _IsWinShow, value, CreatePropertyChangedAction()); }
         public bool Enable
         {
             set
             {
                 // _Enable is stored before the cells are cleared, so HexListChanged sees it false
                 // and does not rebuild the payload from the emptied list.
-                this.MutateVerbose(ref _Enable, value, RaisePropertyChanged());
+                this.SetProperty(ref _Enable, value, CreatePropertyChangedAction());
                 if (!value) hexFieldContent.Clear();
             }
             get => _Enable;
         }
 
-        public int Number { get => _Number; set => this.MutateVerbose(ref _Number, value, RaisePropertyChanged()); }
-        public bool Checked { get => _Checked; set => this.MutateVerbose(ref _Checked, value, RaisePropertyChanged()); }
-        public int Delay { get => _Delay; set => this.MutateVerbose(ref _Delay, value, RaisePropertyChanged()); }
-        public string PacketName { get => _PacketName; set => this.MutateVerbose(ref _PacketName, value, RaisePropertyChanged()); }
-        public bool Trigger { get => _Trigger; set => this.MutateVerbose(ref _Trigger, value, RaisePropertyChanged()); }
+        public int Number { get => _Number; set => this.SetProperty(ref _Number, value, CreatePropertyChangedAction()); }
+        public bool Checked { get => _Checked; set => this.SetProperty(ref _Checked, value, CreatePropertyChangedAction()); }
+        public int Delay { get => _Delay; set => this.SetProperty(ref _Delay, value, CreatePropertyChangedAction()); }
+        public string PacketName { get => _PacketName; set => this.SetProperty(ref _PacketName, value, CreatePropertyChangedAction()); }
+        public bool Trigger { get => _Trigger; set => this.SetProperty(ref _Trigger, value, CreatePropertyChangedAction()); }
         public bool FD
         {
             set
             {
-                this.MutateVerbose(ref _FD, value, RaisePropertyChanged());
+                this.SetProperty(ref _FD, value, CreatePropertyChangedAction());
                 if (value)
                 {
                     LenList = Lengths.AllLengths;
@@ -62,7 +62,7 @@ namespace publicType
                     if (Remote) Remote = false;
                     // Passes the current length back in, so only DataLen's notification can change
                     // after LenList is swapped.
-                    NotifyPropertyExtensions.SetAndRaise(this, ref _DataLen, DataLen, RaisePropertyChanged());
+                    NotifyPropertyExtensions.SetAndRaise(this, ref _DataLen, DataLen, CreatePropertyChangedAction(), nameof(DataLen));
                 }
                 else
                 {
@@ -71,7 +71,7 @@ namespace publicType
                     // Going through the DataLen setter, not the field, also trims HexByteData to 8
                     // bytes.
                     if (DataLen > 8) DataLen = 8;
-                    else NotifyPropertyExtensions.SetAndRaise(this, ref _DataLen, DataLen, RaisePropertyChanged());
+                    else NotifyPropertyExtensions.SetAndRaise(this, ref _DataLen, DataLen, CreatePropertyChangedAction(), nameof(DataLen));
                 }
             }
             get => _FD;
@@ -86,7 +86,7 @@ namespace publicType
                     // is on.
                     if (FD) value = false;
                 }
-                this.MutateVerbose(ref _Remote, value, RaisePropertyChanged());
+                this.SetProperty(ref _Remote, value, CreatePropertyChangedAction());
                 // Turning Remote on requests a data length of 0.
                 if (value) DataLen = 0;
             }
@@ -101,7 +101,7 @@ namespace publicType
                     // BRS stays off unless FD is on.
                     if (!FD) value = false;
                 }
-                this.MutateVerbose(ref _BRS, value, RaisePropertyChanged());
+                this.SetProperty(ref _BRS, value, CreatePropertyChangedAction());
             }
             get => _BRS;
         }
@@ -109,7 +109,7 @@ namespace publicType
         {
             set
             {
-                this.MutateVerbose(ref _IDType, value, RaisePropertyChanged());
+                this.SetProperty(ref _IDType, value, CreatePropertyChangedAction());
                 // Narrowing to a standard type drops the high bits of the stored ID, and switching
                 // back to extended does not restore them.
                 if (value == IDTypeDef.EXTENDED_ID)
@@ -137,10 +137,12 @@ namespace publicType
                 {
                     value &= 0x7FFu;
                 }
-                this.MutateVerbose(ref _ID, value, RaisePropertyChanged());
+                this.SetProperty(ref _ID, value, CreatePropertyChangedAction());
             }
             get => _ID;
         }
+        // Read last from JSON, after FD and DataLen, so an FD frame keeps all its bytes.
+        [JsonProperty(Order = 1)]
         public byte[] HexByteData
         {
             set
@@ -156,7 +158,7 @@ namespace publicType
                     byte[] b = new byte[DataLen - value.Length];
                     value = value.Concat(b).ToArray();
                 }
-                this.MutateVerbose(ref _HexByteData, value, RaisePropertyChanged());
+                this.SetProperty(ref _HexByteData, value, CreatePropertyChangedAction());
             }
             get => _HexByteData;
         }
@@ -168,7 +170,7 @@ namespace publicType
                 // Without FD, no length above 8 survives.
                 if (b1 > 8 && !FD) b1 = 8;
                 else if (!Lengths.DefaultLengths.Any(v => v.Len == b1)) b1 = 8;
-                this.MutateVerbose(ref _DataLen, b1, RaisePropertyChanged());
+                this.SetProperty(ref _DataLen, b1, CreatePropertyChangedAction());
                 // HexByteData always ends up DataLen bytes long: going from 3 bytes to a length of
                 // 8 appends five zero bytes.
                 if (HexByteData.Length > b1)
@@ -193,7 +195,7 @@ namespace publicType
 
         [JsonIgnore]
         public ObservableCollection<LenListTypeDef> LenList
-        { get => _LenList; set => this.MutateVerbose(ref _LenList, value, RaisePropertyChanged()); }
+        { get => _LenList; set => this.SetProperty(ref _LenList, value, CreatePropertyChangedAction()); }
         //单元格属性变化监视
         private void ListItemPrpwetyChanged(object listsender, object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -292,7 +294,7 @@ namespace publicType
         {
             set
             {
-                this.MutateVerbose(ref _Shine, value, RaisePropertyChanged());
+                this.SetProperty(ref _Shine, value, CreatePropertyChangedAction());
                 // A period of 0 makes this a single tick after 100 ms, and setting Shine again
                 // restarts the wait.
                 if (value) timerIntTwink.Change(100, 0);
