@@ -21,24 +21,6 @@ namespace publicType {
     using Newtonsoft.Json;
     using MvvmCommon;
 
-    /// <summary>
-    /// Bindable channel definition for incoming curve data: name, byte order, data type and formula
-    /// expression.
-    /// </summary>
-    public class CurveChannelInfo : ViewModelBase
-    {
-        public string name { get => _name; set => this.MutateVerbose(ref _name, value, RaisePropertyChanged()); }
-        public bool bigending { get => _bigending; set => this.MutateVerbose(ref _bigending, value, RaisePropertyChanged()); }
-        public curvetype datatype { get => _datatype; set => this.MutateVerbose(ref _datatype, value, RaisePropertyChanged()); }
-        public string expression { get => _expression; set => this.MutateVerbose(ref _expression, value, RaisePropertyChanged()); }
-        /// <summary>
-        /// Defaults: empty name and expression, bigending false, datatype UInt8.
-        /// </summary>
-        string _name = "";
-        private string _expression = "";
-        private bool _bigending = false;
-        private curvetype _datatype = curvetype.UInt8;
-    }
 }
 
 public partial class ChartControl : System.Windows.Forms.Control
