@@ -47,7 +47,8 @@ public class BcdConverter : IValueConverter
             result = 10 * (result + high) + low;
         }
 
-        return result;
+        // Slider.Value takes a double; a boxed ulong would be refused by the binding.
+        return (double)result;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -78,7 +79,9 @@ public class BcdConverter : IValueConverter
             number /= 100;
         }
 
-        if (field.HasBigEndian && !field.IsBigEndian)
+        // The same rule as Convert: the bytes stay in order only when big-endian is offered and
+        // chosen.
+        if (!(field.HasBigEndian && field.IsBigEndian))
         {
             bytes = bytes.Reverse().ToArray();
         }

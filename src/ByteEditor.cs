@@ -164,26 +164,26 @@ public partial class ByteEditor : UserControl
                             if (this.kind == ParamValueKind.TYPE_INT) str += BitConverter.ToInt16(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_UINT) str += BitConverter.ToUInt16(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_FLOAT) bzf = true;
-                            else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt16(this.data, i).ToString("X");
+                            else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt16(this.data, i).ToString("X4");
                             break;
                         case 4:
                             if (this.kind == ParamValueKind.TYPE_INT) str += BitConverter.ToInt32(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_UINT) str += BitConverter.ToUInt32(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_FLOAT) str += BitConverter.ToSingle(this.data, i).ToString();
-                            else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt32(this.data, i).ToString("X");
+                            else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt32(this.data, i).ToString("X8");
                             break;
                         case 8:
                             if (this.kind == ParamValueKind.TYPE_INT) str += BitConverter.ToInt64(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_UINT) str += BitConverter.ToUInt64(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_FLOAT) str += BitConverter.ToDouble(this.data, i).ToString();
-                            else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt64(this.data, i).ToString("X");
+                            else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt64(this.data, i).ToString("X16");
                             break;
                         // Unit lengths other than 1, 2, 4 and 8 cannot be shown.
                         default:
                             bzf = true;
                             break;
                     }
-                    if (i + this.unitLength < this.data.Length) str += "";
+                    if (i + this.unitLength < this.data.Length) str += " ";
                 }
             }
             else
@@ -293,7 +293,7 @@ public partial class ByteEditor : UserControl
         }
         else if (this.kind == ParamValueKind.TYPE_HEX)
         {
-            bzf = Regex.Replace(this.Text, "xX", "");
+            bzf = Regex.Replace(this.Text, "xX", "").Replace(" ", "");
             // Pads with '0' toward a whole number of groups of 2 × unit digits. With a unit of 2,
             // "ABC" becomes "ABC0".
             int y = 2 * this.unitLength - bzf.Length % (2 * this.unitLength);

@@ -13,11 +13,11 @@ public class HexBytesConverter2 : IMultiValueConverter
             bool isBigEndian = (bool)value[1];
             bool isChecked = (bool)value[2];
 
-            // Reversed only when big-endian and not checked; otherwise the input array itself is
-            // returned. Example: {1,2} becomes {2,1}.
-            if (isBigEndian)
+            // Kept in order only when big-endian is offered and chosen, the rule HexFieldEditor
+            // writes the bits back by; otherwise reversed. Example: {1,2} becomes {2,1}.
+            if (!isBigEndian || !isChecked)
             {
-                if (!isChecked) hexData = hexData.Reverse().ToArray();
+                hexData = hexData.Reverse().ToArray();
             }
             return hexData;
         }

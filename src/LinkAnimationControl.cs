@@ -84,7 +84,7 @@ public partial class LinkAnimationControl : UserControl
 		this.gradientStopMiddle.Offset = 0.08;
 		object[] array = new DependencyProperty[]
 		{
-			Border.BackgroundProperty,
+			Panel.BackgroundProperty,
 			GradientBrush.GradientStopsProperty,
 			GradientStop.OffsetProperty
 		};
@@ -95,7 +95,7 @@ public partial class LinkAnimationControl : UserControl
 		// This is integer division, so any delay under 8 ms gives a zero-length sweep.
 		animation.Duration = (Duration)TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
-		string arg = "(Border.Background).(GradientBrush.GradientStops)[0].Offset";
+		string arg = "(0).(1)[2].(2)";
 		Storyboard.SetTargetProperty(animation, new PropertyPath(arg, array));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();
@@ -104,7 +104,7 @@ public partial class LinkAnimationControl : UserControl
 		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
 		animation.Duration = (Duration)TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
-		string arg2 = "(Border.Background).(GradientBrush.GradientStops)[1].Offset";
+		string arg2 = "(0).(1)[1].(2)";
 		Storyboard.SetTargetProperty(animation, new PropertyPath(arg2, array));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();

@@ -67,8 +67,8 @@ public partial class ParamEditorView : UserControl
                 }
 
                 EnumComboBox.ItemsSource = value.EnumList;
-                EnumComboBox.DisplayMemberPath = "name";
-                EnumComboBox.SelectedValuePath = "value";
+                EnumComboBox.DisplayMemberPath = "EnumStr";
+                EnumComboBox.SelectedValuePath = "EnumVal";
 
                 // Four zero bytes are appended so content shorter than four bytes still reads as a
                 // uint; one byte 05 gives 5.
