@@ -299,7 +299,7 @@ public partial class FieldEditorWindow : Window
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnNumberTextInput(object sender, TextCompositionEventArgs e)
 	{
-		if (new Regex("^[0-9a-zA-Z]|\b").IsMatch(e.Text))
+		if (!new Regex("^[0-9a-zA-Z]|\b").IsMatch(e.Text))
 		{
 			e.Handled = true;
 		}
@@ -316,7 +316,7 @@ public partial class FieldEditorWindow : Window
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnHexTextInput(object sender, TextCompositionEventArgs e)
 	{
-		if (new Regex("^[0-9a-fA-F]{1,2}").IsMatch(e.Text))
+		if (!new Regex("^[0-9a-fA-F]{1,2}").IsMatch(e.Text))
 		{
 			e.Handled = true;
 		}
@@ -328,7 +328,7 @@ public partial class FieldEditorWindow : Window
 		if (e.Command == ApplicationCommands.Paste)
 		{
 			string input = Clipboard.GetText();
-			if (new Regex("^[0-9a-fA-F]+$").IsMatch(input))
+			if (!new Regex("^[0-9a-fA-F]+$").IsMatch(input))
 			{
 				e.Handled = true;
 			}
@@ -462,12 +462,12 @@ public partial class FieldEditorWindow : Window
 		// Duplicate values and empty names both reject the whole list before the field is touched.
 		if (this.valueNames.GroupBy((ValueNameClass c) => c.Value).Any((IGrouping<ulong, ValueNameClass> c) => c.Count<ValueNameClass>() > 1))
 		{
-			Lengths.ShowConfirm("VALUENAME에 열거형을 추가할 수 없습니다.\r\n이미 존재되어 있거나, 이름이 누락된 값이 존재합니다.", "실시간 로그", this);
+			Lengths.ShowConfirm("실시간 로그", "VALUENAME에 열거형을 추가할 수 없습니다.\r\n이미 존재되어 있거나, 이름이 누락된 값이 존재합니다.", this);
 			return;
 		}
 		if (this.valueNames.Any((ValueNameClass c) => string.IsNullOrEmpty(c.Name)))
 		{
-			Lengths.ShowConfirm("VALUENAME에 열거형을 추가할 수 없습니다.\r\n이미 존재되어 있거나, 이름이 누락된 값이 존재합니다.", "실시간 로그", this);
+			Lengths.ShowConfirm("실시간 로그", "VALUENAME에 열거형을 추가할 수 없습니다.\r\n이미 존재되어 있거나, 이름이 누락된 값이 존재합니다.", this);
 			return;
 		}
 		// The list is applied to whichever field is selected at the moment of the click.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -32,7 +33,7 @@ public partial class FilterWindow : Window
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void HexTextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
 	{
-		if (new Regex("^[0-9a-fA-F]+$").IsMatch(e.Text))
+		if (!new Regex("^[0-9a-fA-F]+$").IsMatch(e.Text))
 		{
 			e.Handled = true;
 		}
@@ -44,7 +45,7 @@ public partial class FilterWindow : Window
 		if (e.Command == ApplicationCommands.Paste)
 		{
 			string text = Clipboard.GetText();
-			if (new Regex("^[0-9a-fA-F]+$").IsMatch(text))
+			if (!new Regex("^[0-9a-fA-F]+$").IsMatch(text))
 			{
 				e.Handled = true;
 			}
@@ -217,6 +218,62 @@ public partial class FilterWindow : Window
 		{
 			ExtListView.SelectedIndex = extList.Count - 1;
 			ExtListView.ScrollIntoView(ExtListView.SelectedItem);
+		}
+	}
+
+	/// <summary>
+	/// Takes the IDs in the clipboard text, one per line, into ImportList. The text is cleaned the
+	/// way the main window cleans a hex paste; an ID above 0x7FF is an extended one.
+	/// </summary>
+	private void PasteButton_Click(object sender, RoutedEventArgs e)
+	{
+		if (importList == null)
+		{
+			return;
+		}
+		string text = Clipboard.GetText().Replace(" ", "").Replace("\r", "");
+		foreach (string line in text.Split('\n'))
+		{
+			byte[] bytes = Lengths.FromHexString(line);
+			// Lines that are empty, not hex or longer than four bytes are skipped.
+			if (bytes == null || bytes.Length == 0 || bytes.Length > 4)
+			{
+				continue;
+			}
+			uint id = 0u;
+			foreach (byte b in bytes)
+			{
+				id = (id << 8) | b;
+			}
+			publicType.FilterEdit newItem = new publicType.FilterEdit();
+			newItem.IDType = id > 2047u ? publicType.IDTypeDef.EXTENDED_ID : publicType.IDTypeDef.STANDARD_ID;
+			// The new row covers the pasted ID alone.
+			newItem.ID1 = id;
+			newItem.ID2 = id;
+			importList.Add(newItem);
+		}
+	}
+
+	/// <summary>
+	/// Moves the ticked ImportList items into StdList or ExtList by their IDType.
+	/// </summary>
+	private void ImportButton_Click(object sender, RoutedEventArgs e)
+	{
+		if (importList == null || stdList == null || extList == null)
+		{
+			return;
+		}
+		foreach (publicType.FilterEdit item in importList.Where((publicType.FilterEdit x) => x.Checked).ToList())
+		{
+			importList.Remove(item);
+			if (item.IDType == publicType.IDTypeDef.EXTENDED_ID)
+			{
+				extList.Add(item);
+			}
+			else
+			{
+				stdList.Add(item);
+			}
 		}
 	}
 }

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using static Module;
-using static publicType;
+using publicType;
 
 public partial class PacketRecvWindow : Window
 {
@@ -122,10 +122,10 @@ public partial class PacketRecvWindow : Window
         for (int i = 0; i < packetRecv.hexFieldContent.Count; i++)
         {
             var v = packetRecv.hexFieldContent[i];
-            // The new field goes before the first entry whose weight is less than or equal to its
-            // own, so it lands ahead of entries of equal weight. With weights 5, 3, 1 and a new
-            // weight of 3, it is inserted at index 1. If every entry is heavier, it is appended.
-            if (item.FieldWeight >= v.FieldWeight)
+            // The new field goes before the first entry whose weight is strictly greater, so the
+            // weights stay ascending. With weights 1, 3, 5 and a new weight of 3, it is inserted
+            // at index 2. If no entry is heavier, it is appended.
+            if (item.FieldWeight < v.FieldWeight)
             {
                 packetRecv.hexFieldContent.Insert(i, item);
                 rb = false;
