@@ -234,7 +234,7 @@ public partial class MainWindow : Window
 			bool flag = this.Owner.progressController != null;
 			if (flag)
 			{
-				this.Owner.progressController.cbl(this.Path, 2000u, 2u, 0u, false, "");
+				this.Owner.progressController.PlayLabelAnimation(this.Path, 2000u, 2u, 0u, false, "");
 			}
 		}
 
