@@ -261,15 +261,20 @@ namespace MadWizard.WinUSBNet
 				{
 					nameLength++;
 				}
+				// A request that starts with no such run (the device address: 0x80, then the
+				// address) names its parameter by its first byte.
+				if (nameLength == 0)
+				{
+					nameLength = 1;
+				}
 			}
-			string key = NameOf(payload, nameLength);
-			if (nameLength == 0 || nameLength == payload.Length || key == ActivationName)
+			if (nameLength >= payload.Length || NameOf(payload, nameLength) == ActivationName)
 			{
 				return new byte[] { 0 };
 			}
 			byte[] value = new byte[payload.Length - nameLength];
 			Buffer.BlockCopy(payload, nameLength, value, 0, value.Length);
-			parameters[key] = value;
+			parameters[NameOf(payload, nameLength)] = value;
 			return new byte[] { 1 };
 		}
 
