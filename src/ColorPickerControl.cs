@@ -12,7 +12,7 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 
-public class ColorPickerControl:UserControl,INotifyPropertyChanged,IComponentConnector,IStyleConnector
+public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 { 
 	public delegate void ColorChangedHandler(object source,Color color);
 	private object source;
@@ -29,19 +29,6 @@ public class ColorPickerControl:UserControl,INotifyPropertyChanged,IComponentCon
 	private System.Timers.Timer alphaTimer;
 	private bool isDraggingColor;
 	private bool isDraggingAlpha;
-	internal Canvas svCanvas;
-	internal Thumb svThumb;
-	internal Canvas hueCanvas;
-	internal Thumb hueThumb;
-	internal Border swatchBorder;
-	internal Border previewBorder;
-	internal Border originalSwatchBorder;
-	internal StackPanel rgbPanel;
-	internal StackPanel hsvPanel;
-	internal StackPanel hexPanel;
-	internal StackPanel alphaPanel;
-	internal Slider alphaSlider;
-	private bool contentLoaded;
 	public event ColorChangedHandler ColorChanged;
 	public event PropertyChangedEventHandler PropertyChanged;
 	public object Source
@@ -575,140 +562,6 @@ public class ColorPickerControl:UserControl,INotifyPropertyChanged,IComponentCon
 		}
 		FocusManager.SetFocusedElement(FocusManager.GetFocusScope(textBox),null);
 		Keyboard.ClearFocus();
-	}
-	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
-	[DebuggerNonUserCode]
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void InitializeComponent()
-	{
-		if(contentLoaded)
-		{
-			return;
-		}
-		contentLoaded=true;
-		Uri resourceLocator=new Uri(Module.ei<string>(-1390178528),UriKind.Relative);
-		Application.LoadComponent(this,resourceLocator);
-	}
-	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
-	[DebuggerNonUserCode]
-	internal Delegate CreateEventDelegate(Type b,string e)
-	{
-		return Delegate.CreateDelegate(b,this,e);
-	}
-	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	[DebuggerNonUserCode]
-	void IComponentConnector.Connect(int connectionId,object target)
-	{
-		switch(connectionId)
-		{
-			case 1:
-			{
-				((ColorPickerControl)target).MouseDown+=OnControlMouseDown;
-				return;
-			}
-			case 2:
-			{
-				svCanvas=(Canvas)target;
-				svCanvas.MouseLeftButtonDown+=OnSvCanvasMouseLeftButtonDown;
-				return;
-			}
-			case 3:
-			{
-				svThumb=(Thumb)target;
-				svThumb.DragDelta+=OnSvThumbDragDelta;
-				svThumb.DragCompleted+=OnThumbDragCompleted;
-				svThumb.MouseEnter+=OnSvThumbMouseEnter;
-				return;
-			}
-			case 4:
-			{
-				hueCanvas=(Canvas)target;
-				hueCanvas.MouseLeftButtonDown+=OnHueCanvasMouseLeftButtonDown;
-				return;
-			}
-			case 5:
-			{
-				hueThumb=(Thumb)target;
-				hueThumb.DragDelta+=OnHueThumbDragDelta;
-				hueThumb.DragCompleted+=OnThumbDragCompleted;
-				hueThumb.MouseEnter+=OnHueThumbMouseEnter;
-				return;
-			}
-			case 6:
-			{
-				swatchBorder=(Border)target;
-				return;
-			}
-			case 7:
-			{
-				previewBorder=(Border)target;
-				return;
-			}
-			case 8:
-			{
-				originalSwatchBorder=(Border)target;
-				originalSwatchBorder.MouseLeftButtonDown+=OnOriginalSwatchMouseLeftButtonDown;
-				return;
-			}
-			case 9:
-			{
-				rgbPanel=(StackPanel)target;
-				return;
-			}
-			case 10:
-			case 12:
-			case 14:
-			case 16:
-			{
-				((TextBox)target).PreviewKeyDown+=OnTextBoxPreviewKeyDown;
-				((TextBox)target).PreviewTextInput+=OnNumericPreviewTextInput;
-				((TextBox)target).AddHandler(CommandManager.PreviewExecutedEvent,new ExecutedRoutedEventHandler(OnNumericPreviewExecuted));
-				((TextBox)target).LostFocus+=OnChannelTextBoxLostFocus;
-				return;
-			}
-			case 11:
-			{
-				hsvPanel=(StackPanel)target;
-				return;
-			}
-			case 13:
-			{
-				hexPanel=(StackPanel)target;
-				return;
-			}
-			case 15:
-			{
-				alphaPanel=(StackPanel)target;
-				return;
-			}
-			case 17:
-			{
-				alphaSlider=(Slider)target;
-				alphaSlider.AddHandler(Thumb.DragStartedEvent,new DragStartedEventHandler(OnAlphaSliderDragStarted));
-				alphaSlider.AddHandler(Thumb.DragCompletedEvent,new DragCompletedEventHandler(OnAlphaSliderDragCompleted));
-				alphaSlider.ValueChanged+=OnAlphaSliderValueChanged;
-				return;
-			}
-			case 18:
-			{
-				((TextBox)target).PreviewKeyDown+=OnTextBoxPreviewKeyDown;
-				((TextBox)target).PreviewTextInput+=OnHexPreviewTextInput;
-				((TextBox)target).AddHandler(CommandManager.PreviewExecutedEvent,new ExecutedRoutedEventHandler(OnHexPreviewExecuted));
-				return;
-			}
-		}
-		contentLoaded=true;
-	}
-	[DebuggerNonUserCode]
-	[GeneratedCode("PresentationBuildTasks","4.0.0.0")]
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	void IStyleConnector.Connect(int connectionId,object target)
-	{
-		if(connectionId==19)
-		{
-			((Border)target).MouseLeftButtonDown+=OnPresetSwatchMouseLeftButtonDown;
-		}
 	}
 	private void OnSliderThumbMouseEnter(object b,MouseEventArgs e)
 	{
