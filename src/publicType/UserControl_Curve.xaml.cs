@@ -341,7 +341,7 @@ namespace publicType
                 Dispatcher.Invoke(new Action(() =>
                 {
                     
-                       MessageBoxHelper.ShowMessage("当前曲线无数据！", "信息", Window.GetWindow(this));
+                       Lengths.ShowMessage("信息", "当前曲线无数据！", Window.GetWindow(this));
                 }));
 
 
@@ -355,7 +355,7 @@ namespace publicType
             Dispatcher.Invoke(new Action(() =>
             {
                 
-                   MessageBoxHelper.ShowMessage("停止接收数据并截取解析完成！", "信息", Window.GetWindow(this));
+                   Lengths.ShowMessage("信息", "停止接收数据并截取解析完成！", Window.GetWindow(this));
             }));
 
 
@@ -369,7 +369,7 @@ namespace publicType
                 Dispatcher.Invoke(new Action(() =>
                 {
                    
-                        MessageBoxHelper.ShowMessage("图例过多，请减少图例数量！", "警告", Window.GetWindow(this));
+                        Lengths.ShowMessage("警告", "图例过多，请减少图例数量！", Window.GetWindow(this));
                 }));
 
 
@@ -655,10 +655,9 @@ namespace publicType
                 }
                 DateTime now = DateTime.Now;
                 String timeString = now.ToString("HH:mm:ss.fff");
+                IndexStr.Add(timeString);
                 if (RTSaveEnable)
                 {                    
-                    // Time labels are queued only while real-time saving is on.
-                    IndexStr.Add(timeString);
 
                     // 创建一行的开头
                     lock (lockerLogSave)
@@ -765,13 +764,12 @@ namespace publicType
                     DataByte[i].AddRange(mutidatalist[i]);
                 }
                 String timeString = now.ToString("HH:mm:ss.fff");
+                for (int i = 0; i < single_length; i++)
+                {
+                    IndexStr.Add(timeString);
+                }
                 if (RTSaveEnable)
                 {
-                    for (int i = 0; i < single_length; i++)
-                    {
-                        IndexStr.Add(timeString);
-                    }
-
                     lock (lockerLogSave)
                     {
                         // Every row of one batch gets the same timestamp. Three curves with 4
@@ -895,7 +893,7 @@ namespace publicType
             if (saveFileDialog.ShowDialog() != true)
                 return;
             SWSaveLog = new System.IO.StreamWriter(saveFileDialog.FileName);
-            LogBuffer = "";
+            LogBuffer = "时间" + "\t";
 
             foreach(var Member in memberData)
             {

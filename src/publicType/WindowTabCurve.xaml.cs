@@ -13,6 +13,7 @@ namespace publicType
         public WindowTabCurve()
         {
             InitializeComponent();
+            Tab_Main.ClosingItemCallback = ClosingTabItem;
         }
 
         //탭 닫기 동작을 막을 수 있다.
