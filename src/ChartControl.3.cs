@@ -180,6 +180,7 @@ public partial class ChartControl : Control
 	{
 		if (allowCtrlAFit && e.KeyData == (Keys.A | Keys.Control) && activeCount != 0)
 		{
+			lock (syncRoot)
 			lock (this)
 			{
 				RebuildSeries(false);

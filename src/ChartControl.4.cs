@@ -21,7 +21,7 @@ public partial class ChartControl : Control
 		}
 		// Sample under the mouse, rounded to the nearest cell. Example: offset 100, mouse 250,
 		// HeaderLeft 50, cellWidth 4 gives sample 75.
-		this.cursorX = (int)this.RoundValue(((double)this.scrollOffset + (double)this.mouseX - (double)this.HeaderLeft) / (double)this.cellWidth);
+		this.cursorX = (int)RoundValue(((double)this.scrollOffset + (double)this.mouseX - (double)this.HeaderLeft) / (double)this.cellWidth);
 		if (this.cursorX > this.pointCount - 1L)
 		{
 			this.cursorX = (int)this.pointCount - 1;
@@ -43,7 +43,7 @@ public partial class ChartControl : Control
 		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
 		// scrollMax tracks the longest row, counted in bytes of the default encoding, and later
 		// sizes the box width.
-		this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[0].Text).Length;
+		this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[0].Text).Length;
 		int num = 0;
 		foreach (DataSeries series in this.Series)
 		{
@@ -52,11 +52,11 @@ public partial class ChartControl : Control
 				num++;
 			}
 		}
-		this.contentHeight = (num + 5) * this.GetFontHeight(this.GetControlFont(this));
+		this.contentHeight = (num + 5) * GetFontHeight(GetControlFont(this));
 		this.contentHeight += 10;
 		// If every visible series fits in the box, all are listed. Otherwise only series whose
 		// plotted point lies within 20 px of the mouse are listed.
-		bool flag3 = this.contentHeight <= this.GetHeight(this) - this.BottomPadding;
+		bool flag3 = this.contentHeight <= GetHeight(this) - this.BottomPadding;
 		foreach (DataSeries series2 in this.Series)
 		{
 			if (!series2.IsVisible)
@@ -67,37 +67,37 @@ public partial class ChartControl : Control
 			// Height of one column band: the plot height minus 8 px gaps between bands, shared
 			// equally. Example: height 600, HeaderTop 20, BottomPadding 30, 3 columns gives (600 -
 			// 20 - 30 - 16) / 3 = 178.
-			int num5 = (this.GetHeight(this) - this.HeaderTop - this.BottomPadding - (this.Columns.Count - 1) * 8) / this.Columns.Count;
+			int num5 = (GetHeight(this) - this.HeaderTop - this.BottomPadding - (this.Columns.Count - 1) * 8) / this.Columns.Count;
 			// Pixel row of this series' value inside its band: band top plus the value's distance
 			// below Maximum, scaled to the band height. Example: Maximum 10, Minimum 0, value 7.5,
 			// band 178 gives ceil(0.25 * 177) = 45 px below the band top.
-			long num6 = this.HeaderTop + series2.Priority * num5 + series2.Priority * 8 + (long)this.CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorX]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
-			bool flag10 = this.AbsLong(this.MouseLocation.Y - num6) < 20L;
+			long num6 = this.HeaderTop + series2.Priority * num5 + series2.Priority * 8 + (long)CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorX]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
+			bool flag10 = AbsLong(this.MouseLocation.Y - num6) < 20L;
 			if (flag3 || flag10)
 			{
 				double num7 = series2.YValues[this.cursorX];
-				this.Annotations.Add(new LabelItem(this.ConcatFour("|", series2.Title, " = ", num7.ToString()), true, series2.Tint, flag10));
+				this.Annotations.Add(new LabelItem(ConcatFour("|", series2.Title, " = ", num7.ToString()), true, series2.Tint, flag10));
 				// Row 0 is the leading row and currentIndex counts the series rows added, so
 				// currentIndex + 1 is always the row just added. The later currentIndex + 2, + 3
 				// and + 4 offsets rely on this.
-				if (this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length)
+				if (this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length)
 				{
-					this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+					this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
 				}
 				this.currentIndex++;
 			}
 		}
 		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
-		bool flag11 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+		bool flag11 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
 		if (flag11)
 		{
-			this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+			this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
 		}
 		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
-		bool flag13 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
+		bool flag13 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
 		if (flag13)
 		{
-			this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
+			this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
 		}
 		string value = "";
 		string value2 = "";
@@ -105,17 +105,17 @@ public partial class ChartControl : Control
 		{
 			if (this.isVertical && this.cursorX < this.Labels.Count)
 			{
-				value = this.ConcatFour(this.Labels[this.cursorX], "", this.cursorX.ToString(), "");
+				value = ConcatFour(this.Labels[this.cursorX], "", this.cursorX.ToString(), "");
 			}
 			else
 			{
 				value = this.cursorX.ToString();
 			}
-			this.Annotations.Add(new LabelItem(this.ConcatTwo("³ ", value), false, this.defaultColor, false));
-			bool flag14 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			this.Annotations.Add(new LabelItem(ConcatTwo("³ ", value), false, this.defaultColor, false));
+			bool flag14 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			if (flag14)
 			{
-				this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			}
 		}
 		else
@@ -129,8 +129,8 @@ public partial class ChartControl : Control
 			// indices are shown.
 			if (this.isVertical && num9 < this.Labels.Count && num10 < this.Labels.Count)
 			{
-				value = this.ConcatFour(this.Labels[num9], "", num9.ToString(), "");
-				value2 = this.ConcatArray(new string[]
+				value = ConcatFour(this.Labels[num9], "", num9.ToString(), "");
+				value2 = ConcatArray(new string[]
 				{
 					"",
 					this.Labels[num10],
@@ -142,19 +142,19 @@ public partial class ChartControl : Control
 			else
 			{
 				value = num9.ToString();
-				value2 = this.ConcatTwo("", num10.ToString());
+				value2 = ConcatTwo("", num10.ToString());
 			}
-			this.Annotations.Add(new LabelItem(this.ConcatTwo("", value), false, this.defaultColor, false));
-			bool flag16 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			this.Annotations.Add(new LabelItem(ConcatTwo("", value), false, this.defaultColor, false));
+			bool flag16 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			if (flag16)
 			{
-				this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			}
 			this.Annotations.Add(new LabelItem(value2, false, this.defaultColor, false));
-			bool flag17 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
+			bool flag17 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
 			if (flag17)
 			{
-				this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
+				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
 			}
 		}
 		if (this.ShowSpacingAndSampling)
@@ -164,11 +164,11 @@ public partial class ChartControl : Control
 			{
 				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
 				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
-				this.Annotations.Add(new LabelItem(this.ConcatTwo(this.cellWidth.ToString(), ""), false, this.defaultColor, false));
-				bool flag15 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				this.Annotations.Add(new LabelItem(ConcatTwo(this.cellWidth.ToString(), ""), false, this.defaultColor, false));
+				bool flag15 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				if (flag15)
 				{
-					this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+					this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				}
 			}
 			if (this.stepCount > 1)
@@ -176,20 +176,20 @@ public partial class ChartControl : Control
 				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
 				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
 				int num11 = 2 * this.stepCount;
-				this.Annotations.Add(new LabelItem(this.ConcatTwo("", num11.ToString()), false, this.defaultColor, false));
-				bool flag18 = this.scrollMax < this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				this.Annotations.Add(new LabelItem(ConcatTwo("", num11.ToString()), false, this.defaultColor, false));
+				bool flag18 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				if (flag18)
 				{
-					this.scrollMax = this.GetBytes(this.GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+					this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				}
 			}
 		}
 		// Width estimate: half the font size per byte plus margins. Example: 20 bytes at size 9
 		// gives 20 * 4 + 17 = 97, then 107 after the padding below.
-		this.contentWidth = this.scrollMax * ((int)this.GetFontSize(this.GetControlFont(this)) / 2) + 5 + 12;
+		this.contentWidth = this.scrollMax * ((int)GetFontSize(GetControlFont(this)) / 2) + 5 + 12;
 		// Recomputed from the real row count, replacing the estimate used above to decide which
 		// series to list.
-		this.contentHeight = this.Annotations.Count * this.GetFontHeight(this.GetControlFont(this));
+		this.contentHeight = this.Annotations.Count * GetFontHeight(GetControlFont(this));
 		this.contentHeight += 10;
 		this.contentWidth += 10;
 	}
@@ -206,15 +206,15 @@ public partial class ChartControl : Control
 		// inside the bottom padding and the right edge.
 		int num = this.currentX + 11;
 		int num2 = this.MouseLocation.Y + 20;
-		bool flag = num2 + this.contentHeight > this.GetHeight(this) - this.BottomPadding;
+		bool flag = num2 + this.contentHeight > GetHeight(this) - this.BottomPadding;
 		if (flag)
 		{
-			num2 = this.GetHeight(this) - this.BottomPadding - this.contentHeight;
+			num2 = GetHeight(this) - this.BottomPadding - this.contentHeight;
 		}
-		bool flag2 = num + this.contentWidth > this.GetWidth(this);
+		bool flag2 = num + this.contentWidth > GetWidth(this);
 		if (flag2)
 		{
-			num = this.GetWidth(this) - this.contentWidth;
+			num = GetWidth(this) - this.contentWidth;
 		}
 		Point location = new Point(num, num2);
 		state.CurrentPoint = location;
@@ -227,43 +227,43 @@ public partial class ChartControl : Control
 		if (flag3 && this.currentX < this.viewportWidth + this.HeaderLeft)
 		{
 			state.StartPoint = new Point(this.currentX, this.HeaderTop);
-			state.EndPoint = new Point(this.currentX, this.GetHeight(this) - this.BottomPadding);
+			state.EndPoint = new Point(this.currentX, GetHeight(this) - this.BottomPadding);
 			state.IsActive = true;
 		}
 		if (!state.IsActive)
 		{
 			return;
 		}
-		Pen pen = this.CreatePen(this.gridColor2, 1f);
+		Pen pen = CreatePen(this.gridColor2, 1f);
 		try
 		{
 			// Dashes 6 px on, 3 px off.
-			this.SetDashPattern(pen, new float[]
+			SetDashPattern(pen, new float[]
 			{
 				6f,
 				3f
 			});
-			this.DrawLineSegment(b, pen, state.StartPoint, state.EndPoint);
+			DrawLineSegment(b, pen, state.StartPoint, state.EndPoint);
 		}
 		finally
 		{
 			bool flag5 = pen != null;
 			if (flag5)
 			{
-				this.DisposeObject(pen);
+				DisposeObject(pen);
 			}
 		}
-		SolidBrush solidBrush = this.CreateSolidBrush(this.borderColor);
+		SolidBrush solidBrush = CreateSolidBrush(this.borderColor);
 		try
 		{
-			this.FillRect(b, solidBrush, state.Bounds);
+			FillRect(b, solidBrush, state.Bounds);
 		}
 		finally
 		{
 			bool flag6 = solidBrush != null;
 			if (flag6)
 			{
-				this.DisposeObject(solidBrush);
+				DisposeObject(solidBrush);
 			}
 		}
 		int num3 = 0;
@@ -272,20 +272,20 @@ public partial class ChartControl : Control
 			while (enumerator.MoveNext())
 			{
 				LabelItem item = enumerator.Current;
-				SolidBrush textBrush = this.CreateSolidBrush(this.rulerBoxForeColor);
+				SolidBrush textBrush = CreateSolidBrush(this.rulerBoxForeColor);
 				try
 				{
-					this.DrawTextAt(b, item.Text, this.GetControlFont(this), textBrush, new Point
+					DrawTextAt(b, item.Text, GetControlFont(this), textBrush, new Point
 					{
 						X = 5 + state.CurrentPoint.X,
-						Y = 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this))
+						Y = 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this))
 					});
 				}
 				finally
 				{
 					if (textBrush != null)
 					{
-						this.DisposeObject(textBrush);
+						DisposeObject(textBrush);
 					}
 				}
 				bool isSelected = item.IsSelected;
@@ -293,42 +293,42 @@ public partial class ChartControl : Control
 				{
 					// Selected rows get a 15 px colored bar at the row's mid-height, one font size
 					// in from the text start.
-					Pen pen2 = this.CreatePen(item.Foreground, 6f);
+					Pen pen2 = CreatePen(item.Foreground, 6f);
 					try
 					{
-						this.DrawLineSegment(b, pen2, new Point(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)), 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6), new Point(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) + 15, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6));
+						DrawLineSegment(b, pen2, new Point(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)), 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6), new Point(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) + 15, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6));
 					}
 					finally
 					{
 						bool flag7 = pen2 != null;
 						if (flag7)
 						{
-							this.DisposeObject(pen2);
+							DisposeObject(pen2);
 						}
 					}
 				}
 				bool isLocked = item.IsLocked;
 				if (isLocked)
 				{
-					SolidBrush solidBrush2 = this.CreateSolidBrush(item.Foreground);
+					SolidBrush solidBrush2 = CreateSolidBrush(item.Foreground);
 					try
 					{
 						// Locked rows get a small left-pointing triangle, 6 px tall, just before
 						// the bar position.
 						PointF[] points = new PointF[]
 						{
-							new PointF(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6 - 3),
-							new PointF(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6 + 3),
-							new PointF(5 + state.CurrentPoint.X + (int)this.GetFontSize(this.GetControlFont(this)) - 9, 5 + state.CurrentPoint.Y + num3 * this.GetFontHeight(this.GetControlFont(this)) + 6)
+							new PointF(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 - 3),
+							new PointF(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 + 3),
+							new PointF(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) - 9, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6)
 						};
-						this.FillPolygon(b, solidBrush2, points);
+						FillPolygon(b, solidBrush2, points);
 					}
 					finally
 					{
 						bool flag8 = solidBrush2 != null;
 						if (flag8)
 						{
-							this.DisposeObject(solidBrush2);
+							DisposeObject(solidBrush2);
 						}
 					}
 				}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -178,6 +179,126 @@ public partial class ChartControl : Control
         }
     }
 
+    /// <summary>
+    /// Draws the head and plot backgrounds, the grid, each visible series in its band by its
+    /// ChartStyle, the cut box and the cursor read-out; DrawChart and DrawScrollBar paint over it.
+    /// </summary>
+    protected virtual void DrawChart2(Graphics g)
+    {
+        int width = GetWidth(this);
+        int height = GetHeight(this);
+        using (SolidBrush headBrush = CreateSolidBrush(headBackColor))
+        {
+            FillRect(g, headBrush, new Rectangle(0, 0, width, HeaderTop));
+            FillRect(g, headBrush, new Rectangle(0, height - BottomPadding, width, BottomPadding));
+        }
+        using (SolidBrush plotBrush = CreateSolidBrush(plotBackColor))
+        {
+            FillRect(g, plotBrush, new Rectangle(HeaderLeft, HeaderTop, width - HeaderLeft, height - HeaderTop - BottomPadding));
+        }
+
+        ComputeVisibleRange();
+        int bandHeight = (height - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
+        if (showGrid2)
+        {
+            using (Pen gridPen = CreatePenFromColor(gridColor3))
+            {
+                // Horizontal lines at the values DrawChart labels, vertical ones at the X ticks.
+                for (int i = 0; i < Columns.Count; i++)
+                {
+                    ScaleSettings scale = Columns[i];
+                    int bandTop = HeaderTop + i * bandHeight + i * 8;
+                    if (scale.Seed == 0u)
+                    {
+                        continue;
+                    }
+                    for (long value = (long)FloorValue((double)scale.StartIndex / scale.Seed) * scale.Seed; value >= scale.EndIndex; value -= scale.Seed)
+                    {
+                        int y = PlotY(scale, bandTop, bandHeight, value);
+                        DrawLineInts(g, gridPen, HeaderLeft, y, width, y);
+                    }
+                }
+                for (int x = HeaderLeft; columnWidth > 0 && x < width; x += columnWidth)
+                {
+                    DrawLineInts(g, gridPen, x, HeaderTop, x, height - BottomPadding);
+                }
+            }
+        }
+
+        foreach (DataSeries series in Series)
+        {
+            if (!series.IsVisible || series.Axis == ChartStyle.None)
+            {
+                continue;
+            }
+            ScaleSettings scale = Columns[series.Priority];
+            int bandTop = HeaderTop + series.Priority * bandHeight + series.Priority * 8;
+            int first = Math.Max(firstVisibleIndex, 0);
+            int last = Math.Min(firstVisibleIndex2, series.YValues.Count - 1);
+            if (last < first)
+            {
+                continue;
+            }
+            // Point k sits at the same x as BuildRows' cursor line for sample k.
+            Point[] points = new Point[last - first + 1];
+            for (int k = first; k <= last; k++)
+            {
+                points[k - first] = new Point(HeaderLeft + (k - firstVisibleIndex) * cellWidth + itemSpacing, PlotY(scale, bandTop, bandHeight, series.YValues[k]));
+            }
+            GraphicsState state = g.Save();
+            g.IntersectClip(new Rectangle(HeaderLeft, bandTop, width - HeaderLeft, bandHeight));
+            if (series.Axis == ChartStyle.Line && points.Length > 1)
+            {
+                using (Pen pen = CreatePenFromColor(series.Tint))
+                {
+                    DrawLines(g, pen, points);
+                }
+            }
+            else
+            {
+                SetSmoothingMode(g, SmoothingMode.AntiAlias);
+                using (SolidBrush brush = CreateSolidBrush(series.Tint))
+                {
+                    foreach (Point point in points)
+                    {
+                        FillEllipse(g, brush, point.X - 2, point.Y - 2, 5, 5);
+                    }
+                }
+            }
+            g.Restore(state);
+        }
+
+        // The cut box spans the points chosen so far by the right-button drag.
+        if (IsCollapsed)
+        {
+            int left = HeaderLeft + (Math.Min(RangeStart, RangeEnd) - firstVisibleIndex) * cellWidth + itemSpacing;
+            int right = HeaderLeft + (Math.Max(RangeStart, RangeEnd) - firstVisibleIndex) * cellWidth + itemSpacing;
+            using (SolidBrush boxBrush = CreateSolidBrush(selectionBoxColor))
+            {
+                FillRect(g, boxBrush, new Rectangle(left, HeaderTop, right - left + 1, height - HeaderTop - BottomPadding));
+            }
+        }
+
+        if (isReversed && pointCount > 0)
+        {
+            BuildRows();
+            PaintContent(g);
+        }
+    }
+
+    /// <summary>
+    /// The row of value in a band, the mapping DrawChart uses for its labels, kept within ±100000.
+    /// </summary>
+    private int PlotY(ScaleSettings scale, int bandTop, int bandHeight, double value)
+    {
+        double y = bandTop + CeilingValue((scale.Maximum - value) / (scale.Maximum - scale.Minimum) * (bandHeight - 1));
+        if (double.IsNaN(y) || y < -100000)
+        {
+            return -100000;
+        }
+        return y > 100000 ? 100000 : (int)y;
+    }
+
     protected virtual void DrawScrollBar(Graphics g)
     {
         int overflow = 0;
@@ -234,7 +355,7 @@ public partial class ChartControl : Control
                 }
             }
 
-            SetSolidBrushColor(brush, thumbColor);
+            SetSolidBrushColor(brush, IsHot || IsCapturing ? thumbHighlightColor : thumbColor);
             FillRect(g, brush, gripRect);
         }
     }
@@ -318,7 +439,7 @@ public partial class ChartControl : Control
         series.MinValues = new List<double>();
         series.MaxValues = new List<double>();
         series.Title = title;
-        if (StringEquals(ReplaceText(ReplaceText(ReplaceText(ReplaceText(title, "", ""), "", ""), "", ""), "", ""), ""))
+        if (StringEquals(ReplaceText(ReplaceText(ReplaceText(ReplaceText(title, " ", ""), "\t", ""), "\r", ""), "\n", ""), ""))
         {
             // The number is the count before the add, so the first series gets 0.
             series.Title = ConcatTwo("", Series.Count.ToString());

@@ -191,6 +191,7 @@ public partial class ChartControl : Control
     {
         if (activeCount != 0L)
         {
+            lock (syncRoot)
             lock (this)
             {
                 RebuildSeries(false);

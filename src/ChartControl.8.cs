@@ -12,8 +12,11 @@ public partial class ChartControl : Control
     {
         object lockObject = this;
         bool lockTaken = false;
+        bool syncTaken = false;
         try
         {
+            // syncRoot before this, the order of ClearSeries and every other method taking both.
+            EnterLock(syncRoot, ref syncTaken);
             EnterLock(lockObject, ref lockTaken);
 
             // The order matters here, because data[0] is only read after data is known to be
@@ -246,6 +249,10 @@ public partial class ChartControl : Control
             if (lockTaken)
             {
                 ExitLock(lockObject);
+            }
+            if (syncTaken)
+            {
+                ExitLock(syncRoot);
             }
         }
     }

@@ -6,6 +6,53 @@ using System.Windows.Forms;
 [Designer("System.Windows.Forms.Design.ParentControlDesigner,   System.Design ")]
 public partial class ChartControl : Control
 {
+	public ChartControl()
+	{
+		Columns = new List<ScaleSettings>();
+		Columns.Add(new ScaleSettings());
+		Series = new List<DataSeries>();
+		Labels = new List<string>();
+		Annotations = new List<LabelItem>();
+		syncRoot = CreateObject();
+		// The defaults the [DefaultValue] attributes declare.
+		isAnimating = true;
+		isReversed = true;
+		allowCurveCut = true;
+		cacheSize = int.MaxValue;
+		isHorizontal = true;
+		layoutPending = true;
+		isRightToLeft = true;
+		isAutoSized = true;
+		showGrid = true;
+		showStatistics = true;
+		allowDragX = true;
+		allowDragY = true;
+		allowZoomX = true;
+		allowZoomY = true;
+		allowCtrlAFit = true;
+		thumbHighlightColor = Color.LightGray;
+		thumbColor = Color.Gray;
+		scrollBackColor = Color.Transparent;
+		headBackColor = Color.Black;
+		defaultColor = Color.White;
+		gridColor = Color.FromArgb(163, 72, 165);
+		barColor = Color.FromArgb(115, 191, 250);
+		borderColor = Color.FromArgb(64, 64, 64);
+		rulerBoxForeColor = Color.White;
+		gridColor2 = Color.White;
+		selectionBoxColor = Color.FromArgb(80, 255, 255, 255);
+		plotBackColor = Color.Black;
+		plotForeColor = Color.White;
+		showGrid2 = true;
+		gridColor3 = Color.FromArgb(126, 126, 126);
+		cellWidth = 1;
+		stepCount = 1;
+		firstVisibleIndex2 = -1;
+		components = new Container();
+		redrawTimer = new System.Threading.Timer(RefreshFrame, null, 0, 50);
+		// Setting the size runs OnResize, which lays the chart out.
+		ApplyDefaultSize();
+	}
 	/// <summary>
 	/// The (object state) signature fits System.Threading.TimerCallback.
 	/// </summary>
@@ -555,6 +602,7 @@ public partial class ChartControl : Control
 		}
 	}
 	[Description("标尺框背景色")]
+	[DefaultValue(typeof(Color), "64, 64, 64")]
 	[Category("Customs")]
 	public Color RulerBoxBackColor
 	{
@@ -568,6 +616,7 @@ public partial class ChartControl : Control
 		}
 	}
 	[Description("标尺框前景色")]
+	[DefaultValue(typeof(Color), "White")]
 	[Category("Customs")]
 	public Color RulerBoxForeColor
 	{
@@ -581,6 +630,7 @@ public partial class ChartControl : Control
 		}
 	}
 	[Description("标尺线颜色")]
+	[DefaultValue(typeof(Color), "White")]
 	[Category("Customs")]
 	public Color RulerLineColor
 	{
@@ -594,6 +644,7 @@ public partial class ChartControl : Control
 		}
 	}
 	[Description("截取框颜色")]
+	[DefaultValue(typeof(Color), "80, 255, 255, 255")]
 	[Category("Customs")]
 	public Color SelectionBoxColor
 	{
@@ -607,6 +658,7 @@ public partial class ChartControl : Control
 		}
 	}
 	[Description("是否在显示间距和取样")]
+	[DefaultValue(false)]
 	[Category("Customs")]
 	public bool ShowSpacingAndSampling
 	{

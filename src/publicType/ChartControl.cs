@@ -15,11 +15,8 @@ namespace publicType {
     using System.Text;
     using System.Threading;
     using System.Windows.Forms;
-    using CurveViewType;
-    using JSInvoke;
     using NCalc;
     using Newtonsoft.Json;
-    using MvvmCommon;
 
 }
 

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+/// <summary>
+/// Where ChartControl.PaintContent draws the cursor line and the read-out box.
+/// </summary>
+public class SelectionState
+{
+	public Point CurrentPoint;
+	public Point OriginPoint;
+	public Rectangle Bounds;
+	public List<LabelItem> Labels;
+	public Point StartPoint;
+	public Point EndPoint;
+	public bool IsActive;
+}

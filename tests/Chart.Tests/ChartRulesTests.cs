@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+/// <summary>
+/// The rules the chart's jobs rest on: the tick step, the Y autoscale, the sampling and bucket
+/// reduction, and what ValidateSeries answers for each kind of batch.
+/// </summary>
+public class ChartRulesTests
+{
+    // A 400 x 300 chart without top head: the band is 300 - 12 - 51 = 237 px high.
+    [Theory]
+    [InlineData(340, 0, 100u)]
+    [InlineData(10, 0, 5u)]
+    [InlineData(10, -10, 5u)]
+    [InlineData(1000, 0, 250u)]
+    [InlineData(99.9999999, 0, 25u)]
+    public void TickStepIsTheFirstNiceStepAtLeast50PxApart(double maximum, double minimum, uint seed)
+    {
+        CurveChart chart = CurveChart.OneRedLine();
+        chart.SetPoint(0, maximum, minimum);
+
+        Assert.Equal(seed, chart.Columns[0].Seed);
+        Assert.Equal((int)Math.Round(maximum), chart.Columns[0].StartIndex);
+    }
+
+    [Theory]
+    [InlineData(-10, 10, 0, 100, -25, 125)]
+    [InlineData(0, 60, 30, 55, 12.5, 72.5)]
+    [InlineData(0, 60, 2, 20, -19, 41)]
+    [InlineData(0, 60, 20, 40, 0, 60)]
+    public void YAutoscaleWidensToOneAndAHalfSpansOrShiftsToCentreTheData(double min, double max, int low, int high, double newMin, double newMax)
+    {
+        CurveChart chart = new CurveChart(1, Tuple.Create("a", Color.Red, 1, 0), Tuple.Create("hidden", Color.Blue, 1, 0));
+        chart.SetSeriesVisible(1, false);
+        chart.SetPoint(0, max, min);
+
+        chart.Feed(new double[] { low, high, (low + high) / 2.0 }, new double[] { -1e6, 1e6, 0 });
+
+        Assert.Equal(newMin, chart.Columns[0].Minimum, 6);
+        Assert.Equal(newMax, chart.Columns[0].Maximum, 6);
+    }
+
+    [Fact]
+    public void FittingSamplesDownToOneBucketPerTwoPixelsWithTheTailPending()
+    {
+        CurveChart chart = CurveChart.OneRedLine();
+        int count = 4 * chart.Viewport + 5;
+        chart.Feed(CurveChart.Range(0, count));
+
+        chart.Key(Keys.A | Keys.Control);
+
+        int bucket = 2 * (int)Math.Ceiling((double)count / chart.Viewport);
+        DataSeries series = chart.Series[0];
+        Assert.Equal(2 * (count / bucket), series.YValues.Count);
+        Assert.Equal(count % bucket, series.MaxValues.Count);
+        Assert.Equal(new double[] { 0, bucket - 1, bucket, 2 * bucket - 1 }, series.YValues.Take(4));
+    }
+
+    [Fact]
+    public void FittingOnePointOrExactlyAViewportKeepsOnePointPerPixel()
+    {
+        CurveChart chart = CurveChart.OneRedLine();
+        chart.Feed(new double[] { 5 });
+        chart.Key(Keys.A | Keys.Control);
+        Assert.Single(chart.Series[0].YValues);
+
+        chart.ClearSeries();
+        chart.Feed(CurveChart.Range(0, chart.Viewport));
+        chart.Key(Keys.A | Keys.Control);
+        Assert.Equal(chart.Viewport, chart.Series[0].YValues.Count);
+    }
+
+    [Fact]
+    public void LaterBatchesReduceWholeBucketsToMinAndMaxInTimeOrder()
+    {
+        CurveChart chart = CurveChart.OneRedLine();
+        int count = 4 * chart.Viewport;
+        chart.Feed(Enumerable.Repeat(0d, count));
+        chart.Key(Keys.A | Keys.Control);
+        int bucket = 2 * (int)Math.Ceiling((double)count / chart.Viewport);
+        int pending = chart.Series[0].MaxValues.Count;
+        int drawn = chart.Series[0].YValues.Count;
+
+        List<double> batch = Enumerable.Repeat(0d, bucket - pending).ToList();
+        batch.AddRange(CurveChart.Range(1, bucket));
+        batch.AddRange(CurveChart.Range(1, bucket).Reverse());
+        batch.AddRange(new double[] { 7, 8, 9 });
+        Assert.Equal("", chart.Feed(batch));
+
+        Assert.Equal(new double[] { 0, 0, 1, bucket, bucket, 1 }, chart.Series[0].YValues.Skip(drawn));
+        Assert.Equal(new double[] { 7, 8, 9 }, chart.Series[0].MaxValues);
+        Assert.Equal(count + batch.Count, chart.Series[0].MinValues.Count);
+    }
+
+    [Fact]
+    public void ValidateSeriesNamesWhatIsWrongWithABatch()
+    {
+        CurveChart chart = new CurveChart(1, Tuple.Create("a", Color.Red, 1, 0), Tuple.Create("b", Color.Blue, 1, 0));
+        List<double> two = new List<double> { 1, 2 };
+
+        Assert.Equal("NoSeries", chart.ValidateSeries(new List<List<double>>()));
+        Assert.Equal("EmptySeries", chart.ValidateSeries(new List<List<double>> { new List<double>(), two }));
+        Assert.Equal("SeriesCountMismatch", chart.ValidateSeries(new List<List<double>> { two }));
+        Assert.Equal("SeriesLengthMismatch", chart.ValidateSeries(new List<List<double>> { two, new List<double> { 1 } }));
+        Assert.Equal("LabelCountMismatch", chart.ValidateSeries(new List<List<double>> { two, two }, new List<string>()));
+        Assert.Empty(chart.Series[0].MinValues);
+
+        // Without labels each value gets an empty one.
+        Assert.Equal("", chart.ValidateSeries(new List<List<double>> { two, two }));
+        Assert.Equal(new double[] { 1, 2 }, chart.Series[1].MinValues);
+        Assert.Equal(new string[] { null, null }, chart.Labels);
+
+        // A closed chart accepts the batch and keeps nothing.
+        chart.IsOpen = false;
+        Assert.Equal("", chart.ValidateSeries(new List<List<double>> { two, two }));
+        Assert.Equal(2, chart.Series[0].MinValues.Count);
+
+        // At the cache limit the history starts again with the new batch.
+        chart.IsOpen = true;
+        chart.LimitCache = true;
+        chart.CacheSize = 2;
+        Assert.Equal("", chart.ValidateSeries(new List<List<double>> { new List<double> { 3 }, new List<double> { 4 } }));
+        Assert.Equal(new double[] { 4 }, chart.Series[1].MinValues);
+    }
+}
