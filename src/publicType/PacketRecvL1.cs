@@ -11,6 +11,7 @@ using static System.BitConverter;
 using Newtonsoft.Json;
 using System.Threading;
 using NCalc;
+using Expression = NCalc.Expression;
 using Dragablz;
 
 namespace publicType {
