@@ -13,7 +13,7 @@ public partial class PacketRecvWindow : Window
     private PacketRecvL1 packetRecv;
 
     private NotifyingCollection<ValueNameClass> valueNames = new NotifyingCollection<ValueNameClass>();
-    private NotifyingCollection<RecvFifoClass> fifos = new NotifyingCollection<RecvFifoClass>();
+    private NotifyingCollection<CurveChannelInfo> fifos = new NotifyingCollection<CurveChannelInfo>();
 
     /// <summary>
     /// One add button is created per entry, in this order.
@@ -296,9 +296,9 @@ public partial class PacketRecvWindow : Window
             if (valueNames == null)
                 valueNames = new NotifyingCollection<ValueNameClass>();
 
-            fifos = JsonConvert.DeserializeObject<NotifyingCollection<RecvFifoClass>>(JsonConvert.SerializeObject(item.DataConvert.FifoList));
+            fifos = JsonConvert.DeserializeObject<NotifyingCollection<CurveChannelInfo>>(JsonConvert.SerializeObject(item.DataConvert.FifoList));
             if (fifos == null)
-                fifos = new NotifyingCollection<RecvFifoClass>();
+                fifos = new NotifyingCollection<CurveChannelInfo>();
         }
         else
         {
@@ -491,7 +491,7 @@ public partial class PacketRecvWindow : Window
         if (fifos.Count != 0)
             name = Lengths.IncrementName(fifos.Last().name);
 
-        var item = new RecvFifoClass();
+        var item = new CurveChannelInfo();
         item.name = name;
         fifos.Add(item);
 
@@ -597,7 +597,7 @@ public partial class PacketRecvWindow : Window
     //check and apply fifo list
     private void FifoSort_Click(object sender, RoutedEventArgs e)
     {
-        foreach (RecvFifoClass fifo in fifos)
+        foreach (CurveChannelInfo fifo in fifos)
         {
             // A null or empty expression is normalized to an empty string and accepted. The first
             // expression that fails the check stops the loop and focuses that row. No FIFO changes
@@ -628,7 +628,7 @@ public partial class PacketRecvWindow : Window
             return;
         }
         // The field stores a copy, which keeps it independent from the working list.
-        item.DataConvert.FifoList = JsonConvert.DeserializeObject<NotifyingCollection<RecvFifoClass>>(JsonConvert.SerializeObject(fifos));
+        item.DataConvert.FifoList = JsonConvert.DeserializeObject<NotifyingCollection<CurveChannelInfo>>(JsonConvert.SerializeObject(fifos));
 
         ShowMessage(ek<string>(1652097707));
 
@@ -705,7 +705,7 @@ public partial class PacketRecvWindow : Window
         }
     }
 
-    private void FifNameFocus(RecvFifoClass fifo)
+    private void FifNameFocus(CurveChannelInfo fifo)
     {
         // The row container is found from the item, then the named TextBox inside it is looked up
         // so focus can land on the failing row.
