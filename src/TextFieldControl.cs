@@ -1,0 +1,17 @@
+/// <summary>
+/// The field panel that BuildControls makes for a Checkbox field: BitFlagsControl (header, value
+/// box and one box per bit, sending its packet on a click) under the event name the panel
+/// builder uses.
+/// </summary>
+public class TextFieldControl : BitFlagsControl
+{
+    public TextFieldControl(int bytes = 1) : base(bytes)
+    {
+    }
+
+    public event PacketSendHandler ValueChanged
+    {
+        add { PacketSent += value; }
+        remove { PacketSent -= value; }
+    }
+}
