@@ -225,8 +225,8 @@ namespace publicType{
 		}
 		/// <summary>
 		/// Byte order only matters when a value spans several bytes. An Unknown field needs more
-		/// than one byte. Frame fields need a conversion other than a hex string. FrameID never
-		/// offers it.
+		/// than one byte. Frame fields and the 2- to 8-byte fields need a conversion other than a
+		/// hex string. FrameID never offers it.
 		/// </summary>
 		private void NeedBigEndian()
 		{
@@ -443,7 +443,8 @@ namespace publicType{
 			get { return _FifoList; }
 			set { this.SetProperty(ref _FifoList, value, CreatePropertyChangedAction()); }
 		}
-		private RecvDataConvertTypeDef[] _OptSelectArray;
+		// Every conversion is offered unless a table row sets null (raw-data rows offer none).
+		private RecvDataConvertTypeDef[] _OptSelectArray = (RecvDataConvertTypeDef[])Enum.GetValues(typeof(RecvDataConvertTypeDef));
 		private RecvDataConvertTypeDef _SelectItem;
 		private bool _ShowCurve;
 		private LineProperty _Line;

@@ -49,12 +49,15 @@ public class PacketSendL1Tests
     }
 
     [Fact]
-    public void DataLenChangeRaisesDataLenWhenFdToggles()
+    public void DataLenIsRaisedWhenFdTogglesEitherWay()
     {
         var p = new PacketSendL1();
         var names = new System.Collections.Generic.List<string>();
         p.PropertyChanged += (s, e) => names.Add(e.PropertyName);
         p.FD = true;
+        Assert.Equal(new[] { "FD", "LenList", "DataLen" }, names);
+        names.Clear();
+        p.FD = false;
         Assert.Equal(new[] { "FD", "LenList", "DataLen" }, names);
     }
 
