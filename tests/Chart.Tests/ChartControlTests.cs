@@ -19,7 +19,7 @@ public class ChartControlTests
             Tuple.Create("dots", Color.Lime, 2, 1),
             Tuple.Create("hidden style", Color.Blue, 0, 0));
 
-        Assert.Equal("", chart.Feed(CurveChart.Range(0, 100), CurveChart.Range(0, 100).Select(v => v % 7), CurveChart.Range(0, 100)));
+        Assert.Equal("", chart.Feed(CurveChart.Range(0, 100), CurveChart.Range(0, 100).Select(v => v % 2 * 6), CurveChart.Range(0, 100)));
         Bitmap bitmap = chart.Draw();
 
         int band = chart.BandHeightOf();
@@ -31,6 +31,8 @@ public class ChartControlTests
         Assert.True(red.Where(p => p.X == red.Max(q => q.X)).Min(p => p.Y) < red.Where(p => p.X == red.Min(q => q.X)).Max(p => p.Y) - band / 2);
         Assert.NotEmpty(lime);
         Assert.All(lime, p => Assert.InRange(p.Y, chart.Top0 + band + 8, chart.Top0 + 2 * band + 7));
+        // Dots are not joined: no column holds the run a line draws between the values 0 and 6.
+        Assert.True(lime.GroupBy(p => p.X).Max(c => c.Count()) < 20);
         Assert.Empty(chart.PlotPixels(bitmap, Color.Blue));
     }
 
@@ -106,6 +108,24 @@ public class ChartControlTests
     }
 
     [Fact]
+    public void DraggingThePlotPansBackInTimeAndMovesTheBandRange()
+    {
+        CurveChart chart = CurveChart.OneRedLine();
+        chart.AutoFitY = false;
+        chart.SetPoint(0, 1000, 0);
+        chart.Feed(CurveChart.Range(0, 1000));
+        int newest = RightEndY(chart);
+
+        // Dragging 100 px right brings the values 100 samples earlier to the right edge.
+        chart.Drag(MouseButtons.Left, chart.Left0 + 10, chart.Top0 + 50, chart.Left0 + 110, chart.Top0 + 50);
+        Assert.InRange(RightEndY(chart) - newest, 100 * (chart.BandHeightOf() - 1) / 1000 - 2, 100 * (chart.BandHeightOf() - 1) / 1000 + 2);
+
+        // Dragging down moves the band's range up by the same share of its height.
+        chart.Drag(MouseButtons.Left, chart.Left0 + 10, chart.Top0 + 50, chart.Left0 + 10, chart.Top0 + 80);
+        Assert.Equal(1000 + 30 * 1000.0 / (chart.BandHeightOf() - 1), chart.Columns[0].Maximum, 6);
+    }
+
+    [Fact]
     public void RightDragCutsTheRawValuesUnderTheBox()
     {
         CurveChart chart = CurveChart.OneRedLine();
@@ -128,6 +148,12 @@ public class ChartControlTests
         List<double> cut = chart.Series[0].MinValues.GetRange(first, last - first + 1);
         Assert.Equal(2 * step * 5, cut[0]);
         Assert.Equal(2 * step * 11 - 1, cut.Last());
+    }
+
+    private static int RightEndY(CurveChart chart)
+    {
+        List<Point> red = chart.PlotPixels(chart.Draw(), Color.Red);
+        return red.Where(p => p.X == red.Max(q => q.X)).Min(p => p.Y);
     }
 
     private static int Extent(List<Point> pixels)

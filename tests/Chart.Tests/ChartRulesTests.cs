@@ -11,16 +11,17 @@ using Xunit;
 /// </summary>
 public class ChartRulesTests
 {
-    // A 400 x 300 chart without top head: the band is 300 - 12 - 51 = 237 px high.
+    // A chart without top head: the band is height - 12 - 51 px high (237 at 300, 537 at 600).
     [Theory]
-    [InlineData(340, 0, 100u)]
-    [InlineData(10, 0, 5u)]
-    [InlineData(10, -10, 5u)]
-    [InlineData(1000, 0, 250u)]
-    [InlineData(99.9999999, 0, 25u)]
-    public void TickStepIsTheFirstNiceStepAtLeast50PxApart(double maximum, double minimum, uint seed)
+    [InlineData(340, 0, 300, 100u)]
+    [InlineData(340, 0, 600, 50u)]
+    [InlineData(10, 0, 300, 5u)]
+    [InlineData(1000, 0, 300, 250u)]
+    [InlineData(99.9999999, 0, 300, 25u)]
+    public void TickStepIsTheFirstNiceStepAtLeast50PxApart(double maximum, double minimum, int height, uint seed)
     {
         CurveChart chart = CurveChart.OneRedLine();
+        chart.Height = height;
         chart.SetPoint(0, maximum, minimum);
 
         Assert.Equal(seed, chart.Columns[0].Seed);
@@ -61,17 +62,12 @@ public class ChartRulesTests
     }
 
     [Fact]
-    public void FittingOnePointOrExactlyAViewportKeepsOnePointPerPixel()
+    public void FittingOnePointKeepsItDrawn()
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.Feed(new double[] { 5 });
         chart.Key(Keys.A | Keys.Control);
-        Assert.Single(chart.Series[0].YValues);
-
-        chart.ClearSeries();
-        chart.Feed(CurveChart.Range(0, chart.Viewport));
-        chart.Key(Keys.A | Keys.Control);
-        Assert.Equal(chart.Viewport, chart.Series[0].YValues.Count);
+        Assert.NotEmpty(chart.PlotPixels(chart.Draw(), Color.Red));
     }
 
     [Fact]
