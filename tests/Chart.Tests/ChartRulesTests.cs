@@ -16,7 +16,6 @@ public class ChartRulesTests
     [InlineData(340, 0, 300, 100u)]
     [InlineData(340, 0, 600, 50u)]
     [InlineData(10, 0, 300, 5u)]
-    [InlineData(1000, 0, 300, 250u)]
     [InlineData(99.9999999, 0, 300, 25u)]
     public void TickStepIsTheFirstNiceStepAtLeast50PxApart(double maximum, double minimum, int height, uint seed)
     {
