@@ -1,48 +1,25 @@
-// Stands in for AvalonEdit's ICSharpCode.AvalonEdit.Highlighting: highlighting definitions and the
-// manager that finds a definition by name.
-using System.Collections.Generic;
-
+// Stands in for AvalonEdit's ICSharpCode.AvalonEdit.Highlighting: the highlighting definition type,
+// and the manager that the program hands to the loader as its resolver. No definitions are
+// registered with it.
 namespace ICSharpCode.AvalonEdit.Highlighting
 {
 	/// <summary>A syntax highlighting definition.</summary>
 	public interface IHighlightingDefinition
 	{
-		string Name { get; }
 	}
 
-	/// <summary>Finds the definition that another definition imports, by name.</summary>
+	/// <summary>What a loader asks for the definitions a definition refers to.</summary>
 	public interface IHighlightingDefinitionReferenceResolver
 	{
-		IHighlightingDefinition GetDefinition(string name);
 	}
 
-	/// <summary>The definitions registered by name.</summary>
 	public class HighlightingManager : IHighlightingDefinitionReferenceResolver
 	{
 		private static readonly HighlightingManager instance = new HighlightingManager();
 
-		private readonly Dictionary<string, IHighlightingDefinition> definitions = new Dictionary<string, IHighlightingDefinition>();
-
 		public static HighlightingManager Instance
 		{
 			get { return instance; }
-		}
-
-		public void RegisterHighlighting(string name, IHighlightingDefinition definition)
-		{
-			lock (definitions)
-			{
-				definitions[name] = definition;
-			}
-		}
-
-		public IHighlightingDefinition GetDefinition(string name)
-		{
-			lock (definitions)
-			{
-				IHighlightingDefinition definition;
-				return definitions.TryGetValue(name, out definition) ? definition : null;
-			}
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace ICSharpCode.AvalonEdit.Document
 		private readonly UndoStack undoStack = new UndoStack();
 
 		/// <summary>Raised after each change: offset, removed length, inserted text.</summary>
-		public event Action<int, int, string> Changed;
+		internal event Action<int, int, string> Changed;
 
 		public UndoStack UndoStack
 		{
@@ -29,12 +29,12 @@ namespace ICSharpCode.AvalonEdit.Document
 			get { return lineStarts.Count; }
 		}
 
-		public int TextLength
+		internal int TextLength
 		{
 			get { return text.Length; }
 		}
 
-		public string Text
+		internal string Text
 		{
 			get { return text.ToString(); }
 			set { Replace(0, text.Length, value ?? ""); }
@@ -45,12 +45,12 @@ namespace ICSharpCode.AvalonEdit.Document
 			return text.ToString(offset, length);
 		}
 
-		public void Insert(int offset, string insertText)
+		internal void Insert(int offset, string insertText)
 		{
 			Replace(offset, 0, insertText);
 		}
 
-		public void Replace(int offset, int length, string newText)
+		internal void Replace(int offset, int length, string newText)
 		{
 			if (offset < 0 || length < 0 || offset + length > text.Length)
 			{
@@ -93,7 +93,7 @@ namespace ICSharpCode.AvalonEdit.Document
 			{
 				end--;
 			}
-			return new DocumentLine(number, start, end - start);
+			return new DocumentLine(start, end - start);
 		}
 
 		private int FindLineIndex(int offset)
@@ -111,14 +111,11 @@ namespace ICSharpCode.AvalonEdit.Document
 	/// <summary>One line of a TextDocument, without its line break.</summary>
 	public sealed class DocumentLine
 	{
-		internal DocumentLine(int lineNumber, int offset, int length)
+		internal DocumentLine(int offset, int length)
 		{
-			LineNumber = lineNumber;
 			Offset = offset;
 			Length = length;
 		}
-
-		public int LineNumber { get; private set; }
 
 		public int Offset { get; private set; }
 

@@ -15,12 +15,6 @@ namespace ICSharpCode.AvalonEdit
 	{
 		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(TextEditor), new PropertyMetadata(false));
 
-		public static readonly DependencyProperty WordWrapProperty = DependencyProperty.Register("WordWrap", typeof(bool), typeof(TextEditor), new PropertyMetadata(false, OnWordWrapChanged));
-
-		public static readonly DependencyProperty HorizontalScrollBarVisibilityProperty = DependencyProperty.Register("HorizontalScrollBarVisibility", typeof(ScrollBarVisibility), typeof(TextEditor), new PropertyMetadata(ScrollBarVisibility.Auto));
-
-		public static readonly DependencyProperty VerticalScrollBarVisibilityProperty = DependencyProperty.Register("VerticalScrollBarVisibility", typeof(ScrollBarVisibility), typeof(TextEditor), new PropertyMetadata(ScrollBarVisibility.Auto));
-
 		private readonly TextBox view = new TextBox();
 
 		private TextDocument document;
@@ -35,8 +29,8 @@ namespace ICSharpCode.AvalonEdit
 			view.AcceptsTab = true;
 			view.BorderThickness = new Thickness(0);
 			// The TextBox shows the editor's own font, colours and settings.
-			DependencyProperty[] own = { FontFamilyProperty, FontSizeProperty, ForegroundProperty, BackgroundProperty, IsReadOnlyProperty, HorizontalScrollBarVisibilityProperty, VerticalScrollBarVisibilityProperty };
-			DependencyProperty[] shown = { FontFamilyProperty, FontSizeProperty, ForegroundProperty, BackgroundProperty, TextBox.IsReadOnlyProperty, TextBox.HorizontalScrollBarVisibilityProperty, TextBox.VerticalScrollBarVisibilityProperty };
+			DependencyProperty[] own = { FontFamilyProperty, FontSizeProperty, ForegroundProperty, BackgroundProperty, IsReadOnlyProperty };
+			DependencyProperty[] shown = { FontFamilyProperty, FontSizeProperty, ForegroundProperty, BackgroundProperty, TextBox.IsReadOnlyProperty };
 			for (int i = 0; i < own.Length; i++)
 			{
 				view.SetBinding(shown[i], new Binding(own[i].Name) { Source = this });
@@ -75,34 +69,10 @@ namespace ICSharpCode.AvalonEdit
 
 		public IHighlightingDefinition SyntaxHighlighting { get; set; }
 
-		public string Text
-		{
-			get { return document.Text; }
-			set { document.Text = value; }
-		}
-
 		public bool IsReadOnly
 		{
 			get { return (bool)GetValue(IsReadOnlyProperty); }
 			set { SetValue(IsReadOnlyProperty, value); }
-		}
-
-		public bool WordWrap
-		{
-			get { return (bool)GetValue(WordWrapProperty); }
-			set { SetValue(WordWrapProperty, value); }
-		}
-
-		public ScrollBarVisibility HorizontalScrollBarVisibility
-		{
-			get { return (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); }
-			set { SetValue(HorizontalScrollBarVisibilityProperty, value); }
-		}
-
-		public ScrollBarVisibility VerticalScrollBarVisibility
-		{
-			get { return (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); }
-			set { SetValue(VerticalScrollBarVisibilityProperty, value); }
 		}
 
 		/// <summary>Height of the whole text as laid out, in device-independent pixels.</summary>
@@ -166,11 +136,6 @@ namespace ICSharpCode.AvalonEdit
 			// Turning undo off and on again drops the TextBox's edit history.
 			view.IsUndoEnabled = false;
 			view.IsUndoEnabled = true;
-		}
-
-		private static void OnWordWrapChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-		{
-			((TextEditor)d).view.TextWrapping = ((bool)e.NewValue) ? TextWrapping.Wrap : TextWrapping.NoWrap;
 		}
 
 		protected override int VisualChildrenCount

@@ -1,9 +1,7 @@
 // Stands in for Dragablz's Dragablz.TabablzControl and its callback types: a TabControl whose tabs
 // carry a close button. Closing a tab (by that button or by CloseItem) first calls
-// ClosingItemCallback, which may cancel it; SelectItem and CloseItem find the control that holds
-// the item.
+// ClosingItemCallback; SelectItem and CloseItem find the control that holds the item.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -16,26 +14,15 @@ namespace Dragablz
 	/// <summary>Called before a tab of a TabablzControl closes.</summary>
 	public delegate void ItemActionCallback(ItemActionCallbackArgs<TabablzControl> args);
 
-	/// <summary>The control and the tab an ItemActionCallback acts on.</summary>
+	/// <summary>The tab an ItemActionCallback acts on.</summary>
 	public class ItemActionCallbackArgs<TOwner> where TOwner : FrameworkElement
 	{
-		public ItemActionCallbackArgs(TOwner owner, DragablzItem dragablzItem)
+		public ItemActionCallbackArgs(DragablzItem dragablzItem)
 		{
-			Owner = owner;
 			DragablzItem = dragablzItem;
 		}
 
-		public TOwner Owner { get; private set; }
-
 		public DragablzItem DragablzItem { get; private set; }
-
-		public bool IsCancelled { get; private set; }
-
-		/// <summary>Keeps the tab open.</summary>
-		public void Cancel()
-		{
-			IsCancelled = true;
-		}
 	}
 
 	/// <summary>A tab of a TabablzControl; Content is the item the tab shows.</summary>
@@ -117,21 +104,9 @@ namespace Dragablz
 			ItemActionCallback callback = ClosingItemCallback;
 			if (callback != null)
 			{
-				ItemActionCallbackArgs<TabablzControl> args = new ItemActionCallbackArgs<TabablzControl>(this, new DragablzItem(item));
-				callback(args);
-				if (args.IsCancelled)
-				{
-					return;
-				}
+				callback(new ItemActionCallbackArgs<TabablzControl>(new DragablzItem(item)));
 			}
-			if (ItemsSource == null)
-			{
-				Items.Remove(item);
-			}
-			else if (ItemsSource is IList)
-			{
-				((IList)ItemsSource).Remove(item);
-			}
+			Items.Remove(item);
 		}
 
 		protected override void PrepareContainerForItemOverride(DependencyObject element, object item)

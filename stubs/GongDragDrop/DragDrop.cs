@@ -165,7 +165,7 @@ namespace GongSolutions.Wpf.DragDrop
 		{
 			DropInfo dropInfo = CreateDropInfo(sender, e);
 			IDropTarget handler = GetHandler(sender);
-			handler.DropHint(new DropHintInfo(dropInfo.DragInfo));
+			handler.DropHint(new DropHintInfo());
 			handler.DragEnter(dropInfo);
 			handler.DragOver(dropInfo);
 			e.Effects = dropInfo.Effects;
@@ -226,12 +226,6 @@ namespace GongSolutions.Wpf.DragDrop
 
 		private sealed class DropHintInfo : IDropHintInfo
 		{
-			public DropHintInfo(IDragInfo dragInfo)
-			{
-				DragInfo = dragInfo;
-			}
-
-			public IDragInfo DragInfo { get; private set; }
 		}
 
 		/// <summary>Moves a dragged item to the drop position within the collection it came from.</summary>

@@ -45,6 +45,5 @@ namespace GongSolutions.Wpf.DragDrop
 
 	public interface IDropHintInfo
 	{
-		IDragInfo DragInfo { get; }
 	}
 }

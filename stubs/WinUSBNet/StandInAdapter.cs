@@ -3,10 +3,9 @@
 // the program's wire structs (publicType) give:
 // - pipe 0x02 takes requests: 0x4A, device id, direction 0, message id, u16 payload length (low byte
 //   first), payload. Each request gets one reply on pipe 0x82 with the same header, direction 1.
-// - Common device (0): GET_PNAMES (0) lists the parameter names; GET_PARAM (1) answers status 1,
-//   the parameter descriptor, content, name; SET_PARAM (2) stores the value (the bytes after the
-//   name) under its name; REBOOT (3) stops the bus. Parameters exist once they have been set; an
-//   unknown one is answered with status 0.
+// - Common device (0): GET_PARAM (1) answers status 1, the parameter descriptor, content, name;
+//   SET_PARAM (2) stores the value (the bytes after the name) under its name; REBOOT (3) stops the
+//   bus. Parameters exist once they have been set; an unknown one is answered with status 0.
 // - CAN device (1): send (0) and cyclic send (3) are acknowledged with one result byte; bus start
 //   (1) and stop (2), cycle stop (4) set its state.
 // - While the bus is started, each frame the adapter sends comes back on pipe 0x83 as a received
@@ -151,8 +150,6 @@ namespace MadWizard.WinUSBNet
 			{
 				switch (messageId)
 				{
-				case 0:
-					return GetNames();
 				case 1:
 					return GetParam(payload);
 				case 2:
@@ -188,18 +185,6 @@ namespace MadWizard.WinUSBNet
 		private static string NameOf(byte[] bytes, int count)
 		{
 			return Encoding.Latin1.GetString(bytes, 0, count);
-		}
-
-		private byte[] GetNames()
-		{
-			List<byte> names = new List<byte>(Encoding.Latin1.GetBytes(ActivationName));
-			names.Add(0);
-			foreach (string name in parameters.Keys)
-			{
-				names.AddRange(Encoding.Latin1.GetBytes(name));
-				names.Add(0);
-			}
-			return names.ToArray();
 		}
 
 		private byte[] GetParam(byte[] payload)

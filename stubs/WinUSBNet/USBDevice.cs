@@ -8,7 +8,7 @@ using System.Threading;
 namespace MadWizard.WinUSBNet
 {
 	/// <summary>A failed USB operation.</summary>
-	public class USBException : Exception
+	internal class USBException : Exception
 	{
 		public USBException(string message)
 			: base(message)
@@ -169,7 +169,7 @@ namespace MadWizard.WinUSBNet
 			Address = address;
 		}
 
-		public byte Address { get; private set; }
+		internal byte Address { get; private set; }
 
 		public int MaximumPacketSize
 		{
@@ -298,12 +298,6 @@ namespace MadWizard.WinUSBNet
 
 	public class USBEvent : EventArgs
 	{
-		internal USBEvent(USBEventType type, string devicePath)
-		{
-			Type = type;
-			DevicePath = devicePath;
-		}
-
 		public USBEventType Type { get; private set; }
 
 		public string DevicePath { get; private set; }
