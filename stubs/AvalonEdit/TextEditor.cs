@@ -37,34 +37,15 @@ namespace ICSharpCode.AvalonEdit
 			}
 			view.TextChanged += OnViewTextChanged;
 			AddVisualChild(view);
-			Document = new TextDocument();
+			document = new TextDocument();
+			document.Changed += OnDocumentChanged;
+			document.UndoStack.SizeLimitChanged += ApplyUndoLimit;
+			document.UndoStack.Cleared += ClearViewUndo;
 		}
 
 		public TextDocument Document
 		{
 			get { return document; }
-			set
-			{
-				if (value == null)
-				{
-					throw new ArgumentNullException("value");
-				}
-				if (document != null)
-				{
-					document.Changed -= OnDocumentChanged;
-					document.UndoStack.SizeLimitChanged -= ApplyUndoLimit;
-					document.UndoStack.Cleared -= ClearViewUndo;
-				}
-				document = value;
-				document.Changed += OnDocumentChanged;
-				document.UndoStack.SizeLimitChanged += ApplyUndoLimit;
-				document.UndoStack.Cleared += ClearViewUndo;
-				syncing = true;
-				view.Text = document.Text;
-				syncing = false;
-				ApplyUndoLimit();
-				ClearViewUndo();
-			}
 		}
 
 		public IHighlightingDefinition SyntaxHighlighting { get; set; }
