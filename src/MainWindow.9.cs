@@ -755,12 +755,12 @@ public partial class MainWindow : System.Windows.Window
         return stopwatch.Elapsed;
     }
     /// <summary>
-    /// The boot parameter's first byte tells whether the device starts the bus at power-up; the
-    /// bus toggle follows it.
+    /// The boot parameter's first byte is a flag, read as the four flag parameters are; the bus
+    /// toggle follows it.
     /// </summary>
     private void ApplyBootParam(byte[] value)
     {
-        State.CANStatus = value.Length != 0 && value[0] != 0;
+        State.CANStatus = ToBoolean(value, 0);
     }
     internal static string GetDocumentsPath()
     {

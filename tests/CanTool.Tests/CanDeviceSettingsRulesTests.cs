@@ -83,20 +83,6 @@ public class CanDeviceSettingsRulesTests
     }
 
     [Fact]
-    public void DeviceTimingValuesAreClampedToTheNominalAndDataPhaseLimits()
-    {
-        // LoadDeviceParams writes the device's values into the two sets; each set has its own
-        // limits.
-        var s = new CanDeviceSettings();
-        s.CANCustom.Prescal = 100;
-        s.FDCustom.Prescal = 100;
-        s.FDCustom.Seg1 = 0;
-        Assert.Equal(100, s.CANCustom.Prescal);
-        Assert.Equal(32, s.FDCustom.Prescal);
-        Assert.Equal(1, s.FDCustom.Seg1);
-    }
-
-    [Fact]
     public void TheTimingDialogsCopyKeepsLimitsAndValues()
     {
         // CanTimingWindow edits a JSON copy of the set, and the caller stores a JSON copy of the

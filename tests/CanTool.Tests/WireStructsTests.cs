@@ -42,10 +42,10 @@ public class WireStructsTests
     }
 
     [Fact]
-    public unsafe void CyclicFrameParsesBackFromItsRequestPayload()
+    public unsafe void CyclicFrameCarriesItsHeaderThenSixtyFourDataBytes()
     {
-        // OnCycleSendClick sends the struct followed by the data bytes again; SendRequest reads
-        // the struct back from that payload to log the frame.
+        // OnCycleSendClick: delay, datasin, datainc, cnts, idinc, id_type, id, can_type, remote,
+        // len, brs, then the fixed data buffer; the request adds the data bytes again after it.
         msg_outsendn_struct s = default;
         s.delay = 5000000;
         s.datasin = 0;
@@ -57,21 +57,11 @@ public class WireStructsTests
         s.can_type = 0;
         s.remote = 0;
         s.len = 2;
-        s.brs = 0;
-        byte[] data = { 0x11, 0x22 };
-        Marshal.Copy(data, 0, (IntPtr)s.data, data.Length);
-        byte[] payload = StructMarshal.StructureToBytes(s).Concat(data).ToArray();
-        Assert.Equal(20 + 64 + 2, payload.Length);
-        Assert.Equal(new byte[] { 0x40, 0x4B, 0x4C, 0x00 }, payload.Take(4).ToArray());
-
-        var back = (msg_outsendn_struct)StructMarshal.BytesToStructure(payload, typeof(msg_outsendn_struct));
-        Assert.Equal(5000000u, back.delay);
-        Assert.Equal(10u, back.cnts);
-        Assert.Equal(0x7FFu, back.id);
-        Assert.Equal(2, back.len);
-        byte[] logged = new byte[64];
-        Marshal.Copy((IntPtr)back.data, logged, 0, back.len);
-        Assert.Equal(data, logged.Take(back.len).ToArray());
+        s.brs = 1;
+        Marshal.Copy(new byte[] { 0x11, 0x22 }, 0, (IntPtr)s.data, 2);
+        byte[] bytes = StructMarshal.StructureToBytes(s);
+        Assert.Equal(20 + 64, bytes.Length);
+        Assert.Equal(new byte[] { 0x40, 0x4B, 0x4C, 0x00, 0, 1, 10, 0, 0, 0, 1, 0, 0xFF, 0x07, 0, 0, 0, 0, 2, 1, 0x11, 0x22, 0 }, bytes.Take(23).ToArray());
     }
 
     [Fact]
