@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
@@ -56,7 +55,7 @@ public class SlideshowControl : Image
         {
             try
             {
-                Process.Start(new ProcessStartInfo(slides[current].Value) { UseShellExecute = true });
+                MainWindow.StartProcess(slides[current].Value);
             }
             catch
             {
