@@ -20,7 +20,7 @@ public class HexParseConverter : IValueConverter
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 	{
-		ulong num = 0uL;
+		byte num = 0;
 		// After both removals only the last two characters are kept, so "1A2B" parses as 0x2B.
 		string text = RegexReplace((string)value, Module.ek<string>(967690792), "");
 		text = RegexReplace(text, Module.ek<string>(-135895535), "");
@@ -36,7 +36,8 @@ public class HexParseConverter : IValueConverter
 		catch
 		{
 		}
-		// Returned as a boxed ulong, but never above 255 because it comes from a byte.
+		// Returned as a byte, the type of the switch On/Off values it is bound to; a binding
+		// refuses a value of another type.
 		return num;
 	}
 

@@ -43,7 +43,7 @@ public partial class LinkAnimationControl : UserControl
 				hyperlink.NavigateUri = new Uri(url);
 				hyperlink.RequestNavigate += delegate(object sender, RequestNavigateEventArgs e)
 				{
-					Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+					Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
 					e.Handled = true;
 				};
 				hyperlink.MouseEnter += this.OnHyperlinkMouseEnter;
