@@ -241,13 +241,14 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		this.InitializeComponent();
 		this.alphaSlider.ApplyTemplate();
 		(this.alphaSlider.Template.FindName(Module.ek<string>(-874861118),this.alphaSlider) as Track).Thumb.MouseEnter+=OnSliderThumbMouseEnter;
-		this.DataContext=this;
 		hsvTimer=new System.Timers.Timer(40);
 		hsvTimer.AutoReset=false;
 		hsvTimer.Elapsed+=OnHsvTimerElapsed;
 		alphaTimer=new System.Timers.Timer(40);
 		alphaTimer.AutoReset=false;
 		alphaTimer.Elapsed+=OnAlphaTimerElapsed;
+		// After the timers: alphaSlider.Value is bound to ColorA, so this raises ValueChanged, which starts alphaTimer.
+		this.DataContext=this;
 		this.Loaded+=(sender,e)=>{};
 	}
 	private void OnHsvTimerElapsed(object b,EventArgs e)
