@@ -8,6 +8,8 @@ public partial class BitFlagsControl
     public delegate void PacketSendHandler(publicType.PacketSendL1 packet);
     public event PacketSendHandler PacketSent;
     int byteCount = 1;
+    // Set for a Radiobox panel, where one bit at most is set; a Checkbox panel clears it.
+    protected bool oneOfMany = true;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public BitFlagsControl(int bytes = 1)
@@ -46,8 +48,9 @@ public partial class BitFlagsControl
             }
             else
             {
-                // Checking one box clears every other box. Unchecking it leaves the value at 0.
-                if (clicked.IsChecked == true && clicked != box)
+                // In a one-of-many panel, checking one box clears every other box. Unchecking it
+                // leaves the value at 0.
+                if (oneOfMany && clicked.IsChecked == true && clicked != box)
                 {
                     box.IsChecked = false;
                 }
@@ -90,9 +93,9 @@ public partial class BitFlagsControl
         {
             if ((value & (((ulong)1) << (int)box.Tag)) != 0)
             {
-                // Only the first set bit in panel order stays checked, which is the highest one.
-                // For example, 0x05 keeps bit 2.
-                if (count != 0)
+                // In a one-of-many panel only the first set bit in panel order stays checked,
+                // which is the highest one. For example, 0x05 keeps bit 2.
+                if (oneOfMany && count != 0)
                 {
                     box.IsChecked = false;
                 }
@@ -107,10 +110,10 @@ public partial class BitFlagsControl
                 box.IsChecked = false;
             }
         }
-        // When the text has more than one set bit, a worker queues Refresh on the UI thread. It
-        // can only run after this handler returns, and then it rewrites the text to the single bit
-        // that stayed checked.
-        if (count > 1)
+        // When a one-of-many panel's text has more than one set bit, a worker queues Refresh on the
+        // UI thread. It can only run after this handler returns, and then it rewrites the text to
+        // the single bit that stayed checked.
+        if (oneOfMany && count > 1)
         {
             Thread thread = new Thread(RefreshFromWorker);
             thread.Start();

@@ -163,7 +163,10 @@ public partial class MainWindow : Window
                                 tt = tt + BitConverter.ToString(tmprawdata.HexByteData).Replace("-", " ");
                             }
 
-                            LogRx(tt);
+                            if (State.IsRead2Log == true)
+                            {
+                                LogRx(tt);
+                            }
                             State.RxCntFast++;
 
                             // Watched messages are fed only when a group is selected (-1 means

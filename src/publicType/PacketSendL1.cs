@@ -214,9 +214,9 @@ namespace publicType
                     HexByteData = cdData;
                 }
             }).avk();
-            // Any cell property change rebuilds the payload, but only a HexData change raises
+            // Any cell property change rebuilds the payload, but only a CreateControl change raises
             // ControlCreateEvent.
-            if (e.PropertyName == "HexData")
+            if (e.PropertyName == "CreateControl")
             {
                 this.ControlCreateEvent?.Invoke();
             }

@@ -1,7 +1,9 @@
 // Stands in for AvalonEdit's ICSharpCode.AvalonEdit.TextEditor: an editor control over a
-// TextDocument. The text is shown and edited in a plain TextBox; a syntax highlighting definition is
-// kept but the text shows without colours.
+// TextDocument. The text is shown and edited in a plain TextBox, with a column of line numbers beside
+// it while ShowLineNumbers is set; a syntax highlighting definition is kept but the text shows without
+// colours.
 using System;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -15,7 +17,19 @@ namespace ICSharpCode.AvalonEdit
 	{
 		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(TextEditor), new PropertyMetadata(false));
 
+		public static readonly DependencyProperty ShowLineNumbersProperty = DependencyProperty.Register("ShowLineNumbers", typeof(bool), typeof(TextEditor), new PropertyMetadata(false, (d, e) => ((TextEditor)d).NumberLines()));
+
 		private readonly TextBox view = new TextBox();
+
+		// The line numbers, in a column left of the view that scrolls with it.
+		private readonly TextBlock lineNumbers = new TextBlock();
+
+		private readonly ScrollViewer lineNumberColumn = new ScrollViewer();
+
+		private readonly DockPanel root = new DockPanel();
+
+		// Number of lines that lineNumbers counts.
+		private int numberedLines;
 
 		private TextDocument document;
 
@@ -36,7 +50,18 @@ namespace ICSharpCode.AvalonEdit
 				view.SetBinding(shown[i], new Binding(own[i].Name) { Source = this });
 			}
 			view.TextChanged += OnViewTextChanged;
-			AddVisualChild(view);
+			view.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler((sender, e) => lineNumberColumn.ScrollToVerticalOffset(e.VerticalOffset)));
+			lineNumbers.SetBinding(TextBlock.FontFamilyProperty, new Binding("FontFamily") { Source = this });
+			lineNumbers.SetBinding(TextBlock.FontSizeProperty, new Binding("FontSize") { Source = this });
+			lineNumbers.Foreground = Brushes.Gray;
+			lineNumbers.Margin = new Thickness(2, 0, 6, 0);
+			lineNumberColumn.Content = lineNumbers;
+			lineNumberColumn.VerticalScrollBarVisibility = ScrollBarVisibility.Hidden;
+			lineNumberColumn.SetBinding(VisibilityProperty, new Binding("ShowLineNumbers") { Source = this, Converter = new BooleanToVisibilityConverter() });
+			DockPanel.SetDock(lineNumberColumn, Dock.Left);
+			root.Children.Add(lineNumberColumn);
+			root.Children.Add(view);
+			AddVisualChild(root);
 			document = new TextDocument();
 			document.Changed += OnDocumentChanged;
 			document.UndoStack.SizeLimitChanged += ApplyUndoLimit;
@@ -49,6 +74,12 @@ namespace ICSharpCode.AvalonEdit
 		}
 
 		public IHighlightingDefinition SyntaxHighlighting { get; set; }
+
+		public bool ShowLineNumbers
+		{
+			get { return (bool)GetValue(ShowLineNumbersProperty); }
+			set { SetValue(ShowLineNumbersProperty, value); }
+		}
 
 		public bool IsReadOnly
 		{
@@ -77,8 +108,24 @@ namespace ICSharpCode.AvalonEdit
 			view.ScrollToEnd();
 		}
 
+		private void NumberLines()
+		{
+			if (!ShowLineNumbers || numberedLines == document.LineCount)
+			{
+				return;
+			}
+			numberedLines = document.LineCount;
+			StringBuilder numbers = new StringBuilder("1");
+			for (int i = 2; i <= numberedLines; i++)
+			{
+				numbers.Append('\n').Append(i);
+			}
+			lineNumbers.Text = numbers.ToString();
+		}
+
 		private void OnDocumentChanged(int offset, int removedLength, string insertedText)
 		{
+			NumberLines();
 			if (syncing)
 			{
 				return;
@@ -130,18 +177,18 @@ namespace ICSharpCode.AvalonEdit
 			{
 				throw new ArgumentOutOfRangeException("index");
 			}
-			return view;
+			return root;
 		}
 
 		protected override Size MeasureOverride(Size constraint)
 		{
-			view.Measure(constraint);
-			return view.DesiredSize;
+			root.Measure(constraint);
+			return root.DesiredSize;
 		}
 
 		protected override Size ArrangeOverride(Size arrangeBounds)
 		{
-			view.Arrange(new Rect(arrangeBounds));
+			root.Arrange(new Rect(arrangeBounds));
 			return arrangeBounds;
 		}
 	}

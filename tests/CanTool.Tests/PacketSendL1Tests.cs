@@ -99,4 +99,21 @@ public class PacketSendL1Tests
         Assert.Equal(new byte[] { 0x11, 0x22, 0x33, 0, 0, 0, 0, 0 }, p.HexByteData);
         Assert.Equal(1, b.ID);
     }
+
+    [Fact]
+    public void OnlyAControlTypeChangeRebuildsThePanel()
+    {
+        var p = new PacketSendL1();
+        p.Enable = true;
+        var cell = new HexFieldContentL2 { HexType = HexFieldTypeDef.CustomByte1 };
+        p.hexFieldContent.Add(cell);
+        int rebuilds = 0;
+        p.ControlCreateEvent += () => rebuilds++;
+
+        cell.HexData = new byte[] { 0x42 };
+        Assert.Equal(0, rebuilds);
+
+        cell.CreateControl.SelectItem = CreateControlTypeDef.UInt;
+        Assert.Equal(1, rebuilds);
+    }
 }
