@@ -1,11 +1,12 @@
 // Part of the WinUSBNet stand-in (see USBDevice.cs): a plain stand-in for the USB CAN / CAN-FD
-// adapter, the one device GetDevices lists (VID 0xFFFF, PID 4). It answers on bytes, in the layouts
-// the program's wire structs (publicType) give:
+// adapter, the one device GetDevices lists (VID 0xFFFF, PID 4), its bcdDevice the address it was
+// last sent (0x0100 before that). It answers on bytes, in the layouts the program's wire structs
+// (publicType) give:
 // - pipe 0x02 takes requests: 0x4A, device id, direction 0, message id, u16 payload length (low byte
 //   first), payload. Each request gets one reply on pipe 0x82 with the same header, direction 1.
 // - Common device (0): GET_PARAM (1) answers status 1, the parameter descriptor, content, name;
 //   SET_PARAM (2) stores the value (the bytes after the name) under its name; REBOOT (3) stops the
-//   bus. Parameters exist once they have been set; an unknown one is answered with status 0.
+//   bus. It holds every parameter: one it has not been sent reads as four zero bytes.
 // - CAN device (1): send (0) and cyclic send (3) are acknowledged with one result byte; bus start
 //   (1) and stop (2), cycle stop (4) set its state.
 // - While the bus is started, each frame the adapter sends comes back on pipe 0x83 as a received
@@ -37,6 +38,9 @@ namespace MadWizard.WinUSBNet
 		// The activation parameter of the verify step; the device never reports it as set.
 		private const string ActivationName = "BINTRONIK";
 
+		// The device address is set as 0x80, then the address (u16, low byte first).
+		private const string AddressName = "\u0080";
+
 		// Parameters by name; a name is kept as its bytes, one char per byte.
 		private readonly Dictionary<string, byte[]> parameters = new Dictionary<string, byte[]>();
 
@@ -63,7 +67,15 @@ namespace MadWizard.WinUSBNet
 
 		public USBDeviceInfo CreateInfo()
 		{
-			return new USBDeviceInfo(DevicePath, 0xFFFF, 4, 0x0100);
+			byte[] address;
+			lock (this)
+			{
+				if (!parameters.TryGetValue(AddressName, out address))
+				{
+					address = BitConverter.GetBytes((ushort)0x0100);
+				}
+			}
+			return new USBDeviceInfo(DevicePath, 0xFFFF, 4, BitConverter.ToUInt16(address, 0));
 		}
 
 		public void Open()
@@ -204,7 +216,7 @@ namespace MadWizard.WinUSBNet
 			}
 			else if (!parameters.TryGetValue(name, out content))
 			{
-				return new byte[] { 0 };
+				content = new byte[4];
 			}
 			// Status, descriptor (type, read-only, content size, content unit size, name size, range
 			// address, enum address: 16 bytes), content, name with its ending zero. No range or enum

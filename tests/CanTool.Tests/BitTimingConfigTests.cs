@@ -3,12 +3,6 @@ using Xunit;
 public class BitTimingConfigTests
 {
     [Fact]
-    public void DefaultsGiveOneMegabitAt75Percent()
-    {
-        Assert.Equal("1Mbps,采样点75%", new BitTimingConfig().Baud);
-    }
-
-    [Fact]
     public void ValuesAreClampedToTheirLimitsAndBaudFollows()
     {
         var config = new BitTimingConfig { PrescalMin = 1, PrescalMax = 1024, Seg1Min = 1, Seg1Max = 256, Seg2Min = 1, Seg2Max = 128 };

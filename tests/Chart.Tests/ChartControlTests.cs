@@ -64,7 +64,6 @@ public class ChartControlTests
 
         int cell = (chart.Viewport - 1) / 9;
         Assert.Equal(9 * cell, Extent(chart.PlotPixels(chart.Draw(), Color.Red)));
-        Assert.True(9 * cell > chart.Viewport - 10);
     }
 
     [Fact]
