@@ -70,12 +70,8 @@ namespace MadWizard.WinUSBNet
 			byte[] address;
 			lock (this)
 			{
-				if (!parameters.TryGetValue(AddressName, out address))
-				{
-					address = BitConverter.GetBytes((ushort)0x0100);
-				}
+				return new USBDeviceInfo(DevicePath, 0xFFFF, 4, parameters.TryGetValue(AddressName, out address) ? BitConverter.ToUInt16(address, 0) : 0x0100);
 			}
-			return new USBDeviceInfo(DevicePath, 0xFFFF, 4, BitConverter.ToUInt16(address, 0));
 		}
 
 		public void Open()
