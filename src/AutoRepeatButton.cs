@@ -5,10 +5,11 @@ using System.Windows.Input;
 public class AutoRepeatButton : Button
 {
     System.Threading.Timer timer;  //计时（定时）器
+    volatile bool pressed;
 
     public AutoRepeatButton()
     {
-        timer = new System.Threading.Timer(new System.Threading.TimerCallback(TimeString), null, 0, 1000);
+        timer = new System.Threading.Timer(new System.Threading.TimerCallback(TimeString), null, System.Threading.Timeout.Infinite, 0);
         timer.Change(System.Threading.Timeout.Infinite, 0);  //停止
     }
 
@@ -16,6 +17,7 @@ public class AutoRepeatButton : Button
     protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
     {
         //启动计时器，350毫秒后进入委托函数TimeString(object o)
+        pressed = true;
         timer.Change(350, 0);
         base.OnPreviewMouseLeftButtonDown(e);
     }
@@ -23,6 +25,7 @@ public class AutoRepeatButton : Button
     //BUTTON抬起
     protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
     {
+        pressed = false;
         timer.Change(System.Threading.Timeout.Infinite, 0); //关闭定时器
         base.OnPreviewMouseLeftButtonUp(e);
     }
@@ -31,7 +34,9 @@ public class AutoRepeatButton : Button
     private void TimeString(object o)
     {
         // Re-arm as a one-shot before clicking, so holding the button repeats every 30 ms after
-        // the first 350 ms delay.
+        // the first 350 ms delay. A callback already running at release sees pressed cleared on
+        // its next run and stops there.
+        if (!pressed) return;
         timer.Change(30, 0);
         // The timer callback runs on a pool thread, so OnClick is invoked on the UI thread.
         Dispatcher!.Invoke(new Action(OnClick));
