@@ -156,6 +156,10 @@ public partial class FieldEditorWindow : Window
 
 	private void OnRemoveFieldClick(object sender, RoutedEventArgs e)
 	{
+		if (this.FieldListView.SelectedIndex == -1)
+		{
+			return;
+		}
 		this.packet.hexFieldContent.RemoveAt(this.FieldListView.SelectedIndex);
 		this.FieldListView.Items.Refresh();
 	}

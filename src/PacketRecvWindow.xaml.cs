@@ -191,7 +191,12 @@ public partial class PacketRecvWindow : Window
     private void HexDel_Click(object sender, RoutedEventArgs e)
     {
         // The row's own "-" button takes focus when clicked, and ListViewItem_GotFocus selects
-        // that row. SelectedIndex therefore names the row whose button was pressed.
+        // that row. SelectedIndex therefore names the row whose button was pressed; with no row
+        // selected nothing is removed.
+        if (FieldList.SelectedIndex == -1)
+        {
+            return;
+        }
         packetRecv.hexFieldContent.RemoveAt(FieldList.SelectedIndex);
         FieldList.Items.Refresh();
     }
@@ -302,8 +307,8 @@ public partial class PacketRecvWindow : Window
         }
         else
         {
-            // With no selection or no DataConvert, both lists are null, so the add, clear, move
-            // and delete handlers return without doing anything.
+            // With no selection or no DataConvert, both lists are null, so the add, clear, move,
+            // delete and apply handlers return without doing anything.
             valueNames = null;
             fifos = null;
         }
@@ -448,6 +453,10 @@ public partial class PacketRecvWindow : Window
     //apply var value list
     private void VarValueSort_Click(object sender, RoutedEventArgs e)
     {
+        if (valueNames == null)
+        {
+            return;
+        }
         // Duplicate values and empty names block the apply before the selected field is looked at.
         // In that case nothing is written.
         if (valueNames.GroupBy(x => x.Value).Any(g => g.Count() > 1))
@@ -597,6 +606,10 @@ public partial class PacketRecvWindow : Window
     //check and apply fifo list
     private void FifoSort_Click(object sender, RoutedEventArgs e)
     {
+        if (fifos == null)
+        {
+            return;
+        }
         foreach (CurveChannelInfo fifo in fifos)
         {
             // A null or empty expression is normalized to an empty string and accepted. The first
