@@ -390,6 +390,13 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			red=chroma;
 			blue=x;
 		}
+		// SelectedColor leaves Hue, Saturation and Value alone while dragging, so the thumbs' values are stored here.
+		hue=hueAngle;
+		saturation=sat;
+		hsvValue=brightness;
+		RaisePropertyChanged(Module.ei<string>(-936816169));
+		RaisePropertyChanged(Module.eg<string>(-1176696994));
+		RaisePropertyChanged(Module.ek<string>(251953334));
 		SelectedColor=Color.FromArgb(SelectedColor.A,(byte)((red+m)*255),(byte)((green+m)*255),(byte)((blue+m)*255));
 	}
 	private void UpdateAlphaFromSlider()
@@ -580,9 +587,6 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 	}
 	private void ApplyAlpha()
 	{
-		if(isDraggingAlpha)
-		{
-			UpdateAlphaFromSlider();
-		}
+		UpdateAlphaFromSlider();
 	}
 }
