@@ -230,6 +230,7 @@ public partial class ByteEditor : UserControl
             if (e.Command == ApplicationCommands.Paste)
             {
                 string text = System.Windows.Clipboard.GetText();
+                string original = text;
                 Regex r = new Regex(tbz);
                 if (this.columns > 1)
                 {
@@ -250,9 +251,9 @@ public partial class ByteEditor : UserControl
                 }
                 catch
                 {
-                    // If the clipboard cannot be written, the paste is cancelled whenever the text
-                    // still holds a character outside the set.
-                    if (r.IsMatch(text)) e.Handled = true;
+                    // If the clipboard cannot be written, the paste is cancelled whenever the
+                    // clipboard text still holds a character outside the set.
+                    if (r.IsMatch(original)) e.Handled = true;
                 }
             }
             return;
