@@ -21,8 +21,7 @@ public partial class PacketLogWindow : Window
 		AppendLog("");
 		AppendLog("");
 		DateTime now = DateTime.Now;
-		// The millisecond part comes from a second DateTime.Now read, not from now.
-		string line = now.ToString("") + "" + DateTime.Now.Millisecond.ToString("") + "";
+		string line = now.ToString("") + "" + now.Millisecond.ToString("") + "";
 		line += "";
 		AppendLog(line);
 	}
