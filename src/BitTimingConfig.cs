@@ -127,7 +127,7 @@ public class BitTimingConfig : ObservableObject
     /// <summary>
     /// CAN通讯模块输入时钟
     /// </summary>
-    public uint CANFDClk { get=> _CANFDClk; set=> NotifyPropertyExtensions.SetProperty(this, ref _CANFDClk, value, CreatePropertyChangedAction()); }
+    public uint CANFDClk { get=> _CANFDClk; set { NotifyPropertyExtensions.SetProperty(this, ref _CANFDClk, value, CreatePropertyChangedAction()); CalcBaudString(); } }
 #endregion
 
     private string _Baud="";
