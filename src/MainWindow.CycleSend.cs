@@ -23,6 +23,13 @@ public partial class MainWindow : System.Windows.Window
             StopCycle(null, null);
             return;
         }
+        // The group may have been removed (no selection) or its list emptied while the cycle ran;
+        // with no entry to send, the cycle ends.
+        if (State.GroupSelectIndex < 0 || packetGroups[State.GroupSelectIndex].CycleSendList.Count == 0)
+        {
+            State.IsCycleSendStart = false;
+            return;
+        }
 
         int skipped = 0;
         while (true)
