@@ -64,8 +64,12 @@ public partial class MainWindow : Window
             CloseLogFile(null);
             // A due time of -1 disables the one-shot timer.
             flushTimer.Change(-1, Timeout.Infinite);
-            logWriter?.Close();
-            logWriter = null;
+            // Under logLock, so a timer callback already running never writes to a closed writer.
+            lock (logLock)
+            {
+                logWriter?.Close();
+                logWriter = null;
+            }
         }
     }
 
@@ -75,9 +79,9 @@ public partial class MainWindow : Window
     /// </summary>
     private void CloseLogFile(object state)
     {
-        if (logWriter != null)
+        lock (logLock)
         {
-            lock (logLock)
+            if (logWriter != null)
             {
                 logWriter.Write(logBuffer.ToString());
                 logBuffer.Clear();
@@ -317,9 +321,17 @@ public partial class MainWindow : Window
         stm.Close();
         fs.Close();
 
-        gpl = JsonConvert.DeserializeObject<ObservableCollection<PacketGroupL0>>(str);
+        try
+        {
+            gpl = JsonConvert.DeserializeObject<ObservableCollection<PacketGroupL0>>(str);
+        }
+        catch (JsonException)
+        {
+            gpl = null;
+        }
 
-        // DeserializeObject returns null for empty input or a JSON null.
+        // DeserializeObject returns null for empty input or a JSON null; text that is not group
+        // JSON is taken as null too.
         if (gpl == null)
         {
             ShowPrompt("Info", "Import fail!");
