@@ -149,7 +149,8 @@ public partial class MainWindow : System.Windows.Window
 					{
 					case publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PNAMES:
 					{
-						List<string> names = new List<string>();
+						// The names go into the caller's list when one is passed as param.
+						List<string> names = (param as List<string>) ?? new List<string>();
 						int start = 0;
 						// Names are split at each zero byte. Consecutive zeros give empty names,
 						// and bytes after the last zero are dropped. Example: "A\0BC\0D" gives "A"
