@@ -338,6 +338,13 @@ public partial class MainWindow : Window
 				}
 				catch
 				{
+					try
+					{
+						DisposeWriter(streamWriter);
+					}
+					catch
+					{
+					}
 					this.Owner.RefreshView();
 					this.Owner.ShowMessage(Module.eg<string>(567457906));
 					return;

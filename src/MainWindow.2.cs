@@ -243,7 +243,7 @@ public partial class MainWindow : Window
 					Info = info
 				});
 			}
-			if (!State.OpenStatus)
+			if (!State.OpenStatus && info.PID == 4 && info.VID == ushort.MaxValue)
 			{
 				try
 				{
@@ -337,7 +337,7 @@ public partial class MainWindow : Window
 			}
 			else
 			{
-				base.TaskbarItemInfo.ProgressState = System.Windows.Shell.TaskbarItemProgressState.Error;
+				base.TaskbarItemInfo.ProgressState = System.Windows.Shell.TaskbarItemProgressState.None;
 			}
 		}));
 	}
@@ -378,20 +378,20 @@ public partial class MainWindow : Window
 				{
 					Directory.CreateDirectory(text);
 				}
-				FileStream fileStream = new FileStream(path, FileMode.Create);
-				StreamWriter streamWriter = new StreamWriter(fileStream);
+				using FileStream fileStream = new FileStream(path, FileMode.Create);
+				using StreamWriter streamWriter = new StreamWriter(fileStream);
 				streamWriter.Write(value);
 				streamWriter.Flush();
 				streamWriter.Close();
 				fileStream.Close();
+				ShowMessage(Module.ek<string>(-2081620621));
 			}
 			catch
 			{
+				ShowMessage("Save fail!");
 			}
-			// The key is marked handled so it is not passed on. The message is shown even if the
-			// write above failed.
+			// The key is marked handled so it is not passed on.
 			e.Handled = true;
-			ShowMessage(Module.ek<string>(-2081620621));
 		}
 	}
 
@@ -424,7 +424,7 @@ public partial class MainWindow : Window
 		if (State.ShowLogTime)
 		{
 			DateTime now = DateTime.Now;
-			string strTime = now.ToString(Module.eh<string>(-1274290438)) + Module.eh<string>(-390400216) + DateTime.Now.Millisecond.ToString(Module.ej<string>(-1917719025)) + Module.eg<string>(-1958942709);
+			string strTime = now.ToString(Module.eh<string>(-1274290438)) + Module.eh<string>(-390400216) + now.Millisecond.ToString(Module.ej<string>(-1917719025)) + Module.eg<string>(-1958942709);
 			object tbTxWin_lock = inputLock;
 			bool lockWasTaken = false;
 			try
@@ -503,7 +503,7 @@ public partial class MainWindow : Window
 		if (State.ShowLogTime)
 		{
 			DateTime now = DateTime.Now;
-			string strTime = now.ToString(Module.eh<string>(-1274290438)) + Module.ek<string>(862895939) + DateTime.Now.Millisecond.ToString(Module.ej<string>(-1917719025)) + Module.ei<string>(949078000);
+			string strTime = now.ToString(Module.eh<string>(-1274290438)) + Module.ek<string>(862895939) + now.Millisecond.ToString(Module.ej<string>(-1917719025)) + Module.ei<string>(949078000);
 			object tbTxWin_Error_lock = errLogLock;
 			bool lockWasTaken = false;
 			try

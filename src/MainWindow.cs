@@ -411,8 +411,8 @@ public partial class MainWindow : Window
         {
             // FileMode.Open throws when the file is missing. The catch then leaves packetGroups
             // holding its previous collection.
-            FileStream fileStream = new FileStream(ReadEnvironmentVariable(Module.eg<string>(-367964949)) + Module.ek<string>(-1589519447) + Module.ek<string>(1578633397), FileMode.Open);
-            StreamReader streamReader = new StreamReader(fileStream);
+            using FileStream fileStream = new FileStream(ReadEnvironmentVariable(Module.eg<string>(-367964949)) + Module.ek<string>(-1589519447) + Module.ek<string>(1578633397), FileMode.Open);
+            using StreamReader streamReader = new StreamReader(fileStream);
             tmp = streamReader.ReadToEnd();
             // Empty text or a literal null deserializes to null, which the check below replaces
             // with an empty collection.
