@@ -63,7 +63,7 @@ public class BytesToValueConverter : IMultiValueConverter
                     temp = (UInt16)temp;
                     break;
                 case 3:
-                    temp = (UInt32)temp;
+                    temp = temp & 0xFFFFFF;
                     break;
                 case 4:
                     temp = (UInt32)temp;

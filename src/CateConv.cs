@@ -177,9 +177,9 @@ public class HexValueConverter : IValueConverter
             case DataType.SByte:
                 // A single byte needs no byte-order handling, so these cases return before the
                 // reversal step.
-                if (srcData > 127) { return new sbyte[] { 0x7F }; }
-                if (srcData < -128) { return new sbyte[] { -128 }; }
-                return new sbyte[] { DoubleToSByte(srcData) };
+                if (srcData > 127) { return new byte[] { 0x7F }; }
+                if (srcData < -128) { return new byte[] { 0x80 }; }
+                return new byte[] { (byte)DoubleToSByte(srcData) };
             case DataType.Byte:
                 if (srcData > 255) return new byte[] { 0xFF };
                 if (srcData < 0) return new byte[] { 0 };
@@ -215,6 +215,8 @@ public class HexValueConverter : IValueConverter
                 }
                 break;
             case DataType.Int32:
+                // A 3-byte field keeps only 24 bits below, so it is clamped to that range first.
+                if (param.CntLimit == 3) srcData = Math.Min(Math.Max(srcData, -0x800000), 0x7FFFFF);
                 if (srcData > Int32.MaxValue) //数值太大
                 {
                     datebuff = Int32ToBytes(Int32.MaxValue);
@@ -229,6 +231,7 @@ public class HexValueConverter : IValueConverter
                 }
                 break;
             case DataType.UInt32:
+                if (param.CntLimit == 3) srcData = Math.Min(srcData, 0xFFFFFF);
                 if (srcData > UInt32.MaxValue) //数值太大
                 {
                     datebuff = UInt32ToBytes(UInt32.MaxValue);

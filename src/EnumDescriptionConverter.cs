@@ -10,12 +10,12 @@ using System.Runtime.CompilerServices;
 public class EnumDescriptionConverter : IValueConverter
 {
     /// <summary>
-    /// Reads only the first attribute on the enum field. A field with no attributes shows its plain
-    /// name.
+    /// Reads only the first description attribute on the enum field. A field with none shows its
+    /// plain name.
     /// </summary>
     private string GetEnumDescription(System.Enum value)
     {
-        object[] customAttributes = value.GetType().GetField(value.ToString()).GetCustomAttributes(false);
+        object[] customAttributes = value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
         if (customAttributes.Length == 0)
         {
             return value.ToString();

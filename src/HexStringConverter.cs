@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Windows;
 using System.Windows.Data;
 using publicType;
 
@@ -37,10 +38,19 @@ public class HexStringConverter : IValueConverter
         var field = parameter as HexFieldContentL2;
         var text = value as string;
         var bytes = new List<byte>();
-        for (int i = 0; i < GetLength(text); i += 2)
+        try
         {
-            var pair = SubstringOf(text, i, 2);
-            bytes.Add(ParseByte(pair, 16));
+            for (int i = 0; i < GetLength(text); i += 2)
+            {
+                var pair = SubstringOf(text, i, 2);
+                bytes.Add(ParseByte(pair, 16));
+            }
+        }
+        catch
+        {
+            // An odd digit count or a non-hex character rejects the edit; UnsetValue leaves the
+            // bound source unchanged.
+            return DependencyProperty.UnsetValue;
         }
 
         if (field.HasBigEndian && field.IsBigEndian)

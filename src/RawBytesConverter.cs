@@ -183,8 +183,8 @@ public class RawBytesConverter : IMultiValueConverter
 				break;
 			}
 		}
-		string text = (string)value[5];
-		// A blank or whitespace-only formula shows the converted value unchanged.
+		string text = (string)value[5] ?? "";
+		// A missing, blank or whitespace-only formula shows the converted value unchanged.
 		if (Regex.Replace(text, "\\s*", "") == "")
 		{
 			return num.ToString("f3");

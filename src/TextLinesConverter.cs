@@ -28,7 +28,8 @@ public class TextLinesConverter : IMultiValueConverter
 			return null;
 		}
 		object obj2;
-		if (value[0] != null)
+		// Until the bytes and both flags are set, nothing is built.
+		if (value[0] is byte[] && value[1] is bool && value[2] is bool)
 		{
 			byte[] array = (byte[])value[0];
 			bool flag = (bool)value[1];
