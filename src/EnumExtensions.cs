@@ -1,8 +1,9 @@
 public static class EnumExtensions {
     public static string GetDescription(this System.Enum value) {
         // The field is looked up by the ToString() name, so only values that match a single named
-        // member can have a description.
-        System.ComponentModel.DescriptionAttribute attribute = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>(GetFieldInfo(GetTypeOf(value), ToText(value)));
+        // member can have a description; any other value has no field and shows its name.
+        System.Reflection.FieldInfo field = GetFieldInfo(GetTypeOf(value), ToText(value));
+        System.ComponentModel.DescriptionAttribute attribute = field == null ? null : System.Reflection.CustomAttributeExtensions.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>(field);
         string text;
         if (attribute == null) {
             text = null;
