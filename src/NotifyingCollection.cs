@@ -14,13 +14,13 @@ public class NotifyingCollection<T0> : ObservableCollection<T0> where T0 : INoti
 
     protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
     {
-        // Only Add and Remove change subscriptions; other actions reach listeners without
-        // subscribing or unsubscribing any item.
-        if (e.Action == NotifyCollectionChangedAction.Remove)
+        // Add, Remove and Replace change subscriptions (Replace drops the old item and takes the
+        // new one); other actions reach listeners without subscribing or unsubscribing any item.
+        if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
         {
             UnsubscribeItems(e.OldItems);
         }
-        else if (e.Action == NotifyCollectionChangedAction.Add)
+        if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
         {
             SubscribeItems(e.NewItems);
         }

@@ -20,8 +20,14 @@ public class NotifyingCollectionTests
 
         list.Remove(a);
         a.Name = "y";
-        list.Clear();
+        var c = new ValueNameClass();
+        list[0] = c;
         b.Value = 3;
-        Assert.Single(seen);
+        c.Name = "z";
+        Assert.Equal((list, c, "Name"), seen[1]);
+
+        list.Clear();
+        c.Value = 3;
+        Assert.Equal(2, seen.Count);
     }
 }
