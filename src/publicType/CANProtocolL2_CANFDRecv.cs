@@ -77,6 +77,7 @@ namespace publicType{
 				// the new HexType. Rows must stay in the same order as the RecvHexFieldTypeDef
 				// values.
 				_CntSet = PropertyInitTable[(int)HexType].CntSetInit;
+				if (_DataConvert != null) _DataConvert.CtrlChangedEvent -= NeedBigEndian;
 				// This goes through the CntLimit setter, so HexData is resized to the new length
 				// right away. Any CntLimit or DataConvert assigned before HexType is replaced by
 				// the table default.
@@ -350,10 +351,10 @@ namespace publicType{
 			// Stop the one-shot timer, then force notifications with the unchanged values so bound
 			// views re-read the latest data.
 			timerRefresh.Change(-1, 0);
+			// Cleared before the notifications, so a write made while they run arms the timer again.
+			_isUpdatePending = false;
 			this.SetAndRaise(ref _HexData, _HexData, CreatePropertyChangedAction(), nameof(HexData));
 			this.SetAndRaise(ref _Number, _Number, CreatePropertyChangedAction(), nameof(Number));
-			// Cleared last, so the next write to HexData or Number arms the timer again.
-			_isUpdatePending = false;
 		}
 	}//值的结构
 

@@ -78,18 +78,25 @@ namespace publicType
                 // then.
                 CntLimit = PropertyInitTable[(int)HexType].LimitInit;
                 _CntSet = PropertyInitTable[(int)HexType].CntSetInit;
-                CreateControl = PropertyInitTable[(int)HexType].CreateControlInit;
-                // When the chosen control type changes, byte order is rechecked and the same
-                // CreateControl instance is passed to SetAndRaise.
+                // The previous type's control stops reporting to this field.
                 if (_CreateControl != null)
-                    _CreateControl.CtrlChangedEvent += () =>
-                    {
-                        NeedBigEndian();
-                        this.SetAndRaise(ref _CreateControl, _CreateControl, CreatePropertyChangedAction(), nameof(CreateControl));
-                    };
+                    _CreateControl.CtrlChangedEvent -= CreateControlChanged;
+                CreateControl = PropertyInitTable[(int)HexType].CreateControlInit;
+                if (_CreateControl != null)
+                    _CreateControl.CtrlChangedEvent += CreateControlChanged;
                 // Runs last because the result depends on both CntLimit and CreateControl.
                 NeedBigEndian();
             }
+        }
+
+        /// <summary>
+        /// When the chosen control type changes, byte order is rechecked and the same
+        /// CreateControl instance is passed to SetAndRaise.
+        /// </summary>
+        private void CreateControlChanged()
+        {
+            NeedBigEndian();
+            this.SetAndRaise(ref _CreateControl, _CreateControl, CreatePropertyChangedAction(), nameof(CreateControl));
         }
 
         private String _FieldName;
@@ -132,8 +139,9 @@ namespace publicType
             set
             {
                 this.SetProperty(ref _CntLimit, value, CreatePropertyChangedAction());
-                // 0 means no limit, so HexData keeps whatever length it has.
-                if (value == 0) return;
+                // 0 means no limit, so HexData keeps whatever length it has; byte order is still
+                // rechecked.
+                if (value == 0) { NeedBigEndian(); return; }
                 //強制數據長度
                 if (HexData.Length > value)
                     HexData = HexData.Take(value).ToArray();

@@ -83,8 +83,16 @@ public class PacketGroupL0 : ObservableObject
 				PacketSendL1 packetSendL = (current = enumerator.Current);
 				current.Number = InitSendList.IndexOf(packetSendL);
 			}
-			// Only added or replacing items are subscribed. Reset carries no NewItems, so
-			// enumerating it would fail.
+			// Removed or replaced packets no longer in the list stop asking for rebuilds.
+			if (args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Replace)
+			{
+				foreach (PacketSendL1 old in args.OldItems)
+				{
+					if (!InitSendList.Contains(old)) old.ControlCreateEvent -= InitControlCreateChanged;
+				}
+			}
+			// Only added or replacing items are subscribed, once each even when listed again. Reset
+			// carries no NewItems, so enumerating it would fail.
 			if (args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Replace)
 			{
 				IEnumerator enumerator2 = args.NewItems.GetEnumerator();
@@ -92,6 +100,7 @@ public class PacketGroupL0 : ObservableObject
 				{
 					while (enumerator2.MoveNext())
 					{
+						((PacketSendL1)enumerator2.Current).ControlCreateEvent -= InitControlCreateChanged;
 						((PacketSendL1)enumerator2.Current).ControlCreateEvent += InitControlCreateChanged;
 					}
 				}
@@ -116,6 +125,13 @@ public class PacketGroupL0 : ObservableObject
 				PacketSendL1 packetSendL = (current = enumerator.Current);
 				current.Number = CycleSendList.IndexOf(packetSendL);
 			}
+			if (args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Replace)
+			{
+				foreach (PacketSendL1 old in args.OldItems)
+				{
+					if (!CycleSendList.Contains(old)) old.ControlCreateEvent -= CycleControlCreateChanged;
+				}
+			}
 			if (args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Replace)
 			{
 				IEnumerator enumerator2 = args.NewItems.GetEnumerator();
@@ -123,6 +139,7 @@ public class PacketGroupL0 : ObservableObject
 				{
 					while (enumerator2.MoveNext())
 					{
+						((PacketSendL1)enumerator2.Current).ControlCreateEvent -= CycleControlCreateChanged;
 						((PacketSendL1)enumerator2.Current).ControlCreateEvent += CycleControlCreateChanged;
 					}
 				}

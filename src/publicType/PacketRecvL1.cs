@@ -278,7 +278,7 @@ namespace publicType {
                 //获取当前时间
                 DateTime currentTime = DateTime.Now;
                 //将当前时间转换为日期时分秒毫秒格式 
-                string str = currentTime.ToString("yyyy-MM-dd HH:mm:ss") + "." + DateTime.Now.Millisecond.ToString("D3") + " ";
+                string str = currentTime.ToString("yyyy-MM-dd HH:mm:ss") + "." + currentTime.Millisecond.ToString("D3") + " ";
                 str += "lost\n";
                 //显示前一包和当前包的编号信息
                 str += " - " + last.ToString() + " - " + BitConverter.ToString(lastfield, 0).Replace("-", " ") + "\n";
@@ -465,7 +465,8 @@ namespace publicType {
             CheckCurveRefresh();
 
             //校检序列号
-            if(LostCheck) {
+            // A layout without a serial-number field has nothing to check.
+            if(LostCheck && serialField != null) {
                 // The serial bytes are put in little-endian order and padded with four zero bytes
                 // so 1 to 3 byte fields can be read as a uint. ToUInt32 reads only the first four
                 // bytes, so a wider field keeps its low 32 bits. Example: big-endian 00 05 becomes
@@ -490,8 +491,8 @@ namespace publicType {
                 LostNumUpdate(now, serialField);
                 fieldNumLast = serialField;
             } else {
-                // Dropping the last serial while checking is off means the first packet after
-                // re-enabling is not compared with a stale one.
+                // Dropping the last serial while checking is off (or no serial field is laid out)
+                // means the first packet after re-enabling is not compared with a stale one.
                 fieldNumLast = null;
             }
 
