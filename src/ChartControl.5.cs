@@ -6,7 +6,32 @@ public partial class ChartControl : Control
   public void ArrangeItems(bool b = false)
   {
     int maxDigits = 0;
-    // Uses HeaderTop and BottomPadding from the previous call, since they are set further down.
+    if (isHorizontal)
+      HeaderTop = 40;
+    else
+      HeaderTop = 12;
+
+    if (isRightToLeft && isAutoSized)
+    {
+      BottomPadding = 51;
+      BandHeight = 22;
+    }
+    if (isRightToLeft && !isAutoSized)
+    {
+      BottomPadding = 29;
+      BandHeight = 0;
+    }
+    if (!isRightToLeft && isAutoSized)
+    {
+      BottomPadding = 30;
+      BandHeight = 22;
+    }
+    if (!isRightToLeft && !isAutoSized)
+    {
+      BottomPadding = 10;
+      BandHeight = 0;
+    }
+
     // Eight pixels separate stacked plots. An empty Columns list throws DivideByZeroException
     // here.
     int plotHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
@@ -99,32 +124,6 @@ public partial class ChartControl : Control
       HeaderLeft = labelWidth + 8 + 5;
     else
       HeaderLeft = 0;
-
-    if (isHorizontal)
-      HeaderTop = 40;
-    else
-      HeaderTop = 12;
-
-    if (isRightToLeft && isAutoSized)
-    {
-      BottomPadding = 51;
-      BandHeight = 22;
-    }
-    if (isRightToLeft && !isAutoSized)
-    {
-      BottomPadding = 29;
-      BandHeight = 0;
-    }
-    if (!isRightToLeft && isAutoSized)
-    {
-      BottomPadding = 30;
-      BandHeight = 22;
-    }
-    if (!isRightToLeft && !isAutoSized)
-    {
-      BottomPadding = 10;
-      BandHeight = 0;
-    }
 
     DigitCount = maxDigits;
     contentOffset = GetWidth(this) - HeaderLeft;

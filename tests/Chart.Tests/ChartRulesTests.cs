@@ -27,6 +27,18 @@ public class ChartRulesTests
         Assert.Equal((int)Math.Round(maximum), chart.Columns[0].StartIndex);
     }
 
+    [Fact]
+    public void TickStepFollowsAHeadShownJustNow()
+    {
+        // 110 needs step 25 in the 237 px band, 50 in the 209 px band under a 40 px top head.
+        CurveChart chart = CurveChart.OneRedLine();
+        chart.SetPoint(0, 110, 0);
+        Assert.Equal(25u, chart.Columns[0].Seed);
+
+        chart.ShowTopHead = true;
+        Assert.Equal(50u, chart.Columns[0].Seed);
+    }
+
     [Theory]
     [InlineData(-10, 10, 0, 100, -25, 125)]
     [InlineData(0, 60, 30, 55, 12.5, 72.5)]
