@@ -613,21 +613,25 @@ namespace publicType
         }
         private void MenuItem_Click_Clear(object sender, RoutedEventArgs e)//清除当前波形
         {
-            DataByte.Clear();
-            waveBox.ResetPoints();
-
-            waveBox.YAxisCount = 1;
-            waveBox.IsOpen = false;
-            waveBox.IsOpen = true;
-            waveBox.Reset();
-
-            IndexStr.Clear();
-            ExpList.Clear();
-            Dispatcher.Invoke(new Action(() =>
+            // Under the lock of TimerDataInHandle, which indexes these lists on the timer thread.
+            lock (TimerDataIn)
             {
-               
-                    memberData.Clear();
-            }));
+                DataByte.Clear();
+                waveBox.ResetPoints();
+
+                waveBox.YAxisCount = 1;
+                waveBox.IsOpen = false;
+                waveBox.IsOpen = true;
+                waveBox.Reset();
+
+                IndexStr.Clear();
+                ExpList.Clear();
+                Dispatcher.Invoke(new Action(() =>
+                {
+                   
+                        memberData.Clear();
+                }));
+            }
 
         }
 
