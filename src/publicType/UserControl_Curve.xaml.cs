@@ -1006,17 +1006,20 @@ namespace publicType
                 // timer, then closes the file. Closing first would lose the last lines.
                 timerLogSaveCallback(null);
                 timerLogSave.Change(-1, 0);
-                SWSaveLog.Close();
-                SWSaveLog = null;
+                lock (lockerLogSave)
+                {
+                    SWSaveLog.Close();
+                    SWSaveLog = null;
+                }
             }
         }
         #endregion
 
         private void timerLogSaveCallback(object state)
         {
-            if (SWSaveLog != null)
+            lock (lockerLogSave)
             {
-                lock (lockerLogSave)
+                if (SWSaveLog != null)
                 {
                     SWSaveLog.Write(LogBuffer);
                     LogBuffer = "";
