@@ -458,9 +458,10 @@ public partial class ChartControl : Control
         int index = Series.Count - 1;
         // The args carry the caller's title, not any substituted title.
         ItemRemovedEventArgs args = new ItemRemovedEventArgs(title, color, index);
-        if (renderer != null)
+        ChartRenderer handler = renderer;
+        if (handler != null)
         {
-            renderer.Invoke(this, args);
+            handler.Invoke(this, args);
         }
     }
 

@@ -28,10 +28,11 @@ public partial class ChartControl : Control
             labelIndex = 0;
             Labels.Clear();
         }
-        if (hitTester != null)
+        HitTester handler = hitTester;
+        if (handler != null)
         {
             ItemRemovedEventArgs args = new ItemRemovedEventArgs(removed.Title, removed.Tint, index);
-            hitTester(this, args);
+            handler(this, args);
         }
     }
 
@@ -73,9 +74,10 @@ public partial class ChartControl : Control
         Series.Clear();
         // Handlers run after Series is emptied but before the counters below are reset, so they
         // still see the old positions.
-        if (refreshedHandler != null)
+        LayoutChangedHandler handler = refreshedHandler;
+        if (handler != null)
         {
-            refreshedHandler(this);
+            handler(this);
         }
         elapsedTicks = 0L;
         scrollOffset = 0L;

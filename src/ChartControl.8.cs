@@ -290,9 +290,10 @@ public partial class ChartControl : Control
 
     public void RaiseRangeChanged(int begin, int end)
     {
-        if (dragTracker != null)
+        DragTracker handler = dragTracker;
+        if (handler != null)
         {
-            dragTracker.Invoke(this, begin, end);
+            handler.Invoke(this, begin, end);
         }
     }
 
