@@ -20,10 +20,14 @@ public partial class ChartControl : Control
 
         if (layoutPending)
         {
-            DrawTextAt(g, "", CreateFont("", 13f, GraphicsUnit.Pixel), CreateSolidBrush(defaultColor), new Point(5, HeaderTop - 30));
-            if (isAutoSized)
+            using (Font headFont = CreateFont("", 13f, GraphicsUnit.Pixel))
+            using (SolidBrush headBrush = CreateSolidBrush(defaultColor))
             {
-                DrawTextAt(g, "", CreateFont("", 13f, GraphicsUnit.Pixel), CreateSolidBrush(defaultColor), new Point(5, height - BottomPadding + BandHeight - 11));
+                DrawTextAt(g, "", headFont, headBrush, new Point(5, HeaderTop - 30));
+                if (isAutoSized)
+                {
+                    DrawTextAt(g, "", headFont, headBrush, new Point(5, height - BottomPadding + BandHeight - 11));
+                }
             }
         }
 
@@ -99,8 +103,11 @@ public partial class ChartControl : Control
                                 }
                                 // Padding to DigitCount characters right-aligns the numbers
                                 // against the axis.
-                                DrawStringWithFormat(g, PadLeft(value.ToString(), DigitCount, ' '), GetControlFont(this), CreateSolidBrush(defaultColor),
-                                    new Point(7, y - GetFontHeight(GetControlFont(this)) / 2 + 2), GetGenericTypographic());
+                                using (SolidBrush labelBrush = CreateSolidBrush(defaultColor))
+                                {
+                                    DrawStringWithFormat(g, PadLeft(value.ToString(), DigitCount, ' '), GetControlFont(this), labelBrush,
+                                        new Point(7, y - GetFontHeight(GetControlFont(this)) / 2 + 2), GetGenericTypographic());
+                                }
                             }
                         }
                         value -= (int)step;
