@@ -897,32 +897,38 @@ namespace publicType
             if (saveFileDialog.ShowDialog() != true)
                 return;
             SWSaveLog = new System.IO.StreamWriter(saveFileDialog.FileName);
-            LogBuffer = "时间" + "\t";
-
-            foreach(var Member in memberData)
+            try
             {
-                LogBuffer = LogBuffer + Member.Name+ "\t";
-            }
-            LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
-            SWSaveLog.WriteLine(LogBuffer);
+                LogBuffer = "时间" + "\t";
 
-            //数据体
-            for(int i=0;i< waveBox.Series[0].MinValues.Count; i++)
-            {
-                LogBuffer = "";
-                
-                // Each row starts with the chart's label at the same index, so Labels must be as
-                // long as MinValues.
-                LogBuffer = LogBuffer + waveBox.Labels[i] + "\t";
-                for(int j=0;j< waveBox.Series.Count; j++)
+                foreach(var Member in memberData)
                 {
-                    LogBuffer = LogBuffer+ waveBox.Series[j].MinValues[i] + "\t";
+                    LogBuffer = LogBuffer + Member.Name+ "\t";
                 }
                 LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
                 SWSaveLog.WriteLine(LogBuffer);
-                SWSaveLog.Flush();
+
+                //数据体
+                for(int i=0;i< waveBox.Series[0].MinValues.Count; i++)
+                {
+                    LogBuffer = "";
+                
+                    // Each row starts with the chart's label at the same index, so Labels must be as
+                    // long as MinValues.
+                    LogBuffer = LogBuffer + waveBox.Labels[i] + "\t";
+                    for(int j=0;j< waveBox.Series.Count; j++)
+                    {
+                        LogBuffer = LogBuffer+ waveBox.Series[j].MinValues[i] + "\t";
+                    }
+                    LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
+                    SWSaveLog.WriteLine(LogBuffer);
+                    SWSaveLog.Flush();
+                }
             }
-            SWSaveLog.Close();
+            finally
+            {
+                SWSaveLog.Close();
+            }
         }
 
         #region 实时保存
