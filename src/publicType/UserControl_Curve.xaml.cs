@@ -512,10 +512,11 @@ namespace publicType
             if (_OneShowCurve == true)
             {
                 HideAllCurve(null,null);
-                // Single-show mode starts with only the first curve visible. This needs at least
-                // one curve.
+                // Single-show mode starts with only the first curve visible, when there is one
+                // (Clear leaves none).
                 waveBox.SetSeriesVisible(0, true);
-                memberData[0].Show = true;
+                if (memberData.Count != 0)
+                    memberData[0].Show = true;
             }
             else
             {
@@ -909,7 +910,7 @@ namespace publicType
                 SWSaveLog.WriteLine(LogBuffer);
 
                 //数据体
-                for(int i=0;i< waveBox.Series[0].MinValues.Count; i++)
+                for(int i=0;waveBox.Series.Count != 0 && i< waveBox.Series[0].MinValues.Count; i++)
                 {
                     LogBuffer = "";
                 
