@@ -512,10 +512,11 @@ namespace publicType
             if (_OneShowCurve == true)
             {
                 HideAllCurve(null,null);
-                // Single-show mode starts with only the first curve visible. This needs at least
-                // one curve.
+                // Single-show mode starts with only the first curve visible, when there is one
+                // (Clear leaves none).
                 waveBox.SetSeriesVisible(0, true);
-                memberData[0].Show = true;
+                if (memberData.Count != 0)
+                    memberData[0].Show = true;
             }
             else
             {
@@ -613,21 +614,25 @@ namespace publicType
         }
         private void MenuItem_Click_Clear(object sender, RoutedEventArgs e)//清除当前波形
         {
-            DataByte.Clear();
-            waveBox.ResetPoints();
-
-            waveBox.YAxisCount = 1;
-            waveBox.IsOpen = false;
-            waveBox.IsOpen = true;
-            waveBox.Reset();
-
-            IndexStr.Clear();
-            ExpList.Clear();
-            Dispatcher.Invoke(new Action(() =>
+            // Under the lock of TimerDataInHandle, which indexes these lists on the timer thread.
+            lock (TimerDataIn)
             {
-               
-                    memberData.Clear();
-            }));
+                DataByte.Clear();
+                waveBox.ResetPoints();
+
+                waveBox.YAxisCount = 1;
+                waveBox.IsOpen = false;
+                waveBox.IsOpen = true;
+                waveBox.Reset();
+
+                IndexStr.Clear();
+                ExpList.Clear();
+                Dispatcher.Invoke(new Action(() =>
+                {
+                   
+                        memberData.Clear();
+                }));
+            }
 
         }
 
@@ -893,32 +898,38 @@ namespace publicType
             if (saveFileDialog.ShowDialog() != true)
                 return;
             SWSaveLog = new System.IO.StreamWriter(saveFileDialog.FileName);
-            LogBuffer = "时间" + "\t";
-
-            foreach(var Member in memberData)
+            try
             {
-                LogBuffer = LogBuffer + Member.Name+ "\t";
-            }
-            LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
-            SWSaveLog.WriteLine(LogBuffer);
+                LogBuffer = "时间" + "\t";
 
-            //数据体
-            for(int i=0;i< waveBox.Series[0].MinValues.Count; i++)
-            {
-                LogBuffer = "";
-                
-                // Each row starts with the chart's label at the same index, so Labels must be as
-                // long as MinValues.
-                LogBuffer = LogBuffer + waveBox.Labels[i] + "\t";
-                for(int j=0;j< waveBox.Series.Count; j++)
+                foreach(var Member in memberData)
                 {
-                    LogBuffer = LogBuffer+ waveBox.Series[j].MinValues[i] + "\t";
+                    LogBuffer = LogBuffer + Member.Name+ "\t";
                 }
                 LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
                 SWSaveLog.WriteLine(LogBuffer);
-                SWSaveLog.Flush();
+
+                //数据体
+                for(int i=0;waveBox.Series.Count != 0 && i< waveBox.Series[0].MinValues.Count; i++)
+                {
+                    LogBuffer = "";
+                
+                    // Each row starts with the chart's label at the same index, so Labels must be as
+                    // long as MinValues.
+                    LogBuffer = LogBuffer + waveBox.Labels[i] + "\t";
+                    for(int j=0;j< waveBox.Series.Count; j++)
+                    {
+                        LogBuffer = LogBuffer+ waveBox.Series[j].MinValues[i] + "\t";
+                    }
+                    LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
+                    SWSaveLog.WriteLine(LogBuffer);
+                    SWSaveLog.Flush();
+                }
             }
-            SWSaveLog.Close();
+            finally
+            {
+                SWSaveLog.Close();
+            }
         }
 
         #region 实时保存
@@ -1002,17 +1013,20 @@ namespace publicType
                 // timer, then closes the file. Closing first would lose the last lines.
                 timerLogSaveCallback(null);
                 timerLogSave.Change(-1, 0);
-                SWSaveLog.Close();
-                SWSaveLog = null;
+                lock (lockerLogSave)
+                {
+                    SWSaveLog.Close();
+                    SWSaveLog = null;
+                }
             }
         }
         #endregion
 
         private void timerLogSaveCallback(object state)
         {
-            if (SWSaveLog != null)
+            lock (lockerLogSave)
             {
-                lock (lockerLogSave)
+                if (SWSaveLog != null)
                 {
                     SWSaveLog.Write(LogBuffer);
                     LogBuffer = "";
