@@ -97,7 +97,7 @@ namespace publicType
             this.action = action;
         }
 
-        public void avk()
+        public void Run()
         {
             action(0);
         }

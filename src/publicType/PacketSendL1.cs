@@ -197,7 +197,7 @@ namespace publicType
         public ObservableCollection<LenListTypeDef> LenList
         { get => _LenList; set => this.SetProperty(ref _LenList, value, CreatePropertyChangedAction()); }
         //单元格属性变化监视
-        private void ListItemPrpwetyChanged(object listsender, object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void ListItemPropertyChanged(object listsender, object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             new ActionRunner(delegate (int state)
             {
@@ -213,7 +213,7 @@ namespace publicType
                     // HexByteData setter.
                     HexByteData = cdData;
                 }
-            }).avk();
+            }).Run();
             // Any cell property change rebuilds the payload, but only a CreateControl change raises
             // ControlCreateEvent.
             if (e.PropertyName == "CreateControl")
@@ -311,7 +311,7 @@ namespace publicType
             timerIntTwink = new System.Threading.Timer(new TimerCallback(timerIntTwinkCallback), null, 0, 100);
             timerIntTwink.Change(-1, 0);
             hexFieldContent.CollectionChanged += this.HexListChanged;
-            hexFieldContent.ItemPropertyChanged += new NotifyingCollection<HexFieldContentL2>.ItemPropertyChangedHandler(ListItemPrpwetyChanged);
+            hexFieldContent.ItemPropertyChanged += new NotifyingCollection<HexFieldContentL2>.ItemPropertyChangedHandler(ListItemPropertyChanged);
         }
         private void timerIntTwinkCallback(object state)
         {
