@@ -17,7 +17,7 @@ public class SelectItemToBoolConverter : IValueConverter
         }
 
         // Only a nonzero SelectItem enables the controls.
-        if ((int)converterParam.SelectItem == 0)
+        if (converterParam.SelectItem == publicType.RecvDataConvertTypeDef.None)
         {
             return false;
         }

@@ -16,7 +16,7 @@ public class SelectItemToVisibilityConverter : IValueConverter
             return Visibility.Collapsed;
         }
 
-        if ((int)converterParam.SelectItem == 0)
+        if (converterParam.SelectItem == publicType.RecvDataConvertTypeDef.None)
         {
             return Visibility.Collapsed;
         }

@@ -256,7 +256,7 @@ namespace publicType
                     {
                         var a1 = item as HexFieldContentL2;
                         if (a1.CreateControl != null)
-                            if ((int)a1.CreateControl.SelectItem != 0)
+                            if (a1.CreateControl.SelectItem != CreateControlTypeDef.None)
                             {
                                 b = true;
                                 break;
@@ -274,7 +274,7 @@ namespace publicType
                 {
                     var a1 = item as HexFieldContentL2;
                     if (a1.CreateControl != null)
-                        if ((int)a1.CreateControl.SelectItem != 0)
+                        if (a1.CreateControl.SelectItem != CreateControlTypeDef.None)
                             b = true;
                 }
             }
@@ -309,7 +309,7 @@ namespace publicType
             // The timer is created running and stopped at once, so it only ticks after Shine is
             // set.
             timerIntTwink = new System.Threading.Timer(new TimerCallback(timerIntTwinkCallback), null, 0, 100);
-            timerIntTwink.Change(-1, 0);
+            timerIntTwink.Change(Timeout.Infinite, 0);
             hexFieldContent.CollectionChanged += this.HexListChanged;
             hexFieldContent.ItemPropertyChanged += new NotifyingCollection<HexFieldContentL2>.ItemPropertyChangedHandler(ListItemPropertyChanged);
         }
@@ -317,7 +317,7 @@ namespace publicType
         {
             // Runs on a timer thread, so Shine is cleared off the UI thread.
             Shine = false;
-            timerIntTwink.Change(-1, 0);
+            timerIntTwink.Change(Timeout.Infinite, 0);
         }
     }
 }

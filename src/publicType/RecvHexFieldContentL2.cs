@@ -350,7 +350,7 @@ namespace publicType{
 		{
 			// Stop the one-shot timer, then force notifications with the unchanged values so bound
 			// views re-read the latest data.
-			timerRefresh.Change(-1, 0);
+			timerRefresh.Change(Timeout.Infinite, 0);
 			// Cleared before the notifications, so a write made while they run arms the timer again.
 			_isUpdatePending = false;
 			this.SetAndRaise(ref _HexData, _HexData, CreatePropertyChangedAction(), nameof(HexData));
