@@ -30,29 +30,29 @@ public class BitCellsConverter : IMultiValueConverter
 		object result;
 		if (value[0] != null)
 		{
-			byte[] array = (byte[])value[0];
-			bool flag = (bool)value[1];
-			bool flag2 = (bool)value[2];
-			if (flag && flag2)
+			byte[] bytes = (byte[])value[0];
+			bool hasBigEndian = (bool)value[1];
+			bool isBigEndian = (bool)value[2];
+			if (hasBigEndian && isBigEndian)
 			{
 				// Reversal happens before labelling, so labels follow the reversed order.
-				array = array.Reverse<byte>().ToArray<byte>();
+				bytes = bytes.Reverse<byte>().ToArray<byte>();
 			}
-			string[] array2 = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
-			List<SeparatedTextModel> list = new List<SeparatedTextModel>();
-			for (int i = 0; i < array.Length; i++)
+			string[] labels = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+			List<SeparatedTextModel> cells = new List<SeparatedTextModel>();
+			for (int i = 0; i < bytes.Length; i++)
 			{
 				for (int j = 0; j < 8; j++)
 				{
-					list.Add(new SeparatedTextModel
+					cells.Add(new SeparatedTextModel
 					{
-						Show = ((array[i] & 128 >> j) != 0),
-						Separate = (j == 7 && i != array.Length - 1),
-						Text = ((i * 8 + j < array2.Length) ? array2[i * 8 + j].Trim() : "")
+						Show = ((bytes[i] & 128 >> j) != 0),
+						Separate = (j == 7 && i != bytes.Length - 1),
+						Text = ((i * 8 + j < labels.Length) ? labels[i * 8 + j].Trim() : "")
 					});
 				}
 			}
-			result = list;
+			result = cells;
 		}
 		else
 		{

@@ -21,9 +21,9 @@ public class BytesToValueConverter : IMultiValueConverter
 
         var linkMethod = (int)value[1];
 
-        var hmos = (bool)value[2];
+        var hasBigEndian = (bool)value[2];
 
-        var enbl = (bool)value[3];
+        var isBigEndian = (bool)value[3];
 
         var lstSignal = value[4] as NotifyingCollection<publicType.ValueNameClass>;
 
@@ -32,7 +32,7 @@ public class BytesToValueConverter : IMultiValueConverter
             return"";
         }
 
-        if (hmos && enbl)
+        if (hasBigEndian && isBigEndian)
         {
             filterArray = filterArray.Reverse().ToArray();
         }

@@ -207,22 +207,22 @@ public class CanDeviceSettings : ObservableObject
 		ExtList.ItemPropertyChanged += new NotifyingCollection<publicType.FilterEdit>.ItemPropertyChangedHandler(OnFilterItemPropertyChanged);
 	}
 
-	private void OnFilterListChanged(object b, NotifyCollectionChangedEventArgs e)
+	private void OnFilterListChanged(object sender, NotifyCollectionChangedEventArgs e)
 	{
-		NotifyingCollection<publicType.FilterEdit> val = b as NotifyingCollection<publicType.FilterEdit>;
+		NotifyingCollection<publicType.FilterEdit> list = sender as NotifyingCollection<publicType.FilterEdit>;
 		// Reset actions leave the numbers as they are.
 		if (e.Action == NotifyCollectionChangedAction.Reset)
 		{
 			return;
 		}
-		if (val == null)
+		if (list == null)
 		{
 			return;
 		}
 		// Same rule as in InitFilterLists and the item handler. Keep the three loops alike, or the
 		// numbers will depend on which event fired last.
 		uint num = 0u;
-		foreach (publicType.FilterEdit item in val)
+		foreach (publicType.FilterEdit item in list)
 		{
 			item.Number = 0u;
 			if (item.Checked)
@@ -233,23 +233,23 @@ public class CanDeviceSettings : ObservableObject
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnFilterItemPropertyChanged(object b, object e, PropertyChangedEventArgs s)
+	private void OnFilterItemPropertyChanged(object sender, object itemSender, PropertyChangedEventArgs e)
 	{
 		// The renumbering below writes Number on each item. Only a Checked change starts a pass;
 		// every other property, Number included, returns here at once.
-		if (s.PropertyName != "Checked")
+		if (e.PropertyName != "Checked")
 		{
 			return;
 		}
 		// The sender is the collection that raised the event. A sender of any other type is
 		// ignored.
-		NotifyingCollection<publicType.FilterEdit> val = b as NotifyingCollection<publicType.FilterEdit>;
-		if (val == null)
+		NotifyingCollection<publicType.FilterEdit> list = sender as NotifyingCollection<publicType.FilterEdit>;
+		if (list == null)
 		{
 			return;
 		}
 		uint num = 0u;
-		foreach (publicType.FilterEdit item in val)
+		foreach (publicType.FilterEdit item in list)
 		{
 			item.Number = 0u;
 			if (item.Checked)

@@ -7,10 +7,10 @@ public class HexFieldTypeToVisibilityConverter : IValueConverter
     public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
         // Unboxing throws if the value is null.
-        int line = (int)value;
+        int fieldType = (int)value;
 
         // Only the bit3F field type shows the extra controls.
-        if ((int)line==(int)publicType.RecvHexFieldTypeDef.bit3F)
+        if ((int)fieldType==(int)publicType.RecvHexFieldTypeDef.bit3F)
         {
             return Visibility.Visible;
         }

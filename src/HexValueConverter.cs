@@ -17,49 +17,49 @@ public class HexValueConverter : IValueConverter
 
         if (value == null) return 0;
 
-        DataType loaddatetype = DataType.SByte;
+        DataType dataType = DataType.SByte;
 
         switch (param.CreateControl.SelectItem)
         {
             case CreateControlTypeDef.Int:
                 // Only field widths of 1, 2, 3, 4 and 8 bytes are decoded. Any other width shows
                 // 0. Three bytes are read as 32-bit after padding.
-                if (param.CntLimit == 1) loaddatetype = DataType.SByte;
-                else if (param.CntLimit == 2) loaddatetype = DataType.Int16;
-                else if (param.CntLimit == 3) loaddatetype = DataType.Int32;
-                else if (param.CntLimit == 4) loaddatetype = DataType.Int32;
-                else if (param.CntLimit == 8) loaddatetype = DataType.Int64;
+                if (param.CntLimit == 1) dataType = DataType.SByte;
+                else if (param.CntLimit == 2) dataType = DataType.Int16;
+                else if (param.CntLimit == 3) dataType = DataType.Int32;
+                else if (param.CntLimit == 4) dataType = DataType.Int32;
+                else if (param.CntLimit == 8) dataType = DataType.Int64;
                 else return 0;
                 break;
             case CreateControlTypeDef.UInt:
-                if (param.CntLimit == 1) loaddatetype = DataType.Byte;
-                else if (param.CntLimit == 2) loaddatetype = DataType.UInt16;
-                else if (param.CntLimit == 3) loaddatetype = DataType.UInt32;
-                else if (param.CntLimit == 4) loaddatetype = DataType.UInt32;
-                else if (param.CntLimit == 8) loaddatetype = DataType.UInt64;
+                if (param.CntLimit == 1) dataType = DataType.Byte;
+                else if (param.CntLimit == 2) dataType = DataType.UInt16;
+                else if (param.CntLimit == 3) dataType = DataType.UInt32;
+                else if (param.CntLimit == 4) dataType = DataType.UInt32;
+                else if (param.CntLimit == 8) dataType = DataType.UInt64;
                 else return 0;
                 break;
             case CreateControlTypeDef.Float:
-                loaddatetype = DataType.Float;
+                dataType = DataType.Float;
                 break;
             case CreateControlTypeDef.Double:
-                loaddatetype = DataType.Double;
+                dataType = DataType.Double;
                 break;
             default:
                 return 0;
         }
 
-        byte[] datebuff;
+        byte[] bytes;
 
         // Big-endian data is reversed to least-significant-first before widening, so the padding
         // byte below lands at the high end.
         if (param.HasBigEndian && param.IsBigEndian)
         {
-            datebuff = ((byte[])value).Reverse().ToArray();
+            bytes = ((byte[])value).Reverse().ToArray();
         }
         else
         {
-            datebuff = (byte[])value;
+            bytes = (byte[])value;
         }
 
         if (param.CntLimit == 3)
@@ -68,7 +68,7 @@ public class HexValueConverter : IValueConverter
             {
                 // A 24-bit unsigned field gets a zero high byte so it can be read as a 4-byte
                 // UInt32. For example, 01 00 80 becomes 01 00 80 00, which is 8388609.
-                datebuff = datebuff.Concat(new byte[1]).ToArray();
+                bytes = bytes.Concat(new byte[1]).ToArray();
             }
             else if (param.CreateControl.SelectItem == CreateControlTypeDef.Int)
             {
@@ -76,50 +76,50 @@ public class HexValueConverter : IValueConverter
                 byte[] needToAdd = new byte[1];//多了1个8bit,补最高位
                 // After any reversal, index 2 is the most significant of the three bytes, so its
                 // top bit is the sign. FE FF FF becomes FE FF FF FF, which reads as -2.
-                if ((datebuff[2] & 0x80) != 0)//最高位是什么补什么
+                if ((bytes[2] & 0x80) != 0)//最高位是什么补什么
                 {
                     needToAdd[0] = 0xff;
                 }
-                datebuff = datebuff.Concat(needToAdd).ToArray();
+                bytes = bytes.Concat(needToAdd).ToArray();
             }
         }
 
         double dest = 0;
 
-        switch (loaddatetype)
+        switch (dataType)
         {
             case DataType.SByte:
                 // The cast reinterprets the raw byte as signed, so 0xFF reads as -1.
-                dest = (double)(sbyte)datebuff[0];
+                dest = (double)(sbyte)bytes[0];
                 break;
             case DataType.Byte:
-                dest = datebuff[0];
+                dest = bytes[0];
                 break;
             case DataType.Int16:
-                dest = (double)BitConverter.ToInt16(datebuff, 0);
+                dest = (double)BitConverter.ToInt16(bytes, 0);
                 break;
             case DataType.UInt16:
-                dest = (double)BitConverter.ToUInt16(datebuff, 0);
+                dest = (double)BitConverter.ToUInt16(bytes, 0);
                 break;
             case DataType.Int32:
-                dest = (double)BitConverter.ToInt32(datebuff, 0);
+                dest = (double)BitConverter.ToInt32(bytes, 0);
                 break;
             case DataType.UInt32:
-                dest = (double)BitConverter.ToUInt32(datebuff, 0);
+                dest = (double)BitConverter.ToUInt32(bytes, 0);
                 break;
             case DataType.Int64:
-                dest = (double)BitConverter.ToInt64(datebuff, 0);
+                dest = (double)BitConverter.ToInt64(bytes, 0);
                 break;
             case DataType.UInt64:
-                dest = (double)BitConverter.ToUInt64(datebuff, 0);
+                dest = (double)BitConverter.ToUInt64(bytes, 0);
                 break;
             // Float and Double do not check CntLimit. The buffer must hold at least 4 or 8 bytes,
             // or BitConverter throws.
             case DataType.Float:
-                dest = (double)BitConverter.ToSingle(datebuff, 0);
+                dest = (double)BitConverter.ToSingle(bytes, 0);
                 break;
             case DataType.Double:
-                dest = (double)BitConverter.ToDouble(datebuff, 0);
+                dest = (double)BitConverter.ToDouble(bytes, 0);
                 break;
             default:
                 return 0;
@@ -141,38 +141,38 @@ public class HexValueConverter : IValueConverter
 
         // The value must be a boxed double, or the unboxing throws InvalidCastException.
         double srcData = (double)value;
-        DataType loaddatetype = DataType.SByte;
-        byte[] datebuff;
+        DataType dataType = DataType.SByte;
+        byte[] bytes;
 
         switch (param.CreateControl.SelectItem)
         {
             case CreateControlTypeDef.Int:
-                if (param.CntLimit == 1) loaddatetype = DataType.SByte;
-                else if (param.CntLimit == 2) loaddatetype = DataType.Int16;
-                else if (param.CntLimit == 3) loaddatetype = DataType.Int32;
-                else if (param.CntLimit == 4) loaddatetype = DataType.Int32;
-                else if (param.CntLimit == 8) loaddatetype = DataType.Int64;
+                if (param.CntLimit == 1) dataType = DataType.SByte;
+                else if (param.CntLimit == 2) dataType = DataType.Int16;
+                else if (param.CntLimit == 3) dataType = DataType.Int32;
+                else if (param.CntLimit == 4) dataType = DataType.Int32;
+                else if (param.CntLimit == 8) dataType = DataType.Int64;
                 else return param.HexData;
                 break;
             case CreateControlTypeDef.UInt:
-                if (param.CntLimit == 1) loaddatetype = DataType.Byte;
-                else if (param.CntLimit == 2) loaddatetype = DataType.UInt16;
-                else if (param.CntLimit == 3) loaddatetype = DataType.UInt32;
-                else if (param.CntLimit == 4) loaddatetype = DataType.UInt32;
-                else if (param.CntLimit == 8) loaddatetype = DataType.UInt64;
+                if (param.CntLimit == 1) dataType = DataType.Byte;
+                else if (param.CntLimit == 2) dataType = DataType.UInt16;
+                else if (param.CntLimit == 3) dataType = DataType.UInt32;
+                else if (param.CntLimit == 4) dataType = DataType.UInt32;
+                else if (param.CntLimit == 8) dataType = DataType.UInt64;
                 else return param.HexData;
                 break;
             case CreateControlTypeDef.Float:
-                loaddatetype = DataType.Float;
+                dataType = DataType.Float;
                 break;
             case CreateControlTypeDef.Double:
-                loaddatetype = DataType.Double;
+                dataType = DataType.Double;
                 break;
             default:
                 return param.HexData;
         }
 
-        switch (loaddatetype)
+        switch (dataType)
         {
             case DataType.SByte:
                 // A single byte needs no byte-order handling, so these cases return before the
@@ -189,29 +189,29 @@ public class HexValueConverter : IValueConverter
                 // outside the target range.
                 if (srcData > Int16.MaxValue) //数值太大
                 {
-                    datebuff = System.BitConverter.GetBytes(Int16.MaxValue);
+                    bytes = System.BitConverter.GetBytes(Int16.MaxValue);
                 }
                 else if (srcData < Int16.MinValue)
                 {
-                    datebuff = System.BitConverter.GetBytes(Int16.MinValue);
+                    bytes = System.BitConverter.GetBytes(Int16.MinValue);
                 }
                 else
                 {
-                    datebuff = System.BitConverter.GetBytes(DoubleToInt16(srcData));
+                    bytes = System.BitConverter.GetBytes(DoubleToInt16(srcData));
                 }
                 break;
             case DataType.UInt16:
                 if (srcData > 65535) //数值太大
                 {
-                    datebuff = System.BitConverter.GetBytes(UInt16.MaxValue);
+                    bytes = System.BitConverter.GetBytes(UInt16.MaxValue);
                 }
                 else if (srcData < 0)
                 {
-                    datebuff = System.BitConverter.GetBytes(UInt16.MinValue);
+                    bytes = System.BitConverter.GetBytes(UInt16.MinValue);
                 }
                 else
                 {
-                    datebuff = System.BitConverter.GetBytes(DoubleToUInt16(srcData));
+                    bytes = System.BitConverter.GetBytes(DoubleToUInt16(srcData));
                 }
                 break;
             case DataType.Int32:
@@ -219,58 +219,58 @@ public class HexValueConverter : IValueConverter
                 if (param.CntLimit == 3) srcData = Math.Min(Math.Max(srcData, -0x800000), 0x7FFFFF);
                 if (srcData > Int32.MaxValue) //数值太大
                 {
-                    datebuff = Int32ToBytes(Int32.MaxValue);
+                    bytes = Int32ToBytes(Int32.MaxValue);
                 }
                 else if (srcData < Int32.MinValue)
                 {
-                    datebuff = Int32ToBytes(Int32.MinValue);
+                    bytes = Int32ToBytes(Int32.MinValue);
                 }
                 else
                 {
-                    datebuff = Int32ToBytes(DoubleToInt32(srcData));
+                    bytes = Int32ToBytes(DoubleToInt32(srcData));
                 }
                 break;
             case DataType.UInt32:
                 if (param.CntLimit == 3) srcData = Math.Min(srcData, 0xFFFFFF);
                 if (srcData > UInt32.MaxValue) //数值太大
                 {
-                    datebuff = UInt32ToBytes(UInt32.MaxValue);
+                    bytes = UInt32ToBytes(UInt32.MaxValue);
                 }
                 else if (srcData < UInt32.MinValue)
                 {
-                    datebuff = UInt32ToBytes(UInt32.MinValue);
+                    bytes = UInt32ToBytes(UInt32.MinValue);
                 }
                 else
                 {
-                    datebuff = UInt32ToBytes(DoubleToUInt32(srcData));
+                    bytes = UInt32ToBytes(DoubleToUInt32(srcData));
                 }
                 break;
             case DataType.Int64:
                 if (srcData > Int64.MaxValue) //数值太大
                 {
-                    datebuff = Int64ToBytes(Int64.MaxValue);
+                    bytes = Int64ToBytes(Int64.MaxValue);
                 }
                 else if (srcData < Int64.MinValue)
                 {
-                    datebuff = Int64ToBytes(Int64.MinValue);
+                    bytes = Int64ToBytes(Int64.MinValue);
                 }
                 else
                 {
-                    datebuff = Int64ToBytes(DoubleToInt64(srcData));
+                    bytes = Int64ToBytes(DoubleToInt64(srcData));
                 }
                 break;
             case DataType.UInt64:
                 if (srcData > UInt64.MaxValue) //数值太大
                 {
-                    datebuff = UInt64ToBytes(UInt64.MaxValue);
+                    bytes = UInt64ToBytes(UInt64.MaxValue);
                 }
                 else if (srcData < UInt64.MinValue)
                 {
-                    datebuff = UInt64ToBytes(UInt64.MinValue);
+                    bytes = UInt64ToBytes(UInt64.MinValue);
                 }
                 else
                 {
-                    datebuff = UInt64ToBytes(DoubleToUInt64(srcData));
+                    bytes = UInt64ToBytes(DoubleToUInt64(srcData));
                 }
                 break;
             case DataType.Float:
@@ -278,20 +278,20 @@ public class HexValueConverter : IValueConverter
                 // about ±3.4e38.
                 if (srcData > Single.MaxValue) //数值太大
                 {
-                    datebuff = SingleToBytes(Single.MaxValue);
+                    bytes = SingleToBytes(Single.MaxValue);
                 }
                 else if (srcData < Single.MinValue)
                 {
-                    datebuff = SingleToBytes(Single.MinValue);
+                    bytes = SingleToBytes(Single.MinValue);
                 }
                 else
                 {
-                    datebuff = SingleToBytes(DoubleToSingle(srcData));
+                    bytes = SingleToBytes(DoubleToSingle(srcData));
                 }
                 break;
             case DataType.Double:
                 // Any double fits in 8 bytes, so this case has no clamp.
-                datebuff = DoubleToBytes(NormalizeDouble(srcData));
+                bytes = DoubleToBytes(NormalizeDouble(srcData));
                 break;
             default:
                 return param.HexData;
@@ -302,15 +302,15 @@ public class HexValueConverter : IValueConverter
         {
             // This keeps the three low-order bytes of the four-byte Int32/UInt32 result. It has to
             // run before the reversal below, or the wrong byte would be dropped.
-            datebuff = datebuff.Take(3).ToArray();
+            bytes = bytes.Take(3).ToArray();
         }
 
         if (param.HasBigEndian && param.IsBigEndian)
         {
-            return datebuff.Reverse().ToArray();
+            return bytes.Reverse().ToArray();
         }
 
-        return datebuff;
+        return bytes;
     }
 
     /// <summary>

@@ -5,11 +5,11 @@ using System.Runtime.CompilerServices;
 
 public static class NotifyPropertyExtensions
 {
-    public static void SetProperty<T0>(this INotifyPropertyChanged source, ref T0 field, T0 value, Action<PropertyChangedEventArgs> raise,
+    public static void SetProperty<T>(this INotifyPropertyChanged source, ref T field, T value, Action<PropertyChangedEventArgs> raise,
         [CallerMemberName] string propertyName = null)
     {
         // Equal values leave the field as it is and raise no event.
-        if (EqualityComparer<T0>.Default.Equals(field, value))
+        if (EqualityComparer<T>.Default.Equals(field, value))
         {
             return;
         }
@@ -22,7 +22,7 @@ public static class NotifyPropertyExtensions
         }
     }
 
-    public static void SetAndRaise<T0>(this INotifyPropertyChanged source, ref T0 field, T0 value, Action<PropertyChangedEventArgs> raise,
+    public static void SetAndRaise<T>(this INotifyPropertyChanged source, ref T field, T value, Action<PropertyChangedEventArgs> raise,
         [CallerMemberName] string propertyName = null)
     {
         // Assigns and raises even when the value is unchanged.

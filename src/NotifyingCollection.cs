@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 
-public class NotifyingCollection<T0> : ObservableCollection<T0> where T0 : INotifyPropertyChanged
+public class NotifyingCollection<T> : ObservableCollection<T> where T : INotifyPropertyChanged
 {
     /// <summary>
     /// listsender is the collection; sender is the item whose property changed.

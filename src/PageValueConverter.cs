@@ -8,47 +8,47 @@ public class PageValueConverter : IMultiValueConverter
     {
         public object Convert(object[] value, Type targetType, object parameter, CultureInfo culture)
         {
-            bool p = (bool)value[0];
-            string s = (string)value[1];
-            string e = (string)value[2];
-            if (!p)
+            bool enabled = (bool)value[0];
+            string text = (string)value[1];
+            string formula = (string)value[2];
+            if (!enabled)
                 return "";
 
-            if (string.IsNullOrEmpty(s))
+            if (string.IsNullOrEmpty(text))
                 return "";
 
-            if (string.IsNullOrWhiteSpace(s))
+            if (string.IsNullOrWhiteSpace(text))
                 return "";
 
-            s = s.Trim();
-            double d = 0;
+            text = text.Trim();
+            double reading = 0;
             try
             {
-                d = System.Convert.ToDouble(s);
+                reading = System.Convert.ToDouble(text);
             }
             catch
             {
                 return "";
             }
-            if (!string.IsNullOrWhiteSpace(e))
+            if (!string.IsNullOrWhiteSpace(formula))
             {
                 try
                 {
-                    var expr = new Expression(e, EvaluateOptions.IgnoreCase);
+                    var expr = new Expression(formula, EvaluateOptions.IgnoreCase);
                     // The parsed reading is bound to the formula's parameter. For a reading of 2
                     // and a formula that doubles it, 4 is shown.
-                    expr.Parameters[Module.ej<string>(383622956)] = d;
+                    expr.Parameters[Module.ej<string>(383622956)] = reading;
                     if (!expr.HasErrors())
                     {
-                        object er = expr.Evaluate();
-                        if (Lengths.IsNumericType(er))
+                        object result = expr.Evaluate();
+                        if (Lengths.IsNumericType(result))
                         {
-                            double vr = System.Convert.ToDouble(er);
+                            double evaluated = System.Convert.ToDouble(result);
                             // A formula result of NaN or infinity, such as from dividing by zero,
                             // is shown as 0 rather than as its symbol.
-                            if (double.IsNaN(vr) || double.IsInfinity(vr))
-                                vr = 0;
-                            return vr.ToString(Module.ej<string>(304468681));
+                            if (double.IsNaN(evaluated) || double.IsInfinity(evaluated))
+                                evaluated = 0;
+                            return evaluated.ToString(Module.ej<string>(304468681));
                         }
                     }
                 }
@@ -59,7 +59,7 @@ public class PageValueConverter : IMultiValueConverter
             }
             // This is reached when there is no formula or it fails to parse, throws or gives a
             // non-numeric result. The raw reading is then shown in its own format.
-            return d.ToString(Module.eg<string>(-343676383));
+            return reading.ToString(Module.eg<string>(-343676383));
         }
         public object[] ConvertBack(object value, Type[] targetType, object parameter, CultureInfo culture)
         {
@@ -117,12 +117,12 @@ public class PageValueConverter : IMultiValueConverter
             // Only an exact FilterMode is accepted. Other enums and boxed integers show nothing.
             if (value.GetType() != typeof(FilterMode))
                 return "";
-            FilterMode i = (FilterMode)value;
-            if (i == default(FilterMode))
+            FilterMode mode = (FilterMode)value;
+            if (mode == default(FilterMode))
                 return Module.eh<string>(1366013388);
-            if (i == FilterMode.Mask)
+            if (mode == FilterMode.Mask)
                 return Module.eh<string>(-1286793962);
-            if (i == FilterMode.DualID)
+            if (mode == FilterMode.DualID)
                 return Module.eh<string>(-1918306504);
             return "";
         }

@@ -27,37 +27,37 @@ public class TextLinesConverter : IMultiValueConverter
 		{
 			return null;
 		}
-		object obj2;
+		object result;
 		// Until the bytes and both flags are set, nothing is built.
 		if (value[0] is byte[] && value[1] is bool && value[2] is bool)
 		{
-			byte[] array = (byte[])value[0];
-			bool flag = (bool)value[1];
-			bool flag2 = (bool)value[2];
-			if (flag && flag2)
+			byte[] bytes = (byte[])value[0];
+			bool hasBigEndian = (bool)value[1];
+			bool isBigEndian = (bool)value[2];
+			if (hasBigEndian && isBigEndian)
 			{
-				array = array.Reverse<byte>().ToArray<byte>();
+				bytes = bytes.Reverse<byte>().ToArray<byte>();
 			}
 			// Labels split only on Environment.NewLine, so a lone "\n" leaves lines joined.
-			string[] array2 = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
-			List<VisibleTextModel> list = new List<VisibleTextModel>();
+			string[] labels = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+			List<VisibleTextModel> items = new List<VisibleTextModel>();
 			int i = 0;
-			while (i < array.Length)
+			while (i < bytes.Length)
 			{
-				list.Add(new VisibleTextModel
+				items.Add(new VisibleTextModel
 				{
-					Show = (array[i] != 0),
-					Text = ((i < array2.Length) ? array2[i].Trim() : "")
+					Show = (bytes[i] != 0),
+					Text = ((i < labels.Length) ? labels[i].Trim() : "")
 				});
 				i++;
 			}
-			obj2 = list;
+			result = items;
 		}
 		else
 		{
-			obj2 = null;
+			result = null;
 		}
-		return obj2;
+		return result;
 	}
 	public object[] ConvertBack(object value, Type[] targetType, object parameter, CultureInfo culture)
 	{

@@ -13,11 +13,11 @@ public class UnsignedHexConverter : IMultiValueConverter
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public object Convert(object[] value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
-        int num;
+        int byteCount;
         ulong data;
         try
         {
-            num = (int)value[0];
+            byteCount = (int)value[0];
             data = (ulong)value[1];
         }
         catch
@@ -25,24 +25,24 @@ public class UnsignedHexConverter : IMultiValueConverter
             return "";
         }
         // Only 1, 2, 3, 4 and 8 bytes are formatted. Counts 5 to 7 show empty text.
-        if (num == 1)
+        if (byteCount == 1)
         {
             return string.Format(Module.ek<string>(-657168994), (byte)data);
         }
-        if (num == 2)
+        if (byteCount == 2)
         {
             return string.Format(Module.ek<string>(1856285801), (ushort)data);
         }
-        if (num == 3)
+        if (byteCount == 3)
         {
             // A three-byte value keeps the low 24 bits, e.g. 0x12345678 shows as 0x345678.
             return string.Format(Module.ej<string>(537007805), (uint)(data & 16777215));
         }
-        if (num == 4)
+        if (byteCount == 4)
         {
             return string.Format(Module.ej<string>(-1736308184), (uint)data);
         }
-        if (num == 8)
+        if (byteCount == 8)
         {
             return string.Format(Module.ek<string>(-1136308686), data);
         }

@@ -45,27 +45,27 @@ public class PacketGroupL0 : ObservableObject
 	{
 		add
 		{
-			GroupControlCreate e; GroupControlCreate s;
-	GroupControlCreate b = _GroupControlCreateEvent;
+			GroupControlCreate expected; GroupControlCreate updated;
+	GroupControlCreate handler = _GroupControlCreateEvent;
 			do
 			{
-				e = b;
-				s = (GroupControlCreate)Delegate.Combine(e, value);
-				b = Interlocked.CompareExchange(ref _GroupControlCreateEvent, s, e);
+				expected = handler;
+				updated = (GroupControlCreate)Delegate.Combine(expected, value);
+				handler = Interlocked.CompareExchange(ref _GroupControlCreateEvent, updated, expected);
 			}
-			while (b != e);
+			while (handler != expected);
 		}
 		remove
 		{
-			GroupControlCreate e;
-	GroupControlCreate b = _GroupControlCreateEvent;
+			GroupControlCreate expected;
+	GroupControlCreate handler = _GroupControlCreateEvent;
 			do
 			{
-				e = b;
-				GroupControlCreate s = (GroupControlCreate)Delegate.Remove(e, value);
-				b = Interlocked.CompareExchange(ref _GroupControlCreateEvent, s, e);
+				expected = handler;
+				GroupControlCreate updated = (GroupControlCreate)Delegate.Remove(expected, value);
+				handler = Interlocked.CompareExchange(ref _GroupControlCreateEvent, updated, expected);
 			}
-			while (b != e);
+			while (handler != expected);
 		}
 	}
 

@@ -380,12 +380,12 @@ namespace publicType {
                 byte[] field_content = item.HexData;                    
                 RecvDataConvertTypeDef select = item.DataConvert.SelectItem;
                 int unitsize = item.CntLimit;
-                bool bigending = item.HasBigEndian;//数据类型是否有大小端问题
-                bool isbigending = item.IsBigEndian;//是否使用大端
+                bool hasBigEndian = item.HasBigEndian;//数据类型是否有大小端问题
+                bool isBigEndian = item.IsBigEndian;//是否使用大端
                 // BitConverter reads in host byte order, little-endian on the usual Windows
                 // machines, so big-endian fields are reversed first. The flag only counts when the
                 // type reports HasBigEndian.
-                if(bigending && isbigending) field_content = field_content.Reverse().ToArray();
+                if(hasBigEndian && isBigEndian) field_content = field_content.Reverse().ToArray();
 
                 switch (select) {
                     // Widths other than 1, 2, 3, 4 or 8 hit continue, so Number keeps its previous

@@ -166,20 +166,20 @@ namespace publicType
         {
             set
             {
-                var b1 = value;
+                var length = value;
                 // Without FD, no length above 8 survives.
-                if (b1 > 8 && !FD) b1 = 8;
-                else if (!Lengths.DefaultLengths.Any(v => v.Len == b1)) b1 = 8;
-                this.SetProperty(ref _DataLen, b1, CreatePropertyChangedAction());
+                if (length > 8 && !FD) length = 8;
+                else if (!Lengths.DefaultLengths.Any(v => v.Len == length)) length = 8;
+                this.SetProperty(ref _DataLen, length, CreatePropertyChangedAction());
                 // HexByteData always ends up DataLen bytes long: going from 3 bytes to a length of
                 // 8 appends five zero bytes.
-                if (HexByteData.Length > b1)
+                if (HexByteData.Length > length)
                 {
-                    HexByteData = HexByteData.Take(b1).ToArray();
+                    HexByteData = HexByteData.Take(length).ToArray();
                 }
-                else if (HexByteData.Length < b1)
+                else if (HexByteData.Length < length)
                 {
-                    byte[] b = new byte[b1 - HexByteData.Length];
+                    byte[] b = new byte[length - HexByteData.Length];
                     HexByteData = HexByteData.Concat(b).ToArray();
                 }
             }
@@ -244,7 +244,7 @@ namespace publicType
                     HexByteData = cdData;
                 }
             }
-            bool b = false;
+            bool controlChanged = false;
             // ControlCreateEvent fires when a removed, moved or added cell has a CreateControl
             // with a non-zero SelectItem, and on any removal, move or reset that reports no old
             // items.
@@ -254,31 +254,31 @@ namespace publicType
                 {
                     foreach (var item in args.OldItems)
                     {
-                        var a1 = item as HexFieldContentL2;
-                        if (a1.CreateControl != null)
-                            if (a1.CreateControl.SelectItem != CreateControlTypeDef.None)
+                        var field = item as HexFieldContentL2;
+                        if (field.CreateControl != null)
+                            if (field.CreateControl.SelectItem != CreateControlTypeDef.None)
                             {
-                                b = true;
+                                controlChanged = true;
                                 break;
                             }
                     }
                 }
                 else
                 {
-                    b = true;
+                    controlChanged = true;
                 }
             }
             else if (args.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && args.NewItems != null)
             {
                 foreach (var item in args.NewItems)
                 {
-                    var a1 = item as HexFieldContentL2;
-                    if (a1.CreateControl != null)
-                        if (a1.CreateControl.SelectItem != CreateControlTypeDef.None)
-                            b = true;
+                    var field = item as HexFieldContentL2;
+                    if (field.CreateControl != null)
+                        if (field.CreateControl.SelectItem != CreateControlTypeDef.None)
+                            controlChanged = true;
                 }
             }
-            if (b)
+            if (controlChanged)
             {
                 if (this.ControlCreateEvent != null)
                     this.ControlCreateEvent();
