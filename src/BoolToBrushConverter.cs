@@ -19,13 +19,13 @@ public class BoolToBrushConverter : IValueConverter
     {
       // A null or non-bool value throws on this cast, so the catch shows black, like false.
       if ((bool) value)
-        obj = BoolToBrushConverter.CreateBrush(Color.FromArgb(byte.MaxValue, (byte) 24, (byte) 68, (byte) 247));
+        obj = BoolToBrushConverter.CreateBrush(Color.FromArgb(byte.MaxValue, 24, 68, 247));
       else
-        obj = BoolToBrushConverter.CreateBrush(Color.FromArgb(byte.MaxValue, (byte) 0, (byte) 0, (byte) 0));
+        obj = BoolToBrushConverter.CreateBrush(Color.FromArgb(byte.MaxValue, 0, 0, 0));
     }
     catch
     {
-      obj = BoolToBrushConverter.CreateBrush(Color.FromArgb(byte.MaxValue, (byte) 0, (byte) 0, (byte) 0));
+      obj = BoolToBrushConverter.CreateBrush(Color.FromArgb(byte.MaxValue, 0, 0, 0));
     }
     return obj;
   }

@@ -10,7 +10,7 @@ public class HexFieldTypeToVisibilityConverter : IValueConverter
         int fieldType = (int)value;
 
         // Only the bit3F field type shows the extra controls.
-        if ((int)fieldType==(int)publicType.RecvHexFieldTypeDef.bit3F)
+        if (fieldType==(int)publicType.RecvHexFieldTypeDef.bit3F)
         {
             return Visibility.Visible;
         }

@@ -90,36 +90,36 @@ public class HexValueConverter : IValueConverter
         {
             case DataType.SByte:
                 // The cast reinterprets the raw byte as signed, so 0xFF reads as -1.
-                dest = (double)(sbyte)bytes[0];
+                dest = (sbyte)bytes[0];
                 break;
             case DataType.Byte:
                 dest = bytes[0];
                 break;
             case DataType.Int16:
-                dest = (double)BitConverter.ToInt16(bytes, 0);
+                dest = BitConverter.ToInt16(bytes, 0);
                 break;
             case DataType.UInt16:
-                dest = (double)BitConverter.ToUInt16(bytes, 0);
+                dest = BitConverter.ToUInt16(bytes, 0);
                 break;
             case DataType.Int32:
-                dest = (double)BitConverter.ToInt32(bytes, 0);
+                dest = BitConverter.ToInt32(bytes, 0);
                 break;
             case DataType.UInt32:
-                dest = (double)BitConverter.ToUInt32(bytes, 0);
+                dest = BitConverter.ToUInt32(bytes, 0);
                 break;
             case DataType.Int64:
-                dest = (double)BitConverter.ToInt64(bytes, 0);
+                dest = BitConverter.ToInt64(bytes, 0);
                 break;
             case DataType.UInt64:
-                dest = (double)BitConverter.ToUInt64(bytes, 0);
+                dest = BitConverter.ToUInt64(bytes, 0);
                 break;
             // Float and Double do not check CntLimit. The buffer must hold at least 4 or 8 bytes,
             // or BitConverter throws.
             case DataType.Float:
-                dest = (double)BitConverter.ToSingle(bytes, 0);
+                dest = BitConverter.ToSingle(bytes, 0);
                 break;
             case DataType.Double:
-                dest = (double)BitConverter.ToDouble(bytes, 0);
+                dest = BitConverter.ToDouble(bytes, 0);
                 break;
             default:
                 return 0;

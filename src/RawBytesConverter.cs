@@ -121,7 +121,7 @@ public class RawBytesConverter : IMultiValueConverter
 				}
 				// The earlier multiply by ten together with this one shifts the running value two
 				// digits per byte.
-				number = 10.0 * (number + (double)high) + (double)low;
+				number = 10.0 * (number + high) + low;
 			}
 			break;
 		}
@@ -152,31 +152,31 @@ public class RawBytesConverter : IMultiValueConverter
 			switch (dataType)
 			{
 			case DataType.SByte:
-				number = (double)((sbyte)bytes[0]);
+				number = (sbyte)bytes[0];
 				break;
 			case DataType.Byte:
-				number = (double)bytes[0];
+				number = bytes[0];
 				break;
 			case DataType.Int16:
-				number = (double)BitConverter.ToInt16(bytes, 0);
+				number = BitConverter.ToInt16(bytes, 0);
 				break;
 			case DataType.UInt16:
-				number = (double)BitConverter.ToUInt16(bytes, 0);
+				number = BitConverter.ToUInt16(bytes, 0);
 				break;
 			case DataType.Int32:
-				number = (double)BitConverter.ToInt32(bytes, 0);
+				number = BitConverter.ToInt32(bytes, 0);
 				break;
 			case DataType.UInt32:
-				number = (double)BitConverter.ToUInt32(bytes, 0);
+				number = BitConverter.ToUInt32(bytes, 0);
 				break;
 			case DataType.Int64:
-				number = (double)BitConverter.ToInt64(bytes, 0);
+				number = BitConverter.ToInt64(bytes, 0);
 				break;
 			case DataType.UInt64:
-				number = (double)BitConverter.ToUInt64(bytes, 0);
+				number = BitConverter.ToUInt64(bytes, 0);
 				break;
 			case DataType.Float:
-				number = (double)BitConverter.ToSingle(bytes, 0);
+				number = BitConverter.ToSingle(bytes, 0);
 				break;
 			case DataType.Double:
 				number = BitConverter.ToDouble(bytes, 0);
