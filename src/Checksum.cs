@@ -78,10 +78,9 @@ public static class Checksum
     {
         var crc = (byte)(init);
 
-        var buffer = data;
-        for (var i = 0; i < buffer.Length; ++i)
+        for (var i = 0; i < data.Length; ++i)
         {
-            var current = buffer[i];
+            var current = data[i];
             if (refIn)
                 crc ^= (byte)Reflect(current, ReflectWidth.REF_8BIT);
             else

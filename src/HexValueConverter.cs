@@ -354,9 +354,7 @@ public class ObjectToDoubleConverter : IValueConverter
     {
         try
         {
-            double convValue = ObjectToDouble(value);
-
-            return convValue;
+            return ObjectToDouble(value);
         }
         catch //如果转化失败
         {

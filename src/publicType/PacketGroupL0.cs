@@ -79,9 +79,8 @@ public class PacketGroupL0 : ObservableObject
 			using IEnumerator<PacketSendL1> enumerator = InitSendList.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				PacketSendL1 current;
-				PacketSendL1 packetSendL = (current = enumerator.Current);
-				current.Number = InitSendList.IndexOf(packetSendL);
+				PacketSendL1 current = enumerator.Current;
+				current.Number = InitSendList.IndexOf(current);
 			}
 			// Removed or replaced packets no longer in the list stop asking for rebuilds.
 			if (args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Replace)
@@ -121,9 +120,8 @@ public class PacketGroupL0 : ObservableObject
 			using IEnumerator<PacketSendL1> enumerator = CycleSendList.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				PacketSendL1 current;
-				PacketSendL1 packetSendL = (current = enumerator.Current);
-				current.Number = CycleSendList.IndexOf(packetSendL);
+				PacketSendL1 current = enumerator.Current;
+				current.Number = CycleSendList.IndexOf(current);
 			}
 			if (args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Replace)
 			{
@@ -159,9 +157,8 @@ public class PacketGroupL0 : ObservableObject
 			using IEnumerator<PacketRecvL1> enumerator = RecvHexList.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				PacketRecvL1 current;
-				PacketRecvL1 packetRecvL = (current = enumerator.Current);
-				current.Number = RecvHexList.IndexOf(packetRecvL);
+				PacketRecvL1 current = enumerator.Current;
+				current.Number = RecvHexList.IndexOf(current);
 			}
 		};
 	}
