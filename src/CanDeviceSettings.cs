@@ -176,9 +176,9 @@ public class CanDeviceSettings : ObservableObject
 		{
 			item.IDType = publicType.IDTypeDef.STANDARD_ID;
 		}
-		foreach (publicType.FilterEdit item2 in ExtList)
+		foreach (publicType.FilterEdit item in ExtList)
 		{
-			item2.IDType = publicType.IDTypeDef.EXTENDED_ID;
+			item.IDType = publicType.IDTypeDef.EXTENDED_ID;
 		}
 		uint num = default(uint);
 		foreach (publicType.FilterEdit item in StdList)
@@ -190,12 +190,12 @@ public class CanDeviceSettings : ObservableObject
 			}
 		}
 		num = 0u;
-		foreach (publicType.FilterEdit item2 in ExtList)
+		foreach (publicType.FilterEdit item in ExtList)
 		{
-			item2.Number = 0u;
-			if (item2.Checked)
+			item.Number = 0u;
+			if (item.Checked)
 			{
-				item2.Number = num++;
+				item.Number = num++;
 			}
 		}
 		// Handlers are attached only to the list objects held right now. A list assigned later

@@ -317,32 +317,32 @@ public class HexValueConverter : IValueConverter
     /// System.Convert rounds to the nearest integer, with ties going to even. So 2.5 becomes 2 and
     /// 3.5 becomes 4.
     /// </summary>
-    internal static sbyte DoubleToSByte(double b) => System.Convert.ToSByte(b);
-    internal static byte DoubleToByte(double b) => System.Convert.ToByte(b);
-    internal static byte[] Int16ToBytes(short b) => BitConverter.GetBytes(b);
-    internal static short DoubleToInt16(double b) => System.Convert.ToInt16(b);
-    internal static byte[] UInt16ToBytes(ushort b) => BitConverter.GetBytes(b);
-    internal static ushort DoubleToUInt16(double b) => System.Convert.ToUInt16(b);
-    internal static byte[] Int32ToBytes(int b) => BitConverter.GetBytes(b);
-    internal static int DoubleToInt32(double b) => System.Convert.ToInt32(b);
-    internal static byte[] UInt32ToBytes(uint b) => BitConverter.GetBytes(b);
-    internal static uint DoubleToUInt32(double b) => System.Convert.ToUInt32(b);
-    internal static byte[] Int64ToBytes(long b) => BitConverter.GetBytes(b);
-    internal static long DoubleToInt64(double b) => System.Convert.ToInt64(b);
-    internal static byte[] UInt64ToBytes(ulong b) => BitConverter.GetBytes(b);
-    internal static ulong DoubleToUInt64(double b) => System.Convert.ToUInt64(b);
-    internal static byte[] SingleToBytes(float b) => BitConverter.GetBytes(b);
-    internal static float DoubleToSingle(double b) => System.Convert.ToSingle(b);
-    internal static double NormalizeDouble(double b) => System.Convert.ToDouble(b);
-    internal static byte[] DoubleToBytes(double b) => BitConverter.GetBytes(b);
-    internal static short ReadInt16(byte[] b, int e) => BitConverter.ToInt16(b, e);
-    internal static ushort ReadUInt16(byte[] b, int e) => BitConverter.ToUInt16(b, e);
-    internal static int ReadInt32(byte[] b, int e) => BitConverter.ToInt32(b, e);
-    internal static uint ReadUInt32(byte[] b, int e) => BitConverter.ToUInt32(b, e);
-    internal static long ReadInt64(byte[] b, int e) => BitConverter.ToInt64(b, e);
-    internal static ulong ReadUInt64(byte[] b, int e) => BitConverter.ToUInt64(b, e);
-    internal static float ReadSingle(byte[] b, int e) => BitConverter.ToSingle(b, e);
-    internal static double ReadDouble(byte[] b, int e) => BitConverter.ToDouble(b, e);
+    internal static sbyte DoubleToSByte(double value) => System.Convert.ToSByte(value);
+    internal static byte DoubleToByte(double value) => System.Convert.ToByte(value);
+    internal static byte[] Int16ToBytes(short value) => BitConverter.GetBytes(value);
+    internal static short DoubleToInt16(double value) => System.Convert.ToInt16(value);
+    internal static byte[] UInt16ToBytes(ushort value) => BitConverter.GetBytes(value);
+    internal static ushort DoubleToUInt16(double value) => System.Convert.ToUInt16(value);
+    internal static byte[] Int32ToBytes(int value) => BitConverter.GetBytes(value);
+    internal static int DoubleToInt32(double value) => System.Convert.ToInt32(value);
+    internal static byte[] UInt32ToBytes(uint value) => BitConverter.GetBytes(value);
+    internal static uint DoubleToUInt32(double value) => System.Convert.ToUInt32(value);
+    internal static byte[] Int64ToBytes(long value) => BitConverter.GetBytes(value);
+    internal static long DoubleToInt64(double value) => System.Convert.ToInt64(value);
+    internal static byte[] UInt64ToBytes(ulong value) => BitConverter.GetBytes(value);
+    internal static ulong DoubleToUInt64(double value) => System.Convert.ToUInt64(value);
+    internal static byte[] SingleToBytes(float value) => BitConverter.GetBytes(value);
+    internal static float DoubleToSingle(double value) => System.Convert.ToSingle(value);
+    internal static double NormalizeDouble(double value) => System.Convert.ToDouble(value);
+    internal static byte[] DoubleToBytes(double value) => BitConverter.GetBytes(value);
+    internal static short ReadInt16(byte[] bytes, int startIndex) => BitConverter.ToInt16(bytes, startIndex);
+    internal static ushort ReadUInt16(byte[] bytes, int startIndex) => BitConverter.ToUInt16(bytes, startIndex);
+    internal static int ReadInt32(byte[] bytes, int startIndex) => BitConverter.ToInt32(bytes, startIndex);
+    internal static uint ReadUInt32(byte[] bytes, int startIndex) => BitConverter.ToUInt32(bytes, startIndex);
+    internal static long ReadInt64(byte[] bytes, int startIndex) => BitConverter.ToInt64(bytes, startIndex);
+    internal static ulong ReadUInt64(byte[] bytes, int startIndex) => BitConverter.ToUInt64(bytes, startIndex);
+    internal static float ReadSingle(byte[] bytes, int startIndex) => BitConverter.ToSingle(bytes, startIndex);
+    internal static double ReadDouble(byte[] bytes, int startIndex) => BitConverter.ToDouble(bytes, startIndex);
 }
 
 /// <summary>
@@ -369,5 +369,5 @@ public class ObjectToDoubleConverter : IValueConverter
         return ((double)value).ToString();
     }
 
-    internal static double ObjectToDouble(object b) => System.Convert.ToDouble(b);
+    internal static double ObjectToDouble(object value) => System.Convert.ToDouble(value);
 }
