@@ -8,18 +8,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace publicType {
-    using System;
-    using System.Collections.Generic;
-    using System.Drawing;
-    using System.Text;
-    using System.Threading;
-    using System.Windows.Forms;
-    using NCalc;
-    using Newtonsoft.Json;
-
-}
-
 public partial class ChartControl : System.Windows.Forms.Control
 {
     /// <summary>
