@@ -61,14 +61,14 @@ public partial class ChartControl : Control
                 return "LabelCountMismatch";
             }
 
-            // Without hasData the batch passes validation, but nothing is stored.
-            if (!hasData)
+            // Without isOpen the batch passes validation, but nothing is stored.
+            if (!isOpen)
             {
                 return "";
             }
 
             // At the cache limit everything is cleared, so the new batch starts a fresh history.
-            if (isEnabled && activeCount >= CacheSize)
+            if (limitCache && activeCount >= CacheSize)
             {
                 ClearSeries();
             }

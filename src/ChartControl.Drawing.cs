@@ -18,20 +18,20 @@ public partial class ChartControl : Control
             FillRect(g, backBrush, new Rectangle(0, HeaderTop, HeaderLeft, height - HeaderTop - BottomPadding));
         }
 
-        if (layoutPending)
+        if (showLeftHead)
         {
             using (Font headFont = CreateFont("", 13f, GraphicsUnit.Pixel))
-            using (SolidBrush headBrush = CreateSolidBrush(defaultColor))
+            using (SolidBrush headBrush = CreateSolidBrush(rowHeaderColor))
             {
                 DrawTextAt(g, "", headFont, headBrush, new Point(5, HeaderTop - 30));
-                if (isAutoSized)
+                if (showScrollBar)
                 {
                     DrawTextAt(g, "", headFont, headBrush, new Point(5, height - BottomPadding + BandHeight - 11));
                 }
             }
         }
 
-        using (Pen gridPen = CreatePenFromColor(gridColor))
+        using (Pen gridPen = CreatePenFromColor(rowHeaderLineColor))
         {
             DrawLineInts(g, gridPen, HeaderLeft, height - BottomPadding + BandHeight, width, height - BottomPadding + BandHeight);
             // Each band gets an equal share of the height after an 8-pixel gap between bands. For
@@ -46,7 +46,7 @@ public partial class ChartControl : Control
             }
         }
 
-        using (Pen barPen = CreatePenFromColor(barColor))
+        using (Pen barPen = CreatePenFromColor(rowHeaderSegmentColor))
         {
             int bandHeight = (height - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
             for (int i = 0; i < Columns.Count; i++)
@@ -54,7 +54,7 @@ public partial class ChartControl : Control
                 ScaleSettings scale = Columns[i];
                 int bandTop = HeaderTop + i * bandHeight + i * 8;
 
-                if (layoutPending && showGrid)
+                if (showLeftHead && showYLabels)
                 {
                     // Offset that brings the first value down to a multiple of the step.
                     uint step = (uint)AbsInt(scale.StartIndex) % scale.Seed;
@@ -95,15 +95,15 @@ public partial class ChartControl : Control
                             // A y outside 0..100000 gets neither a tick nor a label.
                             if (y >= 0 && y <= 100000)
                             {
-                                // showGrid2 hides only the 5-pixel tick mark. The number is still
+                                // showGrid hides only the 5-pixel tick mark. The number is still
                                 // drawn.
-                                if (!showGrid2)
+                                if (!showGrid)
                                 {
                                     DrawLineInts(g, barPen, axisX, y, axisX - 5, y);
                                 }
                                 // Padding to DigitCount characters right-aligns the numbers
                                 // against the axis.
-                                using (SolidBrush labelBrush = CreateSolidBrush(defaultColor))
+                                using (SolidBrush labelBrush = CreateSolidBrush(rowHeaderColor))
                                 {
                                     DrawStringWithFormat(g, PadLeft(value.ToString(), DigitCount, ' '), GetControlFont(this), labelBrush,
                                         new Point(7, y - GetFontHeight(GetControlFont(this)) / 2 + 2), GetGenericTypographic());
@@ -117,21 +117,21 @@ public partial class ChartControl : Control
                 // The translucent strip fills the 8-pixel gap below every band except the last.
                 if (i < Columns.Count - 1)
                 {
-                    using (SolidBrush separatorBrush = CreateSolidBrush(Color.FromArgb(55, gridColor.R, gridColor.G, gridColor.B)))
+                    using (SolidBrush separatorBrush = CreateSolidBrush(Color.FromArgb(55, rowHeaderLineColor.R, rowHeaderLineColor.G, rowHeaderLineColor.B)))
                     {
                         FillRect(g, separatorBrush, new Rectangle(axisX, bandTop + bandHeight, width, 8));
                     }
                 }
             }
 
-            using (SolidBrush bandBrush = CreateSolidBrush(Color.FromArgb(55, gridColor.R, gridColor.G, gridColor.B)))
+            using (SolidBrush bandBrush = CreateSolidBrush(Color.FromArgb(55, rowHeaderLineColor.R, rowHeaderLineColor.G, rowHeaderLineColor.B)))
             {
                 // This strip is the same row that DrawScrollBar uses for the thumb.
                 FillRect(g, bandBrush, new Rectangle(axisX, height - BottomPadding, width, BandHeight));
             }
 
             int baseY = height - BottomPadding + BandHeight;
-            if (showStatistics && YAxisCount == 1)
+            if (showXLabels && YAxisCount == 1)
             {
                 // Ticks are spaced columnWidth apart from HeaderLeft to the right edge. For
                 // example, (800 - 60) / 50 rounds up to 15 ticks.
@@ -143,9 +143,9 @@ public partial class ChartControl : Control
 
             // textX advances by each measured label width, so the labels sit side by side.
             int textX = 0;
-            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(defaultColor), new Point(HeaderLeft + textX, baseY + 10));
+            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(rowHeaderColor), new Point(HeaderLeft + textX, baseY + 10));
             textX += MeasureTextWidth("", GetControlFont(this));
-            Color labelColor = defaultColor;
+            Color labelColor = rowHeaderColor;
             Font labelFont = GetControlFont(this);
             int labelY = baseY + 10;
             // A cellWidth above 1 is shown in larger red bold and raised 5 pixels.
@@ -158,10 +158,10 @@ public partial class ChartControl : Control
             DrawTextAt(g, cellWidth.ToString(), labelFont, CreateSolidBrush(labelColor), new Point(HeaderLeft + textX, labelY));
             textX += MeasureTextWidth(cellWidth.ToString(), labelFont);
 
-            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(defaultColor), new Point(HeaderLeft + textX, baseY + 10));
+            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(rowHeaderColor), new Point(HeaderLeft + textX, baseY + 10));
             textX += MeasureTextWidth("", GetControlFont(this));
-            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(defaultColor), new Point(HeaderLeft + textX, baseY + 10));
-            labelColor = defaultColor;
+            DrawTextAt(g, "", GetControlFont(this), CreateSolidBrush(rowHeaderColor), new Point(HeaderLeft + textX, baseY + 10));
+            labelColor = rowHeaderColor;
             labelFont = GetControlFont(this);
             labelY = baseY + 10;
             if (stepCount > 1)
@@ -206,9 +206,9 @@ public partial class ChartControl : Control
 
         ComputeVisibleRange();
         int bandHeight = (height - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
-        if (showGrid2)
+        if (showGrid)
         {
-            using (Pen gridPen = CreatePenFromColor(gridColor3))
+            using (Pen gridPen = CreatePenFromColor(gridColor))
             {
                 // Horizontal lines at the values DrawChart labels, vertical ones at the X ticks.
                 for (int i = 0; i < Columns.Count; i++)
@@ -286,7 +286,7 @@ public partial class ChartControl : Control
             }
         }
 
-        if (isReversed && pointCount > 0)
+        if (showMouseValues && pointCount > 0)
         {
             BuildRows();
             PaintContent(g);

@@ -6,27 +6,27 @@ public partial class ChartControl : Control
   public void ArrangeItems(bool b = false)
   {
     int maxDigits = 0;
-    if (isHorizontal)
+    if (showTopHead)
       HeaderTop = 40;
     else
       HeaderTop = 12;
 
-    if (isRightToLeft && isAutoSized)
+    if (showBottomHead && showScrollBar)
     {
       BottomPadding = 51;
       BandHeight = 22;
     }
-    if (isRightToLeft && !isAutoSized)
+    if (showBottomHead && !showScrollBar)
     {
       BottomPadding = 29;
       BandHeight = 0;
     }
-    if (!isRightToLeft && isAutoSized)
+    if (!showBottomHead && showScrollBar)
     {
       BottomPadding = 30;
       BandHeight = 22;
     }
-    if (!isRightToLeft && !isAutoSized)
+    if (!showBottomHead && !showScrollBar)
     {
       BottomPadding = 10;
       BandHeight = 0;
@@ -120,7 +120,7 @@ public partial class ChartControl : Control
       columnWidth = (int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum));
     }
 
-    if (layoutPending)
+    if (showLeftHead)
       HeaderLeft = labelWidth + 8 + 5;
     else
       HeaderLeft = 0;

@@ -40,7 +40,7 @@ public partial class ChartControl : Control
 			return;
 		}
 		this.currentIndex = 0;
-		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 		// scrollMax tracks the longest row, counted in bytes of the default encoding, and later
 		// sizes the box width.
 		this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[0].Text).Length;
@@ -87,13 +87,13 @@ public partial class ChartControl : Control
 				this.currentIndex++;
 			}
 		}
-		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 		bool flag11 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
 		if (flag11)
 		{
 			this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
 		}
-		this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 		bool flag13 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
 		if (flag13)
 		{
@@ -103,7 +103,7 @@ public partial class ChartControl : Control
 		string value2 = "";
 		if (this.stepCount == 1)
 		{
-			if (this.isVertical && this.cursorX < this.Labels.Count)
+			if (this.useInputAsX && this.cursorX < this.Labels.Count)
 			{
 				value = ConcatFour(this.Labels[this.cursorX], "", this.cursorX.ToString(), "");
 			}
@@ -111,7 +111,7 @@ public partial class ChartControl : Control
 			{
 				value = this.cursorX.ToString();
 			}
-			this.Annotations.Add(new LabelItem(ConcatTwo("³ ", value), false, this.defaultColor, false));
+			this.Annotations.Add(new LabelItem(ConcatTwo("³ ", value), false, this.rowHeaderColor, false));
 			bool flag14 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			if (flag14)
 			{
@@ -127,7 +127,7 @@ public partial class ChartControl : Control
 			int num10 = num9 + num8 - 1;
 			// Labels are used only when both ends of the range exist in Labels. Otherwise plain
 			// indices are shown.
-			if (this.isVertical && num9 < this.Labels.Count && num10 < this.Labels.Count)
+			if (this.useInputAsX && num9 < this.Labels.Count && num10 < this.Labels.Count)
 			{
 				value = ConcatFour(this.Labels[num9], "", num9.ToString(), "");
 				value2 = ConcatArray(new string[]
@@ -144,13 +144,13 @@ public partial class ChartControl : Control
 				value = num9.ToString();
 				value2 = ConcatTwo("", num10.ToString());
 			}
-			this.Annotations.Add(new LabelItem(ConcatTwo("", value), false, this.defaultColor, false));
+			this.Annotations.Add(new LabelItem(ConcatTwo("", value), false, this.rowHeaderColor, false));
 			bool flag16 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			if (flag16)
 			{
 				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
 			}
-			this.Annotations.Add(new LabelItem(value2, false, this.defaultColor, false));
+			this.Annotations.Add(new LabelItem(value2, false, this.rowHeaderColor, false));
 			bool flag17 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
 			if (flag17)
 			{
@@ -162,9 +162,9 @@ public partial class ChartControl : Control
 			// The spacing row is shown only when a cell is wider than one pixel.
 			if (this.cellWidth > 1)
 			{
-				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
-				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
-				this.Annotations.Add(new LabelItem(ConcatTwo(this.cellWidth.ToString(), ""), false, this.defaultColor, false));
+				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
+				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
+				this.Annotations.Add(new LabelItem(ConcatTwo(this.cellWidth.ToString(), ""), false, this.rowHeaderColor, false));
 				bool flag15 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				if (flag15)
 				{
@@ -173,10 +173,10 @@ public partial class ChartControl : Control
 			}
 			if (this.stepCount > 1)
 			{
-				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
-				this.Annotations.Add(new LabelItem("", false, this.defaultColor, false));
+				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
+				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				int num11 = 2 * this.stepCount;
-				this.Annotations.Add(new LabelItem(ConcatTwo("", num11.ToString()), false, this.defaultColor, false));
+				this.Annotations.Add(new LabelItem(ConcatTwo("", num11.ToString()), false, this.rowHeaderColor, false));
 				bool flag18 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				if (flag18)
 				{
@@ -234,7 +234,7 @@ public partial class ChartControl : Control
 		{
 			return;
 		}
-		Pen pen = CreatePen(this.gridColor2, 1f);
+		Pen pen = CreatePen(this.rulerLineColor, 1f);
 		try
 		{
 			// Dashes 6 px on, 3 px off.
@@ -253,7 +253,7 @@ public partial class ChartControl : Control
 				DisposeObject(pen);
 			}
 		}
-		SolidBrush solidBrush = CreateSolidBrush(this.borderColor);
+		SolidBrush solidBrush = CreateSolidBrush(this.rulerBoxBackColor);
 		try
 		{
 			FillRect(b, solidBrush, state.Bounds);

@@ -261,7 +261,7 @@ public partial class ChartControl : Control
             scrollOffset = 0L;
             return;
         }
-        if (!isAnimating)
+        if (!scrollToEnd)
         {
             scrollOffset += steps * cellWidth - (viewportWidth - labelIndex);
         }

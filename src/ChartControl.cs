@@ -15,16 +15,16 @@ public partial class ChartControl : Control
 		Annotations = new List<LabelItem>();
 		syncRoot = CreateObject();
 		// The defaults the [DefaultValue] attributes declare.
-		isAnimating = true;
-		isReversed = true;
+		scrollToEnd = true;
+		showMouseValues = true;
 		allowCurveCut = true;
 		cacheSize = int.MaxValue;
-		isHorizontal = true;
-		layoutPending = true;
-		isRightToLeft = true;
-		isAutoSized = true;
-		showGrid = true;
-		showStatistics = true;
+		showTopHead = true;
+		showLeftHead = true;
+		showBottomHead = true;
+		showScrollBar = true;
+		showYLabels = true;
+		showXLabels = true;
 		allowDragX = true;
 		allowDragY = true;
 		allowZoomX = true;
@@ -34,17 +34,17 @@ public partial class ChartControl : Control
 		thumbColor = Color.Gray;
 		scrollBackColor = Color.Transparent;
 		headBackColor = Color.Black;
-		defaultColor = Color.White;
-		gridColor = Color.FromArgb(163, 72, 165);
-		barColor = Color.FromArgb(115, 191, 250);
-		borderColor = Color.FromArgb(64, 64, 64);
+		rowHeaderColor = Color.White;
+		rowHeaderLineColor = Color.FromArgb(163, 72, 165);
+		rowHeaderSegmentColor = Color.FromArgb(115, 191, 250);
+		rulerBoxBackColor = Color.FromArgb(64, 64, 64);
 		rulerBoxForeColor = Color.White;
-		gridColor2 = Color.White;
+		rulerLineColor = Color.White;
 		selectionBoxColor = Color.FromArgb(80, 255, 255, 255);
 		plotBackColor = Color.Black;
 		plotForeColor = Color.White;
-		showGrid2 = true;
-		gridColor3 = Color.FromArgb(126, 126, 126);
+		showGrid = true;
+		gridColor = Color.FromArgb(126, 126, 126);
 		cellWidth = 1;
 		stepCount = 1;
 		firstVisibleIndex2 = -1;
@@ -192,14 +192,14 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return hasData;
+			return isOpen;
 		}
 		set
 		{
-			hasData = value;
+			isOpen = value;
 			// Layout is rebuilt only when opening. Closing leaves the current arrangement in
 			// place.
-			if (hasData)
+			if (isOpen)
 				ArrangeItems(false);
 		}
 	}
@@ -224,11 +224,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isAnimating;
+			return scrollToEnd;
 		}
 		set
 		{
-			isAnimating = value;
+			scrollToEnd = value;
 		}
 	}
 	[Description("是否跟随鼠标显示各个通道的值")]
@@ -238,11 +238,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isReversed;
+			return showMouseValues;
 		}
 		set
 		{
-			isReversed = value;
+			showMouseValues = value;
 		}
 	}
 	[Description("是否允许右键截取曲线")]
@@ -303,11 +303,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isEnabled;
+			return limitCache;
 		}
 		set
 		{
-			isEnabled = value;
+			limitCache = value;
 		}
 	}
 	[Description("曲线数据的最大缓存大小")]
@@ -332,11 +332,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isVertical;
+			return useInputAsX;
 		}
 		set
 		{
-			isVertical = value;
+			useInputAsX = value;
 		}
 	}
 	[Description("是否显示顶部Head区域")]
@@ -346,11 +346,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isHorizontal;
+			return showTopHead;
 		}
 		set
 		{
-			isHorizontal = value;
+			showTopHead = value;
 			// Head, scroll bar, label and grid visibility change the plot area, so these setters
 			// re-arrange at once.
 			ArrangeItems(false);
@@ -363,11 +363,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return layoutPending;
+			return showLeftHead;
 		}
 		set
 		{
-			layoutPending = value;
+			showLeftHead = value;
 			ArrangeItems(false);
 		}
 	}
@@ -378,11 +378,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isRightToLeft;
+			return showBottomHead;
 		}
 		set
 		{
-			isRightToLeft = value;
+			showBottomHead = value;
 			ArrangeItems(false);
 		}
 	}
@@ -393,11 +393,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return isAutoSized;
+			return showScrollBar;
 		}
 		set
 		{
-			isAutoSized = value;
+			showScrollBar = value;
 			ArrangeItems(false);
 		}
 	}
@@ -408,11 +408,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return showGrid;
+			return showYLabels;
 		}
 		set
 		{
-			showGrid = value;
+			showYLabels = value;
 			ArrangeItems(false);
 		}
 	}
@@ -423,11 +423,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return showStatistics;
+			return showXLabels;
 		}
 		set
 		{
-			showStatistics = value;
+			showXLabels = value;
 			ArrangeItems(false);
 		}
 	}
@@ -566,11 +566,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return defaultColor;
+			return rowHeaderColor;
 		}
 		set
 		{
-			defaultColor = value;
+			rowHeaderColor = value;
 		}
 	}
 	[Description("行头线条颜色")]
@@ -580,11 +580,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return gridColor;
+			return rowHeaderLineColor;
 		}
 		set
 		{
-			gridColor = value;
+			rowHeaderLineColor = value;
 		}
 	}
 	[Description("行头分段线颜色")]
@@ -594,11 +594,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return barColor;
+			return rowHeaderSegmentColor;
 		}
 		set
 		{
-			barColor = value;
+			rowHeaderSegmentColor = value;
 		}
 	}
 	[Description("标尺框背景色")]
@@ -608,11 +608,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return borderColor;
+			return rulerBoxBackColor;
 		}
 		set
 		{
-			borderColor = value;
+			rulerBoxBackColor = value;
 		}
 	}
 	[Description("标尺框前景色")]
@@ -636,11 +636,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return gridColor2;
+			return rulerLineColor;
 		}
 		set
 		{
-			gridColor2 = value;
+			rulerLineColor = value;
 		}
 	}
 	[Description("截取框颜色")]
@@ -706,11 +706,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return showGrid2;
+			return showGrid;
 		}
 		set
 		{
-			showGrid2 = value;
+			showGrid = value;
 			ArrangeItems(false);
 		}
 	}
@@ -721,11 +721,11 @@ public partial class ChartControl : Control
 	{
 		get
 		{
-			return gridColor3;
+			return gridColor;
 		}
 		set
 		{
-			gridColor3 = value;
+			gridColor = value;
 		}
 	}
 	/// <summary>
@@ -749,10 +749,10 @@ public partial class ChartControl : Control
 	/// swap this list for a new instance.
 	/// </summary>
 	public List<ScaleSettings> Columns;
-	private bool hasData;
+	private bool isOpen;
 	private bool realtimeX;
-	private bool isAnimating;
-	private bool isReversed;
+	private bool scrollToEnd;
+	private bool showMouseValues;
 	protected int RangeStart;
 	protected int RangeEnd;
 	protected bool IsCollapsed;
@@ -760,15 +760,15 @@ public partial class ChartControl : Control
 	private bool allowCurveCut;
 	private bool autoFitX;
 	private bool autoFitY;
-	private bool isEnabled;
+	private bool limitCache;
 	private int cacheSize;
-	private bool isVertical;
-	private bool isHorizontal;
-	private bool layoutPending;
-	private bool isRightToLeft;
-	private bool isAutoSized;
-	private bool showGrid;
-	private bool showStatistics;
+	private bool useInputAsX;
+	private bool showTopHead;
+	private bool showLeftHead;
+	private bool showBottomHead;
+	private bool showScrollBar;
+	private bool showYLabels;
+	private bool showXLabels;
 	private bool allowDragX;
 	private bool allowDragY;
 	private bool allowZoomX;
@@ -778,18 +778,18 @@ public partial class ChartControl : Control
 	private Color thumbColor;
 	private Color scrollBackColor;
 	private Color headBackColor;
-	private Color defaultColor;
-	private Color gridColor;
-	private Color barColor;
-	private Color borderColor;
+	private Color rowHeaderColor;
+	private Color rowHeaderLineColor;
+	private Color rowHeaderSegmentColor;
+	private Color rulerBoxBackColor;
 	private Color rulerBoxForeColor;
-	private Color gridColor2;
+	private Color rulerLineColor;
 	private Color selectionBoxColor;
 	private bool showSpacingAndSampling;
 	private Color plotBackColor;
 	private Color plotForeColor;
-	private bool showGrid2;
-	private Color gridColor3;
+	private bool showGrid;
+	private Color gridColor;
 	protected int contentOffset;
 	protected int contentExtent;
 	protected int HeaderTop;
