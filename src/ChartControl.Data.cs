@@ -68,7 +68,7 @@ public partial class ChartControl : Control
             }
 
             // At the cache limit everything is cleared, so the new batch starts a fresh history.
-            if (limitCache && activeCount >= CacheSize)
+            if (limitCache && rawCount >= CacheSize)
             {
                 ClearSeries();
             }
@@ -76,7 +76,7 @@ public partial class ChartControl : Control
             int seriesCount = Series.Count;
             // The first batch sets each series' range from scratch. Later batches only widen it,
             // with Width holding the maximum and Height the minimum.
-            if (activeCount != 0)
+            if (rawCount != 0)
             {
                 for (int i = 0; i < Series.Count; i++)
                 {
@@ -118,8 +118,8 @@ public partial class ChartControl : Control
                 ClearSeries();
                 return "AppendFailed";
             }
-            // activeCount counts raw values, not display points.
-            activeCount = Series[0].MinValues.Count;
+            // rawCount counts raw values, not display points.
+            rawCount = Series[0].MinValues.Count;
 
             // A stepCount of 1 means no reduction, and raw values are shown directly.
             if (stepCount == 1)
@@ -144,7 +144,7 @@ public partial class ChartControl : Control
                     }
                     pointCount = Series[0].YValues.Count;
                     // With 10 points and a cellWidth of 3, this is 9 * 3 + 1 = 28.
-                    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                    dataWidth = (pointCount - 1L) * cellWidth + 1L;
                     AdvanceTimeline(length);
                 }
             }
@@ -175,7 +175,7 @@ public partial class ChartControl : Control
                     int consumed = bucket * (pending / bucket);
                     // When the new point pairs would run past viewportWidth under autoFitX, the
                     // whole display is rebuilt instead of appending.
-                    if (autoFitX && (int)(dataStartTicks + 2 * (pending / bucket)) > viewportWidth)
+                    if (autoFitX && (int)(dataWidth + 2 * (pending / bucket)) > viewportWidth)
                     {
                         RebuildSeries(false);
                     }
@@ -234,7 +234,7 @@ public partial class ChartControl : Control
                         }
                     }
                     pointCount = Series[0].YValues.Count;
-                    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                    dataWidth = (pointCount - 1L) * cellWidth + 1L;
                     AdvanceTimeline(2 * (pending / bucket));
                 }
             }
@@ -261,7 +261,7 @@ public partial class ChartControl : Control
     {
         add
         {
-            DragTracker current = dragTracker;
+            DragTracker current = rangeChangedHandler;
             DragTracker previous;
             // The loop retries until no other thread replaced the handler list between the read
             // and the swap, so concurrent subscriptions are not lost.
@@ -269,20 +269,20 @@ public partial class ChartControl : Control
             {
                 previous = current;
                 DragTracker combined = (DragTracker)(object)CombineDelegates(previous, value);
-                current = Interlocked.CompareExchange(ref dragTracker, combined, previous);
+                current = Interlocked.CompareExchange(ref rangeChangedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
         }
         remove
         {
-            DragTracker current = dragTracker;
+            DragTracker current = rangeChangedHandler;
             DragTracker previous;
             // The same retry loop is used for removal as for adding.
             do
             {
                 previous = current;
                 DragTracker reduced = (DragTracker)(object)RemoveDelegate(previous, value);
-                current = Interlocked.CompareExchange(ref dragTracker, reduced, previous);
+                current = Interlocked.CompareExchange(ref rangeChangedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);
         }
@@ -290,7 +290,7 @@ public partial class ChartControl : Control
 
     public void RaiseRangeChanged(int begin, int end)
     {
-        DragTracker handler = dragTracker;
+        DragTracker handler = rangeChangedHandler;
         if (handler != null)
         {
             handler.Invoke(this, begin, end);
@@ -393,15 +393,15 @@ public partial class ChartControl : Control
 
                         // The tail that does not fill a bucket is copied back as the pending
                         // buffer, the same state that ValidateSeries leaves behind. For example,
-                        // activeCount 19 with bucket 8 consumes 16 and keeps 3.
-                        int consumed = bucket * (int)(activeCount / bucket);
-                        int remainder = (int)activeCount % bucket;
+                        // rawCount 19 with bucket 8 consumes 16 and keeps 3.
+                        int consumed = bucket * (int)(rawCount / bucket);
+                        int remainder = (int)rawCount % bucket;
                         Series[s].MaxValues = Series[s].MinValues.GetRange(consumed, remainder);
                     }
                 }
 
                 pointCount = Series[0].YValues.Count;
-                dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                dataWidth = (pointCount - 1L) * cellWidth + 1L;
             }
             catch (Exception)
             {

@@ -26,14 +26,14 @@ public partial class ChartControl : Control
                 DrawTextAt(g, "", headFont, headBrush, new Point(5, HeaderTop - 30));
                 if (showScrollBar)
                 {
-                    DrawTextAt(g, "", headFont, headBrush, new Point(5, height - BottomPadding + BandHeight - 11));
+                    DrawTextAt(g, "", headFont, headBrush, new Point(5, height - BottomPadding + StripHeight - 11));
                 }
             }
         }
 
         using (Pen gridPen = CreatePenFromColor(rowHeaderLineColor))
         {
-            DrawLineInts(g, gridPen, HeaderLeft, height - BottomPadding + BandHeight, width, height - BottomPadding + BandHeight);
+            DrawLineInts(g, gridPen, HeaderLeft, height - BottomPadding + StripHeight, width, height - BottomPadding + StripHeight);
             // Each band gets an equal share of the height after an 8-pixel gap between bands. For
             // example, height 400, HeaderTop 40, BottomPadding 60 and 2 columns give (400 - 40 -
             // 60 - 8) / 2 = 146. Columns must not be empty, or this division throws.
@@ -127,17 +127,17 @@ public partial class ChartControl : Control
             using (SolidBrush bandBrush = CreateSolidBrush(Color.FromArgb(55, rowHeaderLineColor.R, rowHeaderLineColor.G, rowHeaderLineColor.B)))
             {
                 // This strip is the same row that DrawScrollBar uses for the thumb.
-                FillRect(g, bandBrush, new Rectangle(axisX, height - BottomPadding, width, BandHeight));
+                FillRect(g, bandBrush, new Rectangle(axisX, height - BottomPadding, width, StripHeight));
             }
 
-            int baseY = height - BottomPadding + BandHeight;
+            int baseY = height - BottomPadding + StripHeight;
             if (showXLabels && YAxisCount == 1)
             {
-                // Ticks are spaced columnWidth apart from HeaderLeft to the right edge. For
+                // Ticks are spaced tickSpacing apart from HeaderLeft to the right edge. For
                 // example, (800 - 60) / 50 rounds up to 15 ticks.
-                for (int tick = 0; tick < (int)CeilingValue((double)(width - HeaderLeft) / (double)columnWidth); tick++)
+                for (int tick = 0; tick < (int)CeilingValue((double)(width - HeaderLeft) / (double)tickSpacing); tick++)
                 {
-                    DrawLineInts(g, barPen, HeaderLeft + columnWidth * tick, baseY, HeaderLeft + columnWidth * tick, baseY - 3);
+                    DrawLineInts(g, barPen, HeaderLeft + tickSpacing * tick, baseY, HeaderLeft + tickSpacing * tick, baseY - 3);
                 }
             }
 
@@ -225,7 +225,7 @@ public partial class ChartControl : Control
                         DrawLineInts(g, gridPen, HeaderLeft, y, width, y);
                     }
                 }
-                for (int x = HeaderLeft; columnWidth > 0 && x < width; x += columnWidth)
+                for (int x = HeaderLeft; tickSpacing > 0 && x < width; x += tickSpacing)
                 {
                     DrawLineInts(g, gridPen, x, HeaderTop, x, height - BottomPadding);
                 }
@@ -241,7 +241,7 @@ public partial class ChartControl : Control
             ScaleSettings scale = Columns[series.Priority];
             int bandTop = HeaderTop + series.Priority * bandHeight + series.Priority * 8;
             int first = Math.Max(firstVisibleIndex, 0);
-            int last = Math.Min(firstVisibleIndex2, series.YValues.Count - 1);
+            int last = Math.Min(lastVisibleIndex, series.YValues.Count - 1);
             if (last < first)
             {
                 continue;
@@ -250,7 +250,7 @@ public partial class ChartControl : Control
             Point[] points = new Point[last - first + 1];
             for (int k = first; k <= last; k++)
             {
-                points[k - first] = new Point(HeaderLeft + (k - firstVisibleIndex) * cellWidth + itemSpacing, PlotY(scale, bandTop, bandHeight, series.YValues[k]));
+                points[k - first] = new Point(HeaderLeft + (k - firstVisibleIndex) * cellWidth + firstCellOffset, PlotY(scale, bandTop, bandHeight, series.YValues[k]));
             }
             GraphicsState state = g.Save();
             g.IntersectClip(new Rectangle(HeaderLeft, bandTop, width - HeaderLeft, bandHeight));
@@ -276,10 +276,10 @@ public partial class ChartControl : Control
         }
 
         // The cut box spans the points chosen so far by the right-button drag.
-        if (IsCollapsed)
+        if (HasCutRange)
         {
-            int left = HeaderLeft + (Math.Min(RangeStart, RangeEnd) - firstVisibleIndex) * cellWidth + itemSpacing;
-            int right = HeaderLeft + (Math.Max(RangeStart, RangeEnd) - firstVisibleIndex) * cellWidth + itemSpacing;
+            int left = HeaderLeft + (Math.Min(RangeStart, RangeEnd) - firstVisibleIndex) * cellWidth + firstCellOffset;
+            int right = HeaderLeft + (Math.Max(RangeStart, RangeEnd) - firstVisibleIndex) * cellWidth + firstCellOffset;
             using (SolidBrush boxBrush = CreateSolidBrush(selectionBoxColor))
             {
                 FillRect(g, boxBrush, new Rectangle(left, HeaderTop, right - left + 1, height - HeaderTop - BottomPadding));
@@ -312,15 +312,15 @@ public partial class ChartControl : Control
         using (SolidBrush brush = CreateSolidBrush(scrollBackColor))
         {
             // gripRect is kept so that HandleThumbDrag can read the thumb width.
-            gripRect = new Rectangle(HeaderLeft, GetHeight(this) - BottomPadding, 0, BandHeight);
+            gripRect = new Rectangle(HeaderLeft, GetHeight(this) - BottomPadding, 0, StripHeight);
             // When the view runs past the data end, the overrun counts as extra extent, which
             // shrinks the thumb.
-            if (scrollOffset + viewportWidth > dataStartTicks)
+            if (scrollOffset + viewportWidth > dataWidth)
             {
-                overflow = (int)(scrollOffset + viewportWidth - dataStartTicks);
+                overflow = (int)(scrollOffset + viewportWidth - dataWidth);
             }
 
-            if (dataStartTicks == 0L)
+            if (dataWidth == 0L)
             {
                 gripRect.Width = 0;
                 gripRect.X = 0;
@@ -329,7 +329,7 @@ public partial class ChartControl : Control
             {
                 // The thumb width is the viewport's share of the extent. For example, 600 / 3000 *
                 // 600 = 120.
-                gripRect.Width = (int)((double)viewportWidth / (double)(dataStartTicks + overflow) * viewportWidth);
+                gripRect.Width = (int)((double)viewportWidth / (double)(dataWidth + overflow) * viewportWidth);
                 // When everything fits in the viewport, the thumb is hidden with width 0.
                 if (gripRect.Width >= viewportWidth)
                 {
@@ -344,11 +344,11 @@ public partial class ChartControl : Control
                         gripRect.Width = 40;
                     }
 
-                    if (dataStartTicks - labelIndex != 0L)
+                    if (dataWidth - visibleDataWidth != 0L)
                     {
                         // For example, offset 1200 of 2400 with a track of 600 - 120 places the
                         // thumb at HeaderLeft + 240.
-                        gripRect.X = (int)CeilingValue((double)scrollOffset / (double)(dataStartTicks - labelIndex) * (viewportWidth - gripRect.Width)) + HeaderLeft;
+                        gripRect.X = (int)CeilingValue((double)scrollOffset / (double)(dataWidth - visibleDataWidth) * (viewportWidth - gripRect.Width)) + HeaderLeft;
                     }
                     else
                     {
@@ -362,7 +362,7 @@ public partial class ChartControl : Control
                 }
             }
 
-            SetSolidBrushColor(brush, IsHot || IsCapturing ? thumbHighlightColor : thumbColor);
+            SetSolidBrushColor(brush, IsHot || IsOnThumb ? thumbHighlightColor : thumbColor);
             FillRect(g, brush, gripRect);
         }
     }
@@ -370,7 +370,7 @@ public partial class ChartControl : Control
     public virtual void HandleThumbDrag(int x)
     {
         int offset;
-        if (IsCapturing)
+        if (IsOnThumb)
         {
             // While captured, DragOffset keeps the grab point under the cursor. A plain click
             // centres the thumb on x instead.
@@ -382,20 +382,20 @@ public partial class ChartControl : Control
         }
 
         // For example, 100 points with cellWidth 3 give 298.
-        dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+        dataWidth = (pointCount - 1L) * cellWidth + 1L;
         // This is the inverse of the thumb placement. It is skipped when the thumb fills the
         // viewport, which also keeps the divisor nonzero.
-        if (viewportWidth != dataStartTicks && viewportWidth > gripRect.Width)
+        if (viewportWidth != dataWidth && viewportWidth > gripRect.Width)
         {
-            scrollOffset = (long)((double)offset / (double)(viewportWidth - gripRect.Width) * (dataStartTicks - labelIndex));
-            // The offset is clamped to 0..dataStartTicks - labelIndex.
+            scrollOffset = (long)((double)offset / (double)(viewportWidth - gripRect.Width) * (dataWidth - visibleDataWidth));
+            // The offset is clamped to 0..dataWidth - visibleDataWidth.
             if (scrollOffset < 0L)
             {
                 scrollOffset = 0L;
             }
-            else if (scrollOffset > dataStartTicks - labelIndex)
+            else if (scrollOffset > dataWidth - visibleDataWidth)
             {
-                scrollOffset = dataStartTicks - labelIndex;
+                scrollOffset = dataWidth - visibleDataWidth;
             }
         }
         else
@@ -410,7 +410,7 @@ public partial class ChartControl : Control
     {
         add
         {
-            ChartRenderer current = renderer;
+            ChartRenderer current = seriesAddedHandler;
             ChartRenderer previous;
             // The combined list is built from a snapshot and published only if the field still
             // holds that snapshot. Otherwise the loop retries, so concurrent subscriptions are not
@@ -419,19 +419,19 @@ public partial class ChartControl : Control
             {
                 previous = current;
                 ChartRenderer combined = (ChartRenderer)(object)CombineDelegates(previous, value);
-                current = Interlocked.CompareExchange(ref renderer, combined, previous);
+                current = Interlocked.CompareExchange(ref seriesAddedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
         }
         remove
         {
-            ChartRenderer current = renderer;
+            ChartRenderer current = seriesAddedHandler;
             ChartRenderer previous;
             do
             {
                 previous = current;
                 ChartRenderer reduced = (ChartRenderer)(object)RemoveDelegate(previous, value);
-                current = Interlocked.CompareExchange(ref renderer, reduced, previous);
+                current = Interlocked.CompareExchange(ref seriesAddedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);
         }
@@ -465,36 +465,36 @@ public partial class ChartControl : Control
         int index = Series.Count - 1;
         // The args carry the caller's title, not any substituted title.
         ItemRemovedEventArgs args = new ItemRemovedEventArgs(title, color, index);
-        ChartRenderer handler = renderer;
+        ChartRenderer handler = seriesAddedHandler;
         if (handler != null)
         {
             handler.Invoke(this, args);
         }
     }
 
-    public event HitTester ScrollChanged
+    public event HitTester SeriesRemoved
     {
         add
         {
-            HitTester current = hitTester;
+            HitTester current = seriesRemovedHandler;
             HitTester previous;
             do
             {
                 previous = current;
                 HitTester combined = (HitTester)(object)CombineDelegates(previous, value);
-                current = Interlocked.CompareExchange(ref hitTester, combined, previous);
+                current = Interlocked.CompareExchange(ref seriesRemovedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
         }
         remove
         {
-            HitTester current = hitTester;
+            HitTester current = seriesRemovedHandler;
             HitTester previous;
             do
             {
                 previous = current;
                 HitTester reduced = (HitTester)(object)RemoveDelegate(previous, value);
-                current = Interlocked.CompareExchange(ref hitTester, reduced, previous);
+                current = Interlocked.CompareExchange(ref seriesRemovedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);
         }

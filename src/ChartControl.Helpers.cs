@@ -20,7 +20,7 @@ public partial class ChartControl : System.Windows.Forms.Control
         {
             // More points than pixels: sample down. For example, 1000 points in 400 px gives
             // stepCount = ceil(2.5) = 3.
-            if (activeCount > viewportWidth)
+            if (rawCount > viewportWidth)
             {
                 cellWidth = 1;
                 // With b set, the current step grows by 10% rounded up instead, so a step of 1
@@ -28,9 +28,9 @@ public partial class ChartControl : System.Windows.Forms.Control
                 if (b)
                     stepCount = (int)Math.Ceiling(stepCount * 1.1);
                 else
-                    stepCount = (int)Math.Ceiling((double)activeCount / (double)viewportWidth);
+                    stepCount = (int)Math.Ceiling((double)rawCount / (double)viewportWidth);
             }
-            else if (activeCount == viewportWidth)
+            else if (rawCount == viewportWidth)
             {
                 cellWidth = 1;
                 stepCount = 1;
@@ -40,11 +40,11 @@ public partial class ChartControl : System.Windows.Forms.Control
                 // Fewer points than pixels: spread them so the first and last points land on the
                 // edges. For example, 5 points in 400 px gives floor(399 / 4) = 99 px each.
                 stepCount = 1;
-                // Guards the division by activeCount - 1, which is zero for a single point.
-                if (viewportWidth == 1 || activeCount == 1)
+                // Guards the division by rawCount - 1, which is zero for a single point.
+                if (viewportWidth == 1 || rawCount == 1)
                     cellWidth = 1;
                 else
-                    cellWidth = (int)Math.Floor((viewportWidth - 1d) / (activeCount - 1L));
+                    cellWidth = (int)Math.Floor((viewportWidth - 1d) / (rawCount - 1L));
             }
             // The old offset may not fit the new sampling, so scrolling restarts at the left
             // before the buckets are rebuilt.

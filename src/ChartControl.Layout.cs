@@ -14,27 +14,27 @@ public partial class ChartControl : Control
     if (showBottomHead && showScrollBar)
     {
       BottomPadding = 51;
-      BandHeight = 22;
+      StripHeight = 22;
     }
     if (showBottomHead && !showScrollBar)
     {
       BottomPadding = 29;
-      BandHeight = 0;
+      StripHeight = 0;
     }
     if (!showBottomHead && showScrollBar)
     {
       BottomPadding = 30;
-      BandHeight = 22;
+      StripHeight = 22;
     }
     if (!showBottomHead && !showScrollBar)
     {
       BottomPadding = 10;
-      BandHeight = 0;
+      StripHeight = 0;
     }
 
     // Eight pixels separate stacked plots. An empty Columns list throws DivideByZeroException
     // here.
-    int plotHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
+    int bandHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
     int labelWidth = 0;
     foreach (ScaleSettings y in this.Columns)
     {
@@ -91,7 +91,7 @@ public partial class ChartControl : Control
 
       // Widens the step through 1, 2, 5, 10, 25, 50, 100, 250… until gridlines are at least 50 px
       // apart. The cap stops growth near the uint limit.
-      while ((int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
+      while ((int)CeilingValue((double)step * (double)(bandHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
       {
         if (step == 1U)
           step = 2U;
@@ -117,7 +117,7 @@ public partial class ChartControl : Control
       }
 
       y.Seed = step;
-      columnWidth = (int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum));
+      tickSpacing = (int)CeilingValue((double)step * (double)(bandHeight - 1) / (y.Maximum - y.Minimum));
     }
 
     if (showLeftHead)
@@ -126,15 +126,15 @@ public partial class ChartControl : Control
       HeaderLeft = 0;
 
     DigitCount = maxDigits;
-    contentOffset = GetWidth(this) - HeaderLeft;
-    if (contentOffset < 0) contentOffset = 0;
-    contentExtent = GetHeight(this) - HeaderTop - BottomPadding;
-    if (contentExtent < 0) contentExtent = 0;
+    plotWidth = GetWidth(this) - HeaderLeft;
+    if (plotWidth < 0) plotWidth = 0;
+    plotHeight = GetHeight(this) - HeaderTop - BottomPadding;
+    if (plotHeight < 0) plotHeight = 0;
 
     viewportWidth = GetWidth(this) - HeaderLeft;
-    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
-    labelIndex = (int)(dataStartTicks - scrollOffset);
-    if (labelIndex > viewportWidth) labelIndex = viewportWidth;
+    dataWidth = (pointCount - 1L) * cellWidth + 1L;
+    visibleDataWidth = (int)(dataWidth - scrollOffset);
+    if (visibleDataWidth > viewportWidth) visibleDataWidth = viewportWidth;
 
     InvalidateControl(this);
   }
@@ -144,25 +144,25 @@ public partial class ChartControl : Control
     int first = (int)FloorValue((scrollOffset - 1.0) / cellWidth) + 1;
     firstVisibleIndex = first;
     // Cell i starts at i·cellWidth+1. With cellWidth 10 and scrollOffset 25, first is 3 and
-    // spacing is 5, so this steps back to the partly visible cell 2, with spacing −5.
-    itemSpacing = (int)((long)first * cellWidth + 1L - scrollOffset) - 1;
-    if (itemSpacing > 0)
+    // offset is 5, so this steps back to the partly visible cell 2, with offset −5.
+    firstCellOffset = (int)((long)first * cellWidth + 1L - scrollOffset) - 1;
+    if (firstCellOffset > 0)
     {
       firstVisibleIndex--;
-      itemSpacing -= cellWidth;
+      firstCellOffset -= cellWidth;
     }
 
     int last = (int)FloorValue(((double)scrollOffset + (double)viewportWidth - 1.0) / cellWidth) + 1;
-    firstVisibleIndex2 = last - 1;
-    long lastStart = firstVisibleIndex2 * cellWidth + 1;
+    lastVisibleIndex = last - 1;
+    long lastStart = lastVisibleIndex * cellWidth + 1;
     minSpacing = (int)(viewportWidth - (lastStart - scrollOffset));
     // Leftover room past the last start means one more partial cell is shown.
     if (minSpacing > 0)
-      firstVisibleIndex2++;
+      lastVisibleIndex++;
 
-    if (firstVisibleIndex2 > pointCount - 1L)
+    if (lastVisibleIndex > pointCount - 1L)
     {
-      firstVisibleIndex2 = (int)pointCount - 1;
+      lastVisibleIndex = (int)pointCount - 1;
       minSpacing = 0;
     }
   }

@@ -14,12 +14,12 @@ public partial class ChartControl : Control
         if (GetMouseButton(e) == MouseButtons.Left)
         {
             IsPressed = true;
-            if (BandHeight > 0 && MouseLocation.X >= HeaderLeft && MouseLocation.Y >= height - BottomPadding && MouseLocation.Y < height - BottomPadding + BandHeight)
+            if (StripHeight > 0 && MouseLocation.X >= HeaderLeft && MouseLocation.Y >= height - BottomPadding && MouseLocation.Y < height - BottomPadding + StripHeight)
             {
                 // In the scroll strip a press on the thumb drags it from the grab point; a press
                 // beside it centres the thumb there.
-                IsOverHandle = true;
-                IsCapturing = gripRect.Contains(MouseLocation);
+                IsInScrollStrip = true;
+                IsOnThumb = gripRect.Contains(MouseLocation);
                 DragOffset = MouseLocation.X - gripRect.X;
                 HandleThumbDrag(MouseLocation.X);
             }
@@ -44,21 +44,21 @@ public partial class ChartControl : Control
     {
         Point location = GetLocation(e);
         // The cursor read-out follows the mouse only over the plot.
-        IsMoving = location.X >= HeaderLeft && location.Y >= HeaderTop && location.Y < GetHeight(this) - BottomPadding;
+        IsOverPlot = location.X >= HeaderLeft && location.Y >= HeaderTop && location.Y < GetHeight(this) - BottomPadding;
         IsHot = gripRect.Contains(location);
-        if (IsPressed && IsOverHandle)
+        if (IsPressed && IsInScrollStrip)
         {
             HandleThumbDrag(location.X);
         }
         else if (IsPressed)
         {
-            if (allowDragX && dataStartTicks > viewportWidth)
+            if (allowDragX && dataWidth > viewportWidth)
             {
                 // Dragging right shows earlier samples, within the data.
                 scrollOffset -= location.X - DragStart.X;
-                if (scrollOffset > dataStartTicks - viewportWidth)
+                if (scrollOffset > dataWidth - viewportWidth)
                 {
-                    scrollOffset = dataStartTicks - viewportWidth;
+                    scrollOffset = dataWidth - viewportWidth;
                 }
                 if (scrollOffset < 0L)
                 {
@@ -79,7 +79,7 @@ public partial class ChartControl : Control
         else if (IsSelecting)
         {
             RangeEnd = PointAt(location.X);
-            IsCollapsed = RangeEnd != RangeStart;
+            HasCutRange = RangeEnd != RangeStart;
         }
         MouseLocation = location;
         ArrangeItems(false);
@@ -91,17 +91,17 @@ public partial class ChartControl : Control
         if (GetMouseButton(e) == MouseButtons.Left)
         {
             IsPressed = false;
-            IsOverHandle = false;
-            IsCapturing = false;
+            IsInScrollStrip = false;
+            IsOnThumb = false;
         }
         else if (GetMouseButton(e) == MouseButtons.Right && IsSelecting)
         {
-            bool cut = IsCollapsed;
+            bool cut = HasCutRange;
             int first = Math.Min(RangeStart, RangeEnd);
             int last = Math.Max(RangeStart, RangeEnd);
             IsPressedRight = false;
             IsSelecting = false;
-            IsCollapsed = false;
+            HasCutRange = false;
             ArrangeItems(false);
             if (cut)
             {
@@ -138,9 +138,9 @@ public partial class ChartControl : Control
     protected override void OnMouseLeave(EventArgs b)
     {
         IsHot = false;
-        IsOverHandle = false;
+        IsInScrollStrip = false;
         IsPressed = false;
-        IsMoving = false;
+        IsOverPlot = false;
         ArrangeItems(false);
         // Raised last so MouseLeave subscribers see cleared states and rearranged items.
         base.OnMouseLeave(b);

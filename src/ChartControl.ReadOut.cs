@@ -11,39 +11,39 @@ public partial class ChartControl : Control
 	private void BuildRows()
 	{
 		// Reset on every call so stale rows never survive an early return.
-		this.currentIndex = 0;
+		this.seriesRowCount = 0;
 		this.Annotations.Clear();
 		this.mouseX = this.MouseLocation.X;
-		bool flag = this.IsMoving;
+		bool flag = this.IsOverPlot;
 		if (!flag)
 		{
 			return;
 		}
 		// Sample under the mouse, rounded to the nearest cell. Example: offset 100, mouse 250,
 		// HeaderLeft 50, cellWidth 4 gives sample 75.
-		this.cursorX = (int)RoundValue(((double)this.scrollOffset + (double)this.mouseX - (double)this.HeaderLeft) / (double)this.cellWidth);
-		if (this.cursorX > this.pointCount - 1L)
+		this.cursorIndex = (int)RoundValue(((double)this.scrollOffset + (double)this.mouseX - (double)this.HeaderLeft) / (double)this.cellWidth);
+		if (this.cursorIndex > this.pointCount - 1L)
 		{
-			this.cursorX = (int)this.pointCount - 1;
+			this.cursorIndex = (int)this.pointCount - 1;
 		}
 		// Screen x of that sample relative to the first visible one. Example: HeaderLeft 50,
-		// sample 75, first 25, cellWidth 4, spacing 2 gives 252.
-		this.currentX = this.HeaderLeft + (this.cursorX - this.firstVisibleIndex) * this.cellWidth + this.itemSpacing;
+		// sample 75, first 25, cellWidth 4, offset 2 gives 252.
+		this.cursorLineX = this.HeaderLeft + (this.cursorIndex - this.firstVisibleIndex) * this.cellWidth + this.firstCellOffset;
 		// A cursor line outside the plot viewport leaves Annotations empty, so nothing is painted.
-		bool flag2 = this.currentX < this.HeaderLeft;
+		bool flag2 = this.cursorLineX < this.HeaderLeft;
 		if (flag2)
 		{
 			return;
 		}
-		if (this.currentX >= this.viewportWidth + this.HeaderLeft)
+		if (this.cursorLineX >= this.viewportWidth + this.HeaderLeft)
 		{
 			return;
 		}
-		this.currentIndex = 0;
+		this.seriesRowCount = 0;
 		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
-		// scrollMax tracks the longest row, counted in bytes of the default encoding, and later
+		// maxRowBytes tracks the longest row, counted in bytes of the default encoding, and later
 		// sizes the box width.
-		this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[0].Text).Length;
+		this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[0].Text).Length;
 		int num = 0;
 		foreach (DataSeries series in this.Series)
 		{
@@ -52,11 +52,11 @@ public partial class ChartControl : Control
 				num++;
 			}
 		}
-		this.contentHeight = (num + 5) * GetFontHeight(GetControlFont(this));
-		this.contentHeight += 10;
+		this.boxHeight = (num + 5) * GetFontHeight(GetControlFont(this));
+		this.boxHeight += 10;
 		// If every visible series fits in the box, all are listed. Otherwise only series whose
 		// plotted point lies within 20 px of the mouse are listed.
-		bool flag3 = this.contentHeight <= GetHeight(this) - this.BottomPadding;
+		bool flag3 = this.boxHeight <= GetHeight(this) - this.BottomPadding;
 		foreach (DataSeries series2 in this.Series)
 		{
 			if (!series2.IsVisible)
@@ -71,59 +71,59 @@ public partial class ChartControl : Control
 			// Pixel row of this series' value inside its band: band top plus the value's distance
 			// below Maximum, scaled to the band height. Example: Maximum 10, Minimum 0, value 7.5,
 			// band 178 gives ceil(0.25 * 177) = 45 px below the band top.
-			long num6 = this.HeaderTop + series2.Priority * num5 + series2.Priority * 8 + (long)CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorX]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
+			long num6 = this.HeaderTop + series2.Priority * num5 + series2.Priority * 8 + (long)CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
 			bool flag10 = AbsLong(this.MouseLocation.Y - num6) < 20L;
 			if (flag3 || flag10)
 			{
-				double num7 = series2.YValues[this.cursorX];
+				double num7 = series2.YValues[this.cursorIndex];
 				this.Annotations.Add(new LabelItem(ConcatFour("|", series2.Title, " = ", num7.ToString()), true, series2.Tint, flag10));
-				// Row 0 is the leading row and currentIndex counts the series rows added, so
-				// currentIndex + 1 is always the row just added. The later currentIndex + 2, + 3
+				// Row 0 is the leading row and seriesRowCount counts the series rows added, so
+				// seriesRowCount + 1 is always the row just added. The later seriesRowCount + 2, + 3
 				// and + 4 offsets rely on this.
-				if (this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length)
+				if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length)
 				{
-					this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+					this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length;
 				}
-				this.currentIndex++;
+				this.seriesRowCount++;
 			}
 		}
 		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
-		bool flag11 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+		bool flag11 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length;
 		if (flag11)
 		{
-			this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 1].Text).Length;
+			this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length;
 		}
 		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
-		bool flag13 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
+		bool flag13 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 2].Text).Length;
 		if (flag13)
 		{
-			this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 2].Text).Length;
+			this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 2].Text).Length;
 		}
 		string value = "";
 		string value2 = "";
 		if (this.stepCount == 1)
 		{
-			if (this.useInputAsX && this.cursorX < this.Labels.Count)
+			if (this.useInputAsX && this.cursorIndex < this.Labels.Count)
 			{
-				value = ConcatFour(this.Labels[this.cursorX], "", this.cursorX.ToString(), "");
+				value = ConcatFour(this.Labels[this.cursorIndex], "", this.cursorIndex.ToString(), "");
 			}
 			else
 			{
-				value = this.cursorX.ToString();
+				value = this.cursorIndex.ToString();
 			}
 			this.Annotations.Add(new LabelItem(ConcatTwo("³ ", value), false, this.rowHeaderColor, false));
-			bool flag14 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			bool flag14 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
 			if (flag14)
 			{
-				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+				this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
 			}
 		}
 		else
 		{
 			int num8 = 2 * this.stepCount;
 			// Integer division groups the cursor into blocks of 2 * stepCount samples. Example:
-			// stepCount 3, cursorX 7 gives first 18 and last 23.
-			int num9 = num8 * (this.cursorX / 2);
+			// stepCount 3, cursorIndex 7 gives first 18 and last 23.
+			int num9 = num8 * (this.cursorIndex / 2);
 			int num10 = num9 + num8 - 1;
 			// Labels are used only when both ends of the range exist in Labels. Otherwise plain
 			// indices are shown.
@@ -145,16 +145,16 @@ public partial class ChartControl : Control
 				value2 = ConcatTwo("", num10.ToString());
 			}
 			this.Annotations.Add(new LabelItem(ConcatTwo("", value), false, this.rowHeaderColor, false));
-			bool flag16 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+			bool flag16 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
 			if (flag16)
 			{
-				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 3].Text).Length;
+				this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
 			}
 			this.Annotations.Add(new LabelItem(value2, false, this.rowHeaderColor, false));
-			bool flag17 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
+			bool flag17 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 4].Text).Length;
 			if (flag17)
 			{
-				this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations[this.currentIndex + 4].Text).Length;
+				this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 4].Text).Length;
 			}
 		}
 		if (this.ShowSpacingAndSampling)
@@ -165,10 +165,10 @@ public partial class ChartControl : Control
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				this.Annotations.Add(new LabelItem(ConcatTwo(this.cellWidth.ToString(), ""), false, this.rowHeaderColor, false));
-				bool flag15 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				bool flag15 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				if (flag15)
 				{
-					this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+					this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				}
 			}
 			if (this.stepCount > 1)
@@ -177,57 +177,57 @@ public partial class ChartControl : Control
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				int num11 = 2 * this.stepCount;
 				this.Annotations.Add(new LabelItem(ConcatTwo("", num11.ToString()), false, this.rowHeaderColor, false));
-				bool flag18 = this.scrollMax < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+				bool flag18 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				if (flag18)
 				{
-					this.scrollMax = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
+					this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				}
 			}
 		}
 		// Width estimate: half the font size per byte plus margins. Example: 20 bytes at size 9
 		// gives 20 * 4 + 17 = 97, then 107 after the padding below.
-		this.contentWidth = this.scrollMax * ((int)GetFontSize(GetControlFont(this)) / 2) + 5 + 12;
+		this.boxWidth = this.maxRowBytes * ((int)GetFontSize(GetControlFont(this)) / 2) + 5 + 12;
 		// Recomputed from the real row count, replacing the estimate used above to decide which
 		// series to list.
-		this.contentHeight = this.Annotations.Count * GetFontHeight(GetControlFont(this));
-		this.contentHeight += 10;
-		this.contentWidth += 10;
+		this.boxHeight = this.Annotations.Count * GetFontHeight(GetControlFont(this));
+		this.boxHeight += 10;
+		this.boxWidth += 10;
 	}
 
 	private void PaintContent(Graphics b)
 	{
 		SelectionState state = new SelectionState();
-		bool flag4 = this.IsMoving;
+		bool flag4 = this.IsOverPlot;
 		if (!flag4)
 		{
 			return;
 		}
 		// The box sits 11 px right of the cursor line and 20 px below the mouse. It is pulled back
 		// inside the bottom padding and the right edge.
-		int num = this.currentX + 11;
+		int num = this.cursorLineX + 11;
 		int num2 = this.MouseLocation.Y + 20;
-		bool flag = num2 + this.contentHeight > GetHeight(this) - this.BottomPadding;
+		bool flag = num2 + this.boxHeight > GetHeight(this) - this.BottomPadding;
 		if (flag)
 		{
-			num2 = GetHeight(this) - this.BottomPadding - this.contentHeight;
+			num2 = GetHeight(this) - this.BottomPadding - this.boxHeight;
 		}
-		bool flag2 = num + this.contentWidth > GetWidth(this);
+		bool flag2 = num + this.boxWidth > GetWidth(this);
 		if (flag2)
 		{
-			num = GetWidth(this) - this.contentWidth;
+			num = GetWidth(this) - this.boxWidth;
 		}
 		Point location = new Point(num, num2);
 		state.CurrentPoint = location;
 		state.OriginPoint = this.MouseLocation;
-		state.Bounds = new Rectangle(num, num2, this.contentWidth, this.contentHeight);
+		state.Bounds = new Rectangle(num, num2, this.boxWidth, this.boxHeight);
 		state.Labels = this.Annotations;
 		// Same viewport test as BuildRows. The line and box are drawn only when the cursor line is
 		// within the plot.
-		bool flag3 = this.currentX >= this.HeaderLeft;
-		if (flag3 && this.currentX < this.viewportWidth + this.HeaderLeft)
+		bool flag3 = this.cursorLineX >= this.HeaderLeft;
+		if (flag3 && this.cursorLineX < this.viewportWidth + this.HeaderLeft)
 		{
-			state.StartPoint = new Point(this.currentX, this.HeaderTop);
-			state.EndPoint = new Point(this.currentX, GetHeight(this) - this.BottomPadding);
+			state.StartPoint = new Point(this.cursorLineX, this.HeaderTop);
+			state.EndPoint = new Point(this.cursorLineX, GetHeight(this) - this.BottomPadding);
 			state.IsActive = true;
 		}
 		if (!state.IsActive)

@@ -16,19 +16,19 @@ public partial class ChartControl : Control
         {
             elapsedTicks = 0L;
             scrollOffset = 0L;
-            dataStartTicks = 0L;
-            itemSpacing = 0;
+            dataWidth = 0L;
+            firstCellOffset = 0;
             minSpacing = 0;
             cellWidth = 1;
             stepCount = 1;
             firstVisibleIndex = 0;
-            firstVisibleIndex2 = -1;
+            lastVisibleIndex = -1;
             pointCount = 0L;
-            activeCount = 0L;
-            labelIndex = 0;
+            rawCount = 0L;
+            visibleDataWidth = 0;
             Labels.Clear();
         }
-        HitTester handler = hitTester;
+        HitTester handler = seriesRemovedHandler;
         if (handler != null)
         {
             ItemRemovedEventArgs args = new ItemRemovedEventArgs(removed.Title, removed.Tint, index);
@@ -81,16 +81,16 @@ public partial class ChartControl : Control
         }
         elapsedTicks = 0L;
         scrollOffset = 0L;
-        dataStartTicks = 0L;
-        itemSpacing = 0;
+        dataWidth = 0L;
+        firstCellOffset = 0;
         minSpacing = 0;
         cellWidth = 1;
         stepCount = 1;
         firstVisibleIndex = 0;
-        firstVisibleIndex2 = -1;
+        lastVisibleIndex = -1;
         pointCount = 0L;
-        activeCount = 0L;
-        labelIndex = 0;
+        rawCount = 0L;
+        visibleDataWidth = 0;
         Labels.Clear();
     }
 
@@ -110,16 +110,16 @@ public partial class ChartControl : Control
                 }
                 elapsedTicks = 0L;
                 scrollOffset = 0L;
-                dataStartTicks = 0L;
-                itemSpacing = 0;
+                dataWidth = 0L;
+                firstCellOffset = 0;
                 minSpacing = 0;
                 cellWidth = 1;
                 stepCount = 1;
                 firstVisibleIndex = 0;
-                firstVisibleIndex2 = -1;
+                lastVisibleIndex = -1;
                 pointCount = 0L;
-                activeCount = 0L;
-                labelIndex = 0;
+                rawCount = 0L;
+                visibleDataWidth = 0;
                 Labels.Clear();
             }
         }
@@ -179,7 +179,7 @@ public partial class ChartControl : Control
     public void Advance()
     {
         // With no active points there is nothing to lay out, so the locks are skipped.
-        if (activeCount != 0L)
+        if (rawCount != 0L)
         {
             lock (this)
             {
@@ -191,7 +191,7 @@ public partial class ChartControl : Control
 
     public void Finish()
     {
-        if (activeCount != 0L)
+        if (rawCount != 0L)
         {
             lock (syncRoot)
             lock (this)
@@ -256,20 +256,20 @@ public partial class ChartControl : Control
     public void AdvanceTimeline(int steps)
     {
         // When the data fits in the viewport, or X is auto-fitted, no scrolling is needed.
-        if (viewportWidth >= dataStartTicks || autoFitX)
+        if (viewportWidth >= dataWidth || autoFitX)
         {
             scrollOffset = 0L;
             return;
         }
         if (!scrollToEnd)
         {
-            scrollOffset += steps * cellWidth - (viewportWidth - labelIndex);
+            scrollOffset += steps * cellWidth - (viewportWidth - visibleDataWidth);
         }
         else
         {
-            // Pins the newest samples to the right edge, e.g. dataStartTicks 500 and viewportWidth
+            // Pins the newest samples to the right edge, e.g. dataWidth 500 and viewportWidth
             // 200 give offset 300.
-            scrollOffset = dataStartTicks - viewportWidth;
+            scrollOffset = dataWidth - viewportWidth;
         }
     }
 }

@@ -85,17 +85,17 @@ public partial class ChartControl : Control
 		}
 		if (!inside)
 		{
-			Rectangle scrollArea = new Rectangle(HeaderLeft, Height - BottomPadding, Width - HeaderLeft, BandHeight);
+			Rectangle scrollArea = new Rectangle(HeaderLeft, Height - BottomPadding, Width - HeaderLeft, StripHeight);
 			inside = scrollArea.Contains(MouseLocation);
 		}
-		if (inside && (!IsCollapsed || !allowCurveCut))
+		if (inside && (!HasCutRange || !allowCurveCut))
 		{
 			lock (syncRoot)
 			{
 				lock (this)
 				{
 					// The width before zooming gives the scale ratio below.
-					long oldWidth = dataStartTicks;
+					long oldWidth = dataWidth;
 					if (e.Delta > 0)
 					{
 						// Zooming in first shrinks the bucket step to a power of two, then doubles
@@ -123,7 +123,7 @@ public partial class ChartControl : Control
 								cellWidth *= 2;
 							}
 							// Total pixel width of the data: (points - 1) * cellWidth + 1.
-							dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+							dataWidth = (pointCount - 1L) * cellWidth + 1L;
 						}
 					}
 					else if (e.Delta < 0)
@@ -138,7 +138,7 @@ public partial class ChartControl : Control
 							{
 								cellWidth /= 2;
 							}
-							dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+							dataWidth = (pointCount - 1L) * cellWidth + 1L;
 						}
 						else if (stepCount < Series[0].MinValues.Count / 4)
 						{
@@ -153,9 +153,9 @@ public partial class ChartControl : Control
 							RebuildBuckets();
 						}
 					}
-					double ratio = (double)dataStartTicks / (double)oldWidth;
+					double ratio = (double)dataWidth / (double)oldWidth;
 					int anchor = MouseLocation.X - HeaderLeft;
-					if (dataStartTicks <= scrollOffset + viewportWidth && scrollOffset == 0)
+					if (dataWidth <= scrollOffset + viewportWidth && scrollOffset == 0)
 					{
 						scrollOffset = (long)Math.Round(ratio * scrollOffset);
 					}
@@ -178,7 +178,7 @@ public partial class ChartControl : Control
 
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
-		if (allowCtrlAFit && e.KeyData == (Keys.A | Keys.Control) && activeCount != 0)
+		if (allowCtrlAFit && e.KeyData == (Keys.A | Keys.Control) && rawCount != 0)
 		{
 			lock (syncRoot)
 			lock (this)

@@ -47,7 +47,7 @@ public partial class ChartControl : Control
 		gridColor = Color.FromArgb(126, 126, 126);
 		cellWidth = 1;
 		stepCount = 1;
-		firstVisibleIndex2 = -1;
+		lastVisibleIndex = -1;
 		components = new Container();
 		redrawTimer = new System.Threading.Timer(RefreshFrame, null, 0, 50);
 		// Setting the size runs OnResize, which lays the chart out.
@@ -96,7 +96,7 @@ public partial class ChartControl : Control
 		ArrangeItems(false);
 		base.OnResize(b);
 	}
-	public event AxisTooMuchHandler DataChanged
+	public event AxisTooMuchHandler AxisTooMuch
 	{
 		add
 		{
@@ -263,7 +263,7 @@ public partial class ChartControl : Control
 			{
 				RangeStart = 0;
 				RangeEnd = 0;
-				IsCollapsed = false;
+				HasCutRange = false;
 				IsSelecting = false;
 			}
 		}
@@ -755,7 +755,7 @@ public partial class ChartControl : Control
 	private bool showMouseValues;
 	protected int RangeStart;
 	protected int RangeEnd;
-	protected bool IsCollapsed;
+	protected bool HasCutRange;
 	protected bool IsSelecting;
 	private bool allowCurveCut;
 	private bool autoFitX;
@@ -790,52 +790,52 @@ public partial class ChartControl : Control
 	private Color plotForeColor;
 	private bool showGrid;
 	private Color gridColor;
-	protected int contentOffset;
-	protected int contentExtent;
+	protected int plotWidth;
+	protected int plotHeight;
 	protected int HeaderTop;
 	protected int HeaderLeft;
 	protected int BottomPadding;
-	protected int BandHeight;
-	private int columnWidth;
+	protected int StripHeight;
+	private int tickSpacing;
 	private int cellWidth;
 	private int stepCount;
 	protected int firstVisibleIndex;
-	protected int firstVisibleIndex2;
-	protected int itemSpacing;
+	protected int lastVisibleIndex;
+	protected int firstCellOffset;
 	protected int minSpacing;
 	protected int DigitCount;
 	protected int DragOffset;
 	protected bool IsPressed;
 	protected bool IsHot;
-	protected bool IsOverHandle;
-	protected bool IsCapturing;
+	protected bool IsInScrollStrip;
+	protected bool IsOnThumb;
 	protected bool IsPartialSelect;
 	protected bool IsPressedRight;
 	protected int ActiveIndex;
-	protected bool IsMoving;
+	protected bool IsOverPlot;
 	protected Point DragStart;
 	protected Point MouseLocation;
 	private long elapsedTicks;
 	private int viewportWidth;
-	private int labelIndex;
-	private long dataStartTicks;
+	private int visibleDataWidth;
+	private long dataWidth;
 	private long scrollOffset;
 	private long pointCount;
-	private long activeCount;
+	private long rawCount;
 	/// <summary>
 	/// This list is also the lock object used when the axis count changes.
 	/// </summary>
 	public List<DataSeries> Series;
 	public List<string> Labels;
 	private Rectangle gripRect;
-	private int currentIndex;
+	private int seriesRowCount;
 	private int mouseX;
-	private int cursorX;
-	private int currentX;
+	private int cursorIndex;
+	private int cursorLineX;
 	private List<LabelItem> Annotations;
-	private int scrollMax;
-	private int contentWidth;
-	private int contentHeight;
+	private int maxRowBytes;
+	private int boxWidth;
+	private int boxHeight;
 	private const int DefaultPadding = 20;
 	private const int ScrollBarThickness = 15;
 	private const int DefaultTickCount = 6;
@@ -843,10 +843,10 @@ public partial class ChartControl : Control
 	private byte[] renderBuffer;
 	private object syncRoot;
 	private bool isInitialized;
-	private ChartRenderer renderer;
-	private HitTester hitTester;
+	private ChartRenderer seriesAddedHandler;
+	private HitTester seriesRemovedHandler;
 	private LayoutChangedHandler refreshedHandler;
 	private ulong frameStamp;
-	private DragTracker dragTracker;
+	private DragTracker rangeChangedHandler;
 	private IContainer components;
 }

@@ -160,7 +160,7 @@ namespace publicType
             timerLogSave = new System.Threading.Timer(timerLogSaveCallback, null, 0, 100);
             timerLogSave.Change(-1, 0);
             //挂载多条折线图
-            waveBox.DataChanged += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
+            waveBox.AxisTooMuch += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
             wave1.Child = waveBox;
             Tbtn_AdaptX.IsChecked = waveBox.AutoFitX;//自动调整X轴
             Tbtn_AdaptY.IsChecked = waveBox.AutoFitY;
@@ -307,7 +307,7 @@ namespace publicType
 
             // The copy subscribes to the same handlers, so cutting a range inside it opens a
             // further window.
-            TruncatedBox.DataChanged += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
+            TruncatedBox.AxisTooMuch += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
             TruncatedBox.RangeChanged += new ChartControl.DragTracker(WaveBox1_DataTruncatedEvent);
 
             host.Child = TruncatedBox;

@@ -47,7 +47,7 @@ public class CurveChart : ChartControl
     public int Left0 { get { return HeaderLeft; } }
     public int Top0 { get { return HeaderTop; } }
     public int PlotBottom { get { return Height - BottomPadding; } }
-    public int StripMiddle { get { return Height - BottomPadding + BandHeight / 2; } }
+    public int StripMiddle { get { return Height - BottomPadding + StripHeight / 2; } }
     public int Viewport { get { return Width - HeaderLeft; } }
 
     /// <summary>
