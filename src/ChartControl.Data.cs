@@ -45,7 +45,7 @@ public partial class ChartControl : Control
 
             // The sum is done in long so that adding the batch length cannot wrap past
             // int.MaxValue before the comparison.
-            if ((long)Series[0].MinValues.Count + (long)length >= int.MaxValue)
+            if ((long)Series[0].RawValues.Count + (long)length >= int.MaxValue)
             {
                 return "CapacityExceeded";
             }
@@ -75,18 +75,18 @@ public partial class ChartControl : Control
 
             int seriesCount = Series.Count;
             // The first batch sets each series' range from scratch. Later batches only widen it,
-            // with Width holding the maximum and Height the minimum.
+            // with Highest holding the maximum and Lowest the minimum.
             if (rawCount != 0)
             {
                 for (int i = 0; i < Series.Count; i++)
                 {
-                    if (Series[i].Width < MaxOf(data[i]))
+                    if (Series[i].Highest < MaxOf(data[i]))
                     {
-                        Series[i].Width = MaxOf(data[i]);
+                        Series[i].Highest = MaxOf(data[i]);
                     }
-                    if (Series[i].Height > MinOf(data[i]))
+                    if (Series[i].Lowest > MinOf(data[i]))
                     {
-                        Series[i].Height = MinOf(data[i]);
+                        Series[i].Lowest = MinOf(data[i]);
                     }
                 }
             }
@@ -94,8 +94,8 @@ public partial class ChartControl : Control
             {
                 for (int i = 0; i < Series.Count; i++)
                 {
-                    Series[i].Width = MaxOf(data[i]);
-                    Series[i].Height = MinOf(data[i]);
+                    Series[i].Highest = MaxOf(data[i]);
+                    Series[i].Lowest = MinOf(data[i]);
                 }
             }
 
@@ -109,7 +109,7 @@ public partial class ChartControl : Control
             {
                 for (int i = 0; i < seriesCount; i++)
                 {
-                    Series[i].MinValues.AddRange(data[i]);
+                    Series[i].RawValues.AddRange(data[i]);
                 }
                 Labels.AddRange(labels);
             }
@@ -119,7 +119,7 @@ public partial class ChartControl : Control
                 return "AppendFailed";
             }
             // rawCount counts raw values, not display points.
-            rawCount = Series[0].MinValues.Count;
+            rawCount = Series[0].RawValues.Count;
 
             // A stepCount of 1 means no reduction, and raw values are shown directly.
             if (stepCount == 1)
@@ -159,7 +159,7 @@ public partial class ChartControl : Control
                 {
                     for (int i = 0; i < seriesCount; i++)
                     {
-                        Series[i].MaxValues.AddRange(data[i]);
+                        Series[i].PendingValues.AddRange(data[i]);
                     }
                 }
                 catch (Exception)
@@ -168,7 +168,7 @@ public partial class ChartControl : Control
                     return "BufferFailed";
                 }
 
-                int pending = Series[0].MaxValues.Count;
+                int pending = Series[0].PendingValues.Count;
                 if (pending >= bucket)
                 {
                     // This rounds the pending count down to a multiple of the bucket size.
@@ -187,7 +187,7 @@ public partial class ChartControl : Control
                         int minIndex = 0;
                         for (int s = 0; s < seriesCount; s++)
                         {
-                            List<double> buffer = Series[s].MaxValues;
+                            List<double> buffer = Series[s].PendingValues;
                             for (int i = 0; i < buffer.Count; i++)
                             {
                                 if (i % bucket == 0)
@@ -334,7 +334,7 @@ public partial class ChartControl : Control
                 int bucket = 0;
                 int index = 0;
 
-                // This recomputes every display point from the full raw history in MinValues. Any
+                // This recomputes every display point from the full raw history in RawValues. Any
                 // failure clears all series rather than leave them partly rebuilt.
                 for (int s = 0; s < Series.Count; s++)
                 {
@@ -342,8 +342,8 @@ public partial class ChartControl : Control
                     // Without reduction there is nothing pending, so the buffer is emptied.
                     if (stepCount == 1)
                     {
-                        Series[s].YValues.AddRange(Series[s].MinValues);
-                        Series[s].MaxValues.Clear();
+                        Series[s].YValues.AddRange(Series[s].RawValues);
+                        Series[s].PendingValues.Clear();
                     }
                     else
                     {
@@ -353,7 +353,7 @@ public partial class ChartControl : Control
                         maxIndex = 0;
                         minIndex = 0;
 
-                        foreach (double value in Series[s].MinValues)
+                        foreach (double value in Series[s].RawValues)
                         {
                             if (index % bucket == 0)
                             {
@@ -396,7 +396,7 @@ public partial class ChartControl : Control
                         // rawCount 19 with bucket 8 consumes 16 and keeps 3.
                         int consumed = bucket * (int)(rawCount / bucket);
                         int remainder = (int)rawCount % bucket;
-                        Series[s].MaxValues = Series[s].MinValues.GetRange(consumed, remainder);
+                        Series[s].PendingValues = Series[s].RawValues.GetRange(consumed, remainder);
                     }
                 }
 

@@ -57,37 +57,37 @@ public partial class ChartControl : Control
                 if (showLeftHead && showYLabels)
                 {
                     // Offset that brings the first value down to a multiple of the step.
-                    uint step = (uint)AbsInt(scale.StartIndex) % scale.Seed;
-                    // The first decrement moves StartIndex down to the nearest multiple of Seed.
-                    // For example, Start 47 and Seed 10 give step 7, so 47 becomes 40. Start -13
-                    // gives step 10 - 3 = 7, so -13 becomes -20. Seed must be nonzero.
+                    uint step = (uint)AbsInt(scale.StartIndex) % scale.TickStep;
+                    // The first decrement moves StartIndex down to the nearest multiple of TickStep.
+                    // For example, Start 47 and TickStep 10 give step 7, so 47 becomes 40. Start -13
+                    // gives step 10 - 3 = 7, so -13 becomes -20. TickStep must be nonzero.
                     if (step == 0u)
                     {
-                        step = scale.Seed;
+                        step = scale.TickStep;
                     }
-                    else if (scale.StartIndex > 0 && scale.StartIndex < scale.Seed)
+                    else if (scale.StartIndex > 0 && scale.StartIndex < scale.TickStep)
                     {
                         step = (uint)scale.StartIndex;
                     }
-                    else if (scale.StartIndex < -(long)scale.Seed)
+                    else if (scale.StartIndex < -(long)scale.TickStep)
                     {
-                        step = (uint)AbsInt(scale.StartIndex) % scale.Seed;
-                        step = scale.Seed - step;
+                        step = (uint)AbsInt(scale.StartIndex) % scale.TickStep;
+                        step = scale.TickStep - step;
                     }
                     else if (scale.StartIndex < 0)
                     {
-                        step = (uint)((long)scale.Seed + scale.StartIndex);
+                        step = (uint)((long)scale.TickStep + scale.StartIndex);
                     }
 
                     long value = scale.StartIndex;
                     // The loop walks downward from StartIndex to EndIndex and labels only
-                    // multiples of Seed.
+                    // multiples of TickStep.
                     while (value >= scale.EndIndex)
                     {
-                        if (value % scale.Seed == 0L)
+                        if (value % scale.TickStep == 0L)
                         {
-                            // Once aligned, every later step is a full Seed.
-                            step = scale.Seed;
+                            // Once aligned, every later step is a full TickStep.
+                            step = scale.TickStep;
                             // This maps Maximum to bandTop and Minimum to bandTop + bandHeight -
                             // 1. For example, Max 100, Min 0, bandHeight 146 and value 40 give
                             // 60/100 * 145 = 87 pixels down.
@@ -215,11 +215,11 @@ public partial class ChartControl : Control
                 {
                     ScaleSettings scale = Columns[i];
                     int bandTop = HeaderTop + i * bandHeight + i * 8;
-                    if (scale.Seed == 0u)
+                    if (scale.TickStep == 0u)
                     {
                         continue;
                     }
-                    for (long value = (long)FloorValue((double)scale.StartIndex / scale.Seed) * scale.Seed; value >= scale.EndIndex; value -= scale.Seed)
+                    for (long value = (long)FloorValue((double)scale.StartIndex / scale.TickStep) * scale.TickStep; value >= scale.EndIndex; value -= scale.TickStep)
                     {
                         int y = PlotY(scale, bandTop, bandHeight, value);
                         DrawLineInts(g, gridPen, HeaderLeft, y, width, y);
@@ -234,12 +234,12 @@ public partial class ChartControl : Control
 
         foreach (DataSeries series in Series)
         {
-            if (!series.IsVisible || series.Axis == ChartStyle.None)
+            if (!series.IsVisible || series.Style == ChartStyle.None)
             {
                 continue;
             }
-            ScaleSettings scale = Columns[series.Priority];
-            int bandTop = HeaderTop + series.Priority * bandHeight + series.Priority * 8;
+            ScaleSettings scale = Columns[series.AxisIndex];
+            int bandTop = HeaderTop + series.AxisIndex * bandHeight + series.AxisIndex * 8;
             int first = Math.Max(firstVisibleIndex, 0);
             int last = Math.Min(lastVisibleIndex, series.YValues.Count - 1);
             if (last < first)
@@ -254,7 +254,7 @@ public partial class ChartControl : Control
             }
             GraphicsState state = g.Save();
             g.IntersectClip(new Rectangle(HeaderLeft, bandTop, width - HeaderLeft, bandHeight));
-            if (series.Axis == ChartStyle.Line && points.Length > 1)
+            if (series.Style == ChartStyle.Line && points.Length > 1)
             {
                 using (Pen pen = CreatePenFromColor(series.Tint))
                 {
@@ -443,8 +443,8 @@ public partial class ChartControl : Control
         // The four lists start empty, so later appends never meet null.
         series.XValues = new List<double>();
         series.YValues = new List<double>();
-        series.MinValues = new List<double>();
-        series.MaxValues = new List<double>();
+        series.RawValues = new List<double>();
+        series.PendingValues = new List<double>();
         series.Title = title;
         if (StringEquals(ReplaceText(ReplaceText(ReplaceText(ReplaceText(title, " ", ""), "\t", ""), "\r", ""), "\n", ""), ""))
         {
@@ -452,14 +452,14 @@ public partial class ChartControl : Control
             series.Title = ConcatTwo("", Series.Count.ToString());
         }
         series.Tint = color;
-        series.Axis = style;
+        series.Style = style;
         series.IsVisible = visible;
         // An out-of-range column falls back to 0.
         if (column >= Columns.Count)
         {
             column = 0;
         }
-        series.Priority = column;
+        series.AxisIndex = column;
         Series.Add(series);
 
         int index = Series.Count - 1;

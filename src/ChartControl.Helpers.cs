@@ -55,7 +55,7 @@ public partial class ChartControl : System.Windows.Forms.Control
 
     /// <summary>
     /// Fits each column's Minimum/Maximum to the visible series assigned to it, where a series
-    /// belongs to column i when its Priority equals i.
+    /// belongs to column i when its AxisIndex equals i.
     /// </summary>
     private void LayoutLabels()
     {
@@ -64,30 +64,30 @@ public partial class ChartControl : System.Windows.Forms.Control
         bool st;
         for (int i = 0; i < Columns.Count; i++)
         {
-            // se collects the largest Width and sr the smallest Height of those series. They act
+            // se collects the largest Highest and sr the smallest Lowest of those series. They act
             // as the upper and lower bound below.
             se = 0;
             sr = 0;
             st = true;
             for (int j = 0; j < Series.Count; j++)
             {
-                if (Series[j].Priority != i)
+                if (Series[j].AxisIndex != i)
                     continue;
                 if (!Series[j].IsVisible)
                     continue;
 
                 if (st)
                 {
-                    se = Series[j].Width;
-                    sr = Series[j].Height;
+                    se = Series[j].Highest;
+                    sr = Series[j].Lowest;
                     st = false;
                 }
                 else
                 {
-                    if (se < Series[j].Width)
-                        se = Series[j].Width;
-                    if (sr > Series[j].Height)
-                        sr = Series[j].Height;
+                    if (se < Series[j].Highest)
+                        se = Series[j].Highest;
+                    if (sr > Series[j].Lowest)
+                        sr = Series[j].Lowest;
                 }
             }
 

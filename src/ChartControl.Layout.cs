@@ -64,9 +64,9 @@ public partial class ChartControl : Control
       y.StartIndex = (int)FloorValue(y.Maximum);
       y.EndIndex = (int)CeilingValue(y.Minimum);
 
-      y.Step = (uint)y.Scale;
+      y.WholeRange = (uint)y.Scale;
       uint step = 1U;
-      uint remaining = y.Step;
+      uint remaining = y.WholeRange;
       uint magnitude = 0U;
       while (remaining != 0U)
       {
@@ -79,11 +79,11 @@ public partial class ChartControl : Control
 
       if (magnitude != 0U)
       {
-        if ((ulong)y.Step >= 10UL * magnitude && (ulong)y.Step < 25UL * magnitude)
+        if ((ulong)y.WholeRange >= 10UL * magnitude && (ulong)y.WholeRange < 25UL * magnitude)
           step = (uint)(2.5 * magnitude);
-        if ((ulong)y.Step >= 25UL * magnitude && (ulong)y.Step < 50UL * magnitude)
+        if ((ulong)y.WholeRange >= 25UL * magnitude && (ulong)y.WholeRange < 50UL * magnitude)
           step = 5U * magnitude;
-        if ((ulong)y.Step >= 50UL * magnitude && (ulong)y.Step < 100UL * magnitude)
+        if ((ulong)y.WholeRange >= 50UL * magnitude && (ulong)y.WholeRange < 100UL * magnitude)
           step = 10U * magnitude;
       }
       else
@@ -116,7 +116,7 @@ public partial class ChartControl : Control
         }
       }
 
-      y.Seed = step;
+      y.TickStep = step;
       tickSpacing = (int)CeilingValue((double)step * (double)(bandHeight - 1) / (y.Maximum - y.Minimum));
     }
 

@@ -112,9 +112,9 @@ public partial class ChartControl : Control
                     first = 2 * stepCount * (first / 2);
                     last = 2 * stepCount * (last / 2) + 2 * stepCount - 1;
                 }
-                if (last > Series[0].MinValues.Count - 1)
+                if (last > Series[0].RawValues.Count - 1)
                 {
-                    last = Series[0].MinValues.Count - 1;
+                    last = Series[0].RawValues.Count - 1;
                 }
                 RaiseRangeChanged(first, last);
             }

@@ -63,7 +63,7 @@ public partial class ChartControl : Control
 			{
 				continue;
 			}
-			ScaleSettings scale = this.Columns[series2.Priority];
+			ScaleSettings scale = this.Columns[series2.AxisIndex];
 			// Height of one column band: the plot height minus 8 px gaps between bands, shared
 			// equally. Example: height 600, HeaderTop 20, BottomPadding 30, 3 columns gives (600 -
 			// 20 - 30 - 16) / 3 = 178.
@@ -71,7 +71,7 @@ public partial class ChartControl : Control
 			// Pixel row of this series' value inside its band: band top plus the value's distance
 			// below Maximum, scaled to the band height. Example: Maximum 10, Minimum 0, value 7.5,
 			// band 178 gives ceil(0.25 * 177) = 45 px below the band top.
-			long num6 = this.HeaderTop + series2.Priority * num5 + series2.Priority * 8 + (long)CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
+			long num6 = this.HeaderTop + series2.AxisIndex * num5 + series2.AxisIndex * 8 + (long)CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
 			bool flag10 = AbsLong(this.MouseLocation.Y - num6) < 20L;
 			if (flag3 || flag10)
 			{
@@ -217,8 +217,8 @@ public partial class ChartControl : Control
 			num = GetWidth(this) - this.boxWidth;
 		}
 		Point location = new Point(num, num2);
-		state.CurrentPoint = location;
-		state.OriginPoint = this.MouseLocation;
+		state.BoxLocation = location;
+		state.MouseLocation = this.MouseLocation;
 		state.Bounds = new Rectangle(num, num2, this.boxWidth, this.boxHeight);
 		state.Labels = this.Annotations;
 		// Same viewport test as BuildRows. The line and box are drawn only when the cursor line is
@@ -277,8 +277,8 @@ public partial class ChartControl : Control
 				{
 					DrawTextAt(b, item.Text, GetControlFont(this), textBrush, new Point
 					{
-						X = 5 + state.CurrentPoint.X,
-						Y = 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this))
+						X = 5 + state.BoxLocation.X,
+						Y = 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this))
 					});
 				}
 				finally
@@ -288,7 +288,7 @@ public partial class ChartControl : Control
 						DisposeObject(textBrush);
 					}
 				}
-				bool isSelected = item.IsSelected;
+				bool isSelected = item.IsSeriesRow;
 				if (isSelected)
 				{
 					// Selected rows get a 15 px colored bar at the row's mid-height, one font size
@@ -296,7 +296,7 @@ public partial class ChartControl : Control
 					Pen pen2 = CreatePen(item.Foreground, 6f);
 					try
 					{
-						DrawLineSegment(b, pen2, new Point(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)), 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6), new Point(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) + 15, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6));
+						DrawLineSegment(b, pen2, new Point(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)), 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6), new Point(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) + 15, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6));
 					}
 					finally
 					{
@@ -307,7 +307,7 @@ public partial class ChartControl : Control
 						}
 					}
 				}
-				bool isLocked = item.IsLocked;
+				bool isLocked = item.IsNearMouse;
 				if (isLocked)
 				{
 					SolidBrush solidBrush2 = CreateSolidBrush(item.Foreground);
@@ -317,9 +317,9 @@ public partial class ChartControl : Control
 						// the bar position.
 						PointF[] points = new PointF[]
 						{
-							new PointF(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 - 3),
-							new PointF(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 + 3),
-							new PointF(5 + state.CurrentPoint.X + (int)GetFontSize(GetControlFont(this)) - 9, 5 + state.CurrentPoint.Y + num3 * GetFontHeight(GetControlFont(this)) + 6)
+							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 - 3),
+							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 + 3),
+							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 9, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6)
 						};
 						FillPolygon(b, solidBrush2, points);
 					}

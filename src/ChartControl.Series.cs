@@ -104,9 +104,9 @@ public partial class ChartControl : Control
             {
                 foreach (DataSeries item in Series)
                 {
-                    item.MinValues.Clear();
+                    item.RawValues.Clear();
                     item.YValues.Clear();
-                    item.MaxValues.Clear();
+                    item.PendingValues.Clear();
                 }
                 elapsedTicks = 0L;
                 scrollOffset = 0L;
@@ -215,7 +215,7 @@ public partial class ChartControl : Control
     {
         if (index < Series.Count)
         {
-            Series[index].Axis = style;
+            Series[index].Style = style;
             ArrangeItems(false);
         }
     }
@@ -234,7 +234,7 @@ public partial class ChartControl : Control
         // A column outside the existing scales leaves the series unchanged.
         if (index < Series.Count && column >= 0 && column < Columns.Count)
         {
-            Series[index].Priority = column;
+            Series[index].AxisIndex = column;
             ArrangeItems(false);
         }
     }

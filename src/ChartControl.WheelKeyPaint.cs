@@ -71,7 +71,7 @@ public partial class ChartControl : Control
 				ArrangeItems(false);
 			}
 		}
-		if (!allowZoomX || Series.Count == 0 || Series[0].MinValues.Count == 0)
+		if (!allowZoomX || Series.Count == 0 || Series[0].RawValues.Count == 0)
 		{
 			base.OnMouseWheel(e);
 			return;
@@ -140,7 +140,7 @@ public partial class ChartControl : Control
 							}
 							dataWidth = (pointCount - 1L) * cellWidth + 1L;
 						}
-						else if (stepCount < Series[0].MinValues.Count / 4)
+						else if (stepCount < Series[0].RawValues.Count / 4)
 						{
 							if (IsPowerOfTwo(stepCount))
 							{
@@ -202,7 +202,7 @@ public partial class ChartControl : Control
 			{
 				foreach (DataSeries series in Series)
 				{
-					series.Priority = 0;
+					series.AxisIndex = 0;
 				}
 				YAxisCount = 1;
 				LayoutLabels();

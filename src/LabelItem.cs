@@ -1,21 +1,21 @@
 using System.Drawing;
 
 /// <summary>
-/// One row of ChartControl's cursor read-out: a series row gets a bar in its colour (IsSelected) and a
-/// marker when its point is near the mouse (IsLocked).
+/// One row of ChartControl's cursor read-out: a series row gets a bar in its colour (IsSeriesRow) and a
+/// marker when its point is near the mouse (IsNearMouse).
 /// </summary>
 public class LabelItem
 {
 	public string Text;
-	public bool IsSelected;
+	public bool IsSeriesRow;
 	public Color Foreground;
-	public bool IsLocked;
+	public bool IsNearMouse;
 
-	public LabelItem(string text, bool isSelected, Color foreground, bool isLocked)
+	public LabelItem(string text, bool isSeriesRow, Color foreground, bool isNearMouse)
 	{
 		Text = text;
-		IsSelected = isSelected;
+		IsSeriesRow = isSeriesRow;
 		Foreground = foreground;
-		IsLocked = isLocked;
+		IsNearMouse = isNearMouse;
 	}
 }

@@ -8,6 +8,6 @@ public class ScaleSettings
 	public double Scale;
 	public int StartIndex;
 	public int EndIndex;
-	public uint Step;
-	public uint Seed;
+	public uint WholeRange;
+	public uint TickStep;
 }

@@ -6,8 +6,8 @@ using System.Drawing;
 /// </summary>
 public class SelectionState
 {
-	public Point CurrentPoint;
-	public Point OriginPoint;
+	public Point BoxLocation;
+	public Point MouseLocation;
 	public Rectangle Bounds;
 	public List<LabelItem> Labels;
 	public Point StartPoint;

@@ -316,9 +316,9 @@ namespace publicType
 
             foreach (var Member in sender.Series)//将截取的线条复制到新开窗口
             {
-                // Priority is passed as the axis argument, which keeps the split layout in the
+                // AxisIndex is passed as the axis argument, which keeps the split layout in the
                 // copy.
-                TruncatedBox.AddSeries(Member.Title, Member.Tint, Member.Axis, Member.IsVisible, Member.Priority);
+                TruncatedBox.AddSeries(Member.Title, Member.Tint, Member.Style, Member.IsVisible, Member.AxisIndex);
             }
 
             List<List<double>> TruncatedBuffer = new List<List<double>>();
@@ -326,7 +326,7 @@ namespace publicType
 
             for(int i = 0; i < sender.Series.Count; i++)
             {
-                TruncatedBuffer.Add( sender.Series[i].MinValues.GetRange(index1,index2 - index1 + 1));
+                TruncatedBuffer.Add( sender.Series[i].RawValues.GetRange(index1,index2 - index1 + 1));
             }
             List<string> TruncatedNameBuffer = new List<string>();
 
@@ -569,8 +569,8 @@ namespace publicType
             waveBox.YAxisCount = sortedList.Count+1;
             for (int i = 0; i < waveBox.Series.Count; i++)
             {
-                // Series Priority carries the axis index in this control.
-                waveBox.Series[i].Priority = memberData[i].AxisIndex;
+                // Series AxisIndex carries the axis index in this control.
+                waveBox.Series[i].AxisIndex = memberData[i].AxisIndex;
             }
             waveBox.ResetAllPoints();
             waveBox.Advance();
@@ -593,7 +593,7 @@ namespace publicType
 
             for (int i = 0; i < waveBox.Series.Count; i++)
             {
-                waveBox.Series[i].Priority = i;
+                waveBox.Series[i].AxisIndex = i;
                 memberData[i].AxisIndex = i;
                 memberData[i].Ctx.Axis = i;
             }
@@ -604,7 +604,7 @@ namespace publicType
         {
             for (int i = 0; i < waveBox.Series.Count; i++)
             {
-                waveBox.Series[i].Priority = 0;
+                waveBox.Series[i].AxisIndex = 0;
                 memberData[i].AxisIndex = 0;
                 memberData[i].Ctx.Axis = 0;
             }
@@ -910,16 +910,16 @@ namespace publicType
                 SWSaveLog.WriteLine(LogBuffer);
 
                 //数据体
-                for(int i=0;waveBox.Series.Count != 0 && i< waveBox.Series[0].MinValues.Count; i++)
+                for(int i=0;waveBox.Series.Count != 0 && i< waveBox.Series[0].RawValues.Count; i++)
                 {
                     LogBuffer = "";
                 
                     // Each row starts with the chart's label at the same index, so Labels must be as
-                    // long as MinValues.
+                    // long as RawValues.
                     LogBuffer = LogBuffer + waveBox.Labels[i] + "\t";
                     for(int j=0;j< waveBox.Series.Count; j++)
                     {
-                        LogBuffer = LogBuffer+ waveBox.Series[j].MinValues[i] + "\t";
+                        LogBuffer = LogBuffer+ waveBox.Series[j].RawValues[i] + "\t";
                     }
                     LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
                     SWSaveLog.WriteLine(LogBuffer);

@@ -144,7 +144,7 @@ public class ChartControlTests
         // Points 10..20 are the buckets 5..10 of 2 * step raw values each.
         Assert.Equal(2 * step * 5, first);
         Assert.Equal(2 * step * 11 - 1, last);
-        List<double> cut = chart.Series[0].MinValues.GetRange(first, last - first + 1);
+        List<double> cut = chart.Series[0].RawValues.GetRange(first, last - first + 1);
         Assert.Equal(2 * step * 5, cut[0]);
         Assert.Equal(2 * step * 11 - 1, cut.Last());
     }

@@ -23,7 +23,7 @@ public class ChartRulesTests
         chart.Height = height;
         chart.SetPoint(0, maximum, minimum);
 
-        Assert.Equal(seed, chart.Columns[0].Seed);
+        Assert.Equal(seed, chart.Columns[0].TickStep);
         Assert.Equal((int)Math.Round(maximum), chart.Columns[0].StartIndex);
     }
 
@@ -33,10 +33,10 @@ public class ChartRulesTests
         // 110 needs step 25 in the 237 px band, 50 in the 209 px band under a 40 px top head.
         CurveChart chart = CurveChart.OneRedLine();
         chart.SetPoint(0, 110, 0);
-        Assert.Equal(25u, chart.Columns[0].Seed);
+        Assert.Equal(25u, chart.Columns[0].TickStep);
 
         chart.ShowTopHead = true;
-        Assert.Equal(50u, chart.Columns[0].Seed);
+        Assert.Equal(50u, chart.Columns[0].TickStep);
     }
 
     [Theory]
@@ -68,7 +68,7 @@ public class ChartRulesTests
         int bucket = 2 * (int)Math.Ceiling((double)count / chart.Viewport);
         DataSeries series = chart.Series[0];
         Assert.Equal(2 * (count / bucket), series.YValues.Count);
-        Assert.Equal(count % bucket, series.MaxValues.Count);
+        Assert.Equal(count % bucket, series.PendingValues.Count);
         Assert.Equal(new double[] { 0, bucket - 1, bucket, 2 * bucket - 1 }, series.YValues.Take(4));
     }
 
@@ -89,7 +89,7 @@ public class ChartRulesTests
         chart.Feed(Enumerable.Repeat(0d, count));
         chart.Key(Keys.A | Keys.Control);
         int bucket = 2 * (int)Math.Ceiling((double)count / chart.Viewport);
-        int pending = chart.Series[0].MaxValues.Count;
+        int pending = chart.Series[0].PendingValues.Count;
         int drawn = chart.Series[0].YValues.Count;
 
         List<double> batch = Enumerable.Repeat(0d, bucket - pending).ToList();
@@ -99,8 +99,8 @@ public class ChartRulesTests
         Assert.Equal("", chart.Feed(batch));
 
         Assert.Equal(new double[] { 0, 0, 1, bucket, bucket, 1 }, chart.Series[0].YValues.Skip(drawn));
-        Assert.Equal(new double[] { 7, 8, 9 }, chart.Series[0].MaxValues);
-        Assert.Equal(count + batch.Count, chart.Series[0].MinValues.Count);
+        Assert.Equal(new double[] { 7, 8, 9 }, chart.Series[0].PendingValues);
+        Assert.Equal(count + batch.Count, chart.Series[0].RawValues.Count);
     }
 
     [Fact]
@@ -114,23 +114,23 @@ public class ChartRulesTests
         Assert.Equal("SeriesCountMismatch", chart.ValidateSeries(new List<List<double>> { two }));
         Assert.Equal("SeriesLengthMismatch", chart.ValidateSeries(new List<List<double>> { two, new List<double> { 1 } }));
         Assert.Equal("LabelCountMismatch", chart.ValidateSeries(new List<List<double>> { two, two }, new List<string>()));
-        Assert.Empty(chart.Series[0].MinValues);
+        Assert.Empty(chart.Series[0].RawValues);
 
         // Without labels each value gets an empty one.
         Assert.Equal("", chart.ValidateSeries(new List<List<double>> { two, two }));
-        Assert.Equal(new double[] { 1, 2 }, chart.Series[1].MinValues);
+        Assert.Equal(new double[] { 1, 2 }, chart.Series[1].RawValues);
         Assert.Equal(new string[] { null, null }, chart.Labels);
 
         // A closed chart accepts the batch and keeps nothing.
         chart.IsOpen = false;
         Assert.Equal("", chart.ValidateSeries(new List<List<double>> { two, two }));
-        Assert.Equal(2, chart.Series[0].MinValues.Count);
+        Assert.Equal(2, chart.Series[0].RawValues.Count);
 
         // At the cache limit the history starts again with the new batch.
         chart.IsOpen = true;
         chart.LimitCache = true;
         chart.CacheSize = 2;
         Assert.Equal("", chart.ValidateSeries(new List<List<double>> { new List<double> { 3 }, new List<double> { 4 } }));
-        Assert.Equal(new double[] { 4 }, chart.Series[1].MinValues);
+        Assert.Equal(new double[] { 4 }, chart.Series[1].RawValues);
     }
 }
