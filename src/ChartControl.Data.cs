@@ -8,7 +8,7 @@ using System.Windows.Forms;
 public partial class ChartControl : Control
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public string ValidateSeries(List<List<double>> data, List<string> labels = null)
+    public string AppendData(List<List<double>> data, List<string> labels = null)
     {
         object lockObject = this;
         bool lockTaken = false;
@@ -101,7 +101,7 @@ public partial class ChartControl : Control
 
             if (autoFitY)
             {
-                LayoutLabels();
+                FitYRanges();
             }
 
             // If any append fails, all series are cleared so their lengths never disagree.
@@ -392,7 +392,7 @@ public partial class ChartControl : Control
                         }
 
                         // The tail that does not fill a bucket is copied back as the pending
-                        // buffer, the same state that ValidateSeries leaves behind. For example,
+                        // buffer, the same state that AppendData leaves behind. For example,
                         // rawCount 19 with bucket 8 consumes 16 and keeps 3.
                         int consumed = bucket * (int)(rawCount / bucket);
                         int remainder = (int)rawCount % bucket;

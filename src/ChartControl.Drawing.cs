@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 public partial class ChartControl : Control
 {
-    protected virtual void DrawChart(Graphics g)
+    protected virtual void DrawAxes(Graphics g)
     {
         int width = GetWidth(this);
         int height = GetHeight(this);
@@ -188,9 +188,9 @@ public partial class ChartControl : Control
 
     /// <summary>
     /// Draws the head and plot backgrounds, the grid, each visible series in its band by its
-    /// ChartStyle, the cut box and the cursor read-out; DrawChart and DrawScrollBar paint over it.
+    /// ChartStyle, the cut box and the cursor read-out; DrawAxes and DrawScrollBar paint over it.
     /// </summary>
-    protected virtual void DrawChart2(Graphics g)
+    protected virtual void DrawPlot(Graphics g)
     {
         int width = GetWidth(this);
         int height = GetHeight(this);
@@ -210,7 +210,7 @@ public partial class ChartControl : Control
         {
             using (Pen gridPen = CreatePenFromColor(gridColor))
             {
-                // Horizontal lines at the values DrawChart labels, vertical ones at the X ticks.
+                // Horizontal lines at the values DrawAxes labels, vertical ones at the X ticks.
                 for (int i = 0; i < Columns.Count; i++)
                 {
                     ScaleSettings scale = Columns[i];
@@ -246,7 +246,7 @@ public partial class ChartControl : Control
             {
                 continue;
             }
-            // Point k sits at the same x as BuildRows' cursor line for sample k.
+            // Point k sits at the same x as BuildReadOut's cursor line for sample k.
             Point[] points = new Point[last - first + 1];
             for (int k = first; k <= last; k++)
             {
@@ -288,13 +288,13 @@ public partial class ChartControl : Control
 
         if (showMouseValues && pointCount > 0)
         {
-            BuildRows();
-            PaintContent(g);
+            BuildReadOut();
+            DrawReadOut(g);
         }
     }
 
     /// <summary>
-    /// The row of value in a band, the mapping DrawChart uses for its labels, kept within ±100000.
+    /// The row of value in a band, the mapping DrawAxes uses for its labels, kept within ±100000.
     /// </summary>
     private int PlotY(ScaleSettings scale, int bandTop, int bandHeight, double value)
     {

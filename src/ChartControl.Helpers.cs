@@ -57,7 +57,7 @@ public partial class ChartControl : System.Windows.Forms.Control
     /// Fits each column's Minimum/Maximum to the visible series assigned to it, where a series
     /// belongs to column i when its AxisIndex equals i.
     /// </summary>
-    private void LayoutLabels()
+    private void FitYRanges()
     {
         double sr = 0;
         double se = 0;

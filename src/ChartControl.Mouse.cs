@@ -106,7 +106,7 @@ public partial class ChartControl : Control
             if (cut)
             {
                 // The event takes raw indices: a point is one raw value without reduction, and each
-                // pair of points one bucket of 2 * stepCount raw values, as BuildRows shows them.
+                // pair of points one bucket of 2 * stepCount raw values, as BuildReadOut shows them.
                 if (stepCount > 1)
                 {
                     first = 2 * stepCount * (first / 2);
@@ -123,7 +123,7 @@ public partial class ChartControl : Control
     }
 
     /// <summary>
-    /// The point under x, rounded as BuildRows rounds the cursor, within the points drawn.
+    /// The point under x, rounded as BuildReadOut rounds the cursor, within the points drawn.
     /// </summary>
     private int PointAt(int x)
     {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 public partial class ChartControl : Control
 {
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void BuildRows()
+	private void BuildReadOut()
 	{
 		// Reset on every call so stale rows never survive an early return.
 		this.seriesRowCount = 0;
@@ -194,7 +194,7 @@ public partial class ChartControl : Control
 		this.boxWidth += 10;
 	}
 
-	private void PaintContent(Graphics b)
+	private void DrawReadOut(Graphics b)
 	{
 		SelectionState state = new SelectionState();
 		bool flag4 = this.IsOverPlot;
@@ -221,7 +221,7 @@ public partial class ChartControl : Control
 		state.MouseLocation = this.MouseLocation;
 		state.Bounds = new Rectangle(num, num2, this.boxWidth, this.boxHeight);
 		state.Labels = this.Annotations;
-		// Same viewport test as BuildRows. The line and box are drawn only when the cursor line is
+		// Same viewport test as BuildReadOut. The line and box are drawn only when the cursor line is
 		// within the plot.
 		bool flag3 = this.cursorLineX >= this.HeaderLeft;
 		if (flag3 && this.cursorLineX < this.viewportWidth + this.HeaderLeft)

@@ -125,7 +125,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void ResetPoints()
+    public void ResetSamplingAndRanges()
     {
         lock (syncRoot)
         {
@@ -146,7 +146,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void ResetAllPoints()
+    public void ResetRanges()
     {
         lock (syncRoot)
         {
@@ -162,7 +162,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void Restart()
+    public void ResetSampling()
     {
         lock (syncRoot)
         {
@@ -176,20 +176,20 @@ public partial class ChartControl : Control
         }
     }
 
-    public void Advance()
+    public void FitY()
     {
         // With no active points there is nothing to lay out, so the locks are skipped.
         if (rawCount != 0L)
         {
             lock (this)
             {
-                LayoutLabels();
+                FitYRanges();
                 ArrangeItems(false);
             }
         }
     }
 
-    public void Finish()
+    public void FitX()
     {
         if (rawCount != 0L)
         {
@@ -229,7 +229,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void SetSeriesWidth(int index, int column)
+    public void SetSeriesAxis(int index, int column)
     {
         // A column outside the existing scales leaves the series unchanged.
         if (index < Series.Count && column >= 0 && column < Columns.Count)
@@ -239,7 +239,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void SetPoint(int index, double maximum, double minimum)
+    public void SetRange(int index, double maximum, double minimum)
     {
         if (index < 0 || index >= Columns.Count)
         {

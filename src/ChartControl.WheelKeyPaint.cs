@@ -184,7 +184,7 @@ public partial class ChartControl : Control
 			lock (this)
 			{
 				RebuildSeries(false);
-				LayoutLabels();
+				FitYRanges();
 				ArrangeItems(false);
 				e.Handled = true;
 			}
@@ -205,7 +205,7 @@ public partial class ChartControl : Control
 					series.AxisIndex = 0;
 				}
 				YAxisCount = 1;
-				LayoutLabels();
+				FitYRanges();
 				ArrangeItems(false);
 				if (axisTooMuchHandler != null)
 				{
@@ -213,8 +213,8 @@ public partial class ChartControl : Control
 					new Thread(new ThreadStart(RaiseAxisTooMuch)).Start();
 				}
 			}
-			DrawChart2(graphics);
-			DrawChart(graphics);
+			DrawPlot(graphics);
+			DrawAxes(graphics);
 			DrawScrollBar(graphics);
 			base.OnPaint(e);
 		}

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 
 /// <summary>
-/// Where ChartControl.PaintContent draws the cursor line and the read-out box.
+/// Where ChartControl.DrawReadOut draws the cursor line and the read-out box.
 /// </summary>
 public class SelectionState
 {

@@ -180,7 +180,7 @@ namespace publicType
                 if (DataByte.Count != 0 && DataByte[0].Count != 0 && CurveOnOff == true)//缓存不为空且曲线重绘处于开启状态
                 {
                     //渲染函数，刷新数据
-                    waveBox.ValidateSeries(DataByte, IndexStr);
+                    waveBox.AppendData(DataByte, IndexStr);
                     if (leftbuff.Length != DataByte.Count)
                     {
                         leftbuff = new double[DataByte.Count];
@@ -350,7 +350,7 @@ namespace publicType
             }
 
             window.Show();
-            TruncatedBox.ValidateSeries(TruncatedBuffer, TruncatedNameBuffer);
+            TruncatedBox.AppendData(TruncatedBuffer, TruncatedNameBuffer);
 
             Dispatcher.Invoke(new Action(() =>
             {
@@ -460,8 +460,8 @@ namespace publicType
         {//y轴自适应
             if (waveBox.AutoFitY == true)
             {
-                waveBox.ResetAllPoints();
-                waveBox.Advance();
+                waveBox.ResetRanges();
+                waveBox.FitY();
             }
         }
 
@@ -572,8 +572,8 @@ namespace publicType
                 // Series AxisIndex carries the axis index in this control.
                 waveBox.Series[i].AxisIndex = memberData[i].AxisIndex;
             }
-            waveBox.ResetAllPoints();
-            waveBox.Advance();
+            waveBox.ResetRanges();
+            waveBox.FitY();
 
             for (int i = 0; i < memberData.Count; i++)
             {
@@ -597,8 +597,8 @@ namespace publicType
                 memberData[i].AxisIndex = i;
                 memberData[i].Ctx.Axis = i;
             }
-            waveBox.ResetAllPoints();
-            waveBox.Advance();
+            waveBox.ResetRanges();
+            waveBox.FitY();
         }
         private void MergeAllCurve(object sender, RoutedEventArgs e)//合并所有曲线到一个图层
         {
@@ -609,8 +609,8 @@ namespace publicType
                 memberData[i].Ctx.Axis = 0;
             }
             waveBox.YAxisCount = 1;
-            waveBox.ResetAllPoints();
-            waveBox.Advance();
+            waveBox.ResetRanges();
+            waveBox.FitY();
         }
         private void MenuItem_Click_Clear(object sender, RoutedEventArgs e)//清除当前波形
         {
@@ -618,7 +618,7 @@ namespace publicType
             lock (TimerDataIn)
             {
                 DataByte.Clear();
-                waveBox.ResetPoints();
+                waveBox.ResetSamplingAndRanges();
 
                 waveBox.YAxisCount = 1;
                 waveBox.IsOpen = false;
@@ -841,7 +841,7 @@ namespace publicType
             {
                 // Turning X autofit off restarts the chart's X handling.
                 waveBox.AutoFitX = false;
-                waveBox.Restart();
+                waveBox.ResetSampling();
             }
         }
 
@@ -862,7 +862,7 @@ namespace publicType
             waveBox.ClearSeries();
             if (waveBox.AutoFitY == true)
             {
-                waveBox.ResetPoints();
+                waveBox.ResetSamplingAndRanges();
             }
         }
 

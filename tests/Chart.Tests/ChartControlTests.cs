@@ -86,7 +86,7 @@ public class ChartControlTests
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.AutoFitY = false;
-        chart.SetPoint(0, 110, -10);
+        chart.SetRange(0, 110, -10);
         chart.ThumbColor = Color.Yellow;
         chart.ThumbHighlightColor = Color.Orange;
         chart.Feed(Enumerable.Repeat(0d, 500));
@@ -111,7 +111,7 @@ public class ChartControlTests
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.AutoFitY = false;
-        chart.SetPoint(0, 1000, 0);
+        chart.SetRange(0, 1000, 0);
         chart.Feed(CurveChart.Range(0, 1000));
         int newest = RightEndY(chart);
 

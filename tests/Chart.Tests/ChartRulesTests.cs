@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The rules the chart's jobs rest on: the tick step, the Y autoscale, the sampling and bucket
-/// reduction, and what ValidateSeries answers for each kind of batch.
+/// reduction, and what AppendData answers for each kind of batch.
 /// </summary>
 public class ChartRulesTests
 {
@@ -21,7 +21,7 @@ public class ChartRulesTests
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.Height = height;
-        chart.SetPoint(0, maximum, minimum);
+        chart.SetRange(0, maximum, minimum);
 
         Assert.Equal(seed, chart.Columns[0].TickStep);
         Assert.Equal((int)Math.Round(maximum), chart.Columns[0].StartIndex);
@@ -32,7 +32,7 @@ public class ChartRulesTests
     {
         // 110 needs step 25 in the 237 px band, 50 in the 209 px band under a 40 px top head.
         CurveChart chart = CurveChart.OneRedLine();
-        chart.SetPoint(0, 110, 0);
+        chart.SetRange(0, 110, 0);
         Assert.Equal(25u, chart.Columns[0].TickStep);
 
         chart.ShowTopHead = true;
@@ -48,7 +48,7 @@ public class ChartRulesTests
     {
         CurveChart chart = new CurveChart(1, Tuple.Create("a", Color.Red, 1, 0), Tuple.Create("hidden", Color.Blue, 1, 0));
         chart.SetSeriesVisible(1, false);
-        chart.SetPoint(0, max, min);
+        chart.SetRange(0, max, min);
 
         chart.Feed(new double[] { low, high, (low + high) / 2.0 }, new double[] { -1e6, 1e6, 0 });
 
@@ -104,33 +104,33 @@ public class ChartRulesTests
     }
 
     [Fact]
-    public void ValidateSeriesNamesWhatIsWrongWithABatch()
+    public void AppendDataNamesWhatIsWrongWithABatch()
     {
         CurveChart chart = new CurveChart(1, Tuple.Create("a", Color.Red, 1, 0), Tuple.Create("b", Color.Blue, 1, 0));
         List<double> two = new List<double> { 1, 2 };
 
-        Assert.Equal("NoSeries", chart.ValidateSeries(new List<List<double>>()));
-        Assert.Equal("EmptySeries", chart.ValidateSeries(new List<List<double>> { new List<double>(), two }));
-        Assert.Equal("SeriesCountMismatch", chart.ValidateSeries(new List<List<double>> { two }));
-        Assert.Equal("SeriesLengthMismatch", chart.ValidateSeries(new List<List<double>> { two, new List<double> { 1 } }));
-        Assert.Equal("LabelCountMismatch", chart.ValidateSeries(new List<List<double>> { two, two }, new List<string>()));
+        Assert.Equal("NoSeries", chart.AppendData(new List<List<double>>()));
+        Assert.Equal("EmptySeries", chart.AppendData(new List<List<double>> { new List<double>(), two }));
+        Assert.Equal("SeriesCountMismatch", chart.AppendData(new List<List<double>> { two }));
+        Assert.Equal("SeriesLengthMismatch", chart.AppendData(new List<List<double>> { two, new List<double> { 1 } }));
+        Assert.Equal("LabelCountMismatch", chart.AppendData(new List<List<double>> { two, two }, new List<string>()));
         Assert.Empty(chart.Series[0].RawValues);
 
         // Without labels each value gets an empty one.
-        Assert.Equal("", chart.ValidateSeries(new List<List<double>> { two, two }));
+        Assert.Equal("", chart.AppendData(new List<List<double>> { two, two }));
         Assert.Equal(new double[] { 1, 2 }, chart.Series[1].RawValues);
         Assert.Equal(new string[] { null, null }, chart.Labels);
 
         // A closed chart accepts the batch and keeps nothing.
         chart.IsOpen = false;
-        Assert.Equal("", chart.ValidateSeries(new List<List<double>> { two, two }));
+        Assert.Equal("", chart.AppendData(new List<List<double>> { two, two }));
         Assert.Equal(2, chart.Series[0].RawValues.Count);
 
         // At the cache limit the history starts again with the new batch.
         chart.IsOpen = true;
         chart.LimitCache = true;
         chart.CacheSize = 2;
-        Assert.Equal("", chart.ValidateSeries(new List<List<double>> { new List<double> { 3 }, new List<double> { 4 } }));
+        Assert.Equal("", chart.AppendData(new List<List<double>> { new List<double> { 3 }, new List<double> { 4 } }));
         Assert.Equal(new double[] { 4 }, chart.Series[1].RawValues);
     }
 }

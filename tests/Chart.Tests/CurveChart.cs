@@ -58,7 +58,7 @@ public class CurveChart : ChartControl
     {
         List<List<double>> data = curves.Select(c => c.ToList()).ToList();
         List<string> labels = data[0].Select(v => DateTime.Now.ToString("HH:mm:ss.fff")).ToList();
-        return ValidateSeries(data, labels);
+        return AppendData(data, labels);
     }
 
     public static IEnumerable<double> Range(int start, int count)
