@@ -14,7 +14,7 @@ public partial class ChartControl : System.Windows.Forms.Control
     /// Recomputes horizontal sampling under the Series lock. stepCount is how many points share one
     /// pixel column and cellWidth is pixels per point; one of them is always 1 on exit.
     /// </summary>
-    private void RebuildSeries(bool b = false)
+    private void RebuildSeries(bool grow = false)
     {
         lock (Series)
         {
@@ -23,9 +23,9 @@ public partial class ChartControl : System.Windows.Forms.Control
             if (rawCount > viewportWidth)
             {
                 cellWidth = 1;
-                // With b set, the current step grows by 10% rounded up instead, so a step of 1
+                // With grow set, the current step grows by 10% rounded up instead, so a step of 1
                 // becomes 2 and 10 becomes 11; it never stays the same while positive.
-                if (b)
+                if (grow)
                     stepCount = (int)Math.Ceiling(stepCount * 1.1);
                 else
                     stepCount = (int)Math.Ceiling((double)rawCount / (double)viewportWidth);
@@ -59,16 +59,16 @@ public partial class ChartControl : System.Windows.Forms.Control
     /// </summary>
     private void FitYRanges()
     {
-        double sr = 0;
-        double se = 0;
-        bool st;
+        double low = 0;
+        double high = 0;
+        bool empty;
         for (int i = 0; i < Columns.Count; i++)
         {
-            // se collects the largest Highest and sr the smallest Lowest of those series. They act
+            // high collects the largest Highest and low the smallest Lowest of those series. They act
             // as the upper and lower bound below.
-            se = 0;
-            sr = 0;
-            st = true;
+            high = 0;
+            low = 0;
+            empty = true;
             for (int j = 0; j < Series.Count; j++)
             {
                 if (Series[j].AxisIndex != i)
@@ -76,48 +76,48 @@ public partial class ChartControl : System.Windows.Forms.Control
                 if (!Series[j].IsVisible)
                     continue;
 
-                if (st)
+                if (empty)
                 {
-                    se = Series[j].Highest;
-                    sr = Series[j].Lowest;
-                    st = false;
+                    high = Series[j].Highest;
+                    low = Series[j].Lowest;
+                    empty = false;
                 }
                 else
                 {
-                    if (se < Series[j].Highest)
-                        se = Series[j].Highest;
-                    if (sr > Series[j].Lowest)
-                        sr = Series[j].Lowest;
+                    if (high < Series[j].Highest)
+                        high = Series[j].Highest;
+                    if (low > Series[j].Lowest)
+                        low = Series[j].Lowest;
                 }
             }
 
             // A column with no visible series keeps its range unchanged.
-            if (st)
+            if (empty)
                 continue;
 
-            // Clamps both bounds to ±int.MaxValue while keeping sr <= se.
-            if (se >= int.MaxValue)
+            // Clamps both bounds to ±int.MaxValue while keeping low <= high.
+            if (high >= int.MaxValue)
             {
-                se = int.MaxValue;
-                if (sr > se)
-                    sr = se;
+                high = int.MaxValue;
+                if (low > high)
+                    low = high;
             }
-            if (sr <= -int.MaxValue)
+            if (low <= -int.MaxValue)
             {
-                sr = -int.MaxValue;
-                if (se < sr)
-                    se = sr;
+                low = -int.MaxValue;
+                if (high < low)
+                    high = low;
             }
 
             var minmax = Columns[i].Maximum - Columns[i].Minimum;
             // When the data fills more than 2/3 of the range, the range is rebuilt at 1.5 times
             // the data span and centred on it. For example, data 0..10 gives a range of
             // -2.5..12.5. A zero-width range always takes this branch once the data has any span.
-            if (se - sr > minmax * 2d / 3d)
+            if (high - low > minmax * 2d / 3d)
             {
-                double span = se - sr;
+                double span = high - low;
                 double scaled = span * 3d / 2d;
-                Columns[i].Maximum = se + (scaled - span) / 2d;
+                Columns[i].Maximum = high + (scaled - span) / 2d;
                 Columns[i].Minimum = Columns[i].Maximum - scaled;
             }
             else
@@ -127,16 +127,16 @@ public partial class ChartControl : System.Windows.Forms.Control
                 // 10..50, and data 30..55 moves the range to 12.5..72.5 to centre it.
                 double upper = Columns[i].Minimum + minmax * 5d / 6d;
                 double lower = Columns[i].Minimum + minmax * 1d / 6d;
-                if (se > upper)
+                if (high > upper)
                 {
-                    Columns[i].Maximum = se + (minmax - (se - sr)) / 2d;
+                    Columns[i].Maximum = high + (minmax - (high - low)) / 2d;
                     if (Columns[i].Maximum >= int.MaxValue)
                         Columns[i].Maximum = int.MaxValue;
                     Columns[i].Minimum = Columns[i].Maximum - minmax;
                 }
-                else if (sr < lower)
+                else if (low < lower)
                 {
-                    Columns[i].Minimum = sr - (minmax - (se - sr)) / 2d;
+                    Columns[i].Minimum = low - (minmax - (high - low)) / 2d;
                     if (Columns[i].Minimum <= -int.MaxValue)
                         Columns[i].Minimum = -int.MaxValue;
                     Columns[i].Maximum = Columns[i].Minimum + minmax;
@@ -151,17 +151,17 @@ public partial class ChartControl : System.Windows.Forms.Control
         }
     }
 
-    protected override void Dispose(bool b)
+    protected override void Dispose(bool disposing)
     {
         // components is released only on an explicit Dispose; the base class is disposed in both
         // cases.
-        if (b)
+        if (disposing)
         {
             if (components != null)
                 components.Dispose();
         }
 
-        base.Dispose(b);
+        base.Dispose(disposing);
     }
 
     private void ApplyDefaultSize()
@@ -563,11 +563,11 @@ public partial class ChartControl : System.Windows.Forms.Control
         public int Index;
 
         /// <summary>
-        /// The deviceId argument is stored as Label.
+        /// The title argument is stored as Label.
         /// </summary>
-        public ItemRemovedEventArgs(string deviceId, Color color, int index)
+        public ItemRemovedEventArgs(string title, Color color, int index)
         {
-            Label = deviceId;
+            Label = title;
             Color = color;
             Index = index;
         }

@@ -135,7 +135,7 @@ public partial class ChartControl : Control
         return index < 0 ? 0 : index;
     }
 
-    protected override void OnMouseLeave(EventArgs b)
+    protected override void OnMouseLeave(EventArgs e)
     {
         IsHot = false;
         IsInScrollStrip = false;
@@ -143,6 +143,6 @@ public partial class ChartControl : Control
         IsOverPlot = false;
         ArrangeItems(false);
         // Raised last so MouseLeave subscribers see cleared states and rearranged items.
-        base.OnMouseLeave(b);
+        base.OnMouseLeave(e);
     }
 }

@@ -14,8 +14,7 @@ public partial class ChartControl : Control
 		this.seriesRowCount = 0;
 		this.Annotations.Clear();
 		this.mouseX = this.MouseLocation.X;
-		bool flag = this.IsOverPlot;
-		if (!flag)
+		if (!this.IsOverPlot)
 		{
 			return;
 		}
@@ -30,8 +29,7 @@ public partial class ChartControl : Control
 		// sample 75, first 25, cellWidth 4, offset 2 gives 252.
 		this.cursorLineX = this.HeaderLeft + (this.cursorIndex - this.firstVisibleIndex) * this.cellWidth + this.firstCellOffset;
 		// A cursor line outside the plot viewport leaves Annotations empty, so nothing is painted.
-		bool flag2 = this.cursorLineX < this.HeaderLeft;
-		if (flag2)
+		if (this.cursorLineX < this.HeaderLeft)
 		{
 			return;
 		}
@@ -44,39 +42,38 @@ public partial class ChartControl : Control
 		// maxRowBytes tracks the longest row, counted in bytes of the default encoding, and later
 		// sizes the box width.
 		this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[0].Text).Length;
-		int num = 0;
+		int visibleCount = 0;
 		foreach (DataSeries series in this.Series)
 		{
 			if (series.IsVisible)
 			{
-				num++;
+				visibleCount++;
 			}
 		}
-		this.boxHeight = (num + 5) * GetFontHeight(GetControlFont(this));
+		this.boxHeight = (visibleCount + 5) * GetFontHeight(GetControlFont(this));
 		this.boxHeight += 10;
 		// If every visible series fits in the box, all are listed. Otherwise only series whose
 		// plotted point lies within 20 px of the mouse are listed.
-		bool flag3 = this.boxHeight <= GetHeight(this) - this.BottomPadding;
-		foreach (DataSeries series2 in this.Series)
+		bool allFit = this.boxHeight <= GetHeight(this) - this.BottomPadding;
+		foreach (DataSeries series in this.Series)
 		{
-			if (!series2.IsVisible)
+			if (!series.IsVisible)
 			{
 				continue;
 			}
-			ScaleSettings scale = this.Columns[series2.AxisIndex];
+			ScaleSettings scale = this.Columns[series.AxisIndex];
 			// Height of one column band: the plot height minus 8 px gaps between bands, shared
 			// equally. Example: height 600, HeaderTop 20, BottomPadding 30, 3 columns gives (600 -
 			// 20 - 30 - 16) / 3 = 178.
-			int num5 = (GetHeight(this) - this.HeaderTop - this.BottomPadding - (this.Columns.Count - 1) * 8) / this.Columns.Count;
+			int bandHeight = (GetHeight(this) - this.HeaderTop - this.BottomPadding - (this.Columns.Count - 1) * 8) / this.Columns.Count;
 			// Pixel row of this series' value inside its band: band top plus the value's distance
 			// below Maximum, scaled to the band height. Example: Maximum 10, Minimum 0, value 7.5,
 			// band 178 gives ceil(0.25 * 177) = 45 px below the band top.
-			long num6 = this.HeaderTop + series2.AxisIndex * num5 + series2.AxisIndex * 8 + (long)CeilingValue(((double)scale.Maximum - series2.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (num5 - 1));
-			bool flag10 = AbsLong(this.MouseLocation.Y - num6) < 20L;
-			if (flag3 || flag10)
+			long pointY = this.HeaderTop + series.AxisIndex * bandHeight + series.AxisIndex * 8 + (long)CeilingValue(((double)scale.Maximum - series.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (bandHeight - 1));
+			bool nearMouse = AbsLong(this.MouseLocation.Y - pointY) < 20L;
+			if (allFit || nearMouse)
 			{
-				double num7 = series2.YValues[this.cursorIndex];
-				this.Annotations.Add(new LabelItem(ConcatFour("|", series2.Title, " = ", num7.ToString()), true, series2.Tint, flag10));
+				this.Annotations.Add(new LabelItem(ConcatFour("|", series.Title, " = ", series.YValues[this.cursorIndex].ToString()), true, series.Tint, nearMouse));
 				// Row 0 is the leading row and seriesRowCount counts the series rows added, so
 				// seriesRowCount + 1 is always the row just added. The later seriesRowCount + 2, + 3
 				// and + 4 offsets rely on this.
@@ -88,71 +85,66 @@ public partial class ChartControl : Control
 			}
 		}
 		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
-		bool flag11 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length;
-		if (flag11)
+		if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length)
 		{
 			this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 1].Text).Length;
 		}
 		this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
-		bool flag13 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 2].Text).Length;
-		if (flag13)
+		if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 2].Text).Length)
 		{
 			this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 2].Text).Length;
 		}
-		string value = "";
-		string value2 = "";
+		string firstText = "";
+		string lastText = "";
 		if (this.stepCount == 1)
 		{
 			if (this.useInputAsX && this.cursorIndex < this.Labels.Count)
 			{
-				value = ConcatFour(this.Labels[this.cursorIndex], "", this.cursorIndex.ToString(), "");
+				firstText = ConcatFour(this.Labels[this.cursorIndex], "", this.cursorIndex.ToString(), "");
 			}
 			else
 			{
-				value = this.cursorIndex.ToString();
+				firstText = this.cursorIndex.ToString();
 			}
-			this.Annotations.Add(new LabelItem(ConcatTwo("³ ", value), false, this.rowHeaderColor, false));
-			bool flag14 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
-			if (flag14)
+			this.Annotations.Add(new LabelItem(ConcatTwo("³ ", firstText), false, this.rowHeaderColor, false));
+			if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length)
 			{
 				this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
 			}
 		}
 		else
 		{
-			int num8 = 2 * this.stepCount;
+			int bucket = 2 * this.stepCount;
 			// Integer division groups the cursor into blocks of 2 * stepCount samples. Example:
 			// stepCount 3, cursorIndex 7 gives first 18 and last 23.
-			int num9 = num8 * (this.cursorIndex / 2);
-			int num10 = num9 + num8 - 1;
+			int firstIndex = bucket * (this.cursorIndex / 2);
+			int lastIndex = firstIndex + bucket - 1;
 			// Labels are used only when both ends of the range exist in Labels. Otherwise plain
 			// indices are shown.
-			if (this.useInputAsX && num9 < this.Labels.Count && num10 < this.Labels.Count)
+			if (this.useInputAsX && firstIndex < this.Labels.Count && lastIndex < this.Labels.Count)
 			{
-				value = ConcatFour(this.Labels[num9], "", num9.ToString(), "");
-				value2 = ConcatArray(new string[]
+				firstText = ConcatFour(this.Labels[firstIndex], "", firstIndex.ToString(), "");
+				lastText = ConcatArray(new string[]
 				{
 					"",
-					this.Labels[num10],
+					this.Labels[lastIndex],
 					"",
-					num10.ToString(),
+					lastIndex.ToString(),
 					""
 				});
 			}
 			else
 			{
-				value = num9.ToString();
-				value2 = ConcatTwo("", num10.ToString());
+				firstText = firstIndex.ToString();
+				lastText = ConcatTwo("", lastIndex.ToString());
 			}
-			this.Annotations.Add(new LabelItem(ConcatTwo("", value), false, this.rowHeaderColor, false));
-			bool flag16 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
-			if (flag16)
+			this.Annotations.Add(new LabelItem(ConcatTwo("", firstText), false, this.rowHeaderColor, false));
+			if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length)
 			{
 				this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 3].Text).Length;
 			}
-			this.Annotations.Add(new LabelItem(value2, false, this.rowHeaderColor, false));
-			bool flag17 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 4].Text).Length;
-			if (flag17)
+			this.Annotations.Add(new LabelItem(lastText, false, this.rowHeaderColor, false));
+			if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 4].Text).Length)
 			{
 				this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations[this.seriesRowCount + 4].Text).Length;
 			}
@@ -165,8 +157,7 @@ public partial class ChartControl : Control
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				this.Annotations.Add(new LabelItem(ConcatTwo(this.cellWidth.ToString(), ""), false, this.rowHeaderColor, false));
-				bool flag15 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
-				if (flag15)
+				if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length)
 				{
 					this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				}
@@ -175,10 +166,8 @@ public partial class ChartControl : Control
 			{
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
 				this.Annotations.Add(new LabelItem("", false, this.rowHeaderColor, false));
-				int num11 = 2 * this.stepCount;
-				this.Annotations.Add(new LabelItem(ConcatTwo("", num11.ToString()), false, this.rowHeaderColor, false));
-				bool flag18 = this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
-				if (flag18)
+				this.Annotations.Add(new LabelItem(ConcatTwo("", (2 * this.stepCount).ToString()), false, this.rowHeaderColor, false));
+				if (this.maxRowBytes < GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length)
 				{
 					this.maxRowBytes = GetBytes(GetDefaultEncoding(), this.Annotations.Last<LabelItem>().Text).Length;
 				}
@@ -194,37 +183,32 @@ public partial class ChartControl : Control
 		this.boxWidth += 10;
 	}
 
-	private void DrawReadOut(Graphics b)
+	private void DrawReadOut(Graphics g)
 	{
 		SelectionState state = new SelectionState();
-		bool flag4 = this.IsOverPlot;
-		if (!flag4)
+		if (!this.IsOverPlot)
 		{
 			return;
 		}
 		// The box sits 11 px right of the cursor line and 20 px below the mouse. It is pulled back
 		// inside the bottom padding and the right edge.
-		int num = this.cursorLineX + 11;
-		int num2 = this.MouseLocation.Y + 20;
-		bool flag = num2 + this.boxHeight > GetHeight(this) - this.BottomPadding;
-		if (flag)
+		int boxX = this.cursorLineX + 11;
+		int boxY = this.MouseLocation.Y + 20;
+		if (boxY + this.boxHeight > GetHeight(this) - this.BottomPadding)
 		{
-			num2 = GetHeight(this) - this.BottomPadding - this.boxHeight;
+			boxY = GetHeight(this) - this.BottomPadding - this.boxHeight;
 		}
-		bool flag2 = num + this.boxWidth > GetWidth(this);
-		if (flag2)
+		if (boxX + this.boxWidth > GetWidth(this))
 		{
-			num = GetWidth(this) - this.boxWidth;
+			boxX = GetWidth(this) - this.boxWidth;
 		}
-		Point location = new Point(num, num2);
-		state.BoxLocation = location;
+		state.BoxLocation = new Point(boxX, boxY);
 		state.MouseLocation = this.MouseLocation;
-		state.Bounds = new Rectangle(num, num2, this.boxWidth, this.boxHeight);
+		state.Bounds = new Rectangle(boxX, boxY, this.boxWidth, this.boxHeight);
 		state.Labels = this.Annotations;
 		// Same viewport test as BuildReadOut. The line and box are drawn only when the cursor line is
 		// within the plot.
-		bool flag3 = this.cursorLineX >= this.HeaderLeft;
-		if (flag3 && this.cursorLineX < this.viewportWidth + this.HeaderLeft)
+		if (this.cursorLineX >= this.HeaderLeft && this.cursorLineX < this.viewportWidth + this.HeaderLeft)
 		{
 			state.StartPoint = new Point(this.cursorLineX, this.HeaderTop);
 			state.EndPoint = new Point(this.cursorLineX, GetHeight(this) - this.BottomPadding);
@@ -243,30 +227,28 @@ public partial class ChartControl : Control
 				6f,
 				3f
 			});
-			DrawLineSegment(b, pen, state.StartPoint, state.EndPoint);
+			DrawLineSegment(g, pen, state.StartPoint, state.EndPoint);
 		}
 		finally
 		{
-			bool flag5 = pen != null;
-			if (flag5)
+			if (pen != null)
 			{
 				DisposeObject(pen);
 			}
 		}
-		SolidBrush solidBrush = CreateSolidBrush(this.rulerBoxBackColor);
+		SolidBrush boxBrush = CreateSolidBrush(this.rulerBoxBackColor);
 		try
 		{
-			FillRect(b, solidBrush, state.Bounds);
+			FillRect(g, boxBrush, state.Bounds);
 		}
 		finally
 		{
-			bool flag6 = solidBrush != null;
-			if (flag6)
+			if (boxBrush != null)
 			{
-				DisposeObject(solidBrush);
+				DisposeObject(boxBrush);
 			}
 		}
-		int num3 = 0;
+		int row = 0;
 		using (List<LabelItem>.Enumerator enumerator = state.Labels.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -275,10 +257,10 @@ public partial class ChartControl : Control
 				SolidBrush textBrush = CreateSolidBrush(this.rulerBoxForeColor);
 				try
 				{
-					DrawTextAt(b, item.Text, GetControlFont(this), textBrush, new Point
+					DrawTextAt(g, item.Text, GetControlFont(this), textBrush, new Point
 					{
 						X = 5 + state.BoxLocation.X,
-						Y = 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this))
+						Y = 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this))
 					});
 				}
 				finally
@@ -288,51 +270,47 @@ public partial class ChartControl : Control
 						DisposeObject(textBrush);
 					}
 				}
-				bool isSelected = item.IsSeriesRow;
-				if (isSelected)
+				if (item.IsSeriesRow)
 				{
 					// Selected rows get a 15 px colored bar at the row's mid-height, one font size
 					// in from the text start.
-					Pen pen2 = CreatePen(item.Foreground, 6f);
+					Pen barPen = CreatePen(item.Foreground, 6f);
 					try
 					{
-						DrawLineSegment(b, pen2, new Point(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)), 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6), new Point(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) + 15, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6));
+						DrawLineSegment(g, barPen, new Point(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)), 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this)) + 6), new Point(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) + 15, 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this)) + 6));
 					}
 					finally
 					{
-						bool flag7 = pen2 != null;
-						if (flag7)
+						if (barPen != null)
 						{
-							DisposeObject(pen2);
+							DisposeObject(barPen);
 						}
 					}
 				}
-				bool isLocked = item.IsNearMouse;
-				if (isLocked)
+				if (item.IsNearMouse)
 				{
-					SolidBrush solidBrush2 = CreateSolidBrush(item.Foreground);
+					SolidBrush markerBrush = CreateSolidBrush(item.Foreground);
 					try
 					{
 						// Locked rows get a small left-pointing triangle, 6 px tall, just before
 						// the bar position.
 						PointF[] points = new PointF[]
 						{
-							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 - 3),
-							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6 + 3),
-							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 9, 5 + state.BoxLocation.Y + num3 * GetFontHeight(GetControlFont(this)) + 6)
+							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this)) + 6 - 3),
+							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this)) + 6 + 3),
+							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 9, 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this)) + 6)
 						};
-						FillPolygon(b, solidBrush2, points);
+						FillPolygon(g, markerBrush, points);
 					}
 					finally
 					{
-						bool flag8 = solidBrush2 != null;
-						if (flag8)
+						if (markerBrush != null)
 						{
-							DisposeObject(solidBrush2);
+							DisposeObject(markerBrush);
 						}
 					}
 				}
-				num3++;
+				row++;
 			}
 		}
 	}

@@ -74,7 +74,7 @@ public partial class ChartControl : Control
 			}
 		}
 	}
-	protected override void OnResize(System.EventArgs b)
+	protected override void OnResize(System.EventArgs e)
 	{
 		bool lockTaken = false;
 		try
@@ -94,7 +94,7 @@ public partial class ChartControl : Control
 		// Layout runs after the lock is released and before base.OnResize raises Resize, so Resize
 		// subscribers see the new arrangement.
 		ArrangeItems(false);
-		base.OnResize(b);
+		base.OnResize(e);
 	}
 	public event AxisTooMuchHandler AxisTooMuch
 	{
