@@ -45,7 +45,7 @@ public partial class ChartControl : Control
 
             // The sum is done in long so that adding the batch length cannot wrap past
             // int.MaxValue before the comparison.
-            if ((long)Series[0].RawValues.Count + (long)length >= int.MaxValue)
+            if ((long)Series[0].RawValues.Count + length >= int.MaxValue)
             {
                 return "CapacityExceeded";
             }
@@ -268,7 +268,7 @@ public partial class ChartControl : Control
             do
             {
                 previous = current;
-                DragTracker combined = (DragTracker)(object)CombineDelegates(previous, value);
+                DragTracker combined = (DragTracker)CombineDelegates(previous, value);
                 current = Interlocked.CompareExchange(ref rangeChangedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
@@ -281,7 +281,7 @@ public partial class ChartControl : Control
             do
             {
                 previous = current;
-                DragTracker reduced = (DragTracker)(object)RemoveDelegate(previous, value);
+                DragTracker reduced = (DragTracker)RemoveDelegate(previous, value);
                 current = Interlocked.CompareExchange(ref rangeChangedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);

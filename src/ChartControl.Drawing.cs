@@ -91,7 +91,7 @@ public partial class ChartControl : Control
                             // This maps Maximum to bandTop and Minimum to bandTop + bandHeight -
                             // 1. For example, Max 100, Min 0, bandHeight 146 and value 40 give
                             // 60/100 * 145 = 87 pixels down.
-                            int y = (int)(bandTop + (long)CeilingValue(((double)scale.Maximum - value) / (scale.Maximum - scale.Minimum) * (bandHeight - 1)));
+                            int y = (int)(bandTop + (long)CeilingValue((scale.Maximum - value) / (scale.Maximum - scale.Minimum) * (bandHeight - 1)));
                             // A y outside 0..100000 gets neither a tick nor a label.
                             if (y >= 0 && y <= 100000)
                             {
@@ -135,7 +135,7 @@ public partial class ChartControl : Control
             {
                 // Ticks are spaced tickSpacing apart from HeaderLeft to the right edge. For
                 // example, (800 - 60) / 50 rounds up to 15 ticks.
-                for (int tick = 0; tick < (int)CeilingValue((double)(width - HeaderLeft) / (double)tickSpacing); tick++)
+                for (int tick = 0; tick < (int)CeilingValue((double)(width - HeaderLeft) / tickSpacing); tick++)
                 {
                     DrawLineInts(g, barPen, HeaderLeft + tickSpacing * tick, baseY, HeaderLeft + tickSpacing * tick, baseY - 3);
                 }
@@ -329,7 +329,7 @@ public partial class ChartControl : Control
             {
                 // The thumb width is the viewport's share of the extent. For example, 600 / 3000 *
                 // 600 = 120.
-                gripRect.Width = (int)((double)viewportWidth / (double)(dataWidth + overflow) * viewportWidth);
+                gripRect.Width = (int)((double)viewportWidth / (dataWidth + overflow) * viewportWidth);
                 // When everything fits in the viewport, the thumb is hidden with width 0.
                 if (gripRect.Width >= viewportWidth)
                 {
@@ -348,7 +348,7 @@ public partial class ChartControl : Control
                     {
                         // For example, offset 1200 of 2400 with a track of 600 - 120 places the
                         // thumb at HeaderLeft + 240.
-                        gripRect.X = (int)CeilingValue((double)scrollOffset / (double)(dataWidth - visibleDataWidth) * (viewportWidth - gripRect.Width)) + HeaderLeft;
+                        gripRect.X = (int)CeilingValue((double)scrollOffset / (dataWidth - visibleDataWidth) * (viewportWidth - gripRect.Width)) + HeaderLeft;
                     }
                     else
                     {
@@ -387,7 +387,7 @@ public partial class ChartControl : Control
         // viewport, which also keeps the divisor nonzero.
         if (viewportWidth != dataWidth && viewportWidth > gripRect.Width)
         {
-            scrollOffset = (long)((double)offset / (double)(viewportWidth - gripRect.Width) * (dataWidth - visibleDataWidth));
+            scrollOffset = (long)((double)offset / (viewportWidth - gripRect.Width) * (dataWidth - visibleDataWidth));
             // The offset is clamped to 0..dataWidth - visibleDataWidth.
             if (scrollOffset < 0L)
             {
@@ -418,7 +418,7 @@ public partial class ChartControl : Control
             do
             {
                 previous = current;
-                ChartRenderer combined = (ChartRenderer)(object)CombineDelegates(previous, value);
+                ChartRenderer combined = (ChartRenderer)CombineDelegates(previous, value);
                 current = Interlocked.CompareExchange(ref seriesAddedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
@@ -430,7 +430,7 @@ public partial class ChartControl : Control
             do
             {
                 previous = current;
-                ChartRenderer reduced = (ChartRenderer)(object)RemoveDelegate(previous, value);
+                ChartRenderer reduced = (ChartRenderer)RemoveDelegate(previous, value);
                 current = Interlocked.CompareExchange(ref seriesAddedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);
@@ -481,7 +481,7 @@ public partial class ChartControl : Control
             do
             {
                 previous = current;
-                HitTester combined = (HitTester)(object)CombineDelegates(previous, value);
+                HitTester combined = (HitTester)CombineDelegates(previous, value);
                 current = Interlocked.CompareExchange(ref seriesRemovedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
@@ -493,7 +493,7 @@ public partial class ChartControl : Control
             do
             {
                 previous = current;
-                HitTester reduced = (HitTester)(object)RemoveDelegate(previous, value);
+                HitTester reduced = (HitTester)RemoveDelegate(previous, value);
                 current = Interlocked.CompareExchange(ref seriesRemovedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);

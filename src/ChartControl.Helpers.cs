@@ -28,7 +28,7 @@ public partial class ChartControl : System.Windows.Forms.Control
                 if (grow)
                     stepCount = (int)Math.Ceiling(stepCount * 1.1);
                 else
-                    stepCount = (int)Math.Ceiling((double)rawCount / (double)viewportWidth);
+                    stepCount = (int)Math.Ceiling((double)rawCount / viewportWidth);
             }
             else if (rawCount == viewportWidth)
             {

@@ -79,11 +79,11 @@ public partial class ChartControl : Control
 
       if (magnitude != 0U)
       {
-        if ((ulong)y.WholeRange >= 10UL * magnitude && (ulong)y.WholeRange < 25UL * magnitude)
+        if (y.WholeRange >= 10UL * magnitude && y.WholeRange < 25UL * magnitude)
           step = (uint)(2.5 * magnitude);
-        if ((ulong)y.WholeRange >= 25UL * magnitude && (ulong)y.WholeRange < 50UL * magnitude)
+        if (y.WholeRange >= 25UL * magnitude && y.WholeRange < 50UL * magnitude)
           step = 5U * magnitude;
-        if ((ulong)y.WholeRange >= 50UL * magnitude && (ulong)y.WholeRange < 100UL * magnitude)
+        if (y.WholeRange >= 50UL * magnitude && y.WholeRange < 100UL * magnitude)
           step = 10U * magnitude;
       }
       else
@@ -91,7 +91,7 @@ public partial class ChartControl : Control
 
       // Widens the step through 1, 2, 5, 10, 25, 50, 100, 250… until gridlines are at least 50 px
       // apart. The cap stops growth near the uint limit.
-      while ((int)CeilingValue((double)step * (double)(bandHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
+      while ((int)CeilingValue((double)step * (bandHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
       {
         if (step == 1U)
           step = 2U;
@@ -117,7 +117,7 @@ public partial class ChartControl : Control
       }
 
       y.TickStep = step;
-      tickSpacing = (int)CeilingValue((double)step * (double)(bandHeight - 1) / (y.Maximum - y.Minimum));
+      tickSpacing = (int)CeilingValue((double)step * (bandHeight - 1) / (y.Maximum - y.Minimum));
     }
 
     if (showLeftHead)
@@ -152,7 +152,7 @@ public partial class ChartControl : Control
       firstCellOffset -= cellWidth;
     }
 
-    int last = (int)FloorValue(((double)scrollOffset + (double)viewportWidth - 1.0) / cellWidth) + 1;
+    int last = (int)FloorValue(((double)scrollOffset + viewportWidth - 1.0) / cellWidth) + 1;
     lastVisibleIndex = last - 1;
     long lastStart = lastVisibleIndex * cellWidth + 1;
     minSpacing = (int)(viewportWidth - (lastStart - scrollOffset));

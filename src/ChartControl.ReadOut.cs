@@ -20,7 +20,7 @@ public partial class ChartControl : Control
 		}
 		// Sample under the mouse, rounded to the nearest cell. Example: offset 100, mouse 250,
 		// HeaderLeft 50, cellWidth 4 gives sample 75.
-		this.cursorIndex = (int)RoundValue(((double)this.scrollOffset + (double)this.mouseX - (double)this.HeaderLeft) / (double)this.cellWidth);
+		this.cursorIndex = (int)RoundValue(((double)this.scrollOffset + this.mouseX - this.HeaderLeft) / this.cellWidth);
 		if (this.cursorIndex > this.pointCount - 1L)
 		{
 			this.cursorIndex = (int)this.pointCount - 1;
@@ -69,7 +69,7 @@ public partial class ChartControl : Control
 			// Pixel row of this series' value inside its band: band top plus the value's distance
 			// below Maximum, scaled to the band height. Example: Maximum 10, Minimum 0, value 7.5,
 			// band 178 gives ceil(0.25 * 177) = 45 px below the band top.
-			long pointY = this.HeaderTop + series.AxisIndex * bandHeight + series.AxisIndex * 8 + (long)CeilingValue(((double)scale.Maximum - series.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (bandHeight - 1));
+			long pointY = this.HeaderTop + series.AxisIndex * bandHeight + series.AxisIndex * 8 + (long)CeilingValue((scale.Maximum - series.YValues[this.cursorIndex]) / (scale.Maximum - scale.Minimum) * (bandHeight - 1));
 			bool nearMouse = AbsLong(this.MouseLocation.Y - pointY) < 20L;
 			if (allFit || nearMouse)
 			{

@@ -153,7 +153,7 @@ public partial class ChartControl : Control
 							RebuildBuckets();
 						}
 					}
-					double ratio = (double)dataWidth / (double)oldWidth;
+					double ratio = (double)dataWidth / oldWidth;
 					int anchor = MouseLocation.X - HeaderLeft;
 					if (dataWidth <= scrollOffset + viewportWidth && scrollOffset == 0)
 					{

@@ -311,7 +311,7 @@ public partial class ChartControl : Control
 		}
 	}
 	[Description("曲线数据的最大缓存大小")]
-	[DefaultValue(2147483647)]
+	[DefaultValue(int.MaxValue)]
 	[Category("Customs")]
 	public int CacheSize
 	{
