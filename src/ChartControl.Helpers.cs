@@ -182,19 +182,19 @@ public partial class ChartControl : System.Windows.Forms.Control
         axisTooMuchHandler(this, AxisError.AxisTooMuch);
     }
 
-    internal static Delegate CombineDelegates(Delegate b, Delegate e)
+    internal static Delegate CombineDelegates(Delegate a, Delegate b)
     {
-        return Delegate.Combine(b, e);
+        return Delegate.Combine(a, b);
     }
 
-    internal static Delegate RemoveDelegate(Delegate b, Delegate e)
+    internal static Delegate RemoveDelegate(Delegate source, Delegate value)
     {
-        return Delegate.Remove(b, e);
+        return Delegate.Remove(source, value);
     }
 
-    internal static void InitializeArrayFromHandle(Array b, RuntimeFieldHandle e)
+    internal static void InitializeArrayFromHandle(Array array, RuntimeFieldHandle fieldHandle)
     {
-        RuntimeHelpers.InitializeArray(b, e);
+        RuntimeHelpers.InitializeArray(array, fieldHandle);
     }
 
     internal static object CreateObject()
@@ -202,33 +202,33 @@ public partial class ChartControl : System.Windows.Forms.Control
         return new object();
     }
 
-    internal static Font CreateFont(string b, float e, GraphicsUnit s)
+    internal static Font CreateFont(string familyName, float emSize, GraphicsUnit unit)
     {
-        return new Font(b, e, s);
+        return new Font(familyName, emSize, unit);
     }
 
-    internal void SetFont(Font b)
+    internal void SetFont(Font font)
     {
-        base.Font = b;
+        base.Font = font;
     }
 
-    internal static void SetBackColor(Control b, Color e)
+    internal static void SetBackColor(Control control, Color color)
     {
-        b.BackColor = e;
+        control.BackColor = color;
     }
 
     /// <summary>
-    /// e must be false on entry. Monitor.Enter sets it to true only once the lock is taken, so the
-    /// caller can call ExitLock in a finally block only when e is true.
+    /// lockTaken must be false on entry. Monitor.Enter sets it to true only once the lock is taken,
+    /// so the caller can call ExitLock in a finally block only when lockTaken is true.
     /// </summary>
-    internal static void EnterLock(object b, ref bool e)
+    internal static void EnterLock(object obj, ref bool lockTaken)
     {
-        Monitor.Enter(b, ref e);
+        Monitor.Enter(obj, ref lockTaken);
     }
 
-    internal static void ExitLock(object b)
+    internal static void ExitLock(object obj)
     {
-        Monitor.Exit(b);
+        Monitor.Exit(obj);
     }
 
     internal Font GetFont()
@@ -236,34 +236,34 @@ public partial class ChartControl : System.Windows.Forms.Control
         return base.Font;
     }
 
-    internal static ArgumentOutOfRangeException CreateArgumentOutOfRange(string b)
+    internal static ArgumentOutOfRangeException CreateArgumentOutOfRange(string paramName)
     {
-        return new ArgumentOutOfRangeException(b);
+        return new ArgumentOutOfRangeException(paramName);
     }
 
-    internal static int GetWidth(Control b)
+    internal static int GetWidth(Control control)
     {
-        return b.Width;
+        return control.Width;
     }
 
-    internal static Point GetLocation(MouseEventArgs b)
+    internal static Point GetLocation(MouseEventArgs e)
     {
-        return b.Location;
+        return e.Location;
     }
 
-    internal static int GetHeight(Control b)
+    internal static int GetHeight(Control control)
     {
-        return b.Height;
+        return control.Height;
     }
 
-    internal static bool FocusControl(Control b)
+    internal static bool FocusControl(Control control)
     {
-        return b.Focus();
+        return control.Focus();
     }
 
-    internal static MouseButtons GetMouseButton(MouseEventArgs b)
+    internal static MouseButtons GetMouseButton(MouseEventArgs e)
     {
-        return b.Button;
+        return e.Button;
     }
 
     internal static Keys GetModifierKeys()
@@ -271,39 +271,39 @@ public partial class ChartControl : System.Windows.Forms.Control
         return Control.ModifierKeys;
     }
 
-    internal static int GetWheelDelta(MouseEventArgs b)
+    internal static int GetWheelDelta(MouseEventArgs e)
     {
-        return b.Delta;
+        return e.Delta;
     }
 
-    internal static double RoundValue(double b)
+    internal static double RoundValue(double value)
     {
-        return Math.Round(b);
+        return Math.Round(value);
     }
 
-    internal static Keys GetKeyData(KeyEventArgs b)
+    internal static Keys GetKeyData(KeyEventArgs e)
     {
-        return b.KeyData;
+        return e.KeyData;
     }
 
-    internal static void SetHandled(KeyEventArgs b, bool e)
+    internal static void SetHandled(KeyEventArgs e, bool handled)
     {
-        b.Handled = e;
+        e.Handled = handled;
     }
 
-    internal static Graphics GetGraphics(PaintEventArgs b)
+    internal static Graphics GetGraphics(PaintEventArgs e)
     {
-        return b.Graphics;
+        return e.Graphics;
     }
 
-    internal static Thread CreateThread(ThreadStart b)
+    internal static Thread CreateThread(ThreadStart start)
     {
-        return new Thread(b);
+        return new Thread(start);
     }
 
-    internal static void StartThread(Thread b)
+    internal static void StartThread(Thread thread)
     {
-        b.Start();
+        thread.Start();
     }
 
     internal static Encoding GetDefaultEncoding()
@@ -311,129 +311,129 @@ public partial class ChartControl : System.Windows.Forms.Control
         return Encoding.Default;
     }
 
-    internal static byte[] GetBytes(Encoding b, string e)
+    internal static byte[] GetBytes(Encoding encoding, string text)
     {
-        return b.GetBytes(e);
+        return encoding.GetBytes(text);
     }
 
-    internal static Font GetControlFont(Control b)
+    internal static Font GetControlFont(Control control)
     {
-        return b.Font;
+        return control.Font;
     }
 
-    internal static int GetFontHeight(Font b)
+    internal static int GetFontHeight(Font font)
     {
-        return b.Height;
+        return font.Height;
     }
 
-    internal static double CeilingValue(double b)
+    internal static double CeilingValue(double value)
     {
-        return Math.Ceiling(b);
+        return Math.Ceiling(value);
     }
 
-    internal static long AbsLong(long b)
+    internal static long AbsLong(long value)
     {
-        return Math.Abs(b);
+        return Math.Abs(value);
     }
 
-    internal static string ConcatFour(string b, string e, string s, string t)
+    internal static string ConcatFour(string str0, string str1, string str2, string str3)
     {
-        return b + e + s + t;
+        return str0 + str1 + str2 + str3;
     }
 
-    internal static string ConcatTwo(string b, string e)
+    internal static string ConcatTwo(string str0, string str1)
     {
-        return b + e;
+        return str0 + str1;
     }
 
-    internal static string ConcatArray(string[] b)
+    internal static string ConcatArray(string[] values)
     {
-        return string.Concat(b);
+        return string.Concat(values);
     }
 
-    internal static float GetFontSize(Font b)
+    internal static float GetFontSize(Font font)
     {
-        return b.Size;
+        return font.Size;
     }
 
-    internal static Pen CreatePen(Color b, float e)
+    internal static Pen CreatePen(Color color, float width)
     {
-        return new Pen(b, e);
+        return new Pen(color, width);
     }
 
-    internal static void SetDashPattern(Pen b, float[] e)
+    internal static void SetDashPattern(Pen pen, float[] pattern)
     {
-        b.DashPattern = e;
+        pen.DashPattern = pattern;
     }
 
-    internal static void DrawLineSegment(Graphics b, Pen e, Point s, Point t)
+    internal static void DrawLineSegment(Graphics g, Pen pen, Point pt1, Point pt2)
     {
-        b.DrawLine(e, s, t);
+        g.DrawLine(pen, pt1, pt2);
     }
 
-    internal static void DisposeObject(IDisposable b)
+    internal static void DisposeObject(IDisposable disposable)
     {
-        b.Dispose();
+        disposable.Dispose();
     }
 
-    internal static SolidBrush CreateSolidBrush(Color b)
+    internal static SolidBrush CreateSolidBrush(Color color)
     {
-        return new SolidBrush(b);
+        return new SolidBrush(color);
     }
 
-    internal static void FillRect(Graphics b, Brush e, Rectangle s)
+    internal static void FillRect(Graphics g, Brush brush, Rectangle rect)
     {
-        b.FillRectangle(e, s);
+        g.FillRectangle(brush, rect);
     }
 
-    internal static void DrawTextAt(Graphics b, string e, Font s, Brush t, PointF v)
+    internal static void DrawTextAt(Graphics g, string text, Font font, Brush brush, PointF point)
     {
-        b.DrawString(e, s, t, v);
+        g.DrawString(text, font, brush, point);
     }
 
-    internal static void FillPolygon(Graphics b, Brush e, PointF[] s)
+    internal static void FillPolygon(Graphics g, Brush brush, PointF[] points)
     {
-        b.FillPolygon(e, s);
+        g.FillPolygon(brush, points);
     }
 
-    internal static double FloorValue(double b)
+    internal static double FloorValue(double value)
     {
-        return Math.Floor(b);
+        return Math.Floor(value);
     }
 
-    internal static double AbsDouble(double b)
+    internal static double AbsDouble(double value)
     {
-        return Math.Abs(b);
+        return Math.Abs(value);
     }
 
-    internal static int GetLength(string b)
+    internal static int GetLength(string text)
     {
-        return b.Length;
+        return text.Length;
     }
 
-    internal static int MaxInt(int b, int e)
+    internal static int MaxInt(int val1, int val2)
     {
-        return Math.Max(b, e);
+        return Math.Max(val1, val2);
     }
 
-    internal static double PowValue(double b, double e)
+    internal static double PowValue(double x, double y)
     {
-        return Math.Pow(b, e);
+        return Math.Pow(x, y);
     }
 
-    internal static void InvalidateControl(Control b)
+    internal static void InvalidateControl(Control control)
     {
-        b.Invalidate();
+        control.Invalidate();
     }
 
-    internal static bool IsBold(Font b)
+    internal static bool IsBold(Font font)
     {
-        return b.Bold;
+        return font.Bold;
     }
 
-    internal static Color GetBackColor(Control b)
+    internal static Color GetBackColor(Control control)
     {
-        return b.BackColor;
+        return control.BackColor;
     }
 
     internal static Encoding GetAsciiEncoding()
@@ -441,54 +441,54 @@ public partial class ChartControl : System.Windows.Forms.Control
         return Encoding.ASCII;
     }
 
-    internal static string GetStringFromBytes(Encoding b, byte[] e)
+    internal static string GetStringFromBytes(Encoding encoding, byte[] bytes)
     {
-        return b.GetString(e);
+        return encoding.GetString(bytes);
     }
 
-    internal static Font CreateFontWithStyle(string b, float e, FontStyle s)
+    internal static Font CreateFontWithStyle(string familyName, float emSize, FontStyle style)
     {
-        return new Font(b, e, s);
+        return new Font(familyName, emSize, style);
     }
 
-    internal static void DrawTextRenderer(IDeviceContext b, string e, Font s, Point t, Color v)
+    internal static void DrawTextRenderer(IDeviceContext dc, string text, Font font, Point point, Color color)
     {
-        TextRenderer.DrawText(b, e, s, t, v);
+        TextRenderer.DrawText(dc, text, font, point, color);
     }
 
-    internal static Pen CreatePenFromColor(Color b)
+    internal static Pen CreatePenFromColor(Color color)
     {
-        return new Pen(b);
+        return new Pen(color);
     }
 
-    internal static int AbsInt(int b)
+    internal static int AbsInt(int value)
     {
-        return Math.Abs(b);
+        return Math.Abs(value);
     }
 
-    internal static void DrawLineInts(Graphics b, Pen e, int s, int t, int v, int y)
+    internal static void DrawLineInts(Graphics g, Pen pen, int x1, int y1, int x2, int y2)
     {
-        b.DrawLine(e, s, t, v, y);
+        g.DrawLine(pen, x1, y1, x2, y2);
     }
 
-    internal static void DrawLines(Graphics b, Pen e, Point[] s)
+    internal static void DrawLines(Graphics g, Pen pen, Point[] points)
     {
-        b.DrawLines(e, s);
+        g.DrawLines(pen, points);
     }
 
-    internal static void SetSmoothingMode(Graphics b, SmoothingMode e)
+    internal static void SetSmoothingMode(Graphics g, SmoothingMode mode)
     {
-        b.SmoothingMode = e;
+        g.SmoothingMode = mode;
     }
 
-    internal static void FillEllipse(Graphics b, Brush e, int s, int t, int v, int y)
+    internal static void FillEllipse(Graphics g, Brush brush, int x, int y, int width, int height)
     {
-        b.FillEllipse(e, s, t, v, y);
+        g.FillEllipse(brush, x, y, width, height);
     }
 
-    internal static string PadLeft(string b, int e, char s)
+    internal static string PadLeft(string text, int totalWidth, char paddingChar)
     {
-        return b.PadLeft(e, s);
+        return text.PadLeft(totalWidth, paddingChar);
     }
 
     internal static StringFormat GetGenericTypographic()
@@ -496,64 +496,64 @@ public partial class ChartControl : System.Windows.Forms.Control
         return StringFormat.GenericTypographic;
     }
 
-    internal static void DrawStringWithFormat(Graphics b, string e, Font s, Brush t, PointF v, StringFormat y)
+    internal static void DrawStringWithFormat(Graphics g, string text, Font font, Brush brush, PointF point, StringFormat format)
     {
-        b.DrawString(e, s, t, v, y);
+        g.DrawString(text, font, brush, point, format);
     }
 
-    internal static FontFamily GetFontFamily(Font b)
+    internal static FontFamily GetFontFamily(Font font)
     {
-        return b.FontFamily;
+        return font.FontFamily;
     }
 
-    internal static Font CreateFontFromFamily(FontFamily b, float e, FontStyle s, GraphicsUnit t)
+    internal static Font CreateFontFromFamily(FontFamily family, float emSize, FontStyle style, GraphicsUnit unit)
     {
-        return new Font(b, e, s, t);
+        return new Font(family, emSize, style, unit);
     }
 
-    internal static void SetSolidBrushColor(SolidBrush b, Color e)
+    internal static void SetSolidBrushColor(SolidBrush brush, Color color)
     {
-        b.Color = e;
+        brush.Color = color;
     }
 
-    internal static string ReplaceText(string b, string e, string s)
+    internal static string ReplaceText(string text, string oldValue, string newValue)
     {
-        return b.Replace(e, s);
+        return text.Replace(oldValue, newValue);
     }
 
-    internal static bool StringEquals(string b, string e)
+    internal static bool StringEquals(string a, string b)
     {
-        return b == e;
+        return a == b;
     }
 
-    internal static double MaxOf(IEnumerable<double> b)
+    internal static double MaxOf(IEnumerable<double> values)
     {
-        return b.Max();
+        return values.Max();
     }
 
-    internal static double MinOf(IEnumerable<double> b)
+    internal static double MinOf(IEnumerable<double> values)
     {
-        return b.Min();
+        return values.Min();
     }
 
-    internal static double LogValue(double b, double e)
+    internal static double LogValue(double a, double newBase)
     {
-        return Math.Log(b, e);
+        return Math.Log(a, newBase);
     }
 
-    internal static void SuspendControlLayout(Control b)
+    internal static void SuspendControlLayout(Control control)
     {
-        b.SuspendLayout();
+        control.SuspendLayout();
     }
 
-    internal static void SetControlSize(Control b, Size e)
+    internal static void SetControlSize(Control control, Size size)
     {
-        b.Size = e;
+        control.Size = size;
     }
 
-    internal static void ResumeControlLayout(Control b, bool e)
+    internal static void ResumeControlLayout(Control control, bool performLayout)
     {
-        b.ResumeLayout(e);
+        control.ResumeLayout(performLayout);
     }
 
     public class ItemRemovedEventArgs : EventArgs

@@ -36,37 +36,37 @@ public partial class ChartControl : Control
     // here.
     int bandHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
     int labelWidth = 0;
-    foreach (ScaleSettings y in this.Columns)
+    foreach (ScaleSettings scale in this.Columns)
     {
       // Snaps values within 1e-6 of a whole number, so float noise like 99.9999999 does not
       // truncate to 99 in the int casts below.
-      if (AbsDouble(y.Maximum - FloorValue(y.Maximum)) < 1E-06)
-        y.Maximum = FloorValue(y.Maximum);
-      else if (AbsDouble(y.Maximum - CeilingValue(y.Maximum)) < 1E-06)
-        y.Maximum = CeilingValue(y.Maximum);
+      if (AbsDouble(scale.Maximum - FloorValue(scale.Maximum)) < 1E-06)
+        scale.Maximum = FloorValue(scale.Maximum);
+      else if (AbsDouble(scale.Maximum - CeilingValue(scale.Maximum)) < 1E-06)
+        scale.Maximum = CeilingValue(scale.Maximum);
 
-      if (AbsDouble(y.Minimum - FloorValue(y.Minimum)) < 1E-06)
-        y.Minimum = FloorValue(y.Minimum);
-      else if (AbsDouble(y.Minimum - CeilingValue(y.Minimum)) < 1E-06)
-        y.Minimum = CeilingValue(y.Minimum);
+      if (AbsDouble(scale.Minimum - FloorValue(scale.Minimum)) < 1E-06)
+        scale.Minimum = FloorValue(scale.Minimum);
+      else if (AbsDouble(scale.Minimum - CeilingValue(scale.Minimum)) < 1E-06)
+        scale.Minimum = CeilingValue(scale.Minimum);
 
-      y.Scale = y.Maximum - y.Minimum;
-      if (AbsDouble(y.Scale - FloorValue(y.Scale)) < 1E-06)
-        y.Scale = FloorValue(y.Scale);
-      else if (AbsDouble(y.Scale - CeilingValue(y.Scale)) < 1E-06)
-        y.Scale = CeilingValue(y.Scale);
+      scale.Scale = scale.Maximum - scale.Minimum;
+      if (AbsDouble(scale.Scale - FloorValue(scale.Scale)) < 1E-06)
+        scale.Scale = FloorValue(scale.Scale);
+      else if (AbsDouble(scale.Scale - CeilingValue(scale.Scale)) < 1E-06)
+        scale.Scale = CeilingValue(scale.Scale);
 
-      int digits = MaxInt(GetLength(((int)y.Maximum).ToString()), GetLength(((int)y.Minimum).ToString()));
+      int digits = MaxInt(GetLength(((int)scale.Maximum).ToString()), GetLength(((int)scale.Minimum).ToString()));
       if (digits < 5) digits = 5;
       if (maxDigits < digits) maxDigits = digits;
       // Estimates each character as half the font size wide.
       labelWidth = maxDigits * ((int)GetFontSize(GetControlFont(this)) / 2);
-      y.StartIndex = (int)FloorValue(y.Maximum);
-      y.EndIndex = (int)CeilingValue(y.Minimum);
+      scale.StartIndex = (int)FloorValue(scale.Maximum);
+      scale.EndIndex = (int)CeilingValue(scale.Minimum);
 
-      y.WholeRange = (uint)y.Scale;
+      scale.WholeRange = (uint)scale.Scale;
       uint step = 1U;
-      uint remaining = y.WholeRange;
+      uint remaining = scale.WholeRange;
       uint magnitude = 0U;
       while (remaining != 0U)
       {
@@ -79,11 +79,11 @@ public partial class ChartControl : Control
 
       if (magnitude != 0U)
       {
-        if (y.WholeRange >= 10UL * magnitude && y.WholeRange < 25UL * magnitude)
+        if (scale.WholeRange >= 10UL * magnitude && scale.WholeRange < 25UL * magnitude)
           step = (uint)(2.5 * magnitude);
-        if (y.WholeRange >= 25UL * magnitude && y.WholeRange < 50UL * magnitude)
+        if (scale.WholeRange >= 25UL * magnitude && scale.WholeRange < 50UL * magnitude)
           step = 5U * magnitude;
-        if (y.WholeRange >= 50UL * magnitude && y.WholeRange < 100UL * magnitude)
+        if (scale.WholeRange >= 50UL * magnitude && scale.WholeRange < 100UL * magnitude)
           step = 10U * magnitude;
       }
       else
@@ -91,7 +91,7 @@ public partial class ChartControl : Control
 
       // Widens the step through 1, 2, 5, 10, 25, 50, 100, 250… until gridlines are at least 50 px
       // apart. The cap stops growth near the uint limit.
-      while ((int)CeilingValue((double)step * (bandHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
+      while ((int)CeilingValue((double)step * (bandHeight - 1) / (scale.Maximum - scale.Minimum)) < 50L && step < 536870911U)
       {
         if (step == 1U)
           step = 2U;
@@ -116,8 +116,8 @@ public partial class ChartControl : Control
         }
       }
 
-      y.TickStep = step;
-      tickSpacing = (int)CeilingValue((double)step * (bandHeight - 1) / (y.Maximum - y.Minimum));
+      scale.TickStep = step;
+      tickSpacing = (int)CeilingValue((double)step * (bandHeight - 1) / (scale.Maximum - scale.Minimum));
     }
 
     if (showLeftHead)
