@@ -62,10 +62,10 @@ namespace publicType
         /// <summary>
         /// The last value of each curve, refreshed on every flush.
         /// </summary>
-        private double[] leftbuff = new double[0];
+        private double[] lastValues = new double[0];
         private bool CurveOnOff = true;//曲线重绘开关
-        private List<List<double>> DataByte = new List<List<double>>();//待绘制的数据缓存
-        private List<string> IndexStr = new List<string>();//待绘制数据的时间标签
+        private List<List<double>> PendingData = new List<List<double>>();//待绘制的数据缓存
+        private List<string> TimeLabels = new List<string>();//待绘制数据的时间标签
         private List<NCalc.Expression> ExpList = new List<NCalc.Expression>();
         /// <summary>
         /// Guarded by lockerLogSave and written to disk by timerLogSaveCallback every 5 s.
@@ -120,9 +120,9 @@ namespace publicType
                         AxisIndex = linelist[i].Axis,
                         Ctx = linelist[i]
                     });
-                // memberData[i], DataByte[i] and waveBox.Series[i] describe the same curve. Every
+                // memberData[i], PendingData[i] and waveBox.Series[i] describe the same curve. Every
                 // handler below relies on this shared index.
-                DataByte.Add(new List<double>());
+                PendingData.Add(new List<double>());
                 waveBox.AddSeries(namelist[i], DrawingColorConvert(memberData[i].color), (ChartStyle)memberData[i].Type, memberData[i].Show, memberData[i].AxisIndex);
             }
             waveBox.UseInputAsX = true;
@@ -177,18 +177,18 @@ namespace publicType
         {
             lock (TimerDataIn)
             {
-                if (DataByte.Count != 0 && DataByte[0].Count != 0 && CurveOnOff == true)//缓存不为空且曲线重绘处于开启状态
+                if (PendingData.Count != 0 && PendingData[0].Count != 0 && CurveOnOff == true)//缓存不为空且曲线重绘处于开启状态
                 {
                     //渲染函数，刷新数据
-                    waveBox.AppendData(DataByte, IndexStr);
-                    if (leftbuff.Length != DataByte.Count)
+                    waveBox.AppendData(PendingData, TimeLabels);
+                    if (lastValues.Length != PendingData.Count)
                     {
-                        leftbuff = new double[DataByte.Count];
+                        lastValues = new double[PendingData.Count];
                     }
 
-                    for (int i = 0; i < leftbuff.Length; i++)
+                    for (int i = 0; i < lastValues.Length; i++)
                     {
-                        leftbuff[i] = DataByte[i][DataByte[i].Count - 1];
+                        lastValues[i] = PendingData[i][PendingData[i].Count - 1];
                     }
                     needRefresh = true;
                 }
@@ -197,21 +197,21 @@ namespace publicType
                 // list. Direct calls pass TimerDataIn as state, so they update the chart but leave
                 // needRefresh set for the next tick. The length check skips the copy when the
                 // curve count and the list count differ.
-                if (state == null && leftbuff.Length == memberData.Count && needRefresh)
+                if (state == null && lastValues.Length == memberData.Count && needRefresh)
                 {
                     for (int i = 0; i < memberData.Count; i++)
                     {
-                        memberData[i].Value = leftbuff[i];
+                        memberData[i].Value = lastValues[i];
                     }
                     needRefresh = false;
                 }
 
                 //清空已交给波形图的缓存
-                for (int i = 0; i < DataByte.Count; i++)
+                for (int i = 0; i < PendingData.Count; i++)
                 {
-                    DataByte[i].Clear();
+                    PendingData[i].Clear();
                 }
-                IndexStr.Clear();
+                TimeLabels.Clear();
             }
         }
         /// <summary>
@@ -617,7 +617,7 @@ namespace publicType
             // Under the lock of TimerDataInHandle, which indexes these lists on the timer thread.
             lock (TimerDataIn)
             {
-                DataByte.Clear();
+                PendingData.Clear();
                 waveBox.ResetSamplingAndRanges();
 
                 waveBox.YAxisCount = 1;
@@ -625,7 +625,7 @@ namespace publicType
                 waveBox.IsOpen = true;
                 waveBox.Reset();
 
-                IndexStr.Clear();
+                TimeLabels.Clear();
                 ExpList.Clear();
                 Dispatcher.Invoke(new Action(() =>
                 {
@@ -636,9 +636,9 @@ namespace publicType
 
         }
 
-        public void RefreshCurve(List<double> singledatalist)//绘制给定List的折现乙图
+        public void RefreshCurve(List<double> samples)//绘制给定List的折现乙图
         {
-            int length = singledatalist.Count;
+            int length = samples.Count;
             // A sample set with the wrong number of values is dropped silently.
             if (length != waveBox.Series.Count)
             {
@@ -656,11 +656,11 @@ namespace publicType
                 Monitor.Enter(lockTimer, ref lockTaken);
                 for (int i = 0; i < length; i++)
                 {
-                    DataByte[i].Add(singledatalist[i]);
+                    PendingData[i].Add(samples[i]);
                 }
                 DateTime now = DateTime.Now;
                 String timeString = now.ToString("HH:mm:ss.fff");
-                IndexStr.Add(timeString);
+                TimeLabels.Add(timeString);
                 if (RTSaveEnable)
                 {                    
 
@@ -673,7 +673,7 @@ namespace publicType
                         LogBuffer = LogBuffer + timeString + "\t";
                         for (int i = 0; i < length; i++)
                         {
-                            LogBuffer = LogBuffer + singledatalist[i].ToString() + "\t";
+                            LogBuffer = LogBuffer + samples[i].ToString() + "\t";
 
                         }
                         LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
@@ -693,13 +693,13 @@ namespace publicType
             // first call the stopwatch has never run, so the elapsed time is 0 and nothing is
             // flushed.
             swRefresh.Stop();
-            double ms1 = swRefresh.ElapsedMilliseconds;
+            double elapsedMs = swRefresh.ElapsedMilliseconds;
             swRefresh.Reset();
 
             swRefresh.Start();
 		
 		
-            if (ms1 >= 1.0)
+            if (elapsedMs >= 1.0)
             {
                 TimerDataInHandle(TimerDataIn);
             }
@@ -743,20 +743,20 @@ namespace publicType
             return null;
         }
 
-        public void RefreshCurveFifo(List<List<double>> mutidatalist)//多条绘制给定List的折现乙图
+        public void RefreshCurveFifo(List<List<double>> batch)//多条绘制给定List的折现乙图
         {
-            int mutiplnum = mutidatalist.Count;
-            if (mutiplnum == 0)
+            int curveCount = batch.Count;
+            if (curveCount == 0)
             {
                 return;
             }
             // A batch whose curve count differs from the chart's series count is dropped silently.
-            if (mutiplnum != waveBox.Series.Count)
+            if (curveCount != waveBox.Series.Count)
             {
                 return;
             }
-            int single_length = mutidatalist[0].Count;
-            if (single_length == 0)
+            int sampleCount = batch[0].Count;
+            if (sampleCount == 0)
             {
                 return;
             }
@@ -764,14 +764,14 @@ namespace publicType
             lock (TimerDataIn)
             {
                 DateTime now = DateTime.Now;
-                for (int i = 0; i < mutiplnum; i++)
+                for (int i = 0; i < curveCount; i++)
                 {
-                    DataByte[i].AddRange(mutidatalist[i]);
+                    PendingData[i].AddRange(batch[i]);
                 }
                 String timeString = now.ToString("HH:mm:ss.fff");
-                for (int i = 0; i < single_length; i++)
+                for (int i = 0; i < sampleCount; i++)
                 {
-                    IndexStr.Add(timeString);
+                    TimeLabels.Add(timeString);
                 }
                 if (RTSaveEnable)
                 {
@@ -781,12 +781,12 @@ namespace publicType
                         // samples each give 4 lines, each with the time followed by 3 values. Row
                         // count comes from the first list, so all lists are expected to be that
                         // long.
-                        for (int i = 0; i < single_length; i++)
+                        for (int i = 0; i < sampleCount; i++)
                         {
                             LogBuffer = LogBuffer + timeString + "\t";
-                            for (int j = 0; j < mutiplnum; j++)
+                            for (int j = 0; j < curveCount; j++)
                             {
-                                LogBuffer = LogBuffer + mutidatalist[j][i].ToString() + "\t";
+                                LogBuffer = LogBuffer + batch[j][i].ToString() + "\t";
                             }
                             LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
                             LogBuffer = LogBuffer + "\r\n";
@@ -796,13 +796,13 @@ namespace publicType
             }
 
             swRefresh.Stop();
-            double ms1 = swRefresh.ElapsedMilliseconds;
+            double elapsedMs = swRefresh.ElapsedMilliseconds;
             swRefresh.Reset();
 
             swRefresh.Start();
 		
 		
-            if (ms1 >= 1.0)
+            if (elapsedMs >= 1.0)
             {
                 TimerDataInHandle(TimerDataIn);
             }
@@ -872,8 +872,8 @@ namespace publicType
         {
             // SelectedValue is the entry's BufferCnt. For example, "10K" gives 100000 and turns
             // the cap on, while 0 ("自适应") turns it off.
-            int tmp = (int)Cbb_Limit.SelectedValue;
-            if(tmp <= 0)
+            int bufferCount = (int)Cbb_Limit.SelectedValue;
+            if(bufferCount <= 0)
             {
                 waveBox.LimitCache = false;
             }
@@ -881,7 +881,7 @@ namespace publicType
             {
                 waveBox.LimitCache = true;
             }
-            waveBox.CacheSize = tmp;
+            waveBox.CacheSize = bufferCount;
         }
 
         private void Btn_SaveCurve_Click(object sender, RoutedEventArgs e)
