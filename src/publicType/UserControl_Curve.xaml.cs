@@ -158,7 +158,7 @@ namespace publicType
             // The log timer is created and then disabled at once with -1 (infinite). It is armed
             // only when real-time saving is switched on.
             timerLogSave = new System.Threading.Timer(timerLogSaveCallback, null, 0, 100);
-            timerLogSave.Change(-1, 0);
+            timerLogSave.Change(Timeout.Infinite, 0);
             //挂载多条折线图
             waveBox.AxisTooMuch += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
             wave1.Child = waveBox;
@@ -507,7 +507,7 @@ namespace publicType
         private void OneShowCurve(object sender, RoutedEventArgs e)//单选显示曲线
         {
             MenuItem menu= sender as MenuItem;
-            _OneShowCurve = (bool)menu.IsChecked;
+            _OneShowCurve = menu.IsChecked;
 
             if (_OneShowCurve == true)
             {
@@ -971,7 +971,7 @@ namespace publicType
                     path = Directory.GetCurrentDirectory() + @"\实时保存";
                     if (!Directory.Exists(path))
                     {
-                        DirectoryInfo directoryInfo = Directory.CreateDirectory(path);
+                        Directory.CreateDirectory(path);
                     }
                 }
                 {
@@ -1012,7 +1012,7 @@ namespace publicType
                 // Turning saving off first writes whatever is still buffered, then stops the
                 // timer, then closes the file. Closing first would lose the last lines.
                 timerLogSaveCallback(null);
-                timerLogSave.Change(-1, 0);
+                timerLogSave.Change(Timeout.Infinite, 0);
                 lock (lockerLogSave)
                 {
                     SWSaveLog.Close();

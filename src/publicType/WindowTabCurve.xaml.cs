@@ -1,5 +1,6 @@
 using Dragablz;
 using Dragablz.Dockablz;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -28,11 +29,11 @@ namespace publicType
                 {
                     // A due time of -1 (Timeout.Infinite) stops further data-in callbacks before
                     // the timer is released.
-                    uc.TimerDataIn.Change(-1, 0);
+                    uc.TimerDataIn.Change(Timeout.Infinite, 0);
                     uc.TimerDataIn.Dispose();
 
                     // The log-save timer follows the same stop-then-dispose order.
-                    uc.timerLogSave.Change(-1, 0);
+                    uc.timerLogSave.Change(Timeout.Infinite, 0);
                     uc.timerLogSave.Dispose();
 
                     //CAN 시트 관련
