@@ -10,14 +10,13 @@ public partial class ChartControl : Control
     [MethodImpl(MethodImplOptions.NoInlining)]
     public string AppendData(List<List<double>> data, List<string> labels = null)
     {
-        object lockObject = this;
         bool lockTaken = false;
         bool syncTaken = false;
         try
         {
             // syncRoot before this, the order of ClearSeries and every other method taking both.
             EnterLock(syncRoot, ref syncTaken);
-            EnterLock(lockObject, ref lockTaken);
+            EnterLock(this, ref lockTaken);
 
             // The order matters here, because data[0] is only read after data is known to be
             // non-empty.
@@ -248,7 +247,7 @@ public partial class ChartControl : Control
         {
             if (lockTaken)
             {
-                ExitLock(lockObject);
+                ExitLock(this);
             }
             if (syncTaken)
             {
