@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Drawing;
 
 /// <summary>
-/// Where ChartControl.PaintContent draws the cursor line and the read-out box.
+/// Where ChartControl.DrawReadOut draws the cursor line and the read-out box.
 /// </summary>
 public class SelectionState
 {
-	public Point CurrentPoint;
-	public Point OriginPoint;
+	public Point BoxLocation;
+	public Point MouseLocation;
 	public Rectangle Bounds;
 	public List<LabelItem> Labels;
 	public Point StartPoint;

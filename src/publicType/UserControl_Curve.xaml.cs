@@ -62,10 +62,10 @@ namespace publicType
         /// <summary>
         /// The last value of each curve, refreshed on every flush.
         /// </summary>
-        private double[] leftbuff = new double[0];
+        private double[] lastValues = new double[0];
         private bool CurveOnOff = true;//曲线重绘开关
-        private List<List<double>> DataByte = new List<List<double>>();//待绘制的数据缓存
-        private List<string> IndexStr = new List<string>();//待绘制数据的时间标签
+        private List<List<double>> PendingData = new List<List<double>>();//待绘制的数据缓存
+        private List<string> TimeLabels = new List<string>();//待绘制数据的时间标签
         private List<NCalc.Expression> ExpList = new List<NCalc.Expression>();
         /// <summary>
         /// Guarded by lockerLogSave and written to disk by timerLogSaveCallback every 5 s.
@@ -120,9 +120,9 @@ namespace publicType
                         AxisIndex = linelist[i].Axis,
                         Ctx = linelist[i]
                     });
-                // memberData[i], DataByte[i] and waveBox.Series[i] describe the same curve. Every
+                // memberData[i], PendingData[i] and waveBox.Series[i] describe the same curve. Every
                 // handler below relies on this shared index.
-                DataByte.Add(new List<double>());
+                PendingData.Add(new List<double>());
                 waveBox.AddSeries(namelist[i], DrawingColorConvert(memberData[i].color), (ChartStyle)memberData[i].Type, memberData[i].Show, memberData[i].AxisIndex);
             }
             waveBox.UseInputAsX = true;
@@ -158,9 +158,9 @@ namespace publicType
             // The log timer is created and then disabled at once with -1 (infinite). It is armed
             // only when real-time saving is switched on.
             timerLogSave = new System.Threading.Timer(timerLogSaveCallback, null, 0, 100);
-            timerLogSave.Change(-1, 0);
+            timerLogSave.Change(Timeout.Infinite, 0);
             //挂载多条折线图
-            waveBox.DataChanged += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
+            waveBox.AxisTooMuch += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
             wave1.Child = waveBox;
             Tbtn_AdaptX.IsChecked = waveBox.AutoFitX;//自动调整X轴
             Tbtn_AdaptY.IsChecked = waveBox.AutoFitY;
@@ -177,18 +177,18 @@ namespace publicType
         {
             lock (TimerDataIn)
             {
-                if (DataByte.Count != 0 && DataByte[0].Count != 0 && CurveOnOff == true)//缓存不为空且曲线重绘处于开启状态
+                if (PendingData.Count != 0 && PendingData[0].Count != 0 && CurveOnOff == true)//缓存不为空且曲线重绘处于开启状态
                 {
                     //渲染函数，刷新数据
-                    waveBox.ValidateSeries(DataByte, IndexStr);
-                    if (leftbuff.Length != DataByte.Count)
+                    waveBox.AppendData(PendingData, TimeLabels);
+                    if (lastValues.Length != PendingData.Count)
                     {
-                        leftbuff = new double[DataByte.Count];
+                        lastValues = new double[PendingData.Count];
                     }
 
-                    for (int i = 0; i < leftbuff.Length; i++)
+                    for (int i = 0; i < lastValues.Length; i++)
                     {
-                        leftbuff[i] = DataByte[i][DataByte[i].Count - 1];
+                        lastValues[i] = PendingData[i][PendingData[i].Count - 1];
                     }
                     needRefresh = true;
                 }
@@ -197,21 +197,21 @@ namespace publicType
                 // list. Direct calls pass TimerDataIn as state, so they update the chart but leave
                 // needRefresh set for the next tick. The length check skips the copy when the
                 // curve count and the list count differ.
-                if (state == null && leftbuff.Length == memberData.Count && needRefresh)
+                if (state == null && lastValues.Length == memberData.Count && needRefresh)
                 {
                     for (int i = 0; i < memberData.Count; i++)
                     {
-                        memberData[i].Value = leftbuff[i];
+                        memberData[i].Value = lastValues[i];
                     }
                     needRefresh = false;
                 }
 
                 //清空已交给波形图的缓存
-                for (int i = 0; i < DataByte.Count; i++)
+                for (int i = 0; i < PendingData.Count; i++)
                 {
-                    DataByte[i].Clear();
+                    PendingData[i].Clear();
                 }
-                IndexStr.Clear();
+                TimeLabels.Clear();
             }
         }
         /// <summary>
@@ -307,7 +307,7 @@ namespace publicType
 
             // The copy subscribes to the same handlers, so cutting a range inside it opens a
             // further window.
-            TruncatedBox.DataChanged += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
+            TruncatedBox.AxisTooMuch += new ChartControl.AxisTooMuchHandler(WaveBox1_ErrorEvent);
             TruncatedBox.RangeChanged += new ChartControl.DragTracker(WaveBox1_DataTruncatedEvent);
 
             host.Child = TruncatedBox;
@@ -316,9 +316,9 @@ namespace publicType
 
             foreach (var Member in sender.Series)//将截取的线条复制到新开窗口
             {
-                // Priority is passed as the axis argument, which keeps the split layout in the
+                // AxisIndex is passed as the axis argument, which keeps the split layout in the
                 // copy.
-                TruncatedBox.AddSeries(Member.Title, Member.Tint, Member.Axis, Member.IsVisible, Member.Priority);
+                TruncatedBox.AddSeries(Member.Title, Member.Tint, Member.Style, Member.IsVisible, Member.AxisIndex);
             }
 
             List<List<double>> TruncatedBuffer = new List<List<double>>();
@@ -326,7 +326,7 @@ namespace publicType
 
             for(int i = 0; i < sender.Series.Count; i++)
             {
-                TruncatedBuffer.Add( sender.Series[i].MinValues.GetRange(index1,index2 - index1 + 1));
+                TruncatedBuffer.Add( sender.Series[i].RawValues.GetRange(index1,index2 - index1 + 1));
             }
             List<string> TruncatedNameBuffer = new List<string>();
 
@@ -350,7 +350,7 @@ namespace publicType
             }
 
             window.Show();
-            TruncatedBox.ValidateSeries(TruncatedBuffer, TruncatedNameBuffer);
+            TruncatedBox.AppendData(TruncatedBuffer, TruncatedNameBuffer);
 
             Dispatcher.Invoke(new Action(() =>
             {
@@ -460,8 +460,8 @@ namespace publicType
         {//y轴自适应
             if (waveBox.AutoFitY == true)
             {
-                waveBox.ResetAllPoints();
-                waveBox.Advance();
+                waveBox.ResetRanges();
+                waveBox.FitY();
             }
         }
 
@@ -507,7 +507,7 @@ namespace publicType
         private void OneShowCurve(object sender, RoutedEventArgs e)//单选显示曲线
         {
             MenuItem menu= sender as MenuItem;
-            _OneShowCurve = (bool)menu.IsChecked;
+            _OneShowCurve = menu.IsChecked;
 
             if (_OneShowCurve == true)
             {
@@ -569,11 +569,11 @@ namespace publicType
             waveBox.YAxisCount = sortedList.Count+1;
             for (int i = 0; i < waveBox.Series.Count; i++)
             {
-                // Series Priority carries the axis index in this control.
-                waveBox.Series[i].Priority = memberData[i].AxisIndex;
+                // Series AxisIndex carries the axis index in this control.
+                waveBox.Series[i].AxisIndex = memberData[i].AxisIndex;
             }
-            waveBox.ResetAllPoints();
-            waveBox.Advance();
+            waveBox.ResetRanges();
+            waveBox.FitY();
 
             for (int i = 0; i < memberData.Count; i++)
             {
@@ -593,39 +593,39 @@ namespace publicType
 
             for (int i = 0; i < waveBox.Series.Count; i++)
             {
-                waveBox.Series[i].Priority = i;
+                waveBox.Series[i].AxisIndex = i;
                 memberData[i].AxisIndex = i;
                 memberData[i].Ctx.Axis = i;
             }
-            waveBox.ResetAllPoints();
-            waveBox.Advance();
+            waveBox.ResetRanges();
+            waveBox.FitY();
         }
         private void MergeAllCurve(object sender, RoutedEventArgs e)//合并所有曲线到一个图层
         {
             for (int i = 0; i < waveBox.Series.Count; i++)
             {
-                waveBox.Series[i].Priority = 0;
+                waveBox.Series[i].AxisIndex = 0;
                 memberData[i].AxisIndex = 0;
                 memberData[i].Ctx.Axis = 0;
             }
             waveBox.YAxisCount = 1;
-            waveBox.ResetAllPoints();
-            waveBox.Advance();
+            waveBox.ResetRanges();
+            waveBox.FitY();
         }
         private void MenuItem_Click_Clear(object sender, RoutedEventArgs e)//清除当前波形
         {
             // Under the lock of TimerDataInHandle, which indexes these lists on the timer thread.
             lock (TimerDataIn)
             {
-                DataByte.Clear();
-                waveBox.ResetPoints();
+                PendingData.Clear();
+                waveBox.ResetSamplingAndRanges();
 
                 waveBox.YAxisCount = 1;
                 waveBox.IsOpen = false;
                 waveBox.IsOpen = true;
                 waveBox.Reset();
 
-                IndexStr.Clear();
+                TimeLabels.Clear();
                 ExpList.Clear();
                 Dispatcher.Invoke(new Action(() =>
                 {
@@ -636,9 +636,9 @@ namespace publicType
 
         }
 
-        public void RefreshCurve(List<double> singledatalist)//绘制给定List的折现乙图
+        public void RefreshCurve(List<double> samples)//绘制给定List的折现乙图
         {
-            int length = singledatalist.Count;
+            int length = samples.Count;
             // A sample set with the wrong number of values is dropped silently.
             if (length != waveBox.Series.Count)
             {
@@ -656,11 +656,11 @@ namespace publicType
                 Monitor.Enter(lockTimer, ref lockTaken);
                 for (int i = 0; i < length; i++)
                 {
-                    DataByte[i].Add(singledatalist[i]);
+                    PendingData[i].Add(samples[i]);
                 }
                 DateTime now = DateTime.Now;
                 String timeString = now.ToString("HH:mm:ss.fff");
-                IndexStr.Add(timeString);
+                TimeLabels.Add(timeString);
                 if (RTSaveEnable)
                 {                    
 
@@ -673,7 +673,7 @@ namespace publicType
                         LogBuffer = LogBuffer + timeString + "\t";
                         for (int i = 0; i < length; i++)
                         {
-                            LogBuffer = LogBuffer + singledatalist[i].ToString() + "\t";
+                            LogBuffer = LogBuffer + samples[i].ToString() + "\t";
 
                         }
                         LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
@@ -693,13 +693,13 @@ namespace publicType
             // first call the stopwatch has never run, so the elapsed time is 0 and nothing is
             // flushed.
             swRefresh.Stop();
-            double ms1 = swRefresh.ElapsedMilliseconds;
+            double elapsedMs = swRefresh.ElapsedMilliseconds;
             swRefresh.Reset();
 
             swRefresh.Start();
 		
 		
-            if (ms1 >= 1.0)
+            if (elapsedMs >= 1.0)
             {
                 TimerDataInHandle(TimerDataIn);
             }
@@ -743,20 +743,20 @@ namespace publicType
             return null;
         }
 
-        public void RefreshCurveFifo(List<List<double>> mutidatalist)//多条绘制给定List的折现乙图
+        public void RefreshCurveFifo(List<List<double>> batch)//多条绘制给定List的折现乙图
         {
-            int mutiplnum = mutidatalist.Count;
-            if (mutiplnum == 0)
+            int curveCount = batch.Count;
+            if (curveCount == 0)
             {
                 return;
             }
             // A batch whose curve count differs from the chart's series count is dropped silently.
-            if (mutiplnum != waveBox.Series.Count)
+            if (curveCount != waveBox.Series.Count)
             {
                 return;
             }
-            int single_length = mutidatalist[0].Count;
-            if (single_length == 0)
+            int sampleCount = batch[0].Count;
+            if (sampleCount == 0)
             {
                 return;
             }
@@ -764,14 +764,14 @@ namespace publicType
             lock (TimerDataIn)
             {
                 DateTime now = DateTime.Now;
-                for (int i = 0; i < mutiplnum; i++)
+                for (int i = 0; i < curveCount; i++)
                 {
-                    DataByte[i].AddRange(mutidatalist[i]);
+                    PendingData[i].AddRange(batch[i]);
                 }
                 String timeString = now.ToString("HH:mm:ss.fff");
-                for (int i = 0; i < single_length; i++)
+                for (int i = 0; i < sampleCount; i++)
                 {
-                    IndexStr.Add(timeString);
+                    TimeLabels.Add(timeString);
                 }
                 if (RTSaveEnable)
                 {
@@ -781,12 +781,12 @@ namespace publicType
                         // samples each give 4 lines, each with the time followed by 3 values. Row
                         // count comes from the first list, so all lists are expected to be that
                         // long.
-                        for (int i = 0; i < single_length; i++)
+                        for (int i = 0; i < sampleCount; i++)
                         {
                             LogBuffer = LogBuffer + timeString + "\t";
-                            for (int j = 0; j < mutiplnum; j++)
+                            for (int j = 0; j < curveCount; j++)
                             {
-                                LogBuffer = LogBuffer + mutidatalist[j][i].ToString() + "\t";
+                                LogBuffer = LogBuffer + batch[j][i].ToString() + "\t";
                             }
                             LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
                             LogBuffer = LogBuffer + "\r\n";
@@ -796,13 +796,13 @@ namespace publicType
             }
 
             swRefresh.Stop();
-            double ms1 = swRefresh.ElapsedMilliseconds;
+            double elapsedMs = swRefresh.ElapsedMilliseconds;
             swRefresh.Reset();
 
             swRefresh.Start();
 		
 		
-            if (ms1 >= 1.0)
+            if (elapsedMs >= 1.0)
             {
                 TimerDataInHandle(TimerDataIn);
             }
@@ -841,7 +841,7 @@ namespace publicType
             {
                 // Turning X autofit off restarts the chart's X handling.
                 waveBox.AutoFitX = false;
-                waveBox.Restart();
+                waveBox.ResetSampling();
             }
         }
 
@@ -862,7 +862,7 @@ namespace publicType
             waveBox.ClearSeries();
             if (waveBox.AutoFitY == true)
             {
-                waveBox.ResetPoints();
+                waveBox.ResetSamplingAndRanges();
             }
         }
 
@@ -872,8 +872,8 @@ namespace publicType
         {
             // SelectedValue is the entry's BufferCnt. For example, "10K" gives 100000 and turns
             // the cap on, while 0 ("自适应") turns it off.
-            int tmp = (int)Cbb_Limit.SelectedValue;
-            if(tmp <= 0)
+            int bufferCount = (int)Cbb_Limit.SelectedValue;
+            if(bufferCount <= 0)
             {
                 waveBox.LimitCache = false;
             }
@@ -881,7 +881,7 @@ namespace publicType
             {
                 waveBox.LimitCache = true;
             }
-            waveBox.CacheSize = tmp;
+            waveBox.CacheSize = bufferCount;
         }
 
         private void Btn_SaveCurve_Click(object sender, RoutedEventArgs e)
@@ -910,16 +910,16 @@ namespace publicType
                 SWSaveLog.WriteLine(LogBuffer);
 
                 //数据体
-                for(int i=0;waveBox.Series.Count != 0 && i< waveBox.Series[0].MinValues.Count; i++)
+                for(int i=0;waveBox.Series.Count != 0 && i< waveBox.Series[0].RawValues.Count; i++)
                 {
                     LogBuffer = "";
                 
                     // Each row starts with the chart's label at the same index, so Labels must be as
-                    // long as MinValues.
+                    // long as RawValues.
                     LogBuffer = LogBuffer + waveBox.Labels[i] + "\t";
                     for(int j=0;j< waveBox.Series.Count; j++)
                     {
-                        LogBuffer = LogBuffer+ waveBox.Series[j].MinValues[i] + "\t";
+                        LogBuffer = LogBuffer+ waveBox.Series[j].RawValues[i] + "\t";
                     }
                     LogBuffer = LogBuffer.Remove(LogBuffer.Length - 1);
                     SWSaveLog.WriteLine(LogBuffer);
@@ -971,7 +971,7 @@ namespace publicType
                     path = Directory.GetCurrentDirectory() + @"\实时保存";
                     if (!Directory.Exists(path))
                     {
-                        DirectoryInfo directoryInfo = Directory.CreateDirectory(path);
+                        Directory.CreateDirectory(path);
                     }
                 }
                 {
@@ -1012,7 +1012,7 @@ namespace publicType
                 // Turning saving off first writes whatever is still buffered, then stops the
                 // timer, then closes the file. Closing first would lose the last lines.
                 timerLogSaveCallback(null);
-                timerLogSave.Change(-1, 0);
+                timerLogSave.Change(Timeout.Infinite, 0);
                 lock (lockerLogSave)
                 {
                     SWSaveLog.Close();

@@ -86,7 +86,7 @@ public class ChartControlTests
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.AutoFitY = false;
-        chart.SetPoint(0, 110, -10);
+        chart.SetRange(0, 110, -10);
         chart.ThumbColor = Color.Yellow;
         chart.ThumbHighlightColor = Color.Orange;
         chart.Feed(Enumerable.Repeat(0d, 500));
@@ -111,7 +111,7 @@ public class ChartControlTests
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.AutoFitY = false;
-        chart.SetPoint(0, 1000, 0);
+        chart.SetRange(0, 1000, 0);
         chart.Feed(CurveChart.Range(0, 1000));
         int newest = RightEndY(chart);
 
@@ -144,7 +144,7 @@ public class ChartControlTests
         // Points 10..20 are the buckets 5..10 of 2 * step raw values each.
         Assert.Equal(2 * step * 5, first);
         Assert.Equal(2 * step * 11 - 1, last);
-        List<double> cut = chart.Series[0].MinValues.GetRange(first, last - first + 1);
+        List<double> cut = chart.Series[0].RawValues.GetRange(first, last - first + 1);
         Assert.Equal(2 * step * 5, cut[0]);
         Assert.Equal(2 * step * 11 - 1, cut.Last());
     }

@@ -16,19 +16,19 @@ public partial class ChartControl : Control
         {
             elapsedTicks = 0L;
             scrollOffset = 0L;
-            dataStartTicks = 0L;
-            itemSpacing = 0;
+            dataWidth = 0L;
+            firstCellOffset = 0;
             minSpacing = 0;
             cellWidth = 1;
             stepCount = 1;
             firstVisibleIndex = 0;
-            firstVisibleIndex2 = -1;
+            lastVisibleIndex = -1;
             pointCount = 0L;
-            activeCount = 0L;
-            labelIndex = 0;
+            rawCount = 0L;
+            visibleDataWidth = 0;
             Labels.Clear();
         }
-        HitTester handler = hitTester;
+        HitTester handler = seriesRemovedHandler;
         if (handler != null)
         {
             ItemRemovedEventArgs args = new ItemRemovedEventArgs(removed.Title, removed.Tint, index);
@@ -81,16 +81,16 @@ public partial class ChartControl : Control
         }
         elapsedTicks = 0L;
         scrollOffset = 0L;
-        dataStartTicks = 0L;
-        itemSpacing = 0;
+        dataWidth = 0L;
+        firstCellOffset = 0;
         minSpacing = 0;
         cellWidth = 1;
         stepCount = 1;
         firstVisibleIndex = 0;
-        firstVisibleIndex2 = -1;
+        lastVisibleIndex = -1;
         pointCount = 0L;
-        activeCount = 0L;
-        labelIndex = 0;
+        rawCount = 0L;
+        visibleDataWidth = 0;
         Labels.Clear();
     }
 
@@ -104,28 +104,28 @@ public partial class ChartControl : Control
             {
                 foreach (DataSeries item in Series)
                 {
-                    item.MinValues.Clear();
+                    item.RawValues.Clear();
                     item.YValues.Clear();
-                    item.MaxValues.Clear();
+                    item.PendingValues.Clear();
                 }
                 elapsedTicks = 0L;
                 scrollOffset = 0L;
-                dataStartTicks = 0L;
-                itemSpacing = 0;
+                dataWidth = 0L;
+                firstCellOffset = 0;
                 minSpacing = 0;
                 cellWidth = 1;
                 stepCount = 1;
                 firstVisibleIndex = 0;
-                firstVisibleIndex2 = -1;
+                lastVisibleIndex = -1;
                 pointCount = 0L;
-                activeCount = 0L;
-                labelIndex = 0;
+                rawCount = 0L;
+                visibleDataWidth = 0;
                 Labels.Clear();
             }
         }
     }
 
-    public void ResetPoints()
+    public void ResetSamplingAndRanges()
     {
         lock (syncRoot)
         {
@@ -146,7 +146,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void ResetAllPoints()
+    public void ResetRanges()
     {
         lock (syncRoot)
         {
@@ -162,7 +162,7 @@ public partial class ChartControl : Control
         }
     }
 
-    public void Restart()
+    public void ResetSampling()
     {
         lock (syncRoot)
         {
@@ -176,22 +176,22 @@ public partial class ChartControl : Control
         }
     }
 
-    public void Advance()
+    public void FitY()
     {
         // With no active points there is nothing to lay out, so the locks are skipped.
-        if (activeCount != 0L)
+        if (rawCount != 0L)
         {
             lock (this)
             {
-                LayoutLabels();
+                FitYRanges();
                 ArrangeItems(false);
             }
         }
     }
 
-    public void Finish()
+    public void FitX()
     {
-        if (activeCount != 0L)
+        if (rawCount != 0L)
         {
             lock (syncRoot)
             lock (this)
@@ -215,7 +215,7 @@ public partial class ChartControl : Control
     {
         if (index < Series.Count)
         {
-            Series[index].Axis = style;
+            Series[index].Style = style;
             ArrangeItems(false);
         }
     }
@@ -229,17 +229,17 @@ public partial class ChartControl : Control
         }
     }
 
-    public void SetSeriesWidth(int index, int column)
+    public void SetSeriesAxis(int index, int column)
     {
         // A column outside the existing scales leaves the series unchanged.
         if (index < Series.Count && column >= 0 && column < Columns.Count)
         {
-            Series[index].Priority = column;
+            Series[index].AxisIndex = column;
             ArrangeItems(false);
         }
     }
 
-    public void SetPoint(int index, double maximum, double minimum)
+    public void SetRange(int index, double maximum, double minimum)
     {
         if (index < 0 || index >= Columns.Count)
         {
@@ -256,20 +256,20 @@ public partial class ChartControl : Control
     public void AdvanceTimeline(int steps)
     {
         // When the data fits in the viewport, or X is auto-fitted, no scrolling is needed.
-        if (viewportWidth >= dataStartTicks || autoFitX)
+        if (viewportWidth >= dataWidth || autoFitX)
         {
             scrollOffset = 0L;
             return;
         }
-        if (!isAnimating)
+        if (!scrollToEnd)
         {
-            scrollOffset += steps * cellWidth - (viewportWidth - labelIndex);
+            scrollOffset += steps * cellWidth - (viewportWidth - visibleDataWidth);
         }
         else
         {
-            // Pins the newest samples to the right edge, e.g. dataStartTicks 500 and viewportWidth
+            // Pins the newest samples to the right edge, e.g. dataWidth 500 and viewportWidth
             // 200 give offset 300.
-            scrollOffset = dataStartTicks - viewportWidth;
+            scrollOffset = dataWidth - viewportWidth;
         }
     }
 }

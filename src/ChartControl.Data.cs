@@ -8,16 +8,15 @@ using System.Windows.Forms;
 public partial class ChartControl : Control
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public string ValidateSeries(List<List<double>> data, List<string> labels = null)
+    public string AppendData(List<List<double>> data, List<string> labels = null)
     {
-        object lockObject = this;
         bool lockTaken = false;
         bool syncTaken = false;
         try
         {
             // syncRoot before this, the order of ClearSeries and every other method taking both.
             EnterLock(syncRoot, ref syncTaken);
-            EnterLock(lockObject, ref lockTaken);
+            EnterLock(this, ref lockTaken);
 
             // The order matters here, because data[0] is only read after data is known to be
             // non-empty.
@@ -45,7 +44,7 @@ public partial class ChartControl : Control
 
             // The sum is done in long so that adding the batch length cannot wrap past
             // int.MaxValue before the comparison.
-            if ((long)Series[0].MinValues.Count + (long)length >= int.MaxValue)
+            if ((long)Series[0].RawValues.Count + length >= int.MaxValue)
             {
                 return "CapacityExceeded";
             }
@@ -61,32 +60,32 @@ public partial class ChartControl : Control
                 return "LabelCountMismatch";
             }
 
-            // Without hasData the batch passes validation, but nothing is stored.
-            if (!hasData)
+            // Without isOpen the batch passes validation, but nothing is stored.
+            if (!isOpen)
             {
                 return "";
             }
 
             // At the cache limit everything is cleared, so the new batch starts a fresh history.
-            if (isEnabled && activeCount >= CacheSize)
+            if (limitCache && rawCount >= CacheSize)
             {
                 ClearSeries();
             }
 
             int seriesCount = Series.Count;
             // The first batch sets each series' range from scratch. Later batches only widen it,
-            // with Width holding the maximum and Height the minimum.
-            if (activeCount != 0)
+            // with Highest holding the maximum and Lowest the minimum.
+            if (rawCount != 0)
             {
                 for (int i = 0; i < Series.Count; i++)
                 {
-                    if (Series[i].Width < MaxOf(data[i]))
+                    if (Series[i].Highest < MaxOf(data[i]))
                     {
-                        Series[i].Width = MaxOf(data[i]);
+                        Series[i].Highest = MaxOf(data[i]);
                     }
-                    if (Series[i].Height > MinOf(data[i]))
+                    if (Series[i].Lowest > MinOf(data[i]))
                     {
-                        Series[i].Height = MinOf(data[i]);
+                        Series[i].Lowest = MinOf(data[i]);
                     }
                 }
             }
@@ -94,14 +93,14 @@ public partial class ChartControl : Control
             {
                 for (int i = 0; i < Series.Count; i++)
                 {
-                    Series[i].Width = MaxOf(data[i]);
-                    Series[i].Height = MinOf(data[i]);
+                    Series[i].Highest = MaxOf(data[i]);
+                    Series[i].Lowest = MinOf(data[i]);
                 }
             }
 
             if (autoFitY)
             {
-                LayoutLabels();
+                FitYRanges();
             }
 
             // If any append fails, all series are cleared so their lengths never disagree.
@@ -109,7 +108,7 @@ public partial class ChartControl : Control
             {
                 for (int i = 0; i < seriesCount; i++)
                 {
-                    Series[i].MinValues.AddRange(data[i]);
+                    Series[i].RawValues.AddRange(data[i]);
                 }
                 Labels.AddRange(labels);
             }
@@ -118,8 +117,8 @@ public partial class ChartControl : Control
                 ClearSeries();
                 return "AppendFailed";
             }
-            // activeCount counts raw values, not display points.
-            activeCount = Series[0].MinValues.Count;
+            // rawCount counts raw values, not display points.
+            rawCount = Series[0].RawValues.Count;
 
             // A stepCount of 1 means no reduction, and raw values are shown directly.
             if (stepCount == 1)
@@ -144,7 +143,7 @@ public partial class ChartControl : Control
                     }
                     pointCount = Series[0].YValues.Count;
                     // With 10 points and a cellWidth of 3, this is 9 * 3 + 1 = 28.
-                    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                    dataWidth = (pointCount - 1L) * cellWidth + 1L;
                     AdvanceTimeline(length);
                 }
             }
@@ -159,7 +158,7 @@ public partial class ChartControl : Control
                 {
                     for (int i = 0; i < seriesCount; i++)
                     {
-                        Series[i].MaxValues.AddRange(data[i]);
+                        Series[i].PendingValues.AddRange(data[i]);
                     }
                 }
                 catch (Exception)
@@ -168,14 +167,14 @@ public partial class ChartControl : Control
                     return "BufferFailed";
                 }
 
-                int pending = Series[0].MaxValues.Count;
+                int pending = Series[0].PendingValues.Count;
                 if (pending >= bucket)
                 {
                     // This rounds the pending count down to a multiple of the bucket size.
                     int consumed = bucket * (pending / bucket);
                     // When the new point pairs would run past viewportWidth under autoFitX, the
                     // whole display is rebuilt instead of appending.
-                    if (autoFitX && (int)(dataStartTicks + 2 * (pending / bucket)) > viewportWidth)
+                    if (autoFitX && (int)(dataWidth + 2 * (pending / bucket)) > viewportWidth)
                     {
                         RebuildSeries(false);
                     }
@@ -187,7 +186,7 @@ public partial class ChartControl : Control
                         int minIndex = 0;
                         for (int s = 0; s < seriesCount; s++)
                         {
-                            List<double> buffer = Series[s].MaxValues;
+                            List<double> buffer = Series[s].PendingValues;
                             for (int i = 0; i < buffer.Count; i++)
                             {
                                 if (i % bucket == 0)
@@ -234,7 +233,7 @@ public partial class ChartControl : Control
                         }
                     }
                     pointCount = Series[0].YValues.Count;
-                    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                    dataWidth = (pointCount - 1L) * cellWidth + 1L;
                     AdvanceTimeline(2 * (pending / bucket));
                 }
             }
@@ -248,7 +247,7 @@ public partial class ChartControl : Control
         {
             if (lockTaken)
             {
-                ExitLock(lockObject);
+                ExitLock(this);
             }
             if (syncTaken)
             {
@@ -261,28 +260,28 @@ public partial class ChartControl : Control
     {
         add
         {
-            DragTracker current = dragTracker;
+            DragTracker current = rangeChangedHandler;
             DragTracker previous;
             // The loop retries until no other thread replaced the handler list between the read
             // and the swap, so concurrent subscriptions are not lost.
             do
             {
                 previous = current;
-                DragTracker combined = (DragTracker)(object)CombineDelegates(previous, value);
-                current = Interlocked.CompareExchange(ref dragTracker, combined, previous);
+                DragTracker combined = (DragTracker)CombineDelegates(previous, value);
+                current = Interlocked.CompareExchange(ref rangeChangedHandler, combined, previous);
             }
             while ((object)current != (object)previous);
         }
         remove
         {
-            DragTracker current = dragTracker;
+            DragTracker current = rangeChangedHandler;
             DragTracker previous;
             // The same retry loop is used for removal as for adding.
             do
             {
                 previous = current;
-                DragTracker reduced = (DragTracker)(object)RemoveDelegate(previous, value);
-                current = Interlocked.CompareExchange(ref dragTracker, reduced, previous);
+                DragTracker reduced = (DragTracker)RemoveDelegate(previous, value);
+                current = Interlocked.CompareExchange(ref rangeChangedHandler, reduced, previous);
             }
             while ((object)current != (object)previous);
         }
@@ -290,7 +289,7 @@ public partial class ChartControl : Control
 
     public void RaiseRangeChanged(int begin, int end)
     {
-        DragTracker handler = dragTracker;
+        DragTracker handler = rangeChangedHandler;
         if (handler != null)
         {
             handler.Invoke(this, begin, end);
@@ -334,7 +333,7 @@ public partial class ChartControl : Control
                 int bucket = 0;
                 int index = 0;
 
-                // This recomputes every display point from the full raw history in MinValues. Any
+                // This recomputes every display point from the full raw history in RawValues. Any
                 // failure clears all series rather than leave them partly rebuilt.
                 for (int s = 0; s < Series.Count; s++)
                 {
@@ -342,8 +341,8 @@ public partial class ChartControl : Control
                     // Without reduction there is nothing pending, so the buffer is emptied.
                     if (stepCount == 1)
                     {
-                        Series[s].YValues.AddRange(Series[s].MinValues);
-                        Series[s].MaxValues.Clear();
+                        Series[s].YValues.AddRange(Series[s].RawValues);
+                        Series[s].PendingValues.Clear();
                     }
                     else
                     {
@@ -353,7 +352,7 @@ public partial class ChartControl : Control
                         maxIndex = 0;
                         minIndex = 0;
 
-                        foreach (double value in Series[s].MinValues)
+                        foreach (double value in Series[s].RawValues)
                         {
                             if (index % bucket == 0)
                             {
@@ -392,16 +391,16 @@ public partial class ChartControl : Control
                         }
 
                         // The tail that does not fill a bucket is copied back as the pending
-                        // buffer, the same state that ValidateSeries leaves behind. For example,
-                        // activeCount 19 with bucket 8 consumes 16 and keeps 3.
-                        int consumed = bucket * (int)(activeCount / bucket);
-                        int remainder = (int)activeCount % bucket;
-                        Series[s].MaxValues = Series[s].MinValues.GetRange(consumed, remainder);
+                        // buffer, the same state that AppendData leaves behind. For example,
+                        // rawCount 19 with bucket 8 consumes 16 and keeps 3.
+                        int consumed = bucket * (int)(rawCount / bucket);
+                        int remainder = (int)rawCount % bucket;
+                        Series[s].PendingValues = Series[s].RawValues.GetRange(consumed, remainder);
                     }
                 }
 
                 pointCount = Series[0].YValues.Count;
-                dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
+                dataWidth = (pointCount - 1L) * cellWidth + 1L;
             }
             catch (Exception)
             {

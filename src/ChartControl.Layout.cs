@@ -6,67 +6,67 @@ public partial class ChartControl : Control
   public void ArrangeItems(bool b = false)
   {
     int maxDigits = 0;
-    if (isHorizontal)
+    if (showTopHead)
       HeaderTop = 40;
     else
       HeaderTop = 12;
 
-    if (isRightToLeft && isAutoSized)
+    if (showBottomHead && showScrollBar)
     {
       BottomPadding = 51;
-      BandHeight = 22;
+      StripHeight = 22;
     }
-    if (isRightToLeft && !isAutoSized)
+    if (showBottomHead && !showScrollBar)
     {
       BottomPadding = 29;
-      BandHeight = 0;
+      StripHeight = 0;
     }
-    if (!isRightToLeft && isAutoSized)
+    if (!showBottomHead && showScrollBar)
     {
       BottomPadding = 30;
-      BandHeight = 22;
+      StripHeight = 22;
     }
-    if (!isRightToLeft && !isAutoSized)
+    if (!showBottomHead && !showScrollBar)
     {
       BottomPadding = 10;
-      BandHeight = 0;
+      StripHeight = 0;
     }
 
     // Eight pixels separate stacked plots. An empty Columns list throws DivideByZeroException
     // here.
-    int plotHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
+    int bandHeight = (GetHeight(this) - HeaderTop - BottomPadding - (Columns.Count - 1) * 8) / Columns.Count;
     int labelWidth = 0;
-    foreach (ScaleSettings y in this.Columns)
+    foreach (ScaleSettings scale in this.Columns)
     {
       // Snaps values within 1e-6 of a whole number, so float noise like 99.9999999 does not
       // truncate to 99 in the int casts below.
-      if (AbsDouble(y.Maximum - FloorValue(y.Maximum)) < 1E-06)
-        y.Maximum = FloorValue(y.Maximum);
-      else if (AbsDouble(y.Maximum - CeilingValue(y.Maximum)) < 1E-06)
-        y.Maximum = CeilingValue(y.Maximum);
+      if (AbsDouble(scale.Maximum - FloorValue(scale.Maximum)) < 1E-06)
+        scale.Maximum = FloorValue(scale.Maximum);
+      else if (AbsDouble(scale.Maximum - CeilingValue(scale.Maximum)) < 1E-06)
+        scale.Maximum = CeilingValue(scale.Maximum);
 
-      if (AbsDouble(y.Minimum - FloorValue(y.Minimum)) < 1E-06)
-        y.Minimum = FloorValue(y.Minimum);
-      else if (AbsDouble(y.Minimum - CeilingValue(y.Minimum)) < 1E-06)
-        y.Minimum = CeilingValue(y.Minimum);
+      if (AbsDouble(scale.Minimum - FloorValue(scale.Minimum)) < 1E-06)
+        scale.Minimum = FloorValue(scale.Minimum);
+      else if (AbsDouble(scale.Minimum - CeilingValue(scale.Minimum)) < 1E-06)
+        scale.Minimum = CeilingValue(scale.Minimum);
 
-      y.Scale = y.Maximum - y.Minimum;
-      if (AbsDouble(y.Scale - FloorValue(y.Scale)) < 1E-06)
-        y.Scale = FloorValue(y.Scale);
-      else if (AbsDouble(y.Scale - CeilingValue(y.Scale)) < 1E-06)
-        y.Scale = CeilingValue(y.Scale);
+      scale.Scale = scale.Maximum - scale.Minimum;
+      if (AbsDouble(scale.Scale - FloorValue(scale.Scale)) < 1E-06)
+        scale.Scale = FloorValue(scale.Scale);
+      else if (AbsDouble(scale.Scale - CeilingValue(scale.Scale)) < 1E-06)
+        scale.Scale = CeilingValue(scale.Scale);
 
-      int digits = MaxInt(GetLength(((int)y.Maximum).ToString()), GetLength(((int)y.Minimum).ToString()));
+      int digits = MaxInt(GetLength(((int)scale.Maximum).ToString()), GetLength(((int)scale.Minimum).ToString()));
       if (digits < 5) digits = 5;
       if (maxDigits < digits) maxDigits = digits;
       // Estimates each character as half the font size wide.
       labelWidth = maxDigits * ((int)GetFontSize(GetControlFont(this)) / 2);
-      y.StartIndex = (int)FloorValue(y.Maximum);
-      y.EndIndex = (int)CeilingValue(y.Minimum);
+      scale.StartIndex = (int)FloorValue(scale.Maximum);
+      scale.EndIndex = (int)CeilingValue(scale.Minimum);
 
-      y.Step = (uint)y.Scale;
+      scale.WholeRange = (uint)scale.Scale;
       uint step = 1U;
-      uint remaining = y.Step;
+      uint remaining = scale.WholeRange;
       uint magnitude = 0U;
       while (remaining != 0U)
       {
@@ -79,11 +79,11 @@ public partial class ChartControl : Control
 
       if (magnitude != 0U)
       {
-        if ((ulong)y.Step >= 10UL * magnitude && (ulong)y.Step < 25UL * magnitude)
+        if (scale.WholeRange >= 10UL * magnitude && scale.WholeRange < 25UL * magnitude)
           step = (uint)(2.5 * magnitude);
-        if ((ulong)y.Step >= 25UL * magnitude && (ulong)y.Step < 50UL * magnitude)
+        if (scale.WholeRange >= 25UL * magnitude && scale.WholeRange < 50UL * magnitude)
           step = 5U * magnitude;
-        if ((ulong)y.Step >= 50UL * magnitude && (ulong)y.Step < 100UL * magnitude)
+        if (scale.WholeRange >= 50UL * magnitude && scale.WholeRange < 100UL * magnitude)
           step = 10U * magnitude;
       }
       else
@@ -91,7 +91,7 @@ public partial class ChartControl : Control
 
       // Widens the step through 1, 2, 5, 10, 25, 50, 100, 250… until gridlines are at least 50 px
       // apart. The cap stops growth near the uint limit.
-      while ((int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum)) < 50L && step < 536870911U)
+      while ((int)CeilingValue((double)step * (bandHeight - 1) / (scale.Maximum - scale.Minimum)) < 50L && step < 536870911U)
       {
         if (step == 1U)
           step = 2U;
@@ -116,25 +116,25 @@ public partial class ChartControl : Control
         }
       }
 
-      y.Seed = step;
-      columnWidth = (int)CeilingValue((double)step * (double)(plotHeight - 1) / (y.Maximum - y.Minimum));
+      scale.TickStep = step;
+      tickSpacing = (int)CeilingValue((double)step * (bandHeight - 1) / (scale.Maximum - scale.Minimum));
     }
 
-    if (layoutPending)
+    if (showLeftHead)
       HeaderLeft = labelWidth + 8 + 5;
     else
       HeaderLeft = 0;
 
     DigitCount = maxDigits;
-    contentOffset = GetWidth(this) - HeaderLeft;
-    if (contentOffset < 0) contentOffset = 0;
-    contentExtent = GetHeight(this) - HeaderTop - BottomPadding;
-    if (contentExtent < 0) contentExtent = 0;
+    plotWidth = GetWidth(this) - HeaderLeft;
+    if (plotWidth < 0) plotWidth = 0;
+    plotHeight = GetHeight(this) - HeaderTop - BottomPadding;
+    if (plotHeight < 0) plotHeight = 0;
 
     viewportWidth = GetWidth(this) - HeaderLeft;
-    dataStartTicks = (pointCount - 1L) * cellWidth + 1L;
-    labelIndex = (int)(dataStartTicks - scrollOffset);
-    if (labelIndex > viewportWidth) labelIndex = viewportWidth;
+    dataWidth = (pointCount - 1L) * cellWidth + 1L;
+    visibleDataWidth = (int)(dataWidth - scrollOffset);
+    if (visibleDataWidth > viewportWidth) visibleDataWidth = viewportWidth;
 
     InvalidateControl(this);
   }
@@ -144,25 +144,25 @@ public partial class ChartControl : Control
     int first = (int)FloorValue((scrollOffset - 1.0) / cellWidth) + 1;
     firstVisibleIndex = first;
     // Cell i starts at i·cellWidth+1. With cellWidth 10 and scrollOffset 25, first is 3 and
-    // spacing is 5, so this steps back to the partly visible cell 2, with spacing −5.
-    itemSpacing = (int)((long)first * cellWidth + 1L - scrollOffset) - 1;
-    if (itemSpacing > 0)
+    // offset is 5, so this steps back to the partly visible cell 2, with offset −5.
+    firstCellOffset = (int)((long)first * cellWidth + 1L - scrollOffset) - 1;
+    if (firstCellOffset > 0)
     {
       firstVisibleIndex--;
-      itemSpacing -= cellWidth;
+      firstCellOffset -= cellWidth;
     }
 
-    int last = (int)FloorValue(((double)scrollOffset + (double)viewportWidth - 1.0) / cellWidth) + 1;
-    firstVisibleIndex2 = last - 1;
-    long lastStart = firstVisibleIndex2 * cellWidth + 1;
+    int last = (int)FloorValue(((double)scrollOffset + viewportWidth - 1.0) / cellWidth) + 1;
+    lastVisibleIndex = last - 1;
+    long lastStart = lastVisibleIndex * cellWidth + 1;
     minSpacing = (int)(viewportWidth - (lastStart - scrollOffset));
     // Leftover room past the last start means one more partial cell is shown.
     if (minSpacing > 0)
-      firstVisibleIndex2++;
+      lastVisibleIndex++;
 
-    if (firstVisibleIndex2 > pointCount - 1L)
+    if (lastVisibleIndex > pointCount - 1L)
     {
-      firstVisibleIndex2 = (int)pointCount - 1;
+      lastVisibleIndex = (int)pointCount - 1;
       minSpacing = 0;
     }
   }
