@@ -42,9 +42,9 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			source=value;
 		}
 	}
-	protected virtual void RaisePropertyChanged([CallerMemberName]string b=null)
+	protected virtual void RaisePropertyChanged([CallerMemberName]string propertyName=null)
 	{
-		PropertyChanged?.Invoke(this,new PropertyChangedEventArgs(b));
+		PropertyChanged?.Invoke(this,new PropertyChangedEventArgs(propertyName));
 	}
 	public Color OriginalColor
 	{
@@ -128,8 +128,8 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		{
 			hue=value;
 			RaisePropertyChanged(Module.ei<string>(-936816169));
-			double b=value%360/360*hueCanvas.Height;
-			Canvas.SetTop(hueThumb,b-hueThumb.Height/2);
+			double thumbCentre=value%360/360*hueCanvas.Height;
+			Canvas.SetTop(hueThumb,thumbCentre-hueThumb.Height/2);
 		}
 	}
 	public double Saturation
@@ -141,11 +141,11 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
-			double b=0;
+			double thumbCentre=0;
 			saturation=value;
 			RaisePropertyChanged(Module.eg<string>(-1176696994));
-			b=value*svCanvas.Width;
-			Canvas.SetLeft(svThumb,b-svThumb.Width/2);
+			thumbCentre=value*svCanvas.Width;
+			Canvas.SetLeft(svThumb,thumbCentre-svThumb.Width/2);
 		}
 	}
 	public double Value
@@ -159,8 +159,8 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		{
 			hsvValue=value;
 			RaisePropertyChanged(Module.ek<string>(251953334));
-			double b=(1-value)*svCanvas.Height;
-			Canvas.SetTop(svThumb,b-svThumb.Height/2);
+			double thumbCentre=(1-value)*svCanvas.Height;
+			Canvas.SetTop(svThumb,thumbCentre-svThumb.Height/2);
 		}
 	}
 	public double SVWidth
@@ -251,15 +251,15 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		this.DataContext=this;
 		this.Loaded+=(sender,e)=>{};
 	}
-	private void OnHsvTimerElapsed(object b,EventArgs e)
+	private void OnHsvTimerElapsed(object sender,EventArgs e)
 	{
 		this.Dispatcher.Invoke(ApplyHsv);
 	}
-	private void OnAlphaTimerElapsed(object b,EventArgs e)
+	private void OnAlphaTimerElapsed(object sender,EventArgs e)
 	{
 		this.Dispatcher.Invoke(ApplyAlpha);
 	}
-	private void OnSvThumbDragDelta(object b,DragDeltaEventArgs e)
+	private void OnSvThumbDragDelta(object sender,DragDeltaEventArgs e)
 	{
 		isDraggingColor=true;
 		double num=Canvas.GetLeft(svThumb)+e.HorizontalChange;
@@ -270,10 +270,10 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		Canvas.SetTop(svThumb,num2);
 		hsvTimer.Start();
 	}
-	private void OnSvCanvasMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	private void OnSvCanvasMouseLeftButtonDown(object sender,MouseButtonEventArgs e)
 	{
 		isDraggingColor=true;
-		Canvas canvas=b as Canvas;
+		Canvas canvas=sender as Canvas;
 		if(canvas==null)
 		{
 			return;
@@ -285,20 +285,20 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		Canvas.SetTop(svThumb,num2);
 		hsvTimer.Start();
 	}
-	private void OnSvThumbMouseEnter(object b,MouseEventArgs e)
+	private void OnSvThumbMouseEnter(object sender,MouseEventArgs e)
 	{
 		if(e.LeftButton==MouseButtonState.Pressed)
 		{
 			MouseButtonEventArgs args=new MouseButtonEventArgs(e.MouseDevice,e.Timestamp,MouseButton.Left);
 			args.RoutedEvent=UIElement.MouseLeftButtonDownEvent;
-			(b as Thumb).RaiseEvent(args);
+			(sender as Thumb).RaiseEvent(args);
 		}
 	}
-	private void OnThumbDragCompleted(object b,DragCompletedEventArgs e)
+	private void OnThumbDragCompleted(object sender,DragCompletedEventArgs e)
 	{
 		isDraggingColor=false;
 	}
-	private void OnHueThumbDragDelta(object b,DragDeltaEventArgs e)
+	private void OnHueThumbDragDelta(object sender,DragDeltaEventArgs e)
 	{
 		double num=0;
 		isDraggingColor=true;
@@ -307,10 +307,10 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		Canvas.SetTop(hueThumb,num);
 		hsvTimer.Start();
 	}
-	private void OnHueCanvasMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	private void OnHueCanvasMouseLeftButtonDown(object sender,MouseButtonEventArgs e)
 	{
 		isDraggingColor=true;
-		Canvas canvas=b as Canvas;
+		Canvas canvas=sender as Canvas;
 		if(canvas==null)
 		{
 			return;
@@ -320,24 +320,24 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		Canvas.SetTop(hueThumb,num);
 		hsvTimer.Start();
 	}
-	private void OnHueThumbMouseEnter(object b,MouseEventArgs e)
+	private void OnHueThumbMouseEnter(object sender,MouseEventArgs e)
 	{
 		if(e.LeftButton==MouseButtonState.Pressed)
 		{
 			MouseButtonEventArgs args=new MouseButtonEventArgs(e.MouseDevice,e.Timestamp,MouseButton.Left);
 			args.RoutedEvent=UIElement.MouseLeftButtonDownEvent;
-			(b as Thumb).RaiseEvent(args);
+			(sender as Thumb).RaiseEvent(args);
 		}
 	}
-	private void OnAlphaSliderDragStarted(object b,DragStartedEventArgs e)
+	private void OnAlphaSliderDragStarted(object sender,DragStartedEventArgs e)
 	{
 		isDraggingAlpha=true;
 	}
-	private void OnAlphaSliderDragCompleted(object b,DragCompletedEventArgs e)
+	private void OnAlphaSliderDragCompleted(object sender,DragCompletedEventArgs e)
 	{
 		isDraggingAlpha=false;
 	}
-	private void OnAlphaSliderValueChanged(object b,RoutedPropertyChangedEventArgs<double> e)
+	private void OnAlphaSliderValueChanged(object sender,RoutedPropertyChangedEventArgs<double> e)
 	{
 		alphaTimer.Start();
 	}
@@ -413,11 +413,11 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		Color color=SelectedColor;
 		SelectedColor=Color.FromArgb((byte)num,color.R,color.G,color.B);
 	}
-	private (double,double,double) RgbToHsv(Color b)
+	private (double,double,double) RgbToHsv(Color color)
 	{
-		double red=b.R/255d;
-		double green=b.G/255d;
-		double blue=b.B/255d;
+		double red=color.R/255d;
+		double green=color.G/255d;
+		double blue=color.B/255d;
 		double max=Math.Max(red,Math.Max(green,blue));
 		double min=Math.Min(red,Math.Min(green,blue));
 		double delta=max-min;
@@ -446,9 +446,9 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		return (hueAngle,sat,max);
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnChannelTextBoxLostFocus(object b,RoutedEventArgs e)
+	private void OnChannelTextBoxLostFocus(object sender,RoutedEventArgs e)
 	{
-		TextBox textBox=b as TextBox;
+		TextBox textBox=sender as TextBox;
 		if(textBox==null)
 		{
 			return;
@@ -489,9 +489,9 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			SelectedColor=Color.FromArgb((byte)num,color.R,color.G,color.B);
 		}
 	}
-	private void OnPresetSwatchMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	private void OnPresetSwatchMouseLeftButtonDown(object sender,MouseButtonEventArgs e)
 	{
-		Border border=b as Border;
+		Border border=sender as Border;
 		if(border==null)
 		{
 			return;
@@ -505,12 +505,12 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		{
 		}
 	}
-	private void OnOriginalSwatchMouseLeftButtonDown(object b,MouseButtonEventArgs e)
+	private void OnOriginalSwatchMouseLeftButtonDown(object sender,MouseButtonEventArgs e)
 	{
 		SelectedColor=OriginalColor;
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnNumericPreviewTextInput(object b,TextCompositionEventArgs e)
+	private void OnNumericPreviewTextInput(object sender,TextCompositionEventArgs e)
 	{
 		if(new Regex(Module.eh<string>(-1457037765)).IsMatch(e.Text))
 		{
@@ -518,7 +518,7 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		}
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnNumericPreviewExecuted(object b,ExecutedRoutedEventArgs e)
+	private void OnNumericPreviewExecuted(object sender,ExecutedRoutedEventArgs e)
 	{
 		if(e.Command==ApplicationCommands.Paste)
 		{
@@ -530,7 +530,7 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		}
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnHexPreviewTextInput(object b,TextCompositionEventArgs e)
+	private void OnHexPreviewTextInput(object sender,TextCompositionEventArgs e)
 	{
 		if(new Regex(Module.ei<string>(-1915985620)).IsMatch(e.Text))
 		{
@@ -538,7 +538,7 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		}
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnHexPreviewExecuted(object b,ExecutedRoutedEventArgs e)
+	private void OnHexPreviewExecuted(object sender,ExecutedRoutedEventArgs e)
 	{
 		if(e.Command==ApplicationCommands.Paste)
 		{
@@ -549,11 +549,11 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			}
 		}
 	}
-	private void OnTextBoxPreviewKeyDown(object b,KeyEventArgs e)
+	private void OnTextBoxPreviewKeyDown(object sender,KeyEventArgs e)
 	{
 		if(e.Key==Key.Return)
 		{
-			FocusManager.SetFocusedElement(FocusManager.GetFocusScope((TextBox)b),null);
+			FocusManager.SetFocusedElement(FocusManager.GetFocusScope((TextBox)sender),null);
 			Keyboard.ClearFocus();
 		}
 		else if(e.Key==Key.Space)
@@ -561,7 +561,7 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			e.Handled=true;
 		}
 	}
-	private void OnControlMouseDown(object b,MouseButtonEventArgs e)
+	private void OnControlMouseDown(object sender,MouseButtonEventArgs e)
 	{
 		TextBox textBox=Keyboard.FocusedElement as TextBox;
 		if(textBox==null)
@@ -571,13 +571,13 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		FocusManager.SetFocusedElement(FocusManager.GetFocusScope(textBox),null);
 		Keyboard.ClearFocus();
 	}
-	private void OnSliderThumbMouseEnter(object b,MouseEventArgs e)
+	private void OnSliderThumbMouseEnter(object sender,MouseEventArgs e)
 	{
 		if(e.LeftButton==MouseButtonState.Pressed)
 		{
 			MouseButtonEventArgs args=new MouseButtonEventArgs(e.MouseDevice,e.Timestamp,MouseButton.Left);
 			args.RoutedEvent=UIElement.MouseLeftButtonDownEvent;
-			(b as Thumb).RaiseEvent(args);
+			(sender as Thumb).RaiseEvent(args);
 			alphaSlider.Focus();
 		}
 	}

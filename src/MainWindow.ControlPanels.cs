@@ -11,15 +11,15 @@ using UserControl = System.Windows.Controls.UserControl;
 public partial class MainWindow : Window
 {
 	/// <summary>
-	/// Rebuilds the cyclic panel when b is Cycle and the start-up panel for any other value, from
+	/// Rebuilds the cyclic panel when panelKind is Cycle and the start-up panel for any other value, from
 	/// the send list of the selected group. Each editable field of an enabled message gets its own
 	/// control, and every control of that message holds the same Packet.
 	/// </summary>
-	private void BuildControls(publicType.ControlPannel b)
+	private void BuildControls(publicType.ControlPannel panelKind)
 	{
 		WrapPanel panel = new WrapPanel();
 		ObservableCollection<publicType.PacketSendL1> observableCollection = new ObservableCollection<publicType.PacketSendL1>();
-		if (b != publicType.ControlPannel.Cycle)
+		if (panelKind != publicType.ControlPannel.Cycle)
 		{
 			panel = this.InitButtonPanel;
 			observableCollection = this.packetGroups[this.State.GroupSelectIndex].InitSendList;
@@ -345,7 +345,7 @@ public partial class MainWindow : Window
 	/// <summary>
 	/// Sends the configured message using its own FD and BRS flags.
 	/// </summary>
-	private void OnStartClicked(object b, RoutedEventArgs e)
+	private void OnStartClicked(object sender, RoutedEventArgs e)
 	{
 		this.SendCanPacket(this.State.PacketSender, this.State.PacketSender.FD, this.State.PacketSender.BRS, null);
 	}
