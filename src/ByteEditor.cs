@@ -145,7 +145,7 @@ public partial class ByteEditor : UserControl
         try
         {
             string str = "";
-            bool bzf = false;
+            bool unsupported = false;
             if (this.kind != ParamValueKind.TYPE_STRING)
             {
                 for (int i = 0; i < this.data.Length; i += this.unitLength)
@@ -157,14 +157,14 @@ public partial class ByteEditor : UserControl
                             // -1.
                             if (this.kind == ParamValueKind.TYPE_INT) str += ((sbyte)this.data[i]).ToString();
                             else if (this.kind == ParamValueKind.TYPE_UINT) str += this.data[i].ToString();
-                            else if (this.kind == ParamValueKind.TYPE_FLOAT) bzf = true;
+                            else if (this.kind == ParamValueKind.TYPE_FLOAT) unsupported = true;
                             else if (this.kind == ParamValueKind.TYPE_HEX) str += string.Format("{0:X2}", this.data[i]);
                             break;
                         case 2:
                             // BitConverter reads and writes in the machine's byte order.
                             if (this.kind == ParamValueKind.TYPE_INT) str += BitConverter.ToInt16(this.data, i).ToString();
                             else if (this.kind == ParamValueKind.TYPE_UINT) str += BitConverter.ToUInt16(this.data, i).ToString();
-                            else if (this.kind == ParamValueKind.TYPE_FLOAT) bzf = true;
+                            else if (this.kind == ParamValueKind.TYPE_FLOAT) unsupported = true;
                             else if (this.kind == ParamValueKind.TYPE_HEX) str += BitConverter.ToUInt16(this.data, i).ToString("X4");
                             break;
                         case 4:
@@ -181,7 +181,7 @@ public partial class ByteEditor : UserControl
                             break;
                         // Unit lengths other than 1, 2, 4 and 8 cannot be shown.
                         default:
-                            bzf = true;
+                            unsupported = true;
                             break;
                     }
                     if (i + this.unitLength < this.data.Length) str += " ";
@@ -193,7 +193,7 @@ public partial class ByteEditor : UserControl
                 str += System.Text.Encoding.UTF8.GetString(this.data).Replace("\0", "");
             }
             // A single unsupported unit replaces the whole text with the message.
-            if (bzf) str = "不支持";
+            if (unsupported) str = "不支持";
             this.Text = str;
         }
         catch (Exception)
@@ -208,14 +208,14 @@ public partial class ByteEditor : UserControl
         {
             // Negated character class: input containing any character outside the set is rejected.
             // Hex digits are allowed for every numeric kind.
-            string tbz = "[^1234567890ABCDEFabcdef";
+            string pattern = "[^1234567890ABCDEFabcdef";
 
-            if (this.kind == ParamValueKind.TYPE_FLOAT) tbz += ".+-";
-            else if (this.kind == ParamValueKind.TYPE_UINT) tbz += "+";
-            else if (this.kind == ParamValueKind.TYPE_INT) tbz += "+-";
-            else if (this.kind == ParamValueKind.TYPE_HEX) tbz += "xX";
-            tbz += "]";
-            if (new Regex(tbz).IsMatch(e.Text)) e.Handled = true;
+            if (this.kind == ParamValueKind.TYPE_FLOAT) pattern += ".+-";
+            else if (this.kind == ParamValueKind.TYPE_UINT) pattern += "+";
+            else if (this.kind == ParamValueKind.TYPE_INT) pattern += "+-";
+            else if (this.kind == ParamValueKind.TYPE_HEX) pattern += "xX";
+            pattern += "]";
+            if (new Regex(pattern).IsMatch(e.Text)) e.Handled = true;
             return;
         }
     }
@@ -224,14 +224,14 @@ public partial class ByteEditor : UserControl
     {
         if (this.kind != ParamValueKind.TYPE_STRING)
         {
-            string tbz = "[^0-9a-fA-F";
-            if (this.kind == ParamValueKind.TYPE_FLOAT) tbz += ".+-"; else if (this.kind == ParamValueKind.TYPE_UINT) tbz += "+"; else if (this.kind == ParamValueKind.TYPE_INT) tbz += "+-"; else if (this.kind == ParamValueKind.TYPE_HEX) tbz += "xX";
-            tbz += "]";
+            string pattern = "[^0-9a-fA-F";
+            if (this.kind == ParamValueKind.TYPE_FLOAT) pattern += ".+-"; else if (this.kind == ParamValueKind.TYPE_UINT) pattern += "+"; else if (this.kind == ParamValueKind.TYPE_INT) pattern += "+-"; else if (this.kind == ParamValueKind.TYPE_HEX) pattern += "xX";
+            pattern += "]";
             if (e.Command == ApplicationCommands.Paste)
             {
                 string text = System.Windows.Clipboard.GetText();
                 string original = text;
-                Regex r = new Regex(tbz);
+                Regex r = new Regex(pattern);
                 if (this.columns > 1)
                 {
                     // With several columns each run of disallowed characters becomes one space, so
@@ -281,84 +281,84 @@ public partial class ByteEditor : UserControl
 
     private void ValueBox_LostFocus(object sender, RoutedEventArgs e)
     {
-        byte[] lsz = null;
-        string bzf;
+        byte[] bytes = null;
+        string hex;
         int i;
         if (this.kind == ParamValueKind.TYPE_STRING)
         {
-            lsz = System.Text.Encoding.UTF8.GetBytes(this.Text);
+            bytes = System.Text.Encoding.UTF8.GetBytes(this.Text);
             // Keeps at most one byte less than the block. The Data setter then pads the result
             // back to full length with zero bytes.
-            if (lsz.Length >= this.data.Length) lsz = lsz.Take(this.data.Length - 1).ToArray();
-            this.Data = lsz;
+            if (bytes.Length >= this.data.Length) bytes = bytes.Take(this.data.Length - 1).ToArray();
+            this.Data = bytes;
             return;
         }
         else if (this.kind == ParamValueKind.TYPE_HEX)
         {
-            bzf = Regex.Replace(this.Text, "xX", "").Replace(" ", "");
+            hex = Regex.Replace(this.Text, "xX", "").Replace(" ", "");
             // Pads with '0' toward a whole number of groups of 2 × unit digits. With a unit of 2,
             // "ABC" becomes "ABC0".
-            int y = 2 * this.unitLength - bzf.Length % (2 * this.unitLength);
-            while (y-- > 0) bzf += "0";
+            int padding = 2 * this.unitLength - hex.Length % (2 * this.unitLength);
+            while (padding-- > 0) hex += "0";
             string text = "";
-            List<byte> luy = new List<byte>();
-            for (i = 0; i < bzf.Length; i += 2 * this.unitLength)
+            List<byte> hexBytes = new List<byte>();
+            for (i = 0; i < hex.Length; i += 2 * this.unitLength)
             {
-                text = bzf.Substring(i, 2 * this.unitLength);
+                text = hex.Substring(i, 2 * this.unitLength);
                 for (int j = 0; j < text.Length; j += 2)
                 {
                     // Reads hex pairs from the right end of each group, so the lowest byte is
                     // stored first. With a unit of 2, "1234" becomes the bytes 0x34, 0x12.
-                    string k = text.Substring(text.Length - 1 - j - 1, 2);
+                    string pair = text.Substring(text.Length - 1 - j - 1, 2);
                     try
                     {
-                        luy.Add(Convert.ToByte(k, 16));
+                        hexBytes.Add(Convert.ToByte(pair, 16));
                     }
                     catch (Exception)
                     {
-                        luy.Add(0);
+                        hexBytes.Add(0);
                     }
                 }
             }
             // The Data setter pads or truncates this list to the block length, so surplus groups
             // are dropped.
-            this.Data = luy.ToArray();
+            this.Data = hexBytes.ToArray();
             return;
         }
 
         // Values are separated by runs of spaces. Empty text yields one empty value, which fails
         // to convert and stays zero.
-        string[] stz = new Regex(" +").Replace(this.Text, " ").Trim().Split(' ');
+        string[] values = new Regex(" +").Replace(this.Text, " ").Trim().Split(' ');
         // Starts from a zero-filled block, so columns without a typed value become zero.
-        lsz = new byte[this.data.Length];
-        int kll=0;
+        bytes = new byte[this.data.Length];
+        int valueIndex=0;
         for (i = 0; ; i++)
         {
             // Values beyond the column count are ignored.
             if (i >= this.columns) break;
-            if (kll >= stz.Length) break;
-            byte[] xbl = new byte[this.unitLength];
+            if (valueIndex >= values.Length) break;
+            byte[] unitBytes = new byte[this.unitLength];
             try
             {
                 switch (this.unitLength)
                 {
                     case 1:
-                        if (this.kind == ParamValueKind.TYPE_INT) xbl = new byte[] { (byte)Convert.ToSByte(stz[kll]) };
-                        else if (this.kind == ParamValueKind.TYPE_UINT) xbl = new byte[] { Convert.ToByte(stz[kll]) };
+                        if (this.kind == ParamValueKind.TYPE_INT) unitBytes = new byte[] { (byte)Convert.ToSByte(values[valueIndex]) };
+                        else if (this.kind == ParamValueKind.TYPE_UINT) unitBytes = new byte[] { Convert.ToByte(values[valueIndex]) };
                         break;
                     case 2:
-                        if (this.kind == ParamValueKind.TYPE_INT) xbl = BitConverter.GetBytes(Convert.ToInt16(stz[kll]));
-                        else if (this.kind == ParamValueKind.TYPE_UINT) xbl = BitConverter.GetBytes(Convert.ToUInt16(stz[kll]));
+                        if (this.kind == ParamValueKind.TYPE_INT) unitBytes = BitConverter.GetBytes(Convert.ToInt16(values[valueIndex]));
+                        else if (this.kind == ParamValueKind.TYPE_UINT) unitBytes = BitConverter.GetBytes(Convert.ToUInt16(values[valueIndex]));
                         break;
                     case 4:
-                        if (this.kind == ParamValueKind.TYPE_INT) xbl = BitConverter.GetBytes(Convert.ToInt32(stz[kll]));
-                        else if (this.kind == ParamValueKind.TYPE_UINT) xbl = BitConverter.GetBytes(Convert.ToUInt32(stz[kll]));
-                        else if (this.kind == ParamValueKind.TYPE_FLOAT) xbl = BitConverter.GetBytes(Convert.ToSingle(stz[kll]));
+                        if (this.kind == ParamValueKind.TYPE_INT) unitBytes = BitConverter.GetBytes(Convert.ToInt32(values[valueIndex]));
+                        else if (this.kind == ParamValueKind.TYPE_UINT) unitBytes = BitConverter.GetBytes(Convert.ToUInt32(values[valueIndex]));
+                        else if (this.kind == ParamValueKind.TYPE_FLOAT) unitBytes = BitConverter.GetBytes(Convert.ToSingle(values[valueIndex]));
                         break;
                     case 8:
-                        if (this.kind == ParamValueKind.TYPE_INT) xbl = BitConverter.GetBytes(Convert.ToInt64(stz[kll]));
-                        else if (this.kind == ParamValueKind.TYPE_UINT) xbl = BitConverter.GetBytes(Convert.ToUInt64(stz[kll]));
-                        else if (this.kind == ParamValueKind.TYPE_FLOAT) xbl = BitConverter.GetBytes(Convert.ToDouble(stz[kll]));
+                        if (this.kind == ParamValueKind.TYPE_INT) unitBytes = BitConverter.GetBytes(Convert.ToInt64(values[valueIndex]));
+                        else if (this.kind == ParamValueKind.TYPE_UINT) unitBytes = BitConverter.GetBytes(Convert.ToUInt64(values[valueIndex]));
+                        else if (this.kind == ParamValueKind.TYPE_FLOAT) unitBytes = BitConverter.GetBytes(Convert.ToDouble(values[valueIndex]));
                         break;
                 }
             }
@@ -366,11 +366,11 @@ public partial class ByteEditor : UserControl
             {
                 // An unparsable or out-of-range value, such as "300" for a 1-byte unsigned unit,
                 // is stored as zeros. Float with 1 or 2 bytes also stays zero.
-                xbl = new byte[this.unitLength];
+                unitBytes = new byte[this.unitLength];
             }
-            Buffer.BlockCopy(xbl, 0, lsz, i * this.unitLength, this.unitLength);
-            kll++;
+            Buffer.BlockCopy(unitBytes, 0, bytes, i * this.unitLength, this.unitLength);
+            valueIndex++;
         }
-        this.Data = lsz;
+        this.Data = bytes;
     }
 }

@@ -262,12 +262,12 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 	private void OnSvThumbDragDelta(object sender,DragDeltaEventArgs e)
 	{
 		isDraggingColor=true;
-		double num=Canvas.GetLeft(svThumb)+e.HorizontalChange;
-		double num2=Canvas.GetTop(svThumb)+e.VerticalChange;
-		num=Math.Max(-svThumb.Width/2,Math.Min(num,svCanvas.Width-svThumb.Width/2));
-		num2=Math.Max(-svThumb.Height/2,Math.Min(num2,svCanvas.Height-svThumb.Height/2));
-		Canvas.SetLeft(svThumb,num);
-		Canvas.SetTop(svThumb,num2);
+		double left=Canvas.GetLeft(svThumb)+e.HorizontalChange;
+		double top=Canvas.GetTop(svThumb)+e.VerticalChange;
+		left=Math.Max(-svThumb.Width/2,Math.Min(left,svCanvas.Width-svThumb.Width/2));
+		top=Math.Max(-svThumb.Height/2,Math.Min(top,svCanvas.Height-svThumb.Height/2));
+		Canvas.SetLeft(svThumb,left);
+		Canvas.SetTop(svThumb,top);
 		hsvTimer.Start();
 	}
 	private void OnSvCanvasMouseLeftButtonDown(object sender,MouseButtonEventArgs e)
@@ -279,10 +279,10 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			return;
 		}
 		Point point=e.GetPosition(canvas);
-		double num=point.X-svThumb.Width/2;
-		double num2=point.Y-svThumb.Height/2;
-		Canvas.SetLeft(svThumb,num);
-		Canvas.SetTop(svThumb,num2);
+		double left=point.X-svThumb.Width/2;
+		double top=point.Y-svThumb.Height/2;
+		Canvas.SetLeft(svThumb,left);
+		Canvas.SetTop(svThumb,top);
 		hsvTimer.Start();
 	}
 	private void OnSvThumbMouseEnter(object sender,MouseEventArgs e)
@@ -300,11 +300,11 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 	}
 	private void OnHueThumbDragDelta(object sender,DragDeltaEventArgs e)
 	{
-		double num=0;
+		double top=0;
 		isDraggingColor=true;
-		num=Canvas.GetTop(hueThumb)+e.VerticalChange;
-		num=Math.Max(-hueThumb.Height/2,Math.Min(num,hueCanvas.Height-hueThumb.Height/2));
-		Canvas.SetTop(hueThumb,num);
+		top=Canvas.GetTop(hueThumb)+e.VerticalChange;
+		top=Math.Max(-hueThumb.Height/2,Math.Min(top,hueCanvas.Height-hueThumb.Height/2));
+		Canvas.SetTop(hueThumb,top);
 		hsvTimer.Start();
 	}
 	private void OnHueCanvasMouseLeftButtonDown(object sender,MouseButtonEventArgs e)
@@ -316,8 +316,8 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 			return;
 		}
 		Point point=e.GetPosition(canvas);
-		double num=point.Y-hueThumb.Height/2;
-		Canvas.SetTop(hueThumb,num);
+		double top=point.Y-hueThumb.Height/2;
+		Canvas.SetTop(hueThumb,top);
 		hsvTimer.Start();
 	}
 	private void OnHueThumbMouseEnter(object sender,MouseEventArgs e)
@@ -401,17 +401,17 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 	}
 	private void UpdateAlphaFromSlider()
 	{
-		int num=(int)this.alphaSlider.Value;
-		if(num<0)
+		int alpha=(int)this.alphaSlider.Value;
+		if(alpha<0)
 		{
-			num=0;
+			alpha=0;
 		}
-		if(num>255)
+		if(alpha>255)
 		{
-			num=255;
+			alpha=255;
 		}
 		Color color=SelectedColor;
-		SelectedColor=Color.FromArgb((byte)num,color.R,color.G,color.B);
+		SelectedColor=Color.FromArgb((byte)alpha,color.R,color.G,color.B);
 	}
 	private (double,double,double) RgbToHsv(Color color)
 	{
@@ -453,17 +453,17 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		{
 			return;
 		}
-		int num=0;
+		int channel=0;
 		try
 		{
-			num=Convert.ToInt32(textBox.Text);
-			if(num<0)
+			channel=Convert.ToInt32(textBox.Text);
+			if(channel<0)
 			{
-				num=0;
+				channel=0;
 			}
-			if(num>255)
+			if(channel>255)
 			{
-				num=255;
+				channel=255;
 			}
 		}
 		catch
@@ -474,19 +474,19 @@ public partial class ColorPickerControl:UserControl,INotifyPropertyChanged
 		Color color=SelectedColor;
 		if(tag==Module.ej<string>(-1613032124))
 		{
-			SelectedColor=Color.FromArgb(color.A,(byte)num,color.G,color.B);
+			SelectedColor=Color.FromArgb(color.A,(byte)channel,color.G,color.B);
 		}
 		else if(tag==Module.ei<string>(-966319689))
 		{
-			SelectedColor=Color.FromArgb(color.A,color.R,(byte)num,color.B);
+			SelectedColor=Color.FromArgb(color.A,color.R,(byte)channel,color.B);
 		}
 		else if(tag==Module.eg<string>(-92122882))
 		{
-			SelectedColor=Color.FromArgb(color.A,color.R,color.G,(byte)num);
+			SelectedColor=Color.FromArgb(color.A,color.R,color.G,(byte)channel);
 		}
 		else if(tag==Module.ek<string>(-1509031848))
 		{
-			SelectedColor=Color.FromArgb((byte)num,color.R,color.G,color.B);
+			SelectedColor=Color.FromArgb((byte)channel,color.R,color.G,color.B);
 		}
 	}
 	private void OnPresetSwatchMouseLeftButtonDown(object sender,MouseButtonEventArgs e)

@@ -18,16 +18,16 @@ public partial class LinkAnimationControl : UserControl
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void PlayLabelAnimation(string highlightedText, uint showDelay, uint speed, uint repeatCount, bool asHyperlink, string url)
+	public void PlayLabelAnimation(string text, uint showDelay, uint speed, uint repeatCount, bool asHyperlink, string url)
 	{
-		if (highlightedText == "")
+		if (text == "")
 		{
 			return;
 		}
-		this.pageLabel.Content = highlightedText;
+		this.pageLabel.Content = text;
 		double textWidth = this.MeasureWidth(this.pageLabel.Content.ToString(), this.pageLabel.FontSize, this.pageLabel.FontFamily.ToString());
 		// This is 0 until layout has run, and then the repeat passes start at the left edge.
-		double floatingWidth = this.labelCanvas.ActualWidth;
+		double stripWidth = this.labelCanvas.ActualWidth;
 		// This clears the previous storyboard's hold on Canvas.Left. Without it, the SetLeft below
 		// would have no effect.
 		this.pageLabel.BeginAnimation(Canvas.LeftProperty, null);
@@ -64,21 +64,21 @@ public partial class LinkAnimationControl : UserControl
 		Storyboard.SetTarget(animation, this.pageLabel);
 		Storyboard.SetTargetProperty(animation, new PropertyPath(Canvas.LeftProperty));
 		storyboard.Children.Add(animation);
-		int num = 0;
-		while (num < repeatCount)
+		int pass = 0;
+		while (pass < repeatCount)
 		{
 			animation = new DoubleAnimation();
-			animation.From = new double?(floatingWidth);
+			animation.From = new double?(stripWidth);
 			animation.To = new double?(-textWidth);
 			// Pass n starts after the delay and the first pass, plus n full passes. With a 500 ms
 			// delay, a text width of 100, a strip width of 300 and a speed of 10, pass 0 starts at
 			// 1500 ms and pass 1 starts at 5500 ms.
-			animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)showDelay + textWidth * (double)speed + ((num == 0) ? 0.0 : ((textWidth + floatingWidth) * (double)speed * (double)num))));
-			animation.Duration = (Duration)TimeSpan.FromMilliseconds((textWidth + floatingWidth) * (double)speed);
+			animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)showDelay + textWidth * (double)speed + ((pass == 0) ? 0.0 : ((textWidth + stripWidth) * (double)speed * (double)pass))));
+			animation.Duration = (Duration)TimeSpan.FromMilliseconds((textWidth + stripWidth) * (double)speed);
 			Storyboard.SetTarget(animation, this.pageLabel);
 			Storyboard.SetTargetProperty(animation, new PropertyPath(Canvas.LeftProperty));
 			storyboard.Children.Add(animation);
-			num++;
+			pass++;
 		}
 		this.gradientStopEnd.Offset = 0.43;
 		this.gradientStopMiddle.Offset = 0.08;
@@ -120,7 +120,7 @@ public partial class LinkAnimationControl : UserControl
 		animation.To = new double?(0.0);
 		// The fade-out starts 300 ms after the last pass ends, using the same sum as the pass
 		// start times.
-		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(300.0 + (double)showDelay + textWidth * (double)speed + (double)repeatCount * (textWidth + floatingWidth) * (double)speed));
+		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(300.0 + (double)showDelay + textWidth * (double)speed + (double)repeatCount * (textWidth + stripWidth) * (double)speed));
 		animation.Duration = (Duration)TimeSpan.FromMilliseconds(100.0);
 		Storyboard.SetTarget(animation, this.canvasRoot);
 		Storyboard.SetTargetProperty(animation, new PropertyPath(UIElement.OpacityProperty));

@@ -113,7 +113,7 @@ public partial class PacketExportWindow : Window
 				}
 			}
 		}
-		string jSON = JsonConvert.SerializeObject(selected);
+		string json = JsonConvert.SerializeObject(selected);
 		SaveFileDialog saveFileDialog = new SaveFileDialog();
 		saveFileDialog.FileName = "";
 		saveFileDialog.Filter = "";
@@ -122,7 +122,7 @@ public partial class PacketExportWindow : Window
 		if (saveFileDialog.ShowDialog() == true)
 		{
 			StreamWriter streamWriter = File.CreateText(saveFileDialog.FileName);
-			streamWriter.Write(jSON);
+			streamWriter.Write(json);
 			streamWriter.Flush();
 			streamWriter.Close();
 			Close();

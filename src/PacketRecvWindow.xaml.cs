@@ -69,10 +69,10 @@ public partial class PacketRecvWindow : Window
     private void Window_Closing_1(object sender, EventArgs e)
     {
         // Activating the owner after close returns focus to the window that opened this one.
-        Window relyWin = this.Owner;
-        if (relyWin != null)
+        Window owner = this.Owner;
+        if (owner != null)
         {
-            relyWin.Activate();
+            owner.Activate();
         }
     }
 
@@ -109,30 +109,30 @@ public partial class PacketRecvWindow : Window
         item.HexType = hextype;
 
         if (item.IsOnlyOne)
-            foreach (var item1 in packetRecv.hexFieldContent)
+            foreach (var existing in packetRecv.hexFieldContent)
             {
-                if (item1.HexType == hextype)
+                if (existing.HexType == hextype)
                 {
                     ShowMessage(item.FieldName + eh<string>(2114052956));
                     return;
                 }
             }
 
-        bool rb = true;
+        bool append = true;
         for (int i = 0; i < packetRecv.hexFieldContent.Count; i++)
         {
-            var v = packetRecv.hexFieldContent[i];
+            var current = packetRecv.hexFieldContent[i];
             // The new field goes before the first entry whose weight is strictly greater, so the
             // weights stay ascending. With weights 1, 3, 5 and a new weight of 3, it is inserted
             // at index 2. If no entry is heavier, it is appended.
-            if (item.FieldWeight < v.FieldWeight)
+            if (item.FieldWeight < current.FieldWeight)
             {
                 packetRecv.hexFieldContent.Insert(i, item);
-                rb = false;
+                append = false;
                 break;
             }
         }
-        if (rb) packetRecv.hexFieldContent.Add(item);
+        if (append) packetRecv.hexFieldContent.Add(item);
         FieldList.Items.Refresh();
         // Setting SelectedItem raises SelectionChanged, which loads the new field into the edit
         // panel.
@@ -157,9 +157,9 @@ public partial class PacketRecvWindow : Window
         //check same type
         if (item.IsOnlyOne)
         {
-            foreach (var item1 in packetRecv.hexFieldContent)
+            foreach (var existing in packetRecv.hexFieldContent)
             {
-                if (item1.HexType == item.HexType)
+                if (existing.HexType == item.HexType)
                 {
                     ShowMessage(item.FieldName + eg<string>(-68809983));
                     return;
@@ -167,21 +167,21 @@ public partial class PacketRecvWindow : Window
             }
         }
 
-        bool rb = true;
+        bool append = true;
         for (int i = 0; i < packetRecv.hexFieldContent.Count; i++)
         {
-            var v = packetRecv.hexFieldContent[i];
+            var current = packetRecv.hexFieldContent[i];
             // The copy goes before the first entry whose weight is strictly greater, so it lands
             // after entries of equal weight. With weights 1, 3, 5 and a copy of weight 3, it is
             // inserted at index 2.
-            if (item.FieldWeight < v.FieldWeight)
+            if (item.FieldWeight < current.FieldWeight)
             {
                 packetRecv.hexFieldContent.Insert(i, item);
-                rb = false;
+                append = false;
                 break;
             }
         }
-        if (rb) packetRecv.hexFieldContent.Add(item);
+        if (append) packetRecv.hexFieldContent.Add(item);
         FieldList.Items.Refresh();
         FieldList.SelectedItem = item;
         FieldList.ScrollIntoView(item);
@@ -215,21 +215,21 @@ public partial class PacketRecvWindow : Window
             return;
         }
 
-        var selectidx = FieldList.SelectedIndex;
-        var localclone = packetRecv.hexFieldContent[selectidx];
+        var index = FieldList.SelectedIndex;
+        var field = packetRecv.hexFieldContent[index];
         // A move up is refused only when the selected field is heavier than the one above it. An
         // equal or lighter field may pass it.
-        if (packetRecv.hexFieldContent[selectidx].FieldWeight > packetRecv.hexFieldContent[selectidx - 1].FieldWeight)
+        if (packetRecv.hexFieldContent[index].FieldWeight > packetRecv.hexFieldContent[index - 1].FieldWeight)
         {
-            var pev = packetRecv.hexFieldContent[selectidx].FieldName;
-            var nex = packetRecv.hexFieldContent[selectidx - 1].FieldName;
-            ShowMessage(pev + eg<string>(1564398047) + nex + ei<string>(-61926082));
+            var fieldName = packetRecv.hexFieldContent[index].FieldName;
+            var neighbourName = packetRecv.hexFieldContent[index - 1].FieldName;
+            ShowMessage(fieldName + eg<string>(1564398047) + neighbourName + ei<string>(-61926082));
             return;
         }
-        packetRecv.hexFieldContent.Move(selectidx, selectidx - 1);
+        packetRecv.hexFieldContent.Move(index, index - 1);
         FieldList.Items.Refresh();
-        FieldList.SelectedItem = localclone;
-        FieldList.ScrollIntoView(localclone);
+        FieldList.SelectedItem = field;
+        FieldList.ScrollIntoView(field);
     }
 
     //Move Down
@@ -246,20 +246,20 @@ public partial class PacketRecvWindow : Window
             return;
         }
 
-        var selectidx = FieldList.SelectedIndex;
-        var localclone = packetRecv.hexFieldContent[selectidx];
+        var index = FieldList.SelectedIndex;
+        var field = packetRecv.hexFieldContent[index];
         // A move down is refused only when the selected field is lighter than the one below it.
-        if (packetRecv.hexFieldContent[selectidx].FieldWeight < packetRecv.hexFieldContent[selectidx + 1].FieldWeight)
+        if (packetRecv.hexFieldContent[index].FieldWeight < packetRecv.hexFieldContent[index + 1].FieldWeight)
         {
-            var pev = packetRecv.hexFieldContent[selectidx].FieldName;
-            var nex = packetRecv.hexFieldContent[selectidx + 1].FieldName;
-            ShowMessage(pev + ej<string>(1036171575) + nex + ej<string>(-666779835));
+            var fieldName = packetRecv.hexFieldContent[index].FieldName;
+            var neighbourName = packetRecv.hexFieldContent[index + 1].FieldName;
+            ShowMessage(fieldName + ej<string>(1036171575) + neighbourName + ej<string>(-666779835));
             return;
         }
-        packetRecv.hexFieldContent.Move(selectidx, selectidx + 1);
+        packetRecv.hexFieldContent.Move(index, index + 1);
         FieldList.Items.Refresh();
-        FieldList.SelectedItem = localclone;
-        FieldList.ScrollIntoView(localclone);
+        FieldList.SelectedItem = field;
+        FieldList.ScrollIntoView(field);
     }
 
     private void HexlListV_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -19,13 +19,13 @@ public partial class ValueSliderControl : UserControl
         // Builds the visual tree now so PART_Track can be found in the constructor; without it
         // FindName returns null and reading Thumb throws.
         ValueSlider.ApplyTemplate();
-        System.Windows.Controls.Primitives.Thumb t_a =
+        System.Windows.Controls.Primitives.Thumb thumb =
             (ValueSlider.Template.FindName("PART_Track", ValueSlider) as System.Windows.Controls.Primitives.Track
             ).Thumb;
 
-        t_a.MouseEnter += new MouseEventHandler(sliderValue_add);
-        t_a.DragStarted += new System.Windows.Controls.Primitives.DragStartedEventHandler(value_starte);
-        t_a.DragCompleted += new System.Windows.Controls.Primitives.DragCompletedEventHandler(value_change);
+        thumb.MouseEnter += new MouseEventHandler(sliderValue_add);
+        thumb.DragStarted += new System.Windows.Controls.Primitives.DragStartedEventHandler(value_starte);
+        thumb.DragCompleted += new System.Windows.Controls.Primitives.DragCompletedEventHandler(value_change);
 
         // One-shot 15 ms timer. Elapsed runs on a thread-pool thread, so the report is marshalled
         // to the UI thread.
@@ -77,8 +77,8 @@ public partial class ValueSliderControl : UserControl
             {
                 // A Thumb begins dragging on left button down, so raising one here lets a press
                 // held while moving onto the thumb start a drag.
-                MouseButtonEventArgs m_tmp = new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, MouseButton.Left) { RoutedEvent = Control.MouseLeftButtonDownEvent };
-                (sender as System.Windows.Controls.Primitives.Thumb).RaiseEvent(m_tmp);
+                MouseButtonEventArgs args = new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, MouseButton.Left) { RoutedEvent = Control.MouseLeftButtonDownEvent };
+                (sender as System.Windows.Controls.Primitives.Thumb).RaiseEvent(args);
 
                 ValueSlider.Focus();
             }
