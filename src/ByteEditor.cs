@@ -28,7 +28,7 @@ public partial class ByteEditor : UserControl
             set
             {
                 this.kind = value;
-                this.EnginFrash();
+                this.Refresh();
             }
             get
             {
@@ -41,14 +41,14 @@ public partial class ByteEditor : UserControl
         /// 获取 设置 列数
         /// </summary>
         /// <value>The columns.</value>
-        public  int ElementSize
+        public  int Columns
         {
             get { return this.columns; }
             set
             {
                 // Clamped to at least 1 so the block length never becomes zero.
                 if (value < 1) value = 1;
-                this.columns = value; this.EnginFrash();
+                this.columns = value; this.Refresh();
             }
         }
 
@@ -60,13 +60,13 @@ public partial class ByteEditor : UserControl
         /// 获取 设置 当前 窗口每个单位字节长度
         /// </summary>
         /// <value>The unit length.</value>
-        public  int ElementCount
+        public  int UnitLength
         {
             get { return this.unitLength; }
             set
             {
                 if (value < 1) value = 1;
-                this.unitLength = value; this.EnginFrash();
+                this.unitLength = value; this.Refresh();
             }
         }
 
@@ -82,7 +82,7 @@ public partial class ByteEditor : UserControl
             set
             {
                 // Stores the reference. A new array replaces it only when the length must change.
-                this.data = value; this.EnginFrash();
+                this.data = value; this.Refresh();
             }
         }
 
@@ -109,7 +109,7 @@ public partial class ByteEditor : UserControl
     /// Applies the layout for the current kind and columns, fits the block to its length, then
     /// renders it as text.
     /// </summary>
-    private void EnginFrash()
+    private void Refresh()
     {
         if (this.kind == ParamValueKind.TYPE_STRING)
         {
@@ -134,7 +134,7 @@ public partial class ByteEditor : UserControl
             this.ValueBox.AcceptsReturn = false;
             InputMethod.SetIsInputMethodEnabled(this.ValueBox, false);
         }
-        // The byte block is always kept at ElementCount × ElementSize bytes. It is padded with
+        // The byte block is always kept at UnitLength × Columns bytes. It is padded with
         // zeros or cut from the end, so with a unit of 4 and 3 columns a 10-byte block gains 2
         // zero bytes. Data must not be null here.
         if (this.unitLength * this.columns != this.data.Length)

@@ -60,7 +60,7 @@ public partial class ParamEditorView : UserControl
 
                 if (ParamKind != ConfigValueType.TYPE_ENUM)
                 {
-                    editor.ElementCount = value.ParamDesc.param_contentunitsize;
+                    editor.UnitLength = value.ParamDesc.param_contentunitsize;
                     editor.Data = value.ParamContent;
                     editor.ValueBox.LostFocus += OnValueLostFocus;
                     return;
@@ -118,11 +118,11 @@ public partial class ParamEditorView : UserControl
     {
         get
         {
-            return editor.ElementSize;
+            return editor.Columns;
         }
         set
         {
-            editor.ElementSize = value;
+            editor.Columns = value;
             RefreshHeight();
         }
     }
