@@ -23,27 +23,27 @@ public partial class ValueSliderControl : UserControl
             (ValueSlider.Template.FindName("PART_Track", ValueSlider) as System.Windows.Controls.Primitives.Track
             ).Thumb;
 
-        thumb.MouseEnter += new MouseEventHandler(sliderValue_add);
-        thumb.DragStarted += new System.Windows.Controls.Primitives.DragStartedEventHandler(value_starte);
-        thumb.DragCompleted += new System.Windows.Controls.Primitives.DragCompletedEventHandler(value_change);
+        thumb.MouseEnter += new MouseEventHandler(Thumb_MouseEnter);
+        thumb.DragStarted += new System.Windows.Controls.Primitives.DragStartedEventHandler(Thumb_DragStarted);
+        thumb.DragCompleted += new System.Windows.Controls.Primitives.DragCompletedEventHandler(Thumb_DragCompleted);
 
         // One-shot 15 ms timer. Elapsed runs on a thread-pool thread, so the report is marshalled
         // to the UI thread.
         valueChangedTimer = new System.Timers.Timer(15) { AutoReset = false };
-        valueChangedTimer.Elapsed += new System.Timers.ElapsedEventHandler(value_change);
+        valueChangedTimer.Elapsed += new System.Timers.ElapsedEventHandler(ValueChangedTimer_Elapsed);
 
-        Loaded += new RoutedEventHandler(this_loaded);
+        Loaded += new RoutedEventHandler(ValueSliderControl_Loaded);
     }
 
     //控件
     public publicType.PacketSendL1 Packet;
     private System.Timers.Timer valueChangedTimer;//拖动条改变值时,防止频繁触发的时间间隔
 
-    private bool allowValueChangedEvent = false;//控制真实值变化事件是否执行
+    private bool isDragging = false;//控制真实值变化事件是否执行
     /// <summary>
     /// True only after Loaded, so value changes made while loading start no report.
     /// </summary>
-    private bool ignoreValueChangedEvent = false;//控制过渡值变化事件是否执行
+    private bool isLoaded = false;//控制过渡值变化事件是否执行
 
     //回调函数
     public event PacketHandler ValueChanged;//当值改变时返回的传感器数据集
@@ -53,7 +53,7 @@ public partial class ValueSliderControl : UserControl
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void boxValue_add(object sender, KeyEventArgs e)
+    private void InputBox_PreviewKeyDown(object sender, KeyEventArgs e)
     {
         // Dropping focus commits a TextBox binding that updates on LostFocus, the TextBox default.
         if (e.Key == Key.Return)
@@ -69,7 +69,7 @@ public partial class ValueSliderControl : UserControl
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void sliderValue_add(object sender, MouseEventArgs e)
+    private void Thumb_MouseEnter(object sender, MouseEventArgs e)
     {
         if (e.LeftButton == MouseButtonState.Pressed)
         {
@@ -90,9 +90,9 @@ public partial class ValueSliderControl : UserControl
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void value_change(object sender, RoutedPropertyChangedEventArgs<double> e)
+    private void ValueSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
     {
-        if (ignoreValueChangedEvent == true)
+        if (isLoaded == true)
         {
             valueChangedTimer.Start();
         }
@@ -103,28 +103,28 @@ public partial class ValueSliderControl : UserControl
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void value_change(object sender, System.Timers.ElapsedEventArgs e)
+    private void ValueChangedTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
         // Blocks the timer thread until the report finishes on the UI thread.
-        this.Dispatcher.Invoke(new Action(configCmdReturn));
+        this.Dispatcher.Invoke(new Action(ReportValue));
     }
     /// <summary>
     /// 滑动条开始滑动,单次置真
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void value_starte(object sender, System.Windows.Controls.Primitives.DragStartedEventArgs e)
+    private void Thumb_DragStarted(object sender, System.Windows.Controls.Primitives.DragStartedEventArgs e)
     {
-        allowValueChangedEvent = true;
+        isDragging = true;
     }
     /// <summary>
     /// 滑动条完成滑动，单次置假
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void value_change(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
+    private void Thumb_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
     {
-        allowValueChangedEvent = false;
+        isDragging = false;
     }
 
     /// <summary>
@@ -132,15 +132,15 @@ public partial class ValueSliderControl : UserControl
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void this_loaded(object sender, RoutedEventArgs e)
+    private void ValueSliderControl_Loaded(object sender, RoutedEventArgs e)
     {
-        ignoreValueChangedEvent = true;
+        isLoaded = true;
     }
 
     /// <summary>
     /// 配置命令回传
     /// </summary>
-    private void configCmdReturn()
+    private void ReportValue()
     {
         // Writes the slider value to the bound source before reporting; with no binding on Value,
         // nothing is reported.
