@@ -61,12 +61,12 @@ public partial class PacketRecvWindow : Window
         // The edit panel stays hidden until a field is selected.
         FieldEditPanel.Visibility = Visibility.Collapsed;
     }
-    void RecvQueueWin_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+    void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
         packetRecv.IsWinShow = false;
     }
 
-    private void Window_Closing_1(object sender, EventArgs e)
+    private void Window_Closed(object sender, EventArgs e)
     {
         // Activating the owner after close returns focus to the window that opened this one.
         Window owner = this.Owner;
@@ -262,12 +262,12 @@ public partial class PacketRecvWindow : Window
         FieldList.ScrollIntoView(field);
     }
 
-    private void HexlListV_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    private void FieldList_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         if (FieldList.SelectedItem == null)
         {
             //select nothing
-            hexContentCurBox(null);
+            ShowFieldDetails(null);
             FieldEditPanel.Visibility = Visibility.Collapsed;
             return;
         }
@@ -275,11 +275,11 @@ public partial class PacketRecvWindow : Window
         //select something
         FieldEditPanel.Visibility = Visibility.Visible;
         RecvHexFieldContentL2 item = (RecvHexFieldContentL2)FieldList.SelectedItem;
-        hexContentCurBox(item);
+        ShowFieldDetails(item);
 
     }
 
-    private void hexContentCurBox(RecvHexFieldContentL2 item)
+    private void ShowFieldDetails(RecvHexFieldContentL2 item)
     {
         FieldDetailGrid.DataContext = item;
         FieldTypeCombo.DataContext = item;
@@ -451,7 +451,7 @@ public partial class PacketRecvWindow : Window
     }
 
     //apply var value list
-    private void VarValueSort_Click(object sender, RoutedEventArgs e)
+    private void ValueApply_Click(object sender, RoutedEventArgs e)
     {
         if (valueNames == null)
         {
@@ -604,7 +604,7 @@ public partial class PacketRecvWindow : Window
     }
 
     //check and apply fifo list
-    private void FifoSort_Click(object sender, RoutedEventArgs e)
+    private void FifoApply_Click(object sender, RoutedEventArgs e)
     {
         if (fifos == null)
         {
@@ -623,13 +623,13 @@ public partial class PacketRecvWindow : Window
             else if (err == ExpErrType.ErrWithOutX)
             {
                 Lengths.ShowConfirm(ei<string>(128235708), ek<string>(1638593677) + fifo.expression + eh<string>(414766181), this);
-                FifNameFocus(fifo);
+                FocusFifoName(fifo);
                 return;
             }
             else if (err == ExpErrType.ErrHasError)
             {
                 Lengths.ShowConfirm(eh<string>(242249010), ei<string>(-290069840) + fifo.expression + ej<string>(-2106136364), this);
-                FifNameFocus(fifo);
+                FocusFifoName(fifo);
                 return;
             }
         }
@@ -667,7 +667,7 @@ public partial class PacketRecvWindow : Window
         ((ListBoxItem)sender).IsSelected = true;
     }
 
-    private void ParentNameKeyDown(object sender, TextCompositionEventArgs e)
+    private void TypeTxtDecimal(object sender, TextCompositionEventArgs e)
     {
         if (new Regex(eg<string>(1196526481)).IsMatch(e.Text))
         {
@@ -696,7 +696,7 @@ public partial class PacketRecvWindow : Window
         }
     }
 
-    private void ParentzNameKeyDown(object sender, TextCompositionEventArgs e)
+    private void TypeNoLetterxString(object sender, TextCompositionEventArgs e)
     {
         // Typed text matching the pattern is swallowed before it reaches the box.
         if (new Regex(eh<string>(-1026459494)).IsMatch(e.Text))
@@ -718,7 +718,7 @@ public partial class PacketRecvWindow : Window
         }
     }
 
-    private void FifNameFocus(CurveChannelInfo fifo)
+    private void FocusFifoName(CurveChannelInfo fifo)
     {
         // The row container is found from the item, then the named TextBox inside it is looked up
         // so focus can land on the failing row.
