@@ -61,7 +61,7 @@ public partial class MainWindow : Window
 							{
 								adLn = adLinksArry[i];
 							}
-							this.Owner.FrameViewModelInstance.bpi(imgpath, adLn);
+							this.Owner.FrameViewModelInstance.AddSlide(imgpath, adLn);
 							adAllow = true;
 						}
 						catch (Exception)
@@ -71,8 +71,8 @@ public partial class MainWindow : Window
 					i++;
 				}
 			}
-			// The frame is sized only if at least one image was added and bph() returns true.
-			bool adWatchEnabled = adAllow && this.Owner.FrameViewModelInstance.bph();
+			// The frame is sized only if at least one image was added and Start() returns true.
+			bool adWatchEnabled = adAllow && this.Owner.FrameViewModelInstance.Start();
 			if (adWatchEnabled)
 			{
 				MainWindow.FirmwareUpgradeJob.SetFrameHeight(this.Owner.FrameViewModelInstance, this.Info.adheight);

@@ -3,19 +3,19 @@ using System.Windows;
 
 public partial class MessageDialog : Window
 {
-	private bool ynA_Btn;
+	private bool isConfirm;
 
-	public MessageDialog(string titleStr, string messageStr, bool ynA_Btn = true)
+	public MessageDialog(string titleStr, string messageStr, bool isConfirm = true)
 	{
 		InitializeComponent();
-		this.ynA_Btn = ynA_Btn;
+		this.isConfirm = isConfirm;
 		Title = titleStr;
 		messageText.Text = messageStr;
 	}
 
 	private void OkButton_Click(object sender, RoutedEventArgs e)
 	{
-		if (ynA_Btn)
+		if (isConfirm)
 		{
 			base.DialogResult = true;
 		}

@@ -12,13 +12,13 @@ using System.Windows.Controls;
 /// </summary>
 public partial class PacketExportWindow : Window
 {
-	private ObservableCollection<PacketGroupL0> DataTransGroup;
+	private ObservableCollection<PacketGroupL0> groups;
 
 	public PacketExportWindow(ObservableCollection<PacketGroupL0> collection)
 	{
 		InitializeComponent();
-		DataTransGroup = collection;
-		PacketListBox.DataContext = DataTransGroup;
+		groups = collection;
+		PacketListBox.DataContext = groups;
 	}
 
 	private void PacketExportWindow_Closed(object sender, EventArgs e)
@@ -42,11 +42,11 @@ public partial class PacketExportWindow : Window
 
 	private void SelectAllCheckBox_Click(object sender, RoutedEventArgs e)
 	{
-		if (DataTransGroup == null)
+		if (groups == null)
 		{
 			return;
 		}
-		for (int i = 0; i < DataTransGroup.Count; i++)
+		for (int i = 0; i < groups.Count; i++)
 		{
 			// ContainerFromItem gives null for items whose row container has not been generated.
 			ListBoxItem item = (ListBoxItem)PacketListBox.ItemContainerGenerator.ContainerFromItem(PacketListBox.Items[i]);
@@ -68,13 +68,13 @@ public partial class PacketExportWindow : Window
 
 	private void AllCheckBoxChecked(object sender, RoutedEventArgs e)
 	{
-		if (DataTransGroup == null)
+		if (groups == null)
 		{
 			return;
 		}
 		// Select-all is set only when every row has a checkbox and all are checked. One missing or
 		// unchecked row ends the scan.
-		for (int i = 0; i < DataTransGroup.Count; i++)
+		for (int i = 0; i < groups.Count; i++)
 		{
 			ListBoxItem item = (ListBoxItem)PacketListBox.ItemContainerGenerator.ContainerFromItem(PacketListBox.Items[i]);
 			CheckBox checkBox = VisualTreeHelpers.FindDescendant<CheckBox>(item);
@@ -97,19 +97,19 @@ public partial class PacketExportWindow : Window
 		// generated row.
 		if (SelectAllCheckBox.IsChecked == true)
 		{
-			selected = DataTransGroup;
+			selected = groups;
 		}
-		else if (DataTransGroup != null)
+		else if (groups != null)
 		{
-			for (int i = 0; i < DataTransGroup.Count; i++)
+			for (int i = 0; i < groups.Count; i++)
 			{
-				// Index i addresses both the ListBox items and DataTransGroup, since the list is
+				// Index i addresses both the ListBox items and groups, since the list is
 				// bound to this collection.
 				ListBoxItem item = (ListBoxItem)PacketListBox.ItemContainerGenerator.ContainerFromItem(PacketListBox.Items[i]);
 				CheckBox checkBox = VisualTreeHelpers.FindDescendant<CheckBox>(item);
 				if (checkBox != null && checkBox.IsChecked == true)
 				{
-					selected.Add(DataTransGroup[i]);
+					selected.Add(groups[i]);
 				}
 			}
 		}

@@ -7,15 +7,15 @@ using System.Windows;
 /// </summary>
 public partial class PacketLogWindow : Window
 {
-	private PacketRecvL1 DataPacket;
+	private PacketRecvL1 packet;
 
 	public PacketLogWindow(PacketRecvL1 data)
 	{
 		InitializeComponent();
-		DataPacket = data;
+		packet = data;
 	}
 
-	private void OnLoaded_Text(object sender, RoutedEventArgs e)
+	private void Window_Loaded(object sender, RoutedEventArgs e)
 	{
 		AppendLog("");
 		AppendLog("");
@@ -26,13 +26,13 @@ public partial class PacketLogWindow : Window
 		AppendLog(line);
 	}
 
-	private void OnShowTextWindow_Closed(object sender, EventArgs e)
+	private void Window_Closed(object sender, EventArgs e)
 	{
-		if (DataPacket != null)
+		if (packet != null)
 		{
 			// Clears LostCheck on the packet given at construction. This is skipped when null was
 			// passed.
-			DataPacket.LostCheck = false;
+			packet.LostCheck = false;
 		}
 		Window owner = base.Owner;
 		if (owner != null)

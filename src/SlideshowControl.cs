@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
 /// <summary>
-/// Shows the advert images added with bpi one after another; a click opens the current image's
+/// Shows the advert images added with AddSlide one after another; a click opens the current image's
 /// link.
 /// </summary>
 public class SlideshowControl : Image
@@ -24,7 +24,7 @@ public class SlideshowControl : Image
     /// <summary>
     /// Adds an image (a path or URI) and the link it opens.
     /// </summary>
-    public void bpi(string image, string link)
+    public void AddSlide(string image, string link)
     {
         slides.Add(new KeyValuePair<string, string>(image, link));
     }
@@ -32,7 +32,7 @@ public class SlideshowControl : Image
     /// <summary>
     /// Starts the show; false when no image was added.
     /// </summary>
-    public bool bph()
+    public bool Start()
     {
         if (slides.Count == 0)
         {

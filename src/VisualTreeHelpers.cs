@@ -6,62 +6,62 @@ public static class VisualTreeHelpers
 {
 	/// <summary>
 	/// Recurses up the visual parent chain starting from the parent, so the element itself is never
-	/// returned; returns null when no ancestor is a T0.
+	/// returned; returns null when no ancestor is a T.
 	/// </summary>
-	public static T0 FindAncestor<T0>(DependencyObject element) where T0 : DependencyObject
+	public static T FindAncestor<T>(DependencyObject element) where T : DependencyObject
 	{
 		DependencyObject parent = GetParentVisual(element);
 		if (parent == null)
 		{
-			return default(T0);
+			return default(T);
 		}
-		if (parent is T0)
+		if (parent is T)
 		{
-			return (T0)parent;
+			return (T)parent;
 		}
-		return FindAncestor<T0>(parent);
+		return FindAncestor<T>(parent);
 	}
 
-	public static T0 FindDescendant<T0>(DependencyObject element) where T0 : Visual
+	public static T FindDescendant<T>(DependencyObject element) where T : Visual
 	{
 		if (element == null)
 		{
-			return default(T0);
+			return default(T);
 		}
-		// Each child is tested before its subtree, so the result is the first T0 in depth-first
+		// Each child is tested before its subtree, so the result is the first T in depth-first
 		// pre-order; the element itself is not tested.
 		for (int i = 0; i < GetChildCount(element); i++)
 		{
 			DependencyObject child = GetChildVisual(element, i);
-			if (child != null && child is T0)
+			if (child != null && child is T)
 			{
-				return (T0)child;
+				return (T)child;
 			}
 			// Returning inside the loop takes only the first lazily produced match, so the rest of
 			// that subtree is not walked.
-			foreach (T0 descendant in EnumerateChildren<T0>(child))
+			foreach (T descendant in EnumerateChildren<T>(child))
 			{
 				return descendant;
 			}
 		}
-		return default(T0);
+		return default(T);
 	}
 
-	public static T0 FindNamedDescendant<T0>(DependencyObject element, string name) where T0 : FrameworkElement
+	public static T FindNamedDescendant<T>(DependencyObject element, string name) where T : FrameworkElement
 	{
 		if (element == null)
 		{
-			return default(T0);
+			return default(T);
 		}
 		for (int i = 0; i < GetChildCount(element); i++)
 		{
 			DependencyObject child = GetChildVisual(element, i);
 			// Names are compared with string.Equals, which is ordinal and case-sensitive.
-			if (child != null && child is T0 && NamesEqual(GetElementName((T0)child), name))
+			if (child != null && child is T && NamesEqual(GetElementName((T)child), name))
 			{
-				return (T0)child;
+				return (T)child;
 			}
-			foreach (T0 descendant in EnumerateChildren<T0>(child))
+			foreach (T descendant in EnumerateChildren<T>(child))
 			{
 				if (NamesEqual(GetElementName(descendant), name))
 				{
@@ -69,25 +69,25 @@ public static class VisualTreeHelpers
 				}
 			}
 		}
-		return default(T0);
+		return default(T);
 	}
 
 	/// <summary>
 	/// Lazy depth-first pre-order over the whole subtree, not just direct children; a null element
 	/// yields nothing.
 	/// </summary>
-	public static IEnumerable<T0> EnumerateChildren<T0>(DependencyObject element) where T0 : DependencyObject
+	public static IEnumerable<T> EnumerateChildren<T>(DependencyObject element) where T : DependencyObject
 	{
 		if (element != null)
 		{
 			for (int i = 0; i < GetChildCount(element); i++)
 			{
 				DependencyObject child = GetChildVisual(element, i);
-				if (child != null && child is T0)
+				if (child != null && child is T)
 				{
-					yield return (T0)child;
+					yield return (T)child;
 				}
-				foreach (T0 descendant in EnumerateChildren<T0>(child))
+				foreach (T descendant in EnumerateChildren<T>(child))
 				{
 					yield return descendant;
 				}
