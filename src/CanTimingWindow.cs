@@ -16,10 +16,9 @@ public partial class CanTimingWindow : Window
 		// reach the caller's object; the caller must read Config after OK.
 		Config = JsonConvert.DeserializeObject<BitTimingConfig>(JsonConvert.SerializeObject(config));
 		DataContext = Config;
-		Label label = ClockLabel;
 		// Integer division truncates, e.g. 40500000 Hz shows as 40.
 		uint clockMhz = Config.CANFDClk / 1000000;
-		label.Content = clockMhz + Module.eh<string>(-1862316359);
+		ClockLabel.Content = clockMhz + Module.eh<string>(-1862316359);
 		PrescalerLabel.Content = Module.ei<string>(-1942563983) + Config.PrescalMin + Module.ej<string>(2124636621) + Config.PrescalMax + Module.eh<string>(-2089686991);
 		Seg1Label.Content = Module.ei<string>(-1942563983) + Config.Seg1Min + Module.ei<string>(1472256958) + Config.Seg1Max + Module.ei<string>(-263491477);
 		Seg2Label.Content = Module.ek<string>(213599502) + Config.Seg2Min + Module.ej<string>(2124636621) + Config.Seg2Max + Module.ek<string>(-1792085864);

@@ -56,11 +56,11 @@ public partial class LinkAnimationControl : UserControl
 		}
 		Storyboard storyboard = new Storyboard();
 		DoubleAnimation animation = new DoubleAnimation();
-		animation.From = new double?(0.0);
-		animation.To = new double?(-textWidth);
-		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)showDelay));
+		animation.From = 0.0;
+		animation.To = -textWidth;
+		animation.BeginTime = TimeSpan.FromMilliseconds((double)showDelay);
 		// The speed is in milliseconds per pixel, so the run time grows with the text width.
-		animation.Duration = (Duration)TimeSpan.FromMilliseconds(textWidth * (double)speed);
+		animation.Duration = TimeSpan.FromMilliseconds(textWidth * speed);
 		Storyboard.SetTarget(animation, this.pageLabel);
 		Storyboard.SetTargetProperty(animation, new PropertyPath(Canvas.LeftProperty));
 		storyboard.Children.Add(animation);
@@ -68,13 +68,13 @@ public partial class LinkAnimationControl : UserControl
 		while (pass < repeatCount)
 		{
 			animation = new DoubleAnimation();
-			animation.From = new double?(stripWidth);
-			animation.To = new double?(-textWidth);
+			animation.From = stripWidth;
+			animation.To = -textWidth;
 			// Pass n starts after the delay and the first pass, plus n full passes. With a 500 ms
 			// delay, a text width of 100, a strip width of 300 and a speed of 10, pass 0 starts at
 			// 1500 ms and pass 1 starts at 5500 ms.
-			animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)showDelay + textWidth * (double)speed + ((pass == 0) ? 0.0 : ((textWidth + stripWidth) * (double)speed * (double)pass))));
-			animation.Duration = (Duration)TimeSpan.FromMilliseconds((textWidth + stripWidth) * (double)speed);
+			animation.BeginTime = TimeSpan.FromMilliseconds(showDelay + textWidth * speed + ((pass == 0) ? 0.0 : ((textWidth + stripWidth) * speed * pass)));
+			animation.Duration = TimeSpan.FromMilliseconds((textWidth + stripWidth) * speed);
 			Storyboard.SetTarget(animation, this.pageLabel);
 			Storyboard.SetTargetProperty(animation, new PropertyPath(Canvas.LeftProperty));
 			storyboard.Children.Add(animation);
@@ -89,39 +89,37 @@ public partial class LinkAnimationControl : UserControl
 			GradientStop.OffsetProperty
 		};
 		animation = new DoubleAnimation();
-		animation.From = new double?(0.43);
-		animation.To = new double?(1.0);
-		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
+		animation.From = 0.43;
+		animation.To = 1.0;
+		animation.BeginTime = TimeSpan.FromMilliseconds(0.0);
 		// This is integer division, so any delay under 8 ms gives a zero-length sweep.
-		animation.Duration = (Duration)TimeSpan.FromMilliseconds((double)(showDelay / 8U));
+		animation.Duration = TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
-		string arg = "(0).(1)[2].(2)";
-		Storyboard.SetTargetProperty(animation, new PropertyPath(arg, array));
+		Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)[2].(2)", array));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();
-		animation.From = new double?(0.08);
-		animation.To = new double?(0.5);
-		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
-		animation.Duration = (Duration)TimeSpan.FromMilliseconds((double)(showDelay / 8U));
+		animation.From = 0.08;
+		animation.To = 0.5;
+		animation.BeginTime = TimeSpan.FromMilliseconds(0.0);
+		animation.Duration = TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
-		string arg2 = "(0).(1)[1].(2)";
-		Storyboard.SetTargetProperty(animation, new PropertyPath(arg2, array));
+		Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)[1].(2)", array));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();
-		animation.From = new double?(0.5);
-		animation.To = new double?(1.0);
-		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
-		animation.Duration = (Duration)TimeSpan.FromMilliseconds((double)(showDelay / 8U));
+		animation.From = 0.5;
+		animation.To = 1.0;
+		animation.BeginTime = TimeSpan.FromMilliseconds(0.0);
+		animation.Duration = TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
 		Storyboard.SetTargetProperty(animation, new PropertyPath(UIElement.OpacityProperty));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();
-		animation.From = new double?(1.0);
-		animation.To = new double?(0.0);
+		animation.From = 1.0;
+		animation.To = 0.0;
 		// The fade-out starts 300 ms after the last pass ends, using the same sum as the pass
 		// start times.
-		animation.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(300.0 + (double)showDelay + textWidth * (double)speed + (double)repeatCount * (textWidth + stripWidth) * (double)speed));
-		animation.Duration = (Duration)TimeSpan.FromMilliseconds(100.0);
+		animation.BeginTime = TimeSpan.FromMilliseconds(300.0 + showDelay + textWidth * speed + repeatCount * (textWidth + stripWidth) * speed);
+		animation.Duration = TimeSpan.FromMilliseconds(100.0);
 		Storyboard.SetTarget(animation, this.canvasRoot);
 		Storyboard.SetTargetProperty(animation, new PropertyPath(UIElement.OpacityProperty));
 		storyboard.Children.Add(animation);

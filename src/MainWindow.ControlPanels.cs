@@ -17,8 +17,8 @@ public partial class MainWindow : Window
 	/// </summary>
 	private void BuildControls(publicType.ControlPannel panelKind)
 	{
-		WrapPanel panel = new WrapPanel();
-		ObservableCollection<publicType.PacketSendL1> observableCollection = new ObservableCollection<publicType.PacketSendL1>();
+		WrapPanel panel;
+		ObservableCollection<publicType.PacketSendL1> observableCollection;
 		if (panelKind != publicType.ControlPannel.Cycle)
 		{
 			panel = this.InitButtonPanel;
@@ -33,9 +33,8 @@ public partial class MainWindow : Window
 		// bindings cleared so they stop sending and release the field objects, which outlive the
 		// panel. Matching is by exact type, so separator borders and any derived control types are
 		// passed over.
-		foreach (object obj in panel.Children)
+		foreach (UIElement uielement in panel.Children)
 		{
-			UIElement uielement = (UIElement)obj;
 			Type elementType = uielement.GetType();
 			if (elementType == typeof(TextFieldControl))
 			{
@@ -96,8 +95,7 @@ public partial class MainWindow : Window
 				{
 					continue;
 				}
-				publicType.CreateControlTypeDef selectItem = hexFieldContentL.CreateControl.SelectItem;
-				switch (selectItem)
+				switch (hexFieldContentL.CreateControl.SelectItem)
 				{
 				case publicType.CreateControlTypeDef.None:
 					break;
@@ -111,16 +109,15 @@ public partial class MainWindow : Window
 					valueSliderControl.Packet = observableCollection[i];
 					panel.Children.Add(valueSliderControl);
 					flag = true;
-					HexValueConverter hexValueConverter = new HexValueConverter();
 					// With an Explicit trigger, slider moves are written back to HexData only when
 					// the control calls UpdateSource. The converter receives the whole field as
 					// its parameter, alongside HexData.
 					valueSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexValueConverter,
+						Converter = new HexValueConverter(),
 						ConverterParameter = hexFieldContentL,
 						Delay = 16,
 						UpdateSourceTrigger = UpdateSourceTrigger.Explicit
@@ -130,23 +127,23 @@ public partial class MainWindow : Window
 					valueSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMax", new object[0])
+						Path = new PropertyPath("SliderMax")
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMin", new object[0])
+						Path = new PropertyPath("SliderMin")
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderTick", new object[0])
+						Path = new PropertyPath("SliderTick")
 					});
 					// Every control's header shows the name given to its control.
 					valueSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					valueSliderControl.ValueChanged += this.ProcessPacket;
 					continue;
@@ -158,17 +155,16 @@ public partial class MainWindow : Window
 					textFieldControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
-					HexStringConverter hexStringConverter = new HexStringConverter();
 					// With the PropertyChanged trigger, every edit in the text box writes back to
 					// HexData straight away, and each write passes through the converter.
 					textFieldControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexStringConverter,
+						Converter = new HexStringConverter(),
 						ConverterParameter = hexFieldContentL,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
@@ -185,15 +181,14 @@ public partial class MainWindow : Window
 					bitFlagsControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
-					HexStringConverter hexStringConverter = new HexStringConverter();
 					bitFlagsControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexStringConverter,
+						Converter = new HexStringConverter(),
 						ConverterParameter = hexFieldContentL,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
@@ -211,7 +206,7 @@ public partial class MainWindow : Window
 					hexFieldEditor.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					// The bit list is rebuilt from HexData, HasBigEndian and IsBigEndian together,
 					// so a change to any one of them regenerates the switches.
@@ -220,17 +215,17 @@ public partial class MainWindow : Window
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0])
+						Path = new PropertyPath("HexData")
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HasBigEndian", new object[0])
+						Path = new PropertyPath("HasBigEndian")
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("IsBigEndian", new object[0])
+						Path = new PropertyPath("IsBigEndian")
 					});
 					hexFieldEditor.BitList.SetBinding(ItemsControl.ItemsSourceProperty, multiBinding);
 					hexFieldEditor.PacketNotified += this.ProcessPacket;
@@ -247,36 +242,34 @@ public partial class MainWindow : Window
 					packetSenderView.StatusText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					packetSenderView.PacketSent += this.ProcessPacket;
 					// The drop-down items come from the VNEnum list and are never written back.
 					packetSenderView.PacketTypeBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("VNEnum", new object[0]),
+						Path = new PropertyPath("VNEnum"),
 						Mode = BindingMode.OneWay
 					});
-					HexStringConverter hexStringConverter = new HexStringConverter();
 					packetSenderView.PacketInput.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexStringConverter,
+						Converter = new HexStringConverter(),
 						ConverterParameter = hexFieldContentL,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
-					BytesToIntegerConverter bytesToIntegerConverter = new BytesToIntegerConverter();
 					// The text box and the drop-down selection are both bound two-way to the same
 					// HexData, so picking an entry updates the text and typing a value moves the
 					// selection.
 					packetSenderView.PacketTypeBox.SetBinding(Selector.SelectedValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = bytesToIntegerConverter,
+						Converter = new BytesToIntegerConverter(),
 						ConverterParameter = hexFieldContentL
 					});
 					packetSenderView.Packet = observableCollection[i];
@@ -295,7 +288,7 @@ public partial class MainWindow : Window
 					bcdSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new BcdConverter(),
 						ConverterParameter = hexFieldContentL,
@@ -305,22 +298,22 @@ public partial class MainWindow : Window
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMax", new object[0])
+						Path = new PropertyPath("SliderMax")
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMin", new object[0])
+						Path = new PropertyPath("SliderMin")
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderTick", new object[0])
+						Path = new PropertyPath("SliderTick")
 					});
 					bcdSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					bcdSliderControl.ValueChanged += this.ProcessPacket;
 					flag = true;

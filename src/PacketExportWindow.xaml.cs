@@ -36,8 +36,7 @@ public partial class PacketExportWindow : Window
 	/// </summary>
 	private void PacketListBoxItem_GotFocus(object sender, RoutedEventArgs e)
 	{
-		ListBoxItem listBoxItem = (ListBoxItem)sender;
-		listBoxItem.IsSelected = true;
+		((ListBoxItem)sender).IsSelected = true;
 	}
 
 	private void SelectAllCheckBox_Click(object sender, RoutedEventArgs e)

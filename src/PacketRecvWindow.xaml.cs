@@ -50,8 +50,7 @@ public partial class PacketRecvWindow : Window
             btn.Tag = item.TypeKey;
             btn.Click += HexAdd_Click;
 
-            Style resource = this.Resources[eh<string>(2051242707)] as Style;
-            btn.Style = resource;
+            btn.Style = this.Resources[eh<string>(2051242707)] as Style;
 
             ButtonPanel.Children.Add(btn);
         }

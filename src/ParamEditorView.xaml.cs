@@ -37,7 +37,7 @@ public partial class ParamEditorView : UserControl
                 // size 4 gives 2 elements and the tall layout.
                 if (value.ParamDesc.param_contentunitsize != 0)
                 {
-                    ElementCount = (int)value.ParamDesc.param_contentsize / (int)value.ParamDesc.param_contentunitsize;
+                    ElementCount = value.ParamDesc.param_contentsize / value.ParamDesc.param_contentunitsize;
                 }
 
                 NameLabel.Content = value.ParamName.Replace("-nullPerson", "");
@@ -50,9 +50,7 @@ public partial class ParamEditorView : UserControl
 
                 if (ParamKind == ConfigValueType.TYPE_BOOL)
                 {
-                    bool flag = false;
-                    flag = BitConverter.ToBoolean(value.ParamContent, 0);
-                    BoolCheckBox.IsChecked = flag;
+                    BoolCheckBox.IsChecked = BitConverter.ToBoolean(value.ParamContent, 0);
 
                     BoolCheckBox.Click += OnBoolClick;
                     return;
@@ -72,8 +70,7 @@ public partial class ParamEditorView : UserControl
 
                 // Four zero bytes are appended so content shorter than four bytes still reads as a
                 // uint; one byte 05 gives 5.
-                uint item = BitConverter.ToUInt32(value.ParamContent.Concat(new byte[4]).ToArray(), 0);
-                EnumComboBox.SelectedValue = item;
+                EnumComboBox.SelectedValue = BitConverter.ToUInt32(value.ParamContent.Concat(new byte[4]).ToArray(), 0);
 
                 EnumComboBox.SelectionChanged += OnEnumSelectionChanged;
             }
@@ -164,7 +161,7 @@ public partial class ParamEditorView : UserControl
 
             // The uint's bytes, in BitConverter order, are cut or zero-padded to the content size;
             // size 2 keeps its first two bytes.
-            byte[] array = new byte[(int)param.ParamDesc.param_contentsize];
+            byte[] array = new byte[param.ParamDesc.param_contentsize];
             for (int i = 0; i < array.Length; i++)
             {
                 array[i] = 0;
@@ -190,7 +187,7 @@ public partial class ParamEditorView : UserControl
     {
         if (ParamChanged != null)
         {
-            byte[] array = new byte[(int)param.ParamDesc.param_contentsize];
+            byte[] array = new byte[param.ParamDesc.param_contentsize];
             // The flag is written as 1 in the first byte, the rest zero.
             if (BoolCheckBox.IsChecked ?? false)
             {
