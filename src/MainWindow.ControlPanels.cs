@@ -18,16 +18,16 @@ public partial class MainWindow : Window
 	private void BuildControls(publicType.ControlPannel panelKind)
 	{
 		WrapPanel panel;
-		ObservableCollection<publicType.PacketSendL1> observableCollection;
+		ObservableCollection<publicType.PacketSendL1> sendList;
 		if (panelKind != publicType.ControlPannel.Cycle)
 		{
 			panel = this.InitButtonPanel;
-			observableCollection = this.packetGroups[this.State.GroupSelectIndex].InitSendList;
+			sendList = this.packetGroups[this.State.GroupSelectIndex].InitSendList;
 		}
 		else
 		{
 			panel = this.CycleButtonPanel;
-			observableCollection = this.packetGroups[this.State.GroupSelectIndex].CycleSendList;
+			sendList = this.packetGroups[this.State.GroupSelectIndex].CycleSendList;
 		}
 		// Before the old controls are dropped, their ProcessPacket handlers are detached and their
 		// bindings cleared so they stop sending and release the field objects, which outlive the
@@ -75,22 +75,22 @@ public partial class MainWindow : Window
 		}
 		// Children are cleared only after the detach loop above has run over them.
 		panel.Children.Clear();
-		for (int i = 0; i < observableCollection.Count; i++)
+		for (int i = 0; i < sendList.Count; i++)
 		{
 			// Disabled messages get neither controls nor a separator bar.
-			if (!observableCollection[i].Enable)
+			if (!sendList[i].Enable)
 			{
 				continue;
 			}
 			SolidColorBrush solidColorBrush = Application.Current.FindResource("SecondaryBrush") as SolidColorBrush;
 			// Becomes true once any field of this message produces a control; if it stays false, a
 			// separator bar is added instead.
-			bool flag = false;
-			for (int j = 0; j < observableCollection[i].hexFieldContent.Count; j++)
+			bool hasControl = false;
+			for (int j = 0; j < sendList[i].hexFieldContent.Count; j++)
 			{
-				publicType.HexFieldContentL2 hexFieldContentL = observableCollection[i].hexFieldContent[j];
-				// Fields without a CreateControl, and those set to None, add nothing and leave the
-				// flag unchanged.
+				publicType.HexFieldContentL2 hexFieldContentL = sendList[i].hexFieldContent[j];
+				// Fields without a CreateControl, and those set to None, add nothing and leave
+				// hasControl unchanged.
 				if (hexFieldContentL.CreateControl == null)
 				{
 					continue;
@@ -106,9 +106,9 @@ public partial class MainWindow : Window
 				{
 					ValueSliderControl valueSliderControl = new ValueSliderControl();
 					valueSliderControl.ContainerBorder.Background = solidColorBrush;
-					valueSliderControl.Packet = observableCollection[i];
+					valueSliderControl.Packet = sendList[i];
 					panel.Children.Add(valueSliderControl);
-					flag = true;
+					hasControl = true;
 					// With an Explicit trigger, slider moves are written back to HexData only when
 					// the control calls UpdateSource. The converter receives the whole field as
 					// its parameter, alongside HexData.
@@ -169,9 +169,9 @@ public partial class MainWindow : Window
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					textFieldControl.ValueChanged += this.ProcessPacket;
-					textFieldControl.Packet = observableCollection[i];
+					textFieldControl.Packet = sendList[i];
 					panel.Children.Add(textFieldControl);
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.Radiobox:
@@ -193,16 +193,16 @@ public partial class MainWindow : Window
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					bitFlagsControl.PacketSent += this.ProcessPacket;
-					bitFlagsControl.Packet = observableCollection[i];
+					bitFlagsControl.Packet = sendList[i];
 					panel.Children.Add(bitFlagsControl);
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.Switch:
 				{
 					HexFieldEditor hexFieldEditor = new HexFieldEditor(hexFieldContentL, hexFieldContentL.CntLimit);
 					hexFieldEditor.RowBorder.Background = solidColorBrush;
-					hexFieldEditor.Packet = observableCollection[i];
+					hexFieldEditor.Packet = sendList[i];
 					hexFieldEditor.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
@@ -230,7 +230,7 @@ public partial class MainWindow : Window
 					hexFieldEditor.BitList.SetBinding(ItemsControl.ItemsSourceProperty, multiBinding);
 					hexFieldEditor.PacketNotified += this.ProcessPacket;
 					panel.Children.Add(hexFieldEditor);
-					flag = true;
+					hasControl = true;
 					// Set so item templates in the bit list can bind to the field itself.
 					hexFieldEditor.BitList.DataContext = hexFieldContentL;
 					continue;
@@ -272,9 +272,9 @@ public partial class MainWindow : Window
 						Converter = new BytesToIntegerConverter(),
 						ConverterParameter = hexFieldContentL
 					});
-					packetSenderView.Packet = observableCollection[i];
+					packetSenderView.Packet = sendList[i];
 					panel.Children.Add(packetSenderView);
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.BCD:
@@ -283,7 +283,7 @@ public partial class MainWindow : Window
 					// BcdConverter, so slider positions map to BCD-coded bytes.
 					ValueSliderControl bcdSliderControl = new ValueSliderControl();
 					bcdSliderControl.ContainerBorder.Background = solidColorBrush;
-					bcdSliderControl.Packet = observableCollection[i];
+					bcdSliderControl.Packet = sendList[i];
 					panel.Children.Add(bcdSliderControl);
 					bcdSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
@@ -316,14 +316,14 @@ public partial class MainWindow : Window
 						Path = new PropertyPath("Name")
 					});
 					bcdSliderControl.ValueChanged += this.ProcessPacket;
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				}
 			}
 			// The separator keeps messages with no editable fields visible as their own entry in
 			// the wrap panel.
-			if (!flag)
+			if (!hasControl)
 			{
 				Border border = new Border();
 				border.Width = 2.0;

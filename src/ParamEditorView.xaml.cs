@@ -26,7 +26,7 @@ public partial class ParamEditorView : UserControl
                 param = value;
                 // The new param is kept even when it carries an error, but the controls then keep
                 // showing the previous one.
-                if (value.ErrorType != 0)
+                if (value.ErrorType != ParamReadError.NoError)
                 {
                     return;
                 }
