@@ -9,14 +9,14 @@ public class AutoRepeatButton : Button
 
     public AutoRepeatButton()
     {
-        timer = new System.Threading.Timer(new System.Threading.TimerCallback(TimeString), null, System.Threading.Timeout.Infinite, 0);
+        timer = new System.Threading.Timer(new System.Threading.TimerCallback(OnTimerTick), null, System.Threading.Timeout.Infinite, 0);
         timer.Change(System.Threading.Timeout.Infinite, 0);  //停止
     }
 
     //BUTTON按下
     protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
     {
-        //启动计时器，350毫秒后进入委托函数TimeString(object o)
+        //启动计时器，350毫秒后进入委托函数OnTimerTick(object state)
         pressed = true;
         timer.Change(350, 0);
         base.OnPreviewMouseLeftButtonDown(e);
@@ -31,7 +31,7 @@ public class AutoRepeatButton : Button
     }
 
     //子线程
-    private void TimeString(object o)
+    private void OnTimerTick(object state)
     {
         // Re-arm as a one-shot before clicking, so holding the button repeats every 30 ms after
         // the first 350 ms delay. A callback already running at release sees pressed cleared on
