@@ -22,7 +22,7 @@ public partial class FieldEditorWindow : Window
 		this.PacketCheckBox.DataContext = this.packet;
 		// IsWinShow is true while this window is open and is cleared in OnWindowClosing.
 		this.packet.IsWinShow = true;
-		foreach (FieldEditorWindow.FieldTemplate template in this.fieldTemplates)
+		foreach (FieldTemplate template in this.fieldTemplates)
 		{
 			Button button = new Button();
 			button.Content = template.Label;
@@ -281,7 +281,7 @@ public partial class FieldEditorWindow : Window
 	{
 		// Dispatcher.Invoke lets callers on other threads show a message. It blocks until the
 		// delegate has run.
-		base.Dispatcher.Invoke(delegate
+		Dispatcher.Invoke(delegate
 		{
 			if (this.LogWriterHost != null)
 			{
@@ -494,15 +494,15 @@ public partial class FieldEditorWindow : Window
 
 	private NotifyingCollection<ValueNameClass> valueNames = new NotifyingCollection<ValueNameClass>();
 
-	private FieldEditorWindow.FieldTemplate[] fieldTemplates = new FieldEditorWindow.FieldTemplate[]
+	private FieldTemplate[] fieldTemplates = new FieldTemplate[]
 	{
-		new FieldEditorWindow.FieldTemplate("비고정 길이", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.Nummber),
-		new FieldEditorWindow.FieldTemplate("1바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte1),
-		new FieldEditorWindow.FieldTemplate("2바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte2),
-		new FieldEditorWindow.FieldTemplate("3바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte3),
-		new FieldEditorWindow.FieldTemplate("4바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte4),
-		new FieldEditorWindow.FieldTemplate("8바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte8),
-		new FieldEditorWindow.FieldTemplate("배열", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomArray)
+		new FieldTemplate("비고정 길이", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.Nummber),
+		new FieldTemplate("1바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte1),
+		new FieldTemplate("2바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte2),
+		new FieldTemplate("3바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte3),
+		new FieldTemplate("4바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte4),
+		new FieldTemplate("8바이트", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomByte8),
+		new FieldTemplate("배열", "사용자 고정값 필드 (위치 = 상관없음)", HexFieldTypeDef.CustomArray)
 	};
 
 	/// <summary>

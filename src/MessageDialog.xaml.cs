@@ -17,7 +17,7 @@ public partial class MessageDialog : Window
 	{
 		if (isConfirm)
 		{
-			base.DialogResult = true;
+			DialogResult = true;
 		}
 		Close();
 	}
@@ -33,7 +33,7 @@ public partial class MessageDialog : Window
 	/// </summary>
 	private void Window_Closed(object sender, EventArgs e)
 	{
-		Window owner = base.Owner;
+		Window owner = Owner;
 		if (owner != null)
 		{
 			owner.Activate();

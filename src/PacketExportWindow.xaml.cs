@@ -23,7 +23,7 @@ public partial class PacketExportWindow : Window
 
 	private void PacketExportWindow_Closed(object sender, EventArgs e)
 	{
-		Window owner = base.Owner;
+		Window owner = Owner;
 		if (owner != null)
 		{
 			owner.Activate();

@@ -42,7 +42,7 @@ public partial class PacketGroupDialog : Window
 
 	private void Window_Closed(object sender, EventArgs e)
 	{
-		Window owner = base.Owner;
+		Window owner = Owner;
 		if (owner != null)
 		{
 			owner.Activate();

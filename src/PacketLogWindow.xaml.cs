@@ -34,7 +34,7 @@ public partial class PacketLogWindow : Window
 			// passed.
 			packet.LostCheck = false;
 		}
-		Window owner = base.Owner;
+		Window owner = Owner;
 		if (owner != null)
 		{
 			owner.Activate();
