@@ -46,7 +46,7 @@ public partial class MainWindow : Window
 				// thread.
 				Dispatcher.Invoke(new System.Action(delegate
 				{
-					MsgBox._Show(row, MsgBoxBtnMode.Yes);
+					MsgBox.Show(row, MsgBoxBtnMode.Yes);
 				}));
 			}
 		}

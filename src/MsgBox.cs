@@ -11,7 +11,7 @@ internal enum MsgBoxBtnMode
 /// </summary>
 internal static class MsgBox
 {
-    internal static void _Show(publicType.HttpSoftInfoRows row, MsgBoxBtnMode mode)
+    internal static void Show(publicType.HttpSoftInfoRows row, MsgBoxBtnMode mode)
     {
         Lengths.ShowMessage("提示", row.title);
     }
