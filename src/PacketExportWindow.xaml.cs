@@ -12,18 +12,18 @@ using System.Windows.Controls;
 /// </summary>
 public partial class PacketExportWindow : Window
 {
-	private ObservableCollection<PacketGroupL0> DataTransGroup;
+	private ObservableCollection<PacketGroupL0> groups;
 
 	public PacketExportWindow(ObservableCollection<PacketGroupL0> collection)
 	{
 		InitializeComponent();
-		DataTransGroup = collection;
-		PacketListBox.DataContext = DataTransGroup;
+		groups = collection;
+		PacketListBox.DataContext = groups;
 	}
 
 	private void PacketExportWindow_Closed(object sender, EventArgs e)
 	{
-		Window owner = base.Owner;
+		Window owner = Owner;
 		if (owner != null)
 		{
 			owner.Activate();
@@ -36,17 +36,16 @@ public partial class PacketExportWindow : Window
 	/// </summary>
 	private void PacketListBoxItem_GotFocus(object sender, RoutedEventArgs e)
 	{
-		ListBoxItem listBoxItem = (ListBoxItem)sender;
-		listBoxItem.IsSelected = true;
+		((ListBoxItem)sender).IsSelected = true;
 	}
 
 	private void SelectAllCheckBox_Click(object sender, RoutedEventArgs e)
 	{
-		if (DataTransGroup == null)
+		if (groups == null)
 		{
 			return;
 		}
-		for (int i = 0; i < DataTransGroup.Count; i++)
+		for (int i = 0; i < groups.Count; i++)
 		{
 			// ContainerFromItem gives null for items whose row container has not been generated.
 			ListBoxItem item = (ListBoxItem)PacketListBox.ItemContainerGenerator.ContainerFromItem(PacketListBox.Items[i]);
@@ -68,13 +67,13 @@ public partial class PacketExportWindow : Window
 
 	private void AllCheckBoxChecked(object sender, RoutedEventArgs e)
 	{
-		if (DataTransGroup == null)
+		if (groups == null)
 		{
 			return;
 		}
 		// Select-all is set only when every row has a checkbox and all are checked. One missing or
 		// unchecked row ends the scan.
-		for (int i = 0; i < DataTransGroup.Count; i++)
+		for (int i = 0; i < groups.Count; i++)
 		{
 			ListBoxItem item = (ListBoxItem)PacketListBox.ItemContainerGenerator.ContainerFromItem(PacketListBox.Items[i]);
 			CheckBox checkBox = VisualTreeHelpers.FindDescendant<CheckBox>(item);
@@ -97,23 +96,23 @@ public partial class PacketExportWindow : Window
 		// generated row.
 		if (SelectAllCheckBox.IsChecked == true)
 		{
-			selected = DataTransGroup;
+			selected = groups;
 		}
-		else if (DataTransGroup != null)
+		else if (groups != null)
 		{
-			for (int i = 0; i < DataTransGroup.Count; i++)
+			for (int i = 0; i < groups.Count; i++)
 			{
-				// Index i addresses both the ListBox items and DataTransGroup, since the list is
+				// Index i addresses both the ListBox items and groups, since the list is
 				// bound to this collection.
 				ListBoxItem item = (ListBoxItem)PacketListBox.ItemContainerGenerator.ContainerFromItem(PacketListBox.Items[i]);
 				CheckBox checkBox = VisualTreeHelpers.FindDescendant<CheckBox>(item);
 				if (checkBox != null && checkBox.IsChecked == true)
 				{
-					selected.Add(DataTransGroup[i]);
+					selected.Add(groups[i]);
 				}
 			}
 		}
-		string jSON = JsonConvert.SerializeObject(selected);
+		string json = JsonConvert.SerializeObject(selected);
 		SaveFileDialog saveFileDialog = new SaveFileDialog();
 		saveFileDialog.FileName = "";
 		saveFileDialog.Filter = "";
@@ -122,7 +121,7 @@ public partial class PacketExportWindow : Window
 		if (saveFileDialog.ShowDialog() == true)
 		{
 			StreamWriter streamWriter = File.CreateText(saveFileDialog.FileName);
-			streamWriter.Write(jSON);
+			streamWriter.Write(json);
 			streamWriter.Flush();
 			streamWriter.Close();
 			Close();

@@ -11,31 +11,30 @@ using UserControl = System.Windows.Controls.UserControl;
 public partial class MainWindow : Window
 {
 	/// <summary>
-	/// Rebuilds the cyclic panel when b is Cycle and the start-up panel for any other value, from
+	/// Rebuilds the cyclic panel when panelKind is Cycle and the start-up panel for any other value, from
 	/// the send list of the selected group. Each editable field of an enabled message gets its own
 	/// control, and every control of that message holds the same Packet.
 	/// </summary>
-	private void BuildControls(publicType.ControlPannel b)
+	private void BuildControls(publicType.ControlPannel panelKind)
 	{
-		WrapPanel panel = new WrapPanel();
-		ObservableCollection<publicType.PacketSendL1> observableCollection = new ObservableCollection<publicType.PacketSendL1>();
-		if (b != publicType.ControlPannel.Cycle)
+		WrapPanel panel;
+		ObservableCollection<publicType.PacketSendL1> sendList;
+		if (panelKind != publicType.ControlPannel.Cycle)
 		{
 			panel = this.InitButtonPanel;
-			observableCollection = this.packetGroups[this.State.GroupSelectIndex].InitSendList;
+			sendList = this.packetGroups[this.State.GroupSelectIndex].InitSendList;
 		}
 		else
 		{
 			panel = this.CycleButtonPanel;
-			observableCollection = this.packetGroups[this.State.GroupSelectIndex].CycleSendList;
+			sendList = this.packetGroups[this.State.GroupSelectIndex].CycleSendList;
 		}
 		// Before the old controls are dropped, their ProcessPacket handlers are detached and their
 		// bindings cleared so they stop sending and release the field objects, which outlive the
 		// panel. Matching is by exact type, so separator borders and any derived control types are
 		// passed over.
-		foreach (object obj in panel.Children)
+		foreach (UIElement uielement in panel.Children)
 		{
-			UIElement uielement = (UIElement)obj;
 			Type elementType = uielement.GetType();
 			if (elementType == typeof(TextFieldControl))
 			{
@@ -76,28 +75,27 @@ public partial class MainWindow : Window
 		}
 		// Children are cleared only after the detach loop above has run over them.
 		panel.Children.Clear();
-		for (int i = 0; i < observableCollection.Count; i++)
+		for (int i = 0; i < sendList.Count; i++)
 		{
 			// Disabled messages get neither controls nor a separator bar.
-			if (!observableCollection[i].Enable)
+			if (!sendList[i].Enable)
 			{
 				continue;
 			}
 			SolidColorBrush solidColorBrush = Application.Current.FindResource("SecondaryBrush") as SolidColorBrush;
 			// Becomes true once any field of this message produces a control; if it stays false, a
 			// separator bar is added instead.
-			bool flag = false;
-			for (int j = 0; j < observableCollection[i].hexFieldContent.Count; j++)
+			bool hasControl = false;
+			for (int j = 0; j < sendList[i].hexFieldContent.Count; j++)
 			{
-				publicType.HexFieldContentL2 hexFieldContentL = observableCollection[i].hexFieldContent[j];
-				// Fields without a CreateControl, and those set to None, add nothing and leave the
-				// flag unchanged.
+				publicType.HexFieldContentL2 hexFieldContentL = sendList[i].hexFieldContent[j];
+				// Fields without a CreateControl, and those set to None, add nothing and leave
+				// hasControl unchanged.
 				if (hexFieldContentL.CreateControl == null)
 				{
 					continue;
 				}
-				publicType.CreateControlTypeDef selectItem = hexFieldContentL.CreateControl.SelectItem;
-				switch (selectItem)
+				switch (hexFieldContentL.CreateControl.SelectItem)
 				{
 				case publicType.CreateControlTypeDef.None:
 					break;
@@ -108,19 +106,18 @@ public partial class MainWindow : Window
 				{
 					ValueSliderControl valueSliderControl = new ValueSliderControl();
 					valueSliderControl.ContainerBorder.Background = solidColorBrush;
-					valueSliderControl.Packet = observableCollection[i];
+					valueSliderControl.Packet = sendList[i];
 					panel.Children.Add(valueSliderControl);
-					flag = true;
-					HexValueConverter hexValueConverter = new HexValueConverter();
+					hasControl = true;
 					// With an Explicit trigger, slider moves are written back to HexData only when
 					// the control calls UpdateSource. The converter receives the whole field as
 					// its parameter, alongside HexData.
 					valueSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexValueConverter,
+						Converter = new HexValueConverter(),
 						ConverterParameter = hexFieldContentL,
 						Delay = 16,
 						UpdateSourceTrigger = UpdateSourceTrigger.Explicit
@@ -130,23 +127,23 @@ public partial class MainWindow : Window
 					valueSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMax", new object[0])
+						Path = new PropertyPath("SliderMax")
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMin", new object[0])
+						Path = new PropertyPath("SliderMin")
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderTick", new object[0])
+						Path = new PropertyPath("SliderTick")
 					});
 					// Every control's header shows the name given to its control.
 					valueSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					valueSliderControl.ValueChanged += this.ProcessPacket;
 					continue;
@@ -158,24 +155,23 @@ public partial class MainWindow : Window
 					textFieldControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
-					HexStringConverter hexStringConverter = new HexStringConverter();
 					// With the PropertyChanged trigger, every edit in the text box writes back to
 					// HexData straight away, and each write passes through the converter.
 					textFieldControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexStringConverter,
+						Converter = new HexStringConverter(),
 						ConverterParameter = hexFieldContentL,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					textFieldControl.ValueChanged += this.ProcessPacket;
-					textFieldControl.Packet = observableCollection[i];
+					textFieldControl.Packet = sendList[i];
 					panel.Children.Add(textFieldControl);
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.Radiobox:
@@ -185,33 +181,32 @@ public partial class MainWindow : Window
 					bitFlagsControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
-					HexStringConverter hexStringConverter = new HexStringConverter();
 					bitFlagsControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexStringConverter,
+						Converter = new HexStringConverter(),
 						ConverterParameter = hexFieldContentL,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					bitFlagsControl.PacketSent += this.ProcessPacket;
-					bitFlagsControl.Packet = observableCollection[i];
+					bitFlagsControl.Packet = sendList[i];
 					panel.Children.Add(bitFlagsControl);
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.Switch:
 				{
 					HexFieldEditor hexFieldEditor = new HexFieldEditor(hexFieldContentL, hexFieldContentL.CntLimit);
 					hexFieldEditor.RowBorder.Background = solidColorBrush;
-					hexFieldEditor.Packet = observableCollection[i];
+					hexFieldEditor.Packet = sendList[i];
 					hexFieldEditor.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					// The bit list is rebuilt from HexData, HasBigEndian and IsBigEndian together,
 					// so a change to any one of them regenerates the switches.
@@ -220,22 +215,22 @@ public partial class MainWindow : Window
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0])
+						Path = new PropertyPath("HexData")
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HasBigEndian", new object[0])
+						Path = new PropertyPath("HasBigEndian")
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("IsBigEndian", new object[0])
+						Path = new PropertyPath("IsBigEndian")
 					});
 					hexFieldEditor.BitList.SetBinding(ItemsControl.ItemsSourceProperty, multiBinding);
 					hexFieldEditor.PacketNotified += this.ProcessPacket;
 					panel.Children.Add(hexFieldEditor);
-					flag = true;
+					hasControl = true;
 					// Set so item templates in the bit list can bind to the field itself.
 					hexFieldEditor.BitList.DataContext = hexFieldContentL;
 					continue;
@@ -247,41 +242,39 @@ public partial class MainWindow : Window
 					packetSenderView.StatusText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					packetSenderView.PacketSent += this.ProcessPacket;
 					// The drop-down items come from the VNEnum list and are never written back.
 					packetSenderView.PacketTypeBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("VNEnum", new object[0]),
+						Path = new PropertyPath("VNEnum"),
 						Mode = BindingMode.OneWay
 					});
-					HexStringConverter hexStringConverter = new HexStringConverter();
 					packetSenderView.PacketInput.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = hexStringConverter,
+						Converter = new HexStringConverter(),
 						ConverterParameter = hexFieldContentL,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
-					BytesToIntegerConverter bytesToIntegerConverter = new BytesToIntegerConverter();
 					// The text box and the drop-down selection are both bound two-way to the same
 					// HexData, so picking an entry updates the text and typing a value moves the
 					// selection.
 					packetSenderView.PacketTypeBox.SetBinding(Selector.SelectedValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
-						Converter = bytesToIntegerConverter,
+						Converter = new BytesToIntegerConverter(),
 						ConverterParameter = hexFieldContentL
 					});
-					packetSenderView.Packet = observableCollection[i];
+					packetSenderView.Packet = sendList[i];
 					panel.Children.Add(packetSenderView);
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.BCD:
@@ -290,12 +283,12 @@ public partial class MainWindow : Window
 					// BcdConverter, so slider positions map to BCD-coded bytes.
 					ValueSliderControl bcdSliderControl = new ValueSliderControl();
 					bcdSliderControl.ContainerBorder.Background = solidColorBrush;
-					bcdSliderControl.Packet = observableCollection[i];
+					bcdSliderControl.Packet = sendList[i];
 					panel.Children.Add(bcdSliderControl);
 					bcdSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
 						Source = hexFieldContentL,
-						Path = new PropertyPath("HexData", new object[0]),
+						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new BcdConverter(),
 						ConverterParameter = hexFieldContentL,
@@ -305,32 +298,32 @@ public partial class MainWindow : Window
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMax", new object[0])
+						Path = new PropertyPath("SliderMax")
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderMin", new object[0])
+						Path = new PropertyPath("SliderMin")
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl.Slider,
-						Path = new PropertyPath("SliderTick", new object[0])
+						Path = new PropertyPath("SliderTick")
 					});
 					bcdSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = hexFieldContentL.CreateControl,
-						Path = new PropertyPath("Name", new object[0])
+						Path = new PropertyPath("Name")
 					});
 					bcdSliderControl.ValueChanged += this.ProcessPacket;
-					flag = true;
+					hasControl = true;
 					continue;
 				}
 				}
 			}
 			// The separator keeps messages with no editable fields visible as their own entry in
 			// the wrap panel.
-			if (!flag)
+			if (!hasControl)
 			{
 				Border border = new Border();
 				border.Width = 2.0;
@@ -345,7 +338,7 @@ public partial class MainWindow : Window
 	/// <summary>
 	/// Sends the configured message using its own FD and BRS flags.
 	/// </summary>
-	private void OnStartClicked(object b, RoutedEventArgs e)
+	private void OnStartClicked(object sender, RoutedEventArgs e)
 	{
 		this.SendCanPacket(this.State.PacketSender, this.State.PacketSender.FD, this.State.PacketSender.BRS, null);
 	}
