@@ -9,7 +9,7 @@ public partial class MainWindow
     void OnDeviceSelectionChanged(object b, SelectionChangedEventArgs e)
     {
         // SelectedIndex is -1 when the selection is cleared, and nothing is sent then.
-        if (een(eem(e)) != 0 && ((ComboBox)b).SelectedIndex >= 0)
+        if (GetCount(GetAddedItems(e)) != 0 && ((ComboBox)b).SelectedIndex >= 0)
         {
             byte[] by;
             string value;
@@ -18,7 +18,7 @@ public partial class MainWindow
             {
                 byte[] byte_value;
                 by = new byte[hardParam3.ParamDesc.param_contentsize];
-                byte_value = eep((uint)eeo(ModeComboBox));
+                byte_value = ToByteArray((uint)GetSelectedValue(ModeComboBox));
                 int i;
                 int length;
                 length = by.Length;
@@ -35,7 +35,7 @@ public partial class MainWindow
                         by[i] = 0;
                     }
                 }
-                byte[] newArray = ebp(ebo(), Module.eh<string>(1348963128))
+                byte[] newArray = GetBytes(GetEncoding(), Module.eh<string>(1348963128))
                                  .Concat(by)
                                  .ToArray();
                 SendRequest(null, device_id_enum.DEVICE_COMMON, 2, newArray, null);
@@ -46,7 +46,7 @@ public partial class MainWindow
             {
                 byte[] byte_value;
                 by = new byte[dataBaudParam.ParamDesc.param_contentsize];
-                byte_value = eep((uint)eeo(SecondaryComboBox));
+                byte_value = ToByteArray((uint)GetSelectedValue(SecondaryComboBox));
                 int j;
                 int length2;
                 length2 = by.Length;
@@ -61,7 +61,7 @@ public partial class MainWindow
                         by[j] = 0;
                     }
                 }
-                byte[] newArray2 = ebp(ebo(), Module.ej<string>(1780940497))
+                byte[] newArray2 = GetBytes(GetEncoding(), Module.ej<string>(1780940497))
                                   .Concat(by)
                                   .ToArray();
                 SendRequest(null, device_id_enum.DEVICE_COMMON, 2, newArray2, null);
@@ -71,7 +71,7 @@ public partial class MainWindow
             {
                 byte[] byte_value;
                 by = new byte[clockParam.ParamDesc.param_contentsize];
-                byte_value = eep((uint)eeo(ChannelComboBox));
+                byte_value = ToByteArray((uint)GetSelectedValue(ChannelComboBox));
                 int k;
                 int length3;
                 length3 = by.Length;
@@ -86,7 +86,7 @@ public partial class MainWindow
                         by[k] = 0;
                     }
                 }
-                byte[] newArray3 = ebp(ebo(), Module.ek<string>(-677153765))
+                byte[] newArray3 = GetBytes(GetEncoding(), Module.ek<string>(-677153765))
                                   .Concat(by)
                                   .ToArray();
                 SendRequest(null, device_id_enum.DEVICE_COMMON, 2, newArray3, null);
@@ -120,7 +120,7 @@ public partial class MainWindow
         // Remote frames carry no data, so their length is always 0 whatever DataLen holds.
         msg_outsend_struct.len = (b.Remote ? ((byte)0) : b.DataLen);
         msg_outsend_struct.brs = (byte)(s ? 1 : 0);
-        edx(b.HexByteData, 0, (IntPtr)msg_outsend_struct.data, b.HexByteData.Length);
+        CopyToPointer(b.HexByteData, 0, (IntPtr)msg_outsend_struct.data, b.HexByteData.Length);
         byte[] array2 = StructMarshal.StructureToBytes(msg_outsend_struct)
                          .Concat(b.HexByteData)
                          .ToArray();
@@ -152,10 +152,10 @@ public partial class MainWindow
                     array = array.Reverse().ToArray();
                 }
                 array = array.Concat(new byte[4]).ToArray();
-                // Four zero bytes are appended so eee always has bytes to read from offset 0, even
+                // Four zero bytes are appended so ToUInt32 always has bytes to read from offset 0, even
                 // for a counter shorter than four bytes. Take(CntLimit) cuts the result back to
                 // the field's width, so the count wraps within that width.
-                array = eep(eee(array, 0) + 1u).Take((int)current.CntLimit).ToArray();
+                array = ToByteArray(ToUInt32(array, 0) + 1u).Take((int)current.CntLimit).ToArray();
                 if (current.HasBigEndian && current.IsBigEndian)
                 {
                     array = array.Reverse().ToArray();

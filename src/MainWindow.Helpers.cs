@@ -710,7 +710,7 @@ public partial class MainWindow : System.Windows.Window
     {
         return BitConverter.ToBoolean(value, startIndex);
     }
-    internal static byte[] toByteArray(ushort value)
+    internal static byte[] ToByteArray(ushort value)
     {
         return BitConverter.GetBytes(value);
     }
@@ -766,37 +766,21 @@ public partial class MainWindow : System.Windows.Window
     {
         return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
     }
-    internal static IList eem(SelectionChangedEventArgs args)
+    internal static IList GetAddedItems(SelectionChangedEventArgs args)
     {
         return args.AddedItems;
     }
-    internal static int een(ICollection collection)
+    internal static int GetCount(ICollection collection)
     {
         return collection.Count;
     }
-    internal static object eeo(System.Windows.Controls.Primitives.Selector selector)
+    internal static object GetSelectedValue(System.Windows.Controls.Primitives.Selector selector)
     {
         return selector.SelectedValue;
     }
-    internal static byte[] eep(uint value)
+    internal static byte[] ToByteArray(uint value)
     {
         return BitConverter.GetBytes(value);
-    }
-    internal static uint eee(byte[] value, int startIndex)
-    {
-        return BitConverter.ToUInt32(value, startIndex);
-    }
-    internal static Encoding ebo()
-    {
-        return Encoding.UTF8;
-    }
-    internal static byte[] ebp(Encoding encoding, string text)
-    {
-        return encoding.GetBytes(text);
-    }
-    internal static void edx(byte[] source, int startIndex, IntPtr destination, int length)
-    {
-        Marshal.Copy(source, startIndex, destination, length);
     }
 }
 #pragma warning restore CS1591

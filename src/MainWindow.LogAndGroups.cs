@@ -166,7 +166,7 @@ public partial class MainWindow : Window
             State.DeviceID = inputDialog.ParsedValue;
             // The payload is 0x80 followed by the bytes of the new address, sent to DEVICE_COMMON
             // with command 2.
-            byte[] data = new byte[] { 0x80 }.Concat(toByteArray(inputDialog.ParsedValue)).ToArray();
+            byte[] data = new byte[] { 0x80 }.Concat(ToByteArray(inputDialog.ParsedValue)).ToArray();
             if (SendRequest(null, device_id_enum.DEVICE_COMMON, 2, data, null) != SendResult.RetOK)
             {
                 ShowPrompt("Info", "Set address fail!");
