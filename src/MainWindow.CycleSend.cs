@@ -122,11 +122,11 @@ public partial class MainWindow : System.Windows.Window
     }
     #endregion
 
-    private void ProcessPacket(publicType.PacketSendL1 b)
+    private void ProcessPacket(publicType.PacketSendL1 packet)
     {
         // Triggered frames are silently dropped unless the device is open and connected.
-        if (b == null || !State.OpenStatus || !State.CANStatus || !b.Trigger)
+        if (packet == null || !State.OpenStatus || !State.CANStatus || !packet.Trigger)
             return;
-        SendCanPacket(b, b.FD, b.BRS, null);
+        SendCanPacket(packet, packet.FD, packet.BRS, null);
     }
 }

@@ -10,10 +10,10 @@ public partial class MainWindow : Window
     /// <summary>
     /// cmd子事件 - 开始发送
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private unsafe void OnCycleSendClick(object b, RoutedEventArgs e)
+    private unsafe void OnCycleSendClick(object sender, RoutedEventArgs e)
     {
         // Cyclic sending needs the CAN bus started first. Clearing CycleStatus returns the toggle
         // to off, so the UI does not show a send that never began.
@@ -23,35 +23,35 @@ public partial class MainWindow : Window
             State.CycleStatus = false;
             return;
         }
-        publicType.msg_outsendn_struct s = default;
-        uint t = 1u;
+        publicType.msg_outsendn_struct frame = default;
+        uint delayFactor = 1u;
         // The delay unit is a thousandth of a millisecond: other units use factor 1, milliseconds
         // 1000 and seconds 1000000. For example, 5 s gives a delay of 5000000.
-        if (State.CycleUnit == publicType.DelayType.ms) t = 1000u;
-        else if (State.CycleUnit == publicType.DelayType.s) t = 1000000u;
-        s.delay = State.CycleDelay * t;
-        s.datasin = State.DataSin ? (byte)1 : (byte)0;
-        s.datainc = State.DataInc ? (byte)1 : (byte)0;
+        if (State.CycleUnit == publicType.DelayType.ms) delayFactor = 1000u;
+        else if (State.CycleUnit == publicType.DelayType.s) delayFactor = 1000000u;
+        frame.delay = State.CycleDelay * delayFactor;
+        frame.datasin = State.DataSin ? (byte)1 : (byte)0;
+        frame.datainc = State.DataInc ? (byte)1 : (byte)0;
         // A count of 0 tells the device to repeat without limit. Otherwise CycleCnts sets how many
         // frames are sent.
-        s.cnts = State.CycleAlways ? 0u : State.CycleCnts;
-        s.idinc = State.IDInc ? (byte)1 : (byte)0;
-        s.id_type = (byte)State.PacketSender.IDType;
-        s.id = State.PacketSender.ID;
-        s.can_type = (State.PacketSender.FD ? (byte)1 : (byte)0);
-        s.remote = (State.PacketSender.Remote ? (byte)1 : (byte)0);
+        frame.cnts = State.CycleAlways ? 0u : State.CycleCnts;
+        frame.idinc = State.IDInc ? (byte)1 : (byte)0;
+        frame.id_type = (byte)State.PacketSender.IDType;
+        frame.id = State.PacketSender.ID;
+        frame.can_type = (State.PacketSender.FD ? (byte)1 : (byte)0);
+        frame.remote = (State.PacketSender.Remote ? (byte)1 : (byte)0);
         // A remote frame carries no data bytes, so its length is forced to 0 whatever DataLen
         // says.
-        s.len = (State.PacketSender.Remote ? (byte)0 : State.PacketSender.DataLen);
-        s.brs = (State.PacketSender.BRS ? (byte)1 : (byte)0);
+        frame.len = (State.PacketSender.Remote ? (byte)0 : State.PacketSender.DataLen);
+        frame.brs = (State.PacketSender.BRS ? (byte)1 : (byte)0);
         // The payload is copied into the fixed data buffer inside the struct.
-        CopyToPointer(State.PacketSender.HexByteData, 0, (IntPtr)s.data, State.PacketSender.HexByteData.Length);
+        CopyToPointer(State.PacketSender.HexByteData, 0, (IntPtr)frame.data, State.PacketSender.HexByteData.Length);
         // The request body is the struct followed by the same payload bytes again. Both copies
         // come from HexByteData.
-        byte[] v = StructMarshal.StructureToBytes(s).Concat(State.PacketSender.HexByteData).ToArray();
+        byte[] request = StructMarshal.StructureToBytes(frame).Concat(State.PacketSender.HexByteData).ToArray();
         // Command 3 on the CAN device starts cyclic sending. On failure the toggle is reset and
         // the timer and stopwatch are left untouched.
-        if (SendRequest(State.PacketSender, publicType.device_id_enum.DEVICE_CAN, (byte)3, v, null) != SendResult.RetOK)
+        if (SendRequest(State.PacketSender, publicType.device_id_enum.DEVICE_CAN, (byte)3, request, null) != SendResult.RetOK)
         {
             State.CycleStatus = false;
             return;
@@ -67,9 +67,9 @@ public partial class MainWindow : Window
     /// <summary>
     /// cmd子事件 - 停止发送
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnStopCycleClick(object b, RoutedEventArgs e)
+    private void OnStopCycleClick(object sender, RoutedEventArgs e)
     {
         // The stop command needs an open device. The timer and stopwatch below stop either way, so
         // the display never keeps counting after the device is gone.
@@ -85,9 +85,9 @@ public partial class MainWindow : Window
     /// <summary>
     /// 定时器 - 刷新CAN运行的总耗时
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="state"></param>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void UpdateCycleTime(object b)
+    private void UpdateCycleTime(object state)
     {
         State.CycleTimeSpan = GetElapsed(cycleStopwatch).ToString(Module.ei<string>(345866930));
     }
@@ -95,10 +95,10 @@ public partial class MainWindow : Window
     /// <summary>
     /// cmd子事件 - CAN Start
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnStartLoopbackClick(object b, RoutedEventArgs e)
+    private void OnStartLoopbackClick(object sender, RoutedEventArgs e)
     {
         // Starting CAN needs an open device. Clearing CANStatus puts the toggle back.
         if (!State.OpenStatus)
@@ -107,12 +107,12 @@ public partial class MainWindow : Window
             ShowMessage(Module.ek<string>(-1416119348));
             return;
         }
-        publicType.msg_outstart_struct s = default;
-        s.loopback_mode = (byte)State.Mode;
-        byte[] t = StructMarshal.StructureToBytes(s).ToArray();
+        publicType.msg_outstart_struct start = default;
+        start.loopback_mode = (byte)State.Mode;
+        byte[] request = StructMarshal.StructureToBytes(start).ToArray();
         // Command 1 on the CAN device starts the bus. It sends only the loopback mode taken from
         // State.Mode.
-        if (SendRequest(null, publicType.device_id_enum.DEVICE_CAN, (byte)1, t, null) != SendResult.RetOK)
+        if (SendRequest(null, publicType.device_id_enum.DEVICE_CAN, (byte)1, request, null) != SendResult.RetOK)
         {
             State.CANStatus = false;
         }
@@ -121,9 +121,9 @@ public partial class MainWindow : Window
     /// <summary>
     /// cmd子事件 - CAN Stop
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnResetCanClick(object b, RoutedEventArgs e)
+    private void OnResetCanClick(object sender, RoutedEventArgs e)
     {
         if (State.OpenStatus)
         {
@@ -134,9 +134,9 @@ public partial class MainWindow : Window
     /// <summary>
     /// 保存配置
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnSaveConfigClick(object b, RoutedEventArgs e)
+    private void OnSaveConfigClick(object sender, RoutedEventArgs e)
     {
         SettingsRegistry.SaveSettings(State);
     }
@@ -156,51 +156,44 @@ public partial class MainWindow : Window
             SetSelectedValuePath(ModeComboBox, Module.eh<string>(-1024186126));
             // Four zero bytes are appended so content shorter than four bytes can still be read as
             // a 32-bit value. The missing bytes count as zero.
-            uint s = ToUInt32(hardParam3.ParamContent.Concat(new byte[4]).ToArray(), 0);
-            SetSelectedValue(ModeComboBox, s);
+            SetSelectedValue(ModeComboBox, ToUInt32(hardParam3.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
         if (SendRequest(dataBaudParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eg<string>(-2054145639)), null) == SendResult.RetOK)
         {
             SetItemsSource(SecondaryComboBox, dataBaudParam.EnumList);
             SetDisplayMemberPath(SecondaryComboBox, Module.eg<string>(1148925016));
             SetSelectedValuePath(SecondaryComboBox, Module.ek<string>(1916246081));
-            uint s2 = ToUInt32(dataBaudParam.ParamContent.Concat(new byte[4]).ToArray(), 0);
-            SetSelectedValue(SecondaryComboBox, s2);
+            SetSelectedValue(SecondaryComboBox, ToUInt32(dataBaudParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
         if (SendRequest(clockParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ej<string>(-1159884075)), null) == SendResult.RetOK)
         {
             SetItemsSource(ChannelComboBox, clockParam.EnumList);
             SetDisplayMemberPath(ChannelComboBox, Module.eg<string>(1148925016));
             SetSelectedValuePath(ChannelComboBox, Module.ei<string>(-48785412));
-            uint s3 = ToUInt32(clockParam.ParamContent.Concat(new byte[4]).ToArray(), 0);
-            SetSelectedValue(ChannelComboBox, s3);
+            SetSelectedValue(ChannelComboBox, ToUInt32(clockParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
         if (SendRequest(hardParam6, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
         {
-            bool s4 = ToBoolean(hardParam6.ParamContent, 0);
-            SetIsChecked(AutoScrollCheckBox, s4);
+            SetIsChecked(AutoScrollCheckBox, ToBoolean(hardParam6.ParamContent, 0));
         }
         if (SendRequest(brsParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ei<string>(-209443682)), null) == SendResult.RetOK)
         {
-            bool s5 = ToBoolean(brsParam.ParamContent, 0);
-            SetIsChecked(ShowTimestampCheckBox, s5);
+            SetIsChecked(ShowTimestampCheckBox, ToBoolean(brsParam.ParamContent, 0));
         }
         if (SendRequest(hardParam7, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
         {
-            bool s6 = ToBoolean(hardParam7.ParamContent, 0);
-            SetIsChecked(FilterCheckBox, s6);
+            SetIsChecked(FilterCheckBox, ToBoolean(hardParam7.ParamContent, 0));
         }
         if (SendRequest(dataIncParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ek<string>(871540905)), null) == SendResult.RetOK)
         {
-            bool s7 = ToBoolean(dataIncParam.ParamContent, 0);
-            SetIsChecked(EchoCheckBox, s7);
+            SetIsChecked(EchoCheckBox, ToBoolean(dataIncParam.ParamContent, 0));
         }
         if (SendRequest(canFdClkParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ei<string>(-2108775544)), null) == SendResult.RetOK)
         {
             // There is no padding here, so this content must hold at least four bytes to be read.
-            uint s8 = ToUInt32(canFdClkParam.ParamContent.ToArray(), 0);
-            State.CANCustom.CANFDClk = s8;
-            State.FDCustom.CANFDClk = s8;
+            uint clock = ToUInt32(canFdClkParam.ParamContent.ToArray(), 0);
+            State.CANCustom.CANFDClk = clock;
+            State.FDCustom.CANFDClk = clock;
         }
         // The length check covers offsets 0 to 9: the flag at 0, then four 16-bit fields from
         // offset 2. Byte 1 is not read.
@@ -222,8 +215,7 @@ public partial class MainWindow : Window
         }
         if (SendRequest(bootParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eh<string>(980058422)), null) == SendResult.RetOK)
         {
-            byte[] s9 = bootParam.ParamContent.ToArray();
-            ApplyBootParam(s9);
+            ApplyBootParam(bootParam.ParamContent.ToArray());
         }
         // One HardParam instance serves the three version queries that follow.
         publicType.HardParam hardParam = new publicType.HardParam();
@@ -277,10 +269,10 @@ public partial class MainWindow : Window
     /// <summary>
     /// 控制器使能参数设置
     /// </summary>
-    /// <param name="b"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnSetFlagsClick(object b, RoutedEventArgs e)
+    private void OnSetFlagsClick(object sender, RoutedEventArgs e)
     {
         // When the device is closed the checkbox keeps its new state, but nothing is sent to the
         // device.
@@ -290,36 +282,36 @@ public partial class MainWindow : Window
         }
         // The sender must be a CheckBox, or the cast throws. Its element name selects which flag
         // is written.
-        string s = GetElementName((CheckBox)b);
-        if (StringsEqual(s, Module.eg<string>(978658624)))
+        string name = GetElementName((CheckBox)sender);
+        if (StringsEqual(name, Module.eg<string>(978658624)))
         {
             // Command 2 writes a parameter: its name bytes followed by one byte, 1 for checked and
             // 0 otherwise.
-            byte[] t = new byte[1];
-            t[0] = (byte)(GetIsChecked(AutoScrollCheckBox) == true ? 1 : 0);
-            byte[] v = GetBytes(GetEncoding(), Module.ei<string>(1397481114)).Concat(t).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, v, null);
+            byte[] flag = new byte[1];
+            flag[0] = (byte)(GetIsChecked(AutoScrollCheckBox) == true ? 1 : 0);
+            byte[] request = GetBytes(GetEncoding(), Module.ei<string>(1397481114)).Concat(flag).ToArray();
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
         }
-        else if (StringsEqual(s, Module.ei<string>(182283503)))
+        else if (StringsEqual(name, Module.ei<string>(182283503)))
         {
-            byte[] t2 = new byte[1];
-            t2[0] = (byte)(GetIsChecked(ShowTimestampCheckBox) == true ? 1 : 0);
-            byte[] v = GetBytes(GetEncoding(), Module.eh<string>(1601340808)).Concat(t2).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, v, null);
+            byte[] flag = new byte[1];
+            flag[0] = (byte)(GetIsChecked(ShowTimestampCheckBox) == true ? 1 : 0);
+            byte[] request = GetBytes(GetEncoding(), Module.eh<string>(1601340808)).Concat(flag).ToArray();
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
         }
-        else if (StringsEqual(s, Module.eg<string>(-1561534597)))
+        else if (StringsEqual(name, Module.eg<string>(-1561534597)))
         {
-            byte[] t3 = new byte[1];
-            t3[0] = (byte)(GetIsChecked(FilterCheckBox) == true ? 1 : 0);
-            byte[] w = GetBytes(GetEncoding(), Module.eg<string>(367654968)).Concat(t3).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, w, null);
+            byte[] flag = new byte[1];
+            flag[0] = (byte)(GetIsChecked(FilterCheckBox) == true ? 1 : 0);
+            byte[] request = GetBytes(GetEncoding(), Module.eg<string>(367654968)).Concat(flag).ToArray();
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
         }
-        else if (StringsEqual(s, Module.eg<string>(-532983361)))
+        else if (StringsEqual(name, Module.eg<string>(-532983361)))
         {
-            byte[] t4 = new byte[1];
-            t4[0] = (byte)(GetIsChecked(EchoCheckBox) == true ? 1 : 0);
-            byte[] v = GetBytes(GetEncoding(), Module.eg<string>(1093877807)).Concat(t4).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, v, null);
+            byte[] flag = new byte[1];
+            flag[0] = (byte)(GetIsChecked(EchoCheckBox) == true ? 1 : 0);
+            byte[] request = GetBytes(GetEncoding(), Module.eg<string>(1093877807)).Concat(flag).ToArray();
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
         }
     }
 }

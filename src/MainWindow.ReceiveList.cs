@@ -19,7 +19,7 @@ using publicType;
 /// </summary>
 public partial class MainWindow : System.Windows.Window
 {
-    private void OnSendClick2(object b, RoutedEventArgs e)
+    private void OnSendClick2(object sender, RoutedEventArgs e)
     {
         CanTimingWindow canTimingWindow = new CanTimingWindow(State.FDCustom);
         canTimingWindow.Title = "CAN Bit Timing";
@@ -51,7 +51,7 @@ public partial class MainWindow : System.Windows.Window
         SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, 2, data, null);
     }
 
-    private void OnWindowLoaded(object b, RoutedEventArgs e)
+    private void OnWindowLoaded(object sender, RoutedEventArgs e)
     {
         bool found = false;
         foreach (Window win in Application.Current.Windows)
@@ -74,9 +74,9 @@ public partial class MainWindow : System.Windows.Window
         }
     }
 
-    private void OnScrollViewerMouseWheel(object b, MouseWheelEventArgs e)
+    private void OnScrollViewerMouseWheel(object sender, MouseWheelEventArgs e)
     {
-        ScrollViewer scrollViewer = (ScrollViewer)b;
+        ScrollViewer scrollViewer = (ScrollViewer)sender;
         // A negative delta (wheel toward the user) scrolls right. Marking the event handled stops
         // parent scroll viewers from also scrolling vertically.
         if (e.Delta < 0)
@@ -90,9 +90,9 @@ public partial class MainWindow : System.Windows.Window
         e.Handled = true;
     }
 
-    private void OnRecvItemClick(object b, RoutedEventArgs e)
+    private void OnRecvItemClick(object sender, RoutedEventArgs e)
     {
-        PacketRecvL1 packetRecvL1 = (PacketRecvL1)(b as Button).DataContext;
+        PacketRecvL1 packetRecvL1 = (PacketRecvL1)(sender as Button).DataContext;
         if (!packetRecvL1.IsWinShow)
         {
             PacketRecvWindow win = new PacketRecvWindow(packetRecvL1);
@@ -101,16 +101,16 @@ public partial class MainWindow : System.Windows.Window
         }
     }
 
-    private void OnRecvTextBlockMouseDown(object b, MouseButtonEventArgs e)
+    private void OnRecvTextBlockMouseDown(object sender, MouseButtonEventArgs e)
     {
-        PacketNameWindow win = new PacketNameWindow((PacketRecvL1)(b as TextBlock).DataContext);
+        PacketNameWindow win = new PacketNameWindow((PacketRecvL1)(sender as TextBlock).DataContext);
         win.Owner = this;
         win.ShowDialog();
     }
 
-    private void OnHexFieldButtonClick(object b, RoutedEventArgs e)
+    private void OnHexFieldButtonClick(object sender, RoutedEventArgs e)
     {
-        Button button = b as Button;
+        Button button = sender as Button;
         if (button == null)
         {
             return;
@@ -129,7 +129,7 @@ public partial class MainWindow : System.Windows.Window
         expressionWindow.ShowDialog();
     }
 
-    private void OnRecvHexListParse(object b, RoutedEventArgs e)
+    private void OnRecvHexListParse(object sender, RoutedEventArgs e)
     {
         bool check = false;
         // The flag is kept only when at least one packet is checked. An empty list, or a list with
@@ -155,7 +155,7 @@ public partial class MainWindow : System.Windows.Window
         State.RecvHexParse = false;
     }
 
-    private void OnNoOpClick(object b, RoutedEventArgs e)
+    private void OnNoOpClick(object sender, RoutedEventArgs e)
     {
 
     }
