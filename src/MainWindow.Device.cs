@@ -102,7 +102,7 @@ public partial class MainWindow : Window
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void ExportPacketGroups(object sender, EventArgs e)
+	private void OnWindowClosed(object sender, EventArgs e)
 	{
 		// A failed save of the packet groups is ignored, so the settings are still saved below.
 		try
@@ -327,7 +327,7 @@ public partial class MainWindow : Window
 	{
 	}
 
-	private void SetCycleSendState(bool flag)
+	private void ShowTaskbarProgress(bool flag)
 	{
 		Dispatcher.Invoke(new System.Action(delegate
 		{

@@ -98,7 +98,7 @@ public partial class MainWindow : Window
     /// <param name="sender"></param>
     /// <param name="e"></param>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnStartLoopbackClick(object sender, RoutedEventArgs e)
+    private void OnStartCanClick(object sender, RoutedEventArgs e)
     {
         // Starting CAN needs an open device. Clearing CANStatus puts the toggle back.
         if (!State.OpenStatus)
@@ -123,7 +123,7 @@ public partial class MainWindow : Window
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnResetCanClick(object sender, RoutedEventArgs e)
+    private void OnStopCanClick(object sender, RoutedEventArgs e)
     {
         if (State.OpenStatus)
         {
@@ -237,7 +237,7 @@ public partial class MainWindow : Window
             && Lengths.IsNewerVersion(State.FirmVersion, State.FirmVersionUpgrade)
             && Lengths.IsNewerVersion(State.FirmVersionNotNotice, State.FirmVersionUpgrade))
         {
-            CloseOtherWindows(null, null);
+            ShowAboutWindow(null, null);
         }
         // Endpoint reading starts only after every parameter request above has run.
         StartReading(UsbEndpoint.UsbEp3);

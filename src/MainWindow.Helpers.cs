@@ -65,7 +65,7 @@ public partial class MainWindow : System.Windows.Window
         {ConsoleKey.F12,@"\x1B[24~"},
     };
 
-    private void SafeRefresh()
+    private void TryLoadSoftInfo()
     {
         try
         {

@@ -41,7 +41,7 @@ public partial class MainWindow : Window
 
         if (State.RTLogSave == true)
         {
-            // One-shot timer: CloseLogFile fires after 5000 ms and re-arms itself while RTLogSave
+            // One-shot timer: FlushLogFile fires after 5000 ms and re-arms itself while RTLogSave
             // stays true, so buffered log text is written about every 5 s.
             flushTimer.Change(5000, Timeout.Infinite);
 
@@ -52,7 +52,7 @@ public partial class MainWindow : Window
                 Directory.CreateDirectory(directory);
             }
 
-            // AutoFlush pushes each Write in CloseLogFile straight to disk instead of holding it
+            // AutoFlush pushes each Write in FlushLogFile straight to disk instead of holding it
             // in the StreamWriter's own buffer.
             logWriter = new StreamWriter(directory + "\\" + date + ".log");
             logWriter.AutoFlush = true;
@@ -61,7 +61,7 @@ public partial class MainWindow : Window
         {
             // Flush whatever is still buffered before the timer is stopped and the writer is
             // closed; closing first would drop that tail of the log.
-            CloseLogFile(null);
+            FlushLogFile(null);
             // A due time of -1 disables the one-shot timer.
             flushTimer.Change(-1, Timeout.Infinite);
             // Under logLock, so a timer callback already running never writes to a closed writer.
@@ -77,7 +77,7 @@ public partial class MainWindow : Window
     /// Timer callback. It moves logBuffer into the log file under logLock and empties it, so each
     /// line is written once.
     /// </summary>
-    private void CloseLogFile(object state)
+    private void FlushLogFile(object state)
     {
         lock (logLock)
         {
@@ -155,7 +155,7 @@ public partial class MainWindow : Window
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnConnectDeviceClick(object sender, RoutedEventArgs e)
+    private void OnSetAddressClick(object sender, RoutedEventArgs e)
     {
         ValueInputWindow inputDialog = new ValueInputWindow(State.DeviceID);
         inputDialog.Owner = this;
@@ -356,7 +356,7 @@ public partial class MainWindow : Window
         }
     }
 
-    void OnManageGroupsClick(object sender, RoutedEventArgs e)
+    void OnExportGroupsClick(object sender, RoutedEventArgs e)
     {
         var exportDialog = new PacketExportWindow(packetGroups);
         exportDialog.Owner = this;
@@ -371,7 +371,7 @@ public partial class MainWindow : Window
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnEditGroupClick(object sender, RoutedEventArgs e)
+    private void OnCopyGroupClick(object sender, RoutedEventArgs e)
     {
         int selectIndex = CommandComboBox.SelectedIndex;
 

@@ -22,13 +22,13 @@ public partial class MainWindow : Window
 			bool softNotice = Lengths.IsNewerVersion(this.Owner.State.SoftVersion, this.Owner.State.SoftVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.SoftVersionNotNotice, this.Owner.State.SoftVersionUpgrade);
 			if (softNotice)
 			{
-				this.Owner.CloseOtherWindows(null, null);
+				this.Owner.ShowAboutWindow(null, null);
 			}
 			// When the firmware version is empty, the firmware notice is skipped.
 			bool firmNotice = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
 			if (firmNotice)
 			{
-				this.Owner.CloseOtherWindows(null, null);
+				this.Owner.ShowAboutWindow(null, null);
 			}
 			bool adAllow = false;
 			bool flag2 = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Info.adimages, "");
@@ -317,7 +317,7 @@ public partial class MainWindow : Window
 			// Progress is shown only above 500,000 lines, so smaller documents save without the
 			// progress panel.
 			bool showProgress = fileData.LineCount > 500000;
-			this.Owner.SetCycleSendState(showProgress);
+			this.Owner.ShowTaskbarProgress(showProgress);
 			if (showProgress)
 			{
 				this.Owner.ShowStatusText(Module.ei<string>(869045888));

@@ -531,7 +531,7 @@ public partial class MainWindow : Window
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnCycleStep(object sender, RoutedEventArgs e)
+    private void StartCycle(object sender, RoutedEventArgs e)
     {
         //兜一下大底.
         if (CycleIndex >= packetGroups[State.GroupSelectIndex].CycleSendList.Count)
@@ -561,7 +561,7 @@ public partial class MainWindow : Window
         //关闭所有正在发送的子结构task
         CycleTimer.Change(Timeout.Infinite, 0);
         // The timer was just disabled with Timeout.Infinite. Resetting the index makes the next
-        // start begin at the first cycle packet. Sender and args are unused, so OnCycleStep calls
+        // start begin at the first cycle packet. Sender and args are unused, so StartCycle calls
         // this with nulls.
         CycleIndex = 0;
         State.IsCycleSendStart = false;

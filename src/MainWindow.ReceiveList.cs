@@ -19,7 +19,7 @@ using publicType;
 /// </summary>
 public partial class MainWindow : System.Windows.Window
 {
-    private void OnSendClick2(object sender, RoutedEventArgs e)
+    private void WriteCustomFdConfig(object sender, RoutedEventArgs e)
     {
         CanTimingWindow canTimingWindow = new CanTimingWindow(State.FDCustom);
         canTimingWindow.Title = "CAN Bit Timing";
@@ -51,7 +51,7 @@ public partial class MainWindow : System.Windows.Window
         SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, 2, data, null);
     }
 
-    private void OnWindowLoaded(object sender, RoutedEventArgs e)
+    private void OnFilterClick(object sender, RoutedEventArgs e)
     {
         bool found = false;
         foreach (Window win in Application.Current.Windows)
@@ -68,9 +68,9 @@ public partial class MainWindow : System.Windows.Window
 
         if (!found)
         {
-            connectionWatcher = new FilterWindow(this);
-            connectionWatcher.Owner = this;
-            connectionWatcher.Show();
+            filterWindow = new FilterWindow(this);
+            filterWindow.Owner = this;
+            filterWindow.Show();
         }
     }
 

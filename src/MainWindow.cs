@@ -49,7 +49,7 @@ public partial class MainWindow : Window
     /// </summary>
     private MadWizard.WinUSBNet.USBNotifier usbNotifier = null;
 
-    private MainWindow2 windowHostInstance;
+    private MainWindow2 aboutWindow;
     #endregion
 
     #region //***************** dll *****************
@@ -106,7 +106,7 @@ public partial class MainWindow : Window
     private const byte FrameHeader = 74;
     private byte frameFlag;
     private int frameIndex;
-    private FilterWindow connectionWatcher;
+    private FilterWindow filterWindow;
 
     ObservableCollection<UsbDeviceName> deviceItems = new ObservableCollection<UsbDeviceName>();
 
@@ -166,7 +166,7 @@ public partial class MainWindow : Window
     List<byte> byteList = new List<byte>();
 
     int bufferOffset = 2;
-    byte emptyMarker = 0xFF;
+    byte startMarker = 0xFF;
     List<byte> allowedBytes = new List<byte> { 0xAA, 0xAB, 0xAC, 0xAD, 0xAE, 0xAF, 0xB0 };
     /// <summary>
     /// This event also starts unsignaled and stays signaled until it is reset.
@@ -185,7 +185,7 @@ public partial class MainWindow : Window
         CycleTimer = CreateTimer(new TimerCallback(RunCycleSend), null, 0, 1000);
         ChangeTimer(CycleTimer, -1, 0);//不启动线程
 
-        flushTimer = CreateTimer(new TimerCallback(CloseLogFile), null, 0, 100);
+        flushTimer = CreateTimer(new TimerCallback(FlushLogFile), null, 0, 100);
         ChangeTimer(flushTimer, -1, 0);
         pollTimer = CreateTimer(new TimerCallback(UpdateCounters), null, 0, 100);
         ChangeTimer(flushTimer, 10, 0);
@@ -316,7 +316,7 @@ public partial class MainWindow : Window
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void CloseOtherWindows(object sender, RoutedEventArgs e)
+    private void ShowAboutWindow(object sender, RoutedEventArgs e)
     {
         bool found = false;
         foreach (Window window in Application.Current.Windows)
@@ -335,15 +335,15 @@ public partial class MainWindow : Window
             // constructor argument.
             if (sender != null)
             {
-                windowHostInstance = new MainWindow2(this, false);
+                aboutWindow = new MainWindow2(this, false);
             }
             else
             {
-                windowHostInstance = new MainWindow2(this, true);
+                aboutWindow = new MainWindow2(this, true);
             }
             // With Owner set, the window stays above this one and closes with it.
-            windowHostInstance.Owner = this;
-            windowHostInstance.Show();
+            aboutWindow.Owner = this;
+            aboutWindow.Show();
         }
     }
 
@@ -435,7 +435,7 @@ public partial class MainWindow : Window
         // load.
         SetItemsSource(CommandComboBox, packetGroups);
         // The refresh runs on a separate thread so it does not block the UI thread.
-        StartWorkerThread(CreateThread(new ThreadStart(SafeRefresh)));
+        StartWorkerThread(CreateThread(new ThreadStart(TryLoadSoftInfo)));
     }
 
     #endregion

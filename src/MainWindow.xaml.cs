@@ -47,7 +47,7 @@ public partial class MainWindow : Window
                     case 0:
                         // Bytes are thrown away until the start marker comes, which lets the
                         // parser find its place again after a corrupt packet.
-                        if (tmpc == emptyMarker)
+                        if (tmpc == startMarker)
                         {
                             byteList.Add(tmpc);
                             frameFlag = 1;
