@@ -103,21 +103,21 @@ public partial class MainWindow : System.Windows.Window
     /// <param name="e">事件参数。</param>
     private void OnSendClick(object sender, System.Windows.RoutedEventArgs e)
     {
-        publicType.PacketSendL1 cb = (publicType.PacketSendL1)GetDataContext((sender as System.Windows.Controls.Button));
-        SendCanPacket(cb, cb.FD, cb.BRS, null);
+        publicType.PacketSendL1 packet = (publicType.PacketSendL1)GetDataContext((sender as System.Windows.Controls.Button));
+        SendCanPacket(packet, packet.FD, packet.BRS, null);
     }
     /// <summary>触发列表项的附帧按钮点击过程。</summary>
     /// <param name="sender">触发消息的对象。</param>
     /// <param name="e">事件参数。</param>
     private void OnWinShowClick(object sender, System.Windows.RoutedEventArgs e)
     {
-        publicType.PacketSendL1 s = (publicType.PacketSendL1)GetDataContext(sender as System.Windows.Controls.Button);
+        publicType.PacketSendL1 packet = (publicType.PacketSendL1)GetDataContext(sender as System.Windows.Controls.Button);
         // Opens only one editor per list item.
-        if (!s.IsWinShow)
+        if (!packet.IsWinShow)
         {
-            FieldEditorWindow x = new FieldEditorWindow(ref s);
-            SetOwnerWindow(x, this);
-            ShowWindow(x);
+            FieldEditorWindow editor = new FieldEditorWindow(ref packet);
+            SetOwnerWindow(editor, this);
+            ShowWindow(editor);
         }
     }
     #endregion

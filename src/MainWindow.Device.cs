@@ -231,10 +231,9 @@ public partial class MainWindow : Window
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void RefreshDeviceList()
 	{
-		USBDeviceInfo[] array = USBDevice.GetDevices(Module.eh<string>(342862460));
+		USBDeviceInfo[] devices = USBDevice.GetDevices(Module.eh<string>(342862460));
 		deviceItems.Clear();
-		USBDeviceInfo[] array2 = array;
-		foreach (USBDeviceInfo info in array2)
+		foreach (USBDeviceInfo info in devices)
 		{
 			if (info.PID == 4 && info.VID == ushort.MaxValue)
 			{
@@ -257,22 +256,22 @@ public partial class MainWindow : Window
 		}
 	}
 
-	private void OpenDeviceInfo(USBDeviceInfo di0)
+	private void OpenDeviceInfo(USBDeviceInfo deviceInfo)
 	{
-		usbDevice = new USBDevice(di0);
-		State.DevicePath = di0.DevicePath;
-		State.DeviceID = GetBcdDevice(di0);
+		usbDevice = new USBDevice(deviceInfo);
+		State.DevicePath = deviceInfo.DevicePath;
+		State.DeviceID = GetBcdDevice(deviceInfo);
 		State.OpenStatus = true;
 		LoadDeviceParams();
 	}
 
-	private void OpenDevice(USBDevice dev0, USBDeviceInfo di0)
+	private void OpenDevice(USBDevice device, USBDeviceInfo deviceInfo)
 	{
 		// Any open device is released first, so the old handle is disposed before it is replaced.
 		CloseDevice();
-		usbDevice = dev0;
-		State.DevicePath = dev0.Descriptor.PathName;
-		State.DeviceID = GetBcdDevice(di0);
+		usbDevice = device;
+		State.DevicePath = device.Descriptor.PathName;
+		State.DeviceID = GetBcdDevice(deviceInfo);
 		State.OpenStatus = true;
 		LoadDeviceParams();
 	}
@@ -301,25 +300,24 @@ public partial class MainWindow : Window
 		UsbDeviceName deviceData = (UsbDeviceName)(sender as MenuItem).DataContext;
 		// Paths are compared without regard to case. Choosing the device that is already open only
 		// shows a prompt and does not reopen it.
-		bool num = string.Equals(deviceData.Info.DevicePath.ToUpper(), State.DevicePath.ToUpper());
-		if (num)
+		if (string.Equals(deviceData.Info.DevicePath.ToUpper(), State.DevicePath.ToUpper()))
 		{
 			ShowPrompt(Module.eg<string>(-861674873), Module.ei<string>(-1743923745));
 			return;
 		}
-		USBDevice uSBDevice = null;
+		USBDevice device = null;
 		try
 		{
-			uSBDevice = new USBDevice(deviceData.Info);
+			device = new USBDevice(deviceData.Info);
 		}
 		catch (Exception)
 		{
 			ShowPrompt(Module.eg<string>(-861674873), Module.ei<string>(1469925847));
 			return;
 		}
-		if (uSBDevice != null)
+		if (device != null)
 		{
-			OpenDevice(uSBDevice, deviceData.Info);
+			OpenDevice(device, deviceData.Info);
 		}
 	}
 
@@ -425,68 +423,68 @@ public partial class MainWindow : Window
 		{
 			DateTime now = DateTime.Now;
 			string strTime = now.ToString(Module.eh<string>(-1274290438)) + Module.eh<string>(-390400216) + now.Millisecond.ToString(Module.ej<string>(-1917719025)) + Module.eg<string>(-1958942709);
-			object tbTxWin_lock = inputLock;
+			object timeLock = inputLock;
 			bool lockWasTaken = false;
 			try
 			{
 				// inputBuffer is guarded by inputLock and logBuffer by logLock. Each lock is held
 				// only for a single append, and it is released only if it was taken.
-				Monitor.Enter(tbTxWin_lock, ref lockWasTaken);
+				Monitor.Enter(timeLock, ref lockWasTaken);
 				inputBuffer.Append(strTime);
 			}
 			finally
 			{
 				if (lockWasTaken)
 				{
-					Monitor.Exit(tbTxWin_lock);
+					Monitor.Exit(timeLock);
 				}
 			}
 			if (State.RTLogSave)
 			{
-				tbTxWin_lock = logLock;
+				timeLock = logLock;
 				lockWasTaken = false;
 				try
 				{
-					Monitor.Enter(tbTxWin_lock, ref lockWasTaken);
+					Monitor.Enter(timeLock, ref lockWasTaken);
 					logBuffer.Append(strTime);
 				}
 				finally
 				{
 					if (lockWasTaken)
 					{
-						Monitor.Exit(tbTxWin_lock);
+						Monitor.Exit(timeLock);
 					}
 				}
 			}
 		}
-		object tbTxWin_lock2 = inputLock;
+		object textLock = inputLock;
 		bool lockWasTaken2 = false;
 		try
 		{
-			Monitor.Enter(tbTxWin_lock2, ref lockWasTaken2);
+			Monitor.Enter(textLock, ref lockWasTaken2);
 			inputBuffer.Append(str + Module.ei<string>(2054442956));
 		}
 		finally
 		{
 			if (lockWasTaken2)
 			{
-				Monitor.Exit(tbTxWin_lock2);
+				Monitor.Exit(textLock);
 			}
 		}
 		if (State.RTLogSave)
 		{
-			tbTxWin_lock2 = logLock;
+			textLock = logLock;
 			lockWasTaken2 = false;
 			try
 			{
-				Monitor.Enter(tbTxWin_lock2, ref lockWasTaken2);
+				Monitor.Enter(textLock, ref lockWasTaken2);
 				logBuffer.Append(str + Module.eg<string>(-362716969));
 			}
 			finally
 			{
 				if (lockWasTaken2)
 				{
-					Monitor.Exit(tbTxWin_lock2);
+					Monitor.Exit(textLock);
 				}
 			}
 		}
@@ -504,33 +502,33 @@ public partial class MainWindow : Window
 		{
 			DateTime now = DateTime.Now;
 			string strTime = now.ToString(Module.eh<string>(-1274290438)) + Module.ek<string>(862895939) + now.Millisecond.ToString(Module.ej<string>(-1917719025)) + Module.ei<string>(949078000);
-			object tbTxWin_Error_lock = errLogLock;
+			object timeLock = errLogLock;
 			bool lockWasTaken = false;
 			try
 			{
-				Monitor.Enter(tbTxWin_Error_lock, ref lockWasTaken);
+				Monitor.Enter(timeLock, ref lockWasTaken);
 				errLog.Append(strTime);
 			}
 			finally
 			{
 				if (lockWasTaken)
 				{
-					Monitor.Exit(tbTxWin_Error_lock);
+					Monitor.Exit(timeLock);
 				}
 			}
 		}
-		object tbTxWin_Error_lock2 = errLogLock;
+		object textLock = errLogLock;
 		bool lockWasTaken2 = false;
 		try
 		{
-			Monitor.Enter(tbTxWin_Error_lock2, ref lockWasTaken2);
+			Monitor.Enter(textLock, ref lockWasTaken2);
 			errLog.Append(str + Module.ek<string>(1703955569));
 		}
 		finally
 		{
 			if (lockWasTaken2)
 			{
-				Monitor.Exit(tbTxWin_Error_lock2);
+				Monitor.Exit(textLock);
 			}
 		}
 	}

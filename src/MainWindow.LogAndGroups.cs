@@ -302,7 +302,7 @@ public partial class MainWindow : Window
     [MethodImpl(MethodImplOptions.NoInlining)]
     void OnLoadGroupsClick(object sender, RoutedEventArgs e)
     {
-        ObservableCollection<PacketGroupL0> gpl;
+        ObservableCollection<PacketGroupL0> groups;
 
         var openFileDialog = new System.Windows.Forms.OpenFileDialog();
         openFileDialog.Filter = "Json file (*.json)|*.json";
@@ -323,31 +323,31 @@ public partial class MainWindow : Window
 
         try
         {
-            gpl = JsonConvert.DeserializeObject<ObservableCollection<PacketGroupL0>>(str);
+            groups = JsonConvert.DeserializeObject<ObservableCollection<PacketGroupL0>>(str);
         }
         catch (JsonException)
         {
-            gpl = null;
+            groups = null;
         }
 
         // DeserializeObject returns null for empty input or a JSON null; text that is not group
         // JSON is taken as null too.
-        if (gpl == null)
+        if (groups == null)
         {
             ShowPrompt("Info", "Import fail!");
             return;
         }
 
-        var groupDialog = new PacketGroupWindow(gpl);
+        var groupDialog = new PacketGroupWindow(groups);
         groupDialog.Owner = this;
 
         if (groupDialog.ShowDialog() == true)
         {
             // The dialog can edit the list, so it may be empty by the time it is confirmed.
-            if (gpl.Count == 0)
+            if (groups.Count == 0)
                 return;
 
-            foreach (var item in gpl)
+            foreach (var item in groups)
             {
                 packetGroups.Add(item);
             }
@@ -365,9 +365,9 @@ public partial class MainWindow : Window
 
     private void OnAddGroupClick(object sender, RoutedEventArgs e)
     {
-        var a = new PacketGroupL0();
-        packetGroups.Add(a);
-        CommandComboBox.SelectedItem = a;
+        var group = new PacketGroupL0();
+        packetGroups.Add(group);
+        CommandComboBox.SelectedItem = group;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

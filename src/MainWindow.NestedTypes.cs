@@ -31,14 +31,13 @@ public partial class MainWindow : Window
 				this.Owner.ShowAboutWindow(null, null);
 			}
 			bool adAllow = false;
-			bool flag2 = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Info.adimages, "");
-			if (flag2)
+			if (MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Info.adimages, ""))
 			{
 				string[] imgNames = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adimages, new char[]
 				{
 					','
 				});
-				string[] adLinksArry = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adlinks, new char[]
+				string[] adLinks = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adlinks, new char[]
 				{
 					','
 				});
@@ -48,20 +47,18 @@ public partial class MainWindow : Window
 				while (i < imgNames.Length)
 				{
 					string imgName = imgNames[i];
-					bool flag3 = MainWindow.FirmwareUpgradeJob.IsNotEqual(imgName, "");
-					if (flag3)
+					if (MainWindow.FirmwareUpgradeJob.IsNotEqual(imgName, ""))
 					{
 						// A failure on one image is ignored so the remaining images still load.
 						try
 						{
 							string imgpath = MainWindow.FirmwareUpgradeJob.ConcatText(Module.ei<string>(-1049276958), imgName);
-							string adLn = "";
-							bool flag4 = i < adLinksArry.Length;
-							if (flag4)
+							string adLink = "";
+							if (i < adLinks.Length)
 							{
-								adLn = adLinksArry[i];
+								adLink = adLinks[i];
 							}
-							this.Owner.FrameViewModelInstance.bpi(imgpath, adLn);
+							this.Owner.FrameViewModelInstance.bpi(imgpath, adLink);
 							adAllow = true;
 						}
 						catch (Exception)
@@ -114,13 +111,11 @@ public partial class MainWindow : Window
 	{
 		internal void HandleEvent()
 		{
-			bool flag = this.UsbEvent.Type == USBEventType.DeviceRemoval;
-			if (flag)
+			if (this.UsbEvent.Type == USBEventType.DeviceRemoval)
 			{
 				// Both paths are upper-cased first, so a path that differs only in case still
 				// matches the open device.
-				bool iSnumb = MainWindow.UsbEventContext.StringsEqual(MainWindow.UsbEventContext.ToUpperText(this.Owner.State.DevicePath), MainWindow.UsbEventContext.ToUpperText(this.UsbEvent.DevicePath));
-				if (iSnumb)
+				if (MainWindow.UsbEventContext.StringsEqual(MainWindow.UsbEventContext.ToUpperText(this.Owner.State.DevicePath), MainWindow.UsbEventContext.ToUpperText(this.UsbEvent.DevicePath)))
 				{
 					this.Owner.CloseDevice();
 				}
@@ -160,8 +155,7 @@ public partial class MainWindow : Window
 			MainWindow.CycleSendContext.SetEnabled(this.Owner.RootGrid2, false);
 			MainWindow.CycleSendContext.SetProgressValue(this.Owner.SendProgress, 0.0);
 			MainWindow.CycleSendContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
-			bool connected = this.Connected;
-			if (connected)
+			if (this.Connected)
 			{
 				MainWindow.CycleSendContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
 			}
@@ -324,16 +318,16 @@ public partial class MainWindow : Window
 			}
 			while (fileData.StartLine < fileData.LineCount)
 			{
-				MainWindow.SelectedTextState nClass = new MainWindow.SelectedTextState();
-				nClass.state = fileData;
+				MainWindow.SelectedTextState chunk = new MainWindow.SelectedTextState();
+				chunk.state = fileData;
 				// End of this chunk, capped at LineCount. With 1,200,000 lines and maxLogLength
 				// 100,000 this gives 12 chunks, the last ending exactly at 1,200,000.
-				nClass.SelectionLength = Min(nClass.state.StartLine + this.Owner.maxLogLength, nClass.state.LineCount);
-				nClass.SelectedText = "";
-				InvokeOnDispatcher(GetDispatcher(this.Owner), new Action(nClass.ReadText));
+				chunk.SelectionLength = Min(chunk.state.StartLine + this.Owner.maxLogLength, chunk.state.LineCount);
+				chunk.SelectedText = "";
+				InvokeOnDispatcher(GetDispatcher(this.Owner), new Action(chunk.ReadText));
 				try
 				{
-					WriteText(streamWriter, nClass.SelectedText);
+					WriteText(streamWriter, chunk.SelectedText);
 					FlushWriter(streamWriter);
 				}
 				catch
@@ -350,12 +344,12 @@ public partial class MainWindow : Window
 					return;
 				}
 				// Moving StartLine to the chunk end is what ends the loop.
-				nClass.state.StartLine = nClass.SelectionLength;
+				chunk.state.StartLine = chunk.SelectionLength;
 				if (showProgress)
 				{
 					// Percent of lines written so far. For example, 100,000 of 1,200,000 gives
 					// 8.33.
-					this.Owner.UpdateProgress((double)nClass.state.StartLine / (double)nClass.state.LineCount * 100.0);
+					this.Owner.UpdateProgress((double)chunk.state.StartLine / (double)chunk.state.LineCount * 100.0);
 				}
 				Sleep(10);
 			}

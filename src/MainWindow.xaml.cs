@@ -347,23 +347,23 @@ public partial class MainWindow : Window
     {
         // The dialog opens with the settings stored now. They are changed only after the device
         // accepts the new ones.
-        CanTimingWindow tests = new CanTimingWindow(State.CANCustom);
-        tests.Owner = this;
-        bool? testDialogResult = tests.ShowDialog();
+        CanTimingWindow timingWindow = new CanTimingWindow(State.CANCustom);
+        timingWindow.Owner = this;
+        bool? dialogResult = timingWindow.ShowDialog();
 
-        if (testDialogResult == true)
+        if (dialogResult == true)
         {
             List<byte> configCmd = new List<byte>();
 
             // The command holds the enable flag, then a byte left at zero, then the four timing
             // fields in the machine's byte order. Their width follows the field types.
             configCmd.AddRange(new byte[2]);
-            configCmd[0] = tests.Config.Enable ? (byte)1 : (byte)0;
+            configCmd[0] = timingWindow.Config.Enable ? (byte)1 : (byte)0;
 
-            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Prescal));
-            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Sjw));
-            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Seg1));
-            configCmd.AddRange(BitConverter.GetBytes(tests.Config.Seg2));
+            configCmd.AddRange(BitConverter.GetBytes(timingWindow.Config.Prescal));
+            configCmd.AddRange(BitConverter.GetBytes(timingWindow.Config.Sjw));
+            configCmd.AddRange(BitConverter.GetBytes(timingWindow.Config.Seg1));
+            configCmd.AddRange(BitConverter.GetBytes(timingWindow.Config.Seg2));
 
             // The ASCII command name comes right before the parameter bytes, with no separator.
             byte[] cmdarr = Encoding.ASCII.GetBytes("SET_CAN_MOD").Concat(configCmd).ToArray();
@@ -372,7 +372,7 @@ public partial class MainWindow : Window
             {
                 // The JSON round trip stores a new object, so later changes to the dialog's copy
                 // do not reach State.CANCustom.
-                State.CANCustom = JsonConvert.DeserializeObject<BitTimingConfig>(JsonConvert.SerializeObject(tests.Config));
+                State.CANCustom = JsonConvert.DeserializeObject<BitTimingConfig>(JsonConvert.SerializeObject(timingWindow.Config));
             }
         }
     }
