@@ -38,7 +38,7 @@ public partial class MainWindow
                 byte[] request = GetBytes(GetEncoding(), Module.eh<string>(1348963128))
                                  .Concat(content)
                                  .ToArray();
-                SendRequest(null, device_id_enum.DEVICE_COMMON, 2, request, null);
+                SendRequest(null, device_id_enum.DEVICE_COMMON, (byte)msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
                 // Each change sends only the one matching parameter.
                 return;
             }
@@ -64,7 +64,7 @@ public partial class MainWindow
                 byte[] request = GetBytes(GetEncoding(), Module.ej<string>(1780940497))
                                   .Concat(content)
                                   .ToArray();
-                SendRequest(null, device_id_enum.DEVICE_COMMON, 2, request, null);
+                SendRequest(null, device_id_enum.DEVICE_COMMON, (byte)msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
                 return;
             }
             if (StringsEqual(value, Module.eg<string>(-772942020)))
@@ -89,7 +89,7 @@ public partial class MainWindow
                 byte[] request = GetBytes(GetEncoding(), Module.ek<string>(-677153765))
                                   .Concat(content)
                                   .ToArray();
-                SendRequest(null, device_id_enum.DEVICE_COMMON, 2, request, null);
+                SendRequest(null, device_id_enum.DEVICE_COMMON, (byte)msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
             }
         }
     }
@@ -125,7 +125,7 @@ public partial class MainWindow
                          .Concat(packet.HexByteData)
                          .ToArray();
         packet.Shine = true;
-        SendResult result = SendRequest(packet, device_id_enum.DEVICE_CAN, 0, payload, group);
+        SendResult result = SendRequest(packet, device_id_enum.DEVICE_CAN, (byte)msgid_can_out_enum.MSG_CAN_SEND, payload, group);
         // Counters advance only for enabled packets. They advance after SendRequest, so this frame
         // carries the current value and the next send carries the incremented one.
         if (!packet.Enable)

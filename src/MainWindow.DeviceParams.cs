@@ -51,7 +51,7 @@ public partial class MainWindow : Window
         byte[] request = StructMarshal.StructureToBytes(frame).Concat(State.PacketSender.HexByteData).ToArray();
         // Command 3 on the CAN device starts cyclic sending. On failure the toggle is reset and
         // the timer and stopwatch are left untouched.
-        if (SendRequest(State.PacketSender, publicType.device_id_enum.DEVICE_CAN, (byte)3, request, null) != SendResult.RetOK)
+        if (SendRequest(State.PacketSender, publicType.device_id_enum.DEVICE_CAN, (byte)publicType.msgid_can_out_enum.MSG_CAN_SENDN, request, null) != SendResult.RetOK)
         {
             State.CycleStatus = false;
             return;
@@ -149,7 +149,7 @@ public partial class MainWindow : Window
     {
         // Each parameter is queried by name with command 1. A failed query leaves that control
         // unchanged and the rest still run.
-        if (SendRequest(hardParam3, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eg<string>(1212270421)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam3, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(1212270421)), null) == SendResult.RetOK)
         {
             SetItemsSource(ModeComboBox, hardParam3.EnumList);
             SetDisplayMemberPath(ModeComboBox, Module.ek<string>(-1639755632));
@@ -158,37 +158,37 @@ public partial class MainWindow : Window
             // a 32-bit value. The missing bytes count as zero.
             SetSelectedValue(ModeComboBox, ToUInt32(hardParam3.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
-        if (SendRequest(dataBaudParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eg<string>(-2054145639)), null) == SendResult.RetOK)
+        if (SendRequest(dataBaudParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(-2054145639)), null) == SendResult.RetOK)
         {
             SetItemsSource(SecondaryComboBox, dataBaudParam.EnumList);
             SetDisplayMemberPath(SecondaryComboBox, Module.eg<string>(1148925016));
             SetSelectedValuePath(SecondaryComboBox, Module.ek<string>(1916246081));
             SetSelectedValue(SecondaryComboBox, ToUInt32(dataBaudParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
-        if (SendRequest(clockParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ej<string>(-1159884075)), null) == SendResult.RetOK)
+        if (SendRequest(clockParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ej<string>(-1159884075)), null) == SendResult.RetOK)
         {
             SetItemsSource(ChannelComboBox, clockParam.EnumList);
             SetDisplayMemberPath(ChannelComboBox, Module.eg<string>(1148925016));
             SetSelectedValuePath(ChannelComboBox, Module.ei<string>(-48785412));
             SetSelectedValue(ChannelComboBox, ToUInt32(clockParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
-        if (SendRequest(hardParam6, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam6, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
         {
             SetIsChecked(AutoScrollCheckBox, ToBoolean(hardParam6.ParamContent, 0));
         }
-        if (SendRequest(brsParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ei<string>(-209443682)), null) == SendResult.RetOK)
+        if (SendRequest(brsParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ei<string>(-209443682)), null) == SendResult.RetOK)
         {
             SetIsChecked(ShowTimestampCheckBox, ToBoolean(brsParam.ParamContent, 0));
         }
-        if (SendRequest(hardParam7, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam7, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
         {
             SetIsChecked(FilterCheckBox, ToBoolean(hardParam7.ParamContent, 0));
         }
-        if (SendRequest(dataIncParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ek<string>(871540905)), null) == SendResult.RetOK)
+        if (SendRequest(dataIncParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(871540905)), null) == SendResult.RetOK)
         {
             SetIsChecked(EchoCheckBox, ToBoolean(dataIncParam.ParamContent, 0));
         }
-        if (SendRequest(canFdClkParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ei<string>(-2108775544)), null) == SendResult.RetOK)
+        if (SendRequest(canFdClkParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ei<string>(-2108775544)), null) == SendResult.RetOK)
         {
             // There is no padding here, so this content must hold at least four bytes to be read.
             uint clock = ToUInt32(canFdClkParam.ParamContent.ToArray(), 0);
@@ -197,7 +197,7 @@ public partial class MainWindow : Window
         }
         // The length check covers offsets 0 to 9: the flag at 0, then four 16-bit fields from
         // offset 2. Byte 1 is not read.
-        if (SendRequest(canParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eg<string>(-782462313)), null) == SendResult.RetOK && canParam.ParamContent.Length >= 10)
+        if (SendRequest(canParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(-782462313)), null) == SendResult.RetOK && canParam.ParamContent.Length >= 10)
         {
             State.CANCustom.Enable = ToBoolean(canParam.ParamContent, 0);
             State.CANCustom.Prescal = ToUInt16(canParam.ParamContent, 2);
@@ -205,7 +205,7 @@ public partial class MainWindow : Window
             State.CANCustom.Seg1 = ToUInt16(canParam.ParamContent, 6);
             State.CANCustom.Seg2 = ToUInt16(canParam.ParamContent, 8);
         }
-        if (SendRequest(fdParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eg<string>(-1084790710)), null) == SendResult.RetOK && fdParam.ParamContent.Length >= 10)
+        if (SendRequest(fdParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(-1084790710)), null) == SendResult.RetOK && fdParam.ParamContent.Length >= 10)
         {
             State.FDCustom.Enable = ToBoolean(fdParam.ParamContent, 0);
             State.FDCustom.Prescal = ToUInt16(fdParam.ParamContent, 2);
@@ -213,21 +213,21 @@ public partial class MainWindow : Window
             State.FDCustom.Seg1 = ToUInt16(fdParam.ParamContent, 6);
             State.FDCustom.Seg2 = ToUInt16(fdParam.ParamContent, 8);
         }
-        if (SendRequest(bootParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eh<string>(980058422)), null) == SendResult.RetOK)
+        if (SendRequest(bootParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eh<string>(980058422)), null) == SendResult.RetOK)
         {
             ApplyBootParam(bootParam.ParamContent.ToArray());
         }
         // One HardParam instance serves the three version queries that follow.
         publicType.HardParam hardParam = new publicType.HardParam();
-        if (SendRequest(hardParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.eh<string>(1095448764)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eh<string>(1095448764)), null) == SendResult.RetOK)
         {
             State.HardVersion = ReplaceText(GetString(GetEncoding(), hardParam.ParamContent), Module.eg<string>(510459363), "");
         }
-        if (SendRequest(hardParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ei<string>(-1818996612)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ei<string>(-1818996612)), null) == SendResult.RetOK)
         {
             State.BootVersion = ReplaceText(GetString(GetEncoding(), hardParam.ParamContent), Module.eg<string>(510459363), "");
         }
-        if (SendRequest(hardParam, publicType.device_id_enum.DEVICE_COMMON, (byte)1, GetBytes(GetEncoding(), Module.ei<string>(-1556093066)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ei<string>(-1556093066)), null) == SendResult.RetOK)
         {
             State.FirmVersion = ReplaceText(GetString(GetEncoding(), hardParam.ParamContent), Module.eh<string>(984605158), "");
         }
@@ -290,28 +290,28 @@ public partial class MainWindow : Window
             byte[] flag = new byte[1];
             flag[0] = (byte)(GetIsChecked(AutoScrollCheckBox) == true ? 1 : 0);
             byte[] request = GetBytes(GetEncoding(), Module.ei<string>(1397481114)).Concat(flag).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
         }
         else if (StringsEqual(name, Module.ei<string>(182283503)))
         {
             byte[] flag = new byte[1];
             flag[0] = (byte)(GetIsChecked(ShowTimestampCheckBox) == true ? 1 : 0);
             byte[] request = GetBytes(GetEncoding(), Module.eh<string>(1601340808)).Concat(flag).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
         }
         else if (StringsEqual(name, Module.eg<string>(-1561534597)))
         {
             byte[] flag = new byte[1];
             flag[0] = (byte)(GetIsChecked(FilterCheckBox) == true ? 1 : 0);
             byte[] request = GetBytes(GetEncoding(), Module.eg<string>(367654968)).Concat(flag).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
         }
         else if (StringsEqual(name, Module.eg<string>(-532983361)))
         {
             byte[] flag = new byte[1];
             flag[0] = (byte)(GetIsChecked(EchoCheckBox) == true ? 1 : 0);
             byte[] request = GetBytes(GetEncoding(), Module.eg<string>(1093877807)).Concat(flag).ToArray();
-            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)2, request, null);
+            SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, request, null);
         }
     }
 }

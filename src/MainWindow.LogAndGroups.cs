@@ -167,7 +167,7 @@ public partial class MainWindow : Window
             // The payload is 0x80 followed by the bytes of the new address, sent to DEVICE_COMMON
             // with command 2.
             byte[] data = new byte[] { 0x80 }.Concat(ToByteArray(inputDialog.ParsedValue)).ToArray();
-            if (SendRequest(null, device_id_enum.DEVICE_COMMON, 2, data, null) != SendResult.RetOK)
+            if (SendRequest(null, device_id_enum.DEVICE_COMMON, (byte)msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, data, null) != SendResult.RetOK)
             {
                 ShowPrompt("Info", "Set address fail!");
             }

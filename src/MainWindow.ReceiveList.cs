@@ -48,7 +48,7 @@ public partial class MainWindow : System.Windows.Window
         // The ASCII command name comes directly before the payload, with no separator or length.
         byte[] data = Enumerable.Concat(Encoding.ASCII.GetBytes("SetCanTiming"), payload).ToArray();
 
-        SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, 2, data, null);
+        SendRequest(null, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, data, null);
     }
 
     private void OnFilterClick(object sender, RoutedEventArgs e)

@@ -6,7 +6,7 @@ public partial class MainWindow : System.Windows.Window
 		System.Collections.Generic.List<byte> packet = new System.Collections.Generic.List<byte>();
 		// The header is 6 bytes: 74, device, direction 0, message id, then payload length as 16
 		// bits with the low byte first.
-		packet.Add(74);
+		packet.Add(FrameHeader);
 		packet.Add((byte)deviceId);
 		packet.Add(0);
 		packet.Add(msgId);
@@ -100,7 +100,7 @@ public partial class MainWindow : System.Windows.Window
 		publicType.msg_struct msg_struct = (publicType.msg_struct)StructMarshal.BytesToStructure(buffer, typeof(publicType.msg_struct));
 		// Replies carry direction 1. The header length field plus 6 must equal the bytes received,
 		// or the packet is dropped.
-		if (msg_struct.fix_code != 74 || msg_struct.trasc_dir != 1 || msg_struct.payload_len + 6 != length)
+		if (msg_struct.fix_code != FrameHeader || msg_struct.trasc_dir != 1 || msg_struct.payload_len + 6 != length)
 		{
 			return;
 		}
@@ -142,7 +142,7 @@ public partial class MainWindow : System.Windows.Window
 			return;
 		}
 		publicType.msg_struct msg_struct = (publicType.msg_struct)StructMarshal.BytesToStructure(buffer, typeof(publicType.msg_struct));
-		if (msg_struct.fix_code != 74 || msg_struct.trasc_dir != 1 || msg_struct.payload_len + 6 != length)
+		if (msg_struct.fix_code != FrameHeader || msg_struct.trasc_dir != 1 || msg_struct.payload_len + 6 != length)
 		{
 			return;
 		}

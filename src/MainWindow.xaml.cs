@@ -368,7 +368,7 @@ public partial class MainWindow : Window
             // The ASCII command name comes right before the parameter bytes, with no separator.
             byte[] cmdarr = Encoding.ASCII.GetBytes("SET_CAN_MOD").Concat(configCmd).ToArray();
 
-            if (SendRequest(null, device_id_enum.DEVICE_COMMON, 2, cmdarr, null) == SendResult.RetOK)
+            if (SendRequest(null, device_id_enum.DEVICE_COMMON, (byte)msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, cmdarr, null) == SendResult.RetOK)
             {
                 // The JSON round trip stores a new object, so later changes to the dialog's copy
                 // do not reach State.CANCustom.
