@@ -55,9 +55,9 @@ public partial class MainWindow2 : System.Windows.Window
       MainWindow2.SetText(this.StatusText, "软件下载");
       MainWindow2.SetForeground(this.StatusText, MainWindow2.CreateBrush(Color.FromArgb(byte.MaxValue, (byte) 0, (byte) 0, (byte) 0)));
     }
-    MainWindow2.SetDataContext(this.InfoLabel, this.mainWindow.State);
-    MainWindow2.SetDataContext(this.NameLabel, this.mainWindow.State);
-    MainWindow2.SetDataContext(this.CodeLabel, this.mainWindow.State);
+    MainWindow2.SetDataContext(this.HardVersionLabel, this.mainWindow.State);
+    MainWindow2.SetDataContext(this.BootVersionLabel, this.mainWindow.State);
+    MainWindow2.SetDataContext(this.FirmVersionLabel, this.mainWindow.State);
     MainWindow2.SetDataContext(this.UpgradeEllipse, this.mainWindow.State);
     MainWindow2.SetDataContext(this.UpgradeText, this.mainWindow.State);
   }
