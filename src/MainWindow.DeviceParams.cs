@@ -75,7 +75,7 @@ public partial class MainWindow : Window
         // the display never keeps counting after the device is gone.
         if (State.OpenStatus)
         {
-            SendRequest(null, publicType.device_id_enum.DEVICE_CAN, (byte)4, null, null);
+            SendRequest(null, publicType.device_id_enum.DEVICE_CAN, 4, null, null);
         }
         ChangeTimer(refreshTimer, -1, 0);
         // The stopwatch is stopped but not reset, so the last run time stays shown.
@@ -112,7 +112,7 @@ public partial class MainWindow : Window
         byte[] request = StructMarshal.StructureToBytes(start).ToArray();
         // Command 1 on the CAN device starts the bus. It sends only the loopback mode taken from
         // State.Mode.
-        if (SendRequest(null, publicType.device_id_enum.DEVICE_CAN, (byte)1, request, null) != SendResult.RetOK)
+        if (SendRequest(null, publicType.device_id_enum.DEVICE_CAN, 1, request, null) != SendResult.RetOK)
         {
             State.CANStatus = false;
         }
@@ -127,7 +127,7 @@ public partial class MainWindow : Window
     {
         if (State.OpenStatus)
         {
-            SendRequest(null, publicType.device_id_enum.DEVICE_CAN, (byte)2, null, null);
+            SendRequest(null, publicType.device_id_enum.DEVICE_CAN, 2, null, null);
         }
     }
 

@@ -37,7 +37,7 @@ public partial class MainWindow2 : System.Windows.Window
     {
       MainWindow2.SetVisibility(this.StatusEllipse, Visibility.Visible);
       MainWindow2.SetText(this.StatusText, MainWindow2.Concat("更新版本号：", this.mainWindow.State.SoftVersionUpgrade));
-      MainWindow2.SetForeground(this.StatusText, MainWindow2.CreateBrush(Color.FromArgb(byte.MaxValue, (byte) 24, (byte) 68, (byte) 247)));
+      MainWindow2.SetForeground(this.StatusText, MainWindow2.CreateBrush(Color.FromArgb(byte.MaxValue, 24, 68, 247)));
       MainWindow2.AddLeftButtonUp(this.StatusText, (source, args) =>
       {
         try
@@ -53,7 +53,7 @@ public partial class MainWindow2 : System.Windows.Window
     {
       MainWindow2.SetVisibility(this.StatusEllipse, Visibility.Hidden);
       MainWindow2.SetText(this.StatusText, "软件下载");
-      MainWindow2.SetForeground(this.StatusText, MainWindow2.CreateBrush(Color.FromArgb(byte.MaxValue, (byte) 0, (byte) 0, (byte) 0)));
+      MainWindow2.SetForeground(this.StatusText, MainWindow2.CreateBrush(Color.FromArgb(byte.MaxValue, 0, 0, 0)));
     }
     MainWindow2.SetDataContext(this.HardVersionLabel, this.mainWindow.State);
     MainWindow2.SetDataContext(this.BootVersionLabel, this.mainWindow.State);
