@@ -78,7 +78,7 @@ public partial class MainWindow : System.Windows.Window
 
     private void ResetView()
     {
-        SetEnabled(RootGrid2, true);
+        SetEnabled(ContentGrid, true);
         SetProgressValue(SendProgress, 0);
         SetText(StatusText, "");
         SetVisibility(ProgressPanel, System.Windows.Visibility.Hidden);
@@ -87,12 +87,12 @@ public partial class MainWindow : System.Windows.Window
     {
         lock (inputLock)
         {
-            if (State.FullClear && (GetEditorExtent(InputEditor) != 0d))
+            if (State.FullClear && (GetEditorExtent(LogEditor) != 0d))
             {
-                ClearEditor(InputEditor);
+                ClearEditor(LogEditor);
             }
-            AppendEditorText(InputEditor, ToStringValue(inputBuffer));
-            ScrollEditorToEnd(InputEditor);
+            AppendEditorText(LogEditor, ToStringValue(inputBuffer));
+            ScrollEditorToEnd(LogEditor);
             ClearBuilder(inputBuffer);
         }
     }
@@ -100,8 +100,8 @@ public partial class MainWindow : System.Windows.Window
     {
         lock (errLogLock)
         {
-            AppendEditorText(OutputEditor, ToStringValue(errLog));
-            ScrollEditorToEnd(OutputEditor);
+            AppendEditorText(ErrorLogEditor, ToStringValue(errLog));
+            ScrollEditorToEnd(ErrorLogEditor);
             ClearBuilder(errLog);
         }
     }
@@ -153,7 +153,7 @@ public partial class MainWindow : System.Windows.Window
     }
     private void BindSendButton()
     {
-        AddClickHandler(ConnectButton, OnStartClick);
+        AddClickHandler(SendAllButton, OnStartClick);
     }
 
     internal static StringBuilder CreateStringBuilder()

@@ -97,8 +97,8 @@ public partial class MainWindow : Window
 
     private void OnClearAllClick(object sender, RoutedEventArgs e)
     {
-        InputEditor.Clear();
-        OutputEditor.Clear();
+        LogEditor.Clear();
+        ErrorLogEditor.Clear();
         State.TxCnt = 0;
         State.RxCnt = 0;
         State.RxCntFast = 0;
@@ -106,7 +106,7 @@ public partial class MainWindow : Window
 
     private void OnClearTxClick(object sender, RoutedEventArgs e)
     {
-        OutputEditor.Clear();
+        ErrorLogEditor.Clear();
     }
 
     private void OnResetRxCountClick(object sender, RoutedEventArgs e)
@@ -144,14 +144,14 @@ public partial class MainWindow : Window
         // 2.
         LogGrid.RowDefinitions[1].Height = new GridLength(2, GridUnitType.Star);
         LogGrid.RowDefinitions[2].Height = new GridLength(1, GridUnitType.Star);
-        OutputEditor.Clear();
+        ErrorLogEditor.Clear();
     }
 
     private void OnCollapseBottomClick(object sender, RoutedEventArgs e)
     {
         LogGrid.RowDefinitions[1].Height = new GridLength(1, GridUnitType.Star);
         LogGrid.RowDefinitions[2].Height = new GridLength(0, GridUnitType.Star);
-        OutputEditor.Clear();
+        ErrorLogEditor.Clear();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -352,7 +352,7 @@ public partial class MainWindow : Window
                 packetGroups.Add(item);
             }
             // The groups were appended, so this selects the last imported one.
-            State.GroupSelectIndex = CommandComboBox.Items.Count - 1;
+            State.GroupSelectIndex = GroupComboBox.Items.Count - 1;
         }
     }
 
@@ -367,15 +367,15 @@ public partial class MainWindow : Window
     {
         var group = new PacketGroupL0();
         packetGroups.Add(group);
-        CommandComboBox.SelectedItem = group;
+        GroupComboBox.SelectedItem = group;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnCopyGroupClick(object sender, RoutedEventArgs e)
     {
-        int selectIndex = CommandComboBox.SelectedIndex;
+        int selectIndex = GroupComboBox.SelectedIndex;
 
-        if (CommandComboBox.SelectedIndex == -1)
+        if (GroupComboBox.SelectedIndex == -1)
         {
             ShowMessage("No corresponding data!");
             return;
@@ -389,15 +389,15 @@ public partial class MainWindow : Window
 
         // The copy goes right after the source group.
         packetGroups.Insert(selectIndex + 1, item);
-        CommandComboBox.SelectedItem = item;
+        GroupComboBox.SelectedItem = item;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnRemoveGroupClick(object sender, RoutedEventArgs e)
     {
-        int selectIndex = CommandComboBox.SelectedIndex;
+        int selectIndex = GroupComboBox.SelectedIndex;
 
-        if (CommandComboBox.SelectedIndex == -1)
+        if (GroupComboBox.SelectedIndex == -1)
         {
             ShowMessage("No corresponding data!");
             return;

@@ -58,7 +58,7 @@ public partial class MainWindow : Window
 							{
 								adLink = adLinks[i];
 							}
-							this.Owner.FrameViewModelInstance.bpi(imgpath, adLink);
+							this.Owner.AdSlideshow.bpi(imgpath, adLink);
 							adAllow = true;
 						}
 						catch (Exception)
@@ -69,11 +69,11 @@ public partial class MainWindow : Window
 				}
 			}
 			// The frame is sized only if at least one image was added and bph() returns true.
-			bool adWatchEnabled = adAllow && this.Owner.FrameViewModelInstance.bph();
+			bool adWatchEnabled = adAllow && this.Owner.AdSlideshow.bph();
 			if (adWatchEnabled)
 			{
-				MainWindow.FirmwareUpgradeJob.SetFrameHeight(this.Owner.FrameViewModelInstance, this.Info.adheight);
-				MainWindow.FirmwareUpgradeJob.SetFrameWidth(this.Owner.FrameViewModelInstance, this.Info.adwidth);
+				MainWindow.FirmwareUpgradeJob.SetFrameHeight(this.Owner.AdSlideshow, this.Info.adheight);
+				MainWindow.FirmwareUpgradeJob.SetFrameWidth(this.Owner.AdSlideshow, this.Info.adwidth);
 			}
 		}
 
@@ -150,9 +150,9 @@ public partial class MainWindow : Window
 	{
 		internal void Start()
 		{
-			// Disables RootGrid2 and resets progress to zero. The progress panel appears only when
+			// Disables ContentGrid and resets progress to zero. The progress panel appears only when
 			// Connected.
-			MainWindow.CycleSendContext.SetEnabled(this.Owner.RootGrid2, false);
+			MainWindow.CycleSendContext.SetEnabled(this.Owner.ContentGrid, false);
 			MainWindow.CycleSendContext.SetProgressValue(this.Owner.SendProgress, 0.0);
 			MainWindow.CycleSendContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
 			if (this.Connected)
@@ -252,7 +252,7 @@ public partial class MainWindow : Window
 	{
 		internal void LoadDocumentInfo()
 		{
-			this.Document = GetDocument(this.forwarders.Owner.InputEditor);
+			this.Document = GetDocument(this.forwarders.Owner.LogEditor);
 			this.LineCount = this.Document.LineCount;
 		}
 

@@ -15,7 +15,7 @@ public partial class MainWindow : Window
     {
         // SelectedIndex is -1 when no group is selected. The lists and panels are then unbound and
         // cleared so nothing from the previous group can still be edited.
-        if(CommandComboBox.SelectedIndex == -1)
+        if(GroupComboBox.SelectedIndex == -1)
         {
             ctrlTabCycleSend.IsEnabled = false;
             CycleOptionsGrid.IsEnabled = false;
@@ -26,24 +26,24 @@ public partial class MainWindow : Window
 
             //上层容器
             InitSendListView.DataContext = null;
-            LogListView.DataContext = null;
+            RecvListView.DataContext = null;
             ctrlTabCycleSend.DataContext = null;
         }
         else
         {
             ctrlTabCycleSend.IsEnabled = true;
             CycleOptionsGrid.IsEnabled = true;
-            CycleSendListView.DataContext = packetGroups[CommandComboBox.SelectedIndex].CycleSendList;
-            InitSendListView.DataContext = packetGroups[CommandComboBox.SelectedIndex].InitSendList;
-            LogListView.DataContext = packetGroups[CommandComboBox.SelectedIndex].RecvHexList;
+            CycleSendListView.DataContext = packetGroups[GroupComboBox.SelectedIndex].CycleSendList;
+            InitSendListView.DataContext = packetGroups[GroupComboBox.SelectedIndex].InitSendList;
+            RecvListView.DataContext = packetGroups[GroupComboBox.SelectedIndex].RecvHexList;
 
             //显示原有组右侧内容面板
-            ctrlTabCycleSend.DataContext = packetGroups[CommandComboBox.SelectedIndex];
+            ctrlTabCycleSend.DataContext = packetGroups[GroupComboBox.SelectedIndex];
 
             // Only FIELD_UNFIXED fields are reset, to a new all-zero array of the same length,
             // each time a group is selected. Fixed fields keep their bytes, and field lengths
             // never change here.
-            foreach (PacketSendL1 singlePacket in packetGroups[CommandComboBox.SelectedIndex].InitSendList)
+            foreach (PacketSendL1 singlePacket in packetGroups[GroupComboBox.SelectedIndex].InitSendList)
             {
                 foreach (HexFieldContentL2 singleHexContent in singlePacket.hexFieldContent)
                 {
@@ -53,7 +53,7 @@ public partial class MainWindow : Window
                 }
             }
 
-            foreach (PacketSendL1 singlePacket in packetGroups[CommandComboBox.SelectedIndex].CycleSendList)
+            foreach (PacketSendL1 singlePacket in packetGroups[GroupComboBox.SelectedIndex].CycleSendList)
             {
                 foreach (HexFieldContentL2 singleHexContent in singlePacket.hexFieldContent)
                 {
@@ -64,10 +64,10 @@ public partial class MainWindow : Window
             }
 
             //新增事件，控制面板切换需要解注册后进行， 不过直接push控制面挨个显示一样的效果。
-            packetGroups[CommandComboBox.SelectedIndex].GroupControlCreateEvent -= BuildControls;
+            packetGroups[GroupComboBox.SelectedIndex].GroupControlCreateEvent -= BuildControls;
             // Removing the handler before adding it keeps exactly one BuildControls subscription
             // on this group, however often it is selected again.
-            packetGroups[CommandComboBox.SelectedIndex].GroupControlCreateEvent += BuildControls;
+            packetGroups[GroupComboBox.SelectedIndex].GroupControlCreateEvent += BuildControls;
             // Both panels are rebuilt right away because InitButtonPanel and CycleButtonPanel may
             // still hold another group's buttons.
             BuildControls(ControlPannel.Cycle);
@@ -81,13 +81,13 @@ public partial class MainWindow : Window
     private void OpenGroupEditor(object sender, RoutedEventArgs e)
     {
         //检查基础条件
-        if (CommandComboBox.SelectedIndex == -1)
+        if (GroupComboBox.SelectedIndex == -1)
         {
             ShowMessage("请先选择或新建一个组");
             return;
         }
 
-        // The check above reads CommandComboBox, but the group is taken by State.GroupSelectIndex.
+        // The check above reads GroupComboBox, but the group is taken by State.GroupSelectIndex.
         PacketGroupDialog GroupDetail = new PacketGroupDialog(packetGroups[State.GroupSelectIndex]);
         GroupDetail.Owner = this;
         // ShowDialog blocks until the editor closes. Owner keeps the dialog above this window.
@@ -379,9 +379,9 @@ public partial class MainWindow : Window
         // New receive entries keep PacketRecvL1's own defaults.
         PacketRecvL1 singlePacket = new PacketRecvL1();
         packetGroups[State.GroupSelectIndex].RecvHexList.Add(singlePacket);
-        LogListView.Items.Refresh();
-        LogListView.SelectedItem = singlePacket;
-        LogListView.ScrollIntoView(singlePacket);
+        RecvListView.Items.Refresh();
+        RecvListView.SelectedItem = singlePacket;
+        RecvListView.ScrollIntoView(singlePacket);
     }
 
     /// <summary>
@@ -392,7 +392,7 @@ public partial class MainWindow : Window
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void CopyRecvPacket(object sender, RoutedEventArgs e)
     {
-        int posIndex = LogListView.SelectedIndex;
+        int posIndex = RecvListView.SelectedIndex;
         PacketRecvL1 singlePacket;
         if (posIndex == -1)
         {
@@ -404,9 +404,9 @@ public partial class MainWindow : Window
         singlePacket = JsonConvert.DeserializeObject<PacketRecvL1>(JsonConvert.SerializeObject(packetGroups[State.GroupSelectIndex].RecvHexList[posIndex]));
         packetGroups[State.GroupSelectIndex].RecvHexList.Add(singlePacket);
 
-        LogListView.Items.Refresh();
-        LogListView.SelectedItem = singlePacket;
-        LogListView.ScrollIntoView(singlePacket);
+        RecvListView.Items.Refresh();
+        RecvListView.SelectedItem = singlePacket;
+        RecvListView.ScrollIntoView(singlePacket);
     }
 
     /// <summary>
@@ -417,8 +417,8 @@ public partial class MainWindow : Window
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DeleteRecvPacket(object sender, RoutedEventArgs e)
     {
-        int posIndex = LogListView.SelectedIndex;
-        if (LogListView.SelectedIndex == -1)
+        int posIndex = RecvListView.SelectedIndex;
+        if (RecvListView.SelectedIndex == -1)
         {
             ShowMessage("请选择需要删除的条目");
             return;
@@ -428,9 +428,9 @@ public partial class MainWindow : Window
         packetGroups[State.GroupSelectIndex].RecvHexList.RemoveAt(posIndex);
 
         if (posIndex < packetGroups[State.GroupSelectIndex].RecvHexList.Count)
-            LogListView.SelectedIndex = posIndex;
+            RecvListView.SelectedIndex = posIndex;
         else if (packetGroups[State.GroupSelectIndex].RecvHexList.Count != 0)
-            LogListView.SelectedIndex = packetGroups[State.GroupSelectIndex].RecvHexList.Count - 1;
+            RecvListView.SelectedIndex = packetGroups[State.GroupSelectIndex].RecvHexList.Count - 1;
     }
 
     /// <summary>
@@ -444,23 +444,23 @@ public partial class MainWindow : Window
         int posIndex;
         PacketRecvL1 singlePacket;
 
-        if (LogListView.SelectedIndex == -1)
+        if (RecvListView.SelectedIndex == -1)
         {
             ShowMessage("请先选择一个子项");
         }
-        else if (LogListView.SelectedIndex == 0)
+        else if (RecvListView.SelectedIndex == 0)
         {
             ShowMessage("已经到头部了");
         }
         else
         {
-            posIndex = LogListView.SelectedIndex;
+            posIndex = RecvListView.SelectedIndex;
             singlePacket = packetGroups[State.GroupSelectIndex].RecvHexList[posIndex];
             // Same re-select-by-reference pattern as the init and cycle lists.
             packetGroups[State.GroupSelectIndex].RecvHexList.Move(posIndex, posIndex - 1);
 
-            LogListView.SelectedItem = singlePacket;
-            LogListView.ScrollIntoView(singlePacket);
+            RecvListView.SelectedItem = singlePacket;
+            RecvListView.ScrollIntoView(singlePacket);
         }
     }
 
@@ -475,22 +475,22 @@ public partial class MainWindow : Window
         int posIndex;
         PacketRecvL1 singlePacket;
 
-        if (LogListView.SelectedIndex == -1)
+        if (RecvListView.SelectedIndex == -1)
         {
             ShowMessage("请先选择一个子项");
         }
-        else if (LogListView.SelectedIndex == LogListView.Items.Count - 1)
+        else if (RecvListView.SelectedIndex == RecvListView.Items.Count - 1)
         {
             ShowMessage("已经到尾部了");
         }
         else
         {
-            posIndex = LogListView.SelectedIndex;
+            posIndex = RecvListView.SelectedIndex;
             singlePacket = packetGroups[State.GroupSelectIndex].RecvHexList[posIndex];
             packetGroups[State.GroupSelectIndex].RecvHexList.Move(posIndex, posIndex + 1);
 
-            LogListView.SelectedItem = singlePacket;
-            LogListView.ScrollIntoView(singlePacket);
+            RecvListView.SelectedItem = singlePacket;
+            RecvListView.ScrollIntoView(singlePacket);
         }
     }
     #endregion
@@ -518,7 +518,7 @@ public partial class MainWindow : Window
     private void OnStartClick(object sender, RoutedEventArgs e)
     {
         //在这里，我们希望能够制造一个新的线程，而不是直接写一个for循环来完成...
-        ConnectButton.Click -= OnStartClick;
+        SendAllButton.Click -= OnStartClick;
         // The handler is detached first, so further clicks start no second sender thread while it
         // is off. SendInitPackets runs on a new Thread, which is a foreground thread by default
         // and keeps the process alive until it returns.

@@ -211,44 +211,44 @@ public partial class MainWindow : Window
         }
 
         SetDataContext(this, State);
-        AssignDataContext(MenuClear, State);
-        AssignDataContext(MenuCopy, State);
-        AssignDataContext(MenuPaste, State);
-        AssignDataContext(MenuSettings, State);
+        AssignDataContext(MenuFullClear, State);
+        AssignDataContext(MenuLogTime, State);
+        AssignDataContext(MenuLineNumbers, State);
+        AssignDataContext(MenuFrameDetails, State);
         AssignDataContext(MenuDeviceList, deviceItems);
         AssignDataContext(AddressTextBox, State);
         AssignDataContext(MenuConnect, State);
         AssignDataContext(ModeComboBox, State);
-        AssignDataContext(IdTextBox, State);
+        AssignDataContext(CanBaudTextBox, State);
         AssignDataContext(SecondaryComboBox, State);
-        AssignDataContext(TimeoutTextBox, State);
+        AssignDataContext(FdBaudTextBox, State);
         AssignDataContext(LogoImage, State);
-        AssignDataContext(StartButton, State);
+        AssignDataContext(AddressButton, State);
         AssignDataContext(ViewModeToggle, State);
-        AssignDataContext(LoopBackCheckBox, State);
+        AssignDataContext(CanStartCheckBox, State);
         AssignDataContext(OptionsPanel, State);
-        AssignDataContext(HexCheckBox, State);
-        AssignDataContext(AutoRefreshCheckBox, State);
-        AssignDataContext(AsciiToggle, State);
-        AssignDataContext(DecimalToggle, State);
-        AssignDataContext(HexToggle, State);
-        AssignDataContext(BinaryToggle, State);
-        AssignDataContext(PauseToggle, State);
-        AssignDataContext(WrapToggle, State);
-        AssignDataContext(CommandPanel, State);
-        AssignDataContext(HistoryCheckBox, State);
-        AssignDataContext(SaveButton, State);
-        AssignDataContext(SearchTextBox, State);
-        AssignDataContext(StatusTextBlock, State);
-        // These log controls bind to State.PacketSender rather than State, so their paths resolve
+        AssignDataContext(PacketListsCheckBox, State);
+        AssignDataContext(CycleSendCheckBox, State);
+        AssignDataContext(TxLogToggle, State);
+        AssignDataContext(DetailToggle, State);
+        AssignDataContext(RxLogToggle, State);
+        AssignDataContext(LogTimeToggle, State);
+        AssignDataContext(FullClearToggle, State);
+        AssignDataContext(ErrorLogToggle, State);
+        AssignDataContext(GroupPanel, State);
+        AssignDataContext(RecvParseCheckBox, State);
+        AssignDataContext(RealTimeLogButton, State);
+        AssignDataContext(CycleTimesTextBox, State);
+        AssignDataContext(CycleRemainTextBlock, State);
+        // These sender controls bind to State.PacketSender rather than State, so their paths resolve
         // against that object.
-        AssignDataContext(LogLevelComboBox, State.PacketSender);
-        AssignDataContext(LogTimeCheckBox, State.PacketSender);
-        AssignDataContext(LogIdCheckBox, State.PacketSender);
-        AssignDataContext(LogFormatComboBox, State.PacketSender);
-        AssignDataContext(LogFilterTextBox, State.PacketSender);
-        AssignDataContext(LogSourceComboBox, State.PacketSender);
-        AssignDataContext(LogTagTextBox, State.PacketSender);
+        AssignDataContext(SenderIdTypeComboBox, State.PacketSender);
+        AssignDataContext(SenderFdCheckBox, State.PacketSender);
+        AssignDataContext(SenderBrsCheckBox, State.PacketSender);
+        AssignDataContext(SenderRemoteComboBox, State.PacketSender);
+        AssignDataContext(SenderIdTextBox, State.PacketSender);
+        AssignDataContext(SenderLenComboBox, State.PacketSender);
+        AssignDataContext(SenderDataTextBox, State.PacketSender);
 
         //USB 热插拔监听
         usbNotifier = CreateUsbNotifier(Module.ek<string>(171465735));
@@ -261,10 +261,10 @@ public partial class MainWindow : Window
 
         // An undo limit of 0 keeps no history, so appending received traffic does not grow the
         // undo stack.
-        SetUndoSizeLimit(GetUndoStack(GetDocument(InputEditor)), 0);
-        ClearUndoHistory(GetUndoStack(GetDocument(InputEditor)));
-        SetUndoSizeLimit(GetUndoStack(GetDocument(OutputEditor)), 0);
-        ClearUndoHistory(GetUndoStack(GetDocument(OutputEditor)));
+        SetUndoSizeLimit(GetUndoStack(GetDocument(LogEditor)), 0);
+        ClearUndoHistory(GetUndoStack(GetDocument(LogEditor)));
+        SetUndoSizeLimit(GetUndoStack(GetDocument(ErrorLogEditor)), 0);
+        ClearUndoHistory(GetUndoStack(GetDocument(ErrorLogEditor)));
 
         // 加载编辑器的语法高亮
         try
@@ -275,12 +275,12 @@ public partial class MainWindow : Window
             string inputResource = ConcatStrings(ToLowerCase(GetAssemblyNameValue(GetAssemblyName(GetCurrentAssembly()))), Module.ej<string>(-1696163132));
             using (XmlReader reader = CreateXmlReader(GetManifestStream(GetCurrentAssembly(), inputResource)))
             {
-                SetSyntaxHighlighting(InputEditor, LoadHighlighting(reader, GetHighlightingManager()));
+                SetSyntaxHighlighting(LogEditor, LoadHighlighting(reader, GetHighlightingManager()));
             }
             string outputResource = ConcatStrings(ToLowerCase(GetAssemblyNameValue(GetAssemblyName(GetCurrentAssembly()))), Module.ej<string>(-342020408));
             using (XmlReader reader = CreateXmlReader(GetManifestStream(GetCurrentAssembly(), outputResource)))
             {
-                SetSyntaxHighlighting(OutputEditor, LoadHighlighting(reader, GetHighlightingManager()));
+                SetSyntaxHighlighting(ErrorLogEditor, LoadHighlighting(reader, GetHighlightingManager()));
             }
         }
         catch
@@ -427,13 +427,13 @@ public partial class MainWindow : Window
         {
             packetGroups = new ObservableCollection<publicType.PacketGroupL0>();
         }
-        AssignDataContext(CommandComboBox, State);
+        AssignDataContext(GroupComboBox, State);
         // The selection handler is called with null sender and args, so it must not depend on
         // them.
         OnGroupSelectionChanged(null, null);
         // Deserialization creates a new collection instance, so ItemsSource is reassigned on every
         // load.
-        SetItemsSource(CommandComboBox, packetGroups);
+        SetItemsSource(GroupComboBox, packetGroups);
         // The refresh runs on a separate thread so it does not block the UI thread.
         StartWorkerThread(CreateThread(new ThreadStart(TryLoadSoftInfo)));
     }
