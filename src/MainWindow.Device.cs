@@ -321,7 +321,7 @@ public partial class MainWindow : Window
 		}
 	}
 
-	private void OnIdle(object sender, RoutedEventArgs e)
+	private void OnFullClearClick(object sender, RoutedEventArgs e)
 	{
 	}
 

@@ -347,17 +347,17 @@ public partial class MainWindow : Window
         }
     }
 
-    private void OnStatusClick(object sender, RoutedEventArgs e)
+    private void OnLogTimeClick(object sender, RoutedEventArgs e)
     {
 
     }
 
-    private void OnPacketSelected(object sender, RoutedEventArgs e)
+    private void OnLineNumbersClick(object sender, RoutedEventArgs e)
     {
 
     }
 
-    private void OnLogSelected(object sender, RoutedEventArgs e)
+    private void OnFrameDetailsClick(object sender, RoutedEventArgs e)
     {
 
     }
