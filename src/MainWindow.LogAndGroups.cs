@@ -19,7 +19,7 @@ public partial class MainWindow : Window
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnSaveLogClick(object sender, RoutedEventArgs e)
     {
-        CallForwarders context = new CallForwarders();
+        LogSaveJob context = new LogSaveJob();
         context.Owner = this;
 
         SaveFileDialog fileDialog = new SaveFileDialog();
@@ -406,7 +406,7 @@ public partial class MainWindow : Window
         packetGroups.RemoveAt(selectIndex);
     }
 
-    private sealed partial class CallForwarders
+    private sealed partial class LogSaveJob
     {
         public SaveFileDialog SaveDialog;
         public MainWindow Owner;

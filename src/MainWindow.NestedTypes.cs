@@ -10,10 +10,10 @@ using Microsoft.Win32;
 
 public partial class MainWindow : Window
 {
-	private sealed class FirmwareUpgradeJob
+	private sealed class SoftInfoJob
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void RunUpgrade()
+		internal void ApplyInfo()
 		{
 			this.Owner.State.FirmVersionUpgrade = this.Info.firmversion;
 			this.Owner.State.SoftVersionUpgrade = this.Info.softversion;
@@ -25,19 +25,19 @@ public partial class MainWindow : Window
 				this.Owner.ShowAboutWindow(null, null);
 			}
 			// When the firmware version is empty, the firmware notice is skipped.
-			bool firmNotice = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
+			bool firmNotice = MainWindow.SoftInfoJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
 			if (firmNotice)
 			{
 				this.Owner.ShowAboutWindow(null, null);
 			}
 			bool adAllow = false;
-			if (MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Info.adimages, ""))
+			if (MainWindow.SoftInfoJob.IsNotEqual(this.Info.adimages, ""))
 			{
-				string[] imgNames = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adimages, new char[]
+				string[] imgNames = MainWindow.SoftInfoJob.SplitText(this.Info.adimages, new char[]
 				{
 					','
 				});
-				string[] adLinks = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adlinks, new char[]
+				string[] adLinks = MainWindow.SoftInfoJob.SplitText(this.Info.adlinks, new char[]
 				{
 					','
 				});
@@ -47,12 +47,12 @@ public partial class MainWindow : Window
 				while (i < imgNames.Length)
 				{
 					string imgName = imgNames[i];
-					if (MainWindow.FirmwareUpgradeJob.IsNotEqual(imgName, ""))
+					if (MainWindow.SoftInfoJob.IsNotEqual(imgName, ""))
 					{
 						// A failure on one image is ignored so the remaining images still load.
 						try
 						{
-							string imgpath = MainWindow.FirmwareUpgradeJob.ConcatText(Module.ei<string>(-1049276958), imgName);
+							string imgpath = MainWindow.SoftInfoJob.ConcatText(Module.ei<string>(-1049276958), imgName);
 							string adLink = "";
 							if (i < adLinks.Length)
 							{
@@ -72,8 +72,8 @@ public partial class MainWindow : Window
 			bool adWatchEnabled = adAllow && this.Owner.AdSlideshow.bph();
 			if (adWatchEnabled)
 			{
-				MainWindow.FirmwareUpgradeJob.SetFrameHeight(this.Owner.AdSlideshow, this.Info.adheight);
-				MainWindow.FirmwareUpgradeJob.SetFrameWidth(this.Owner.AdSlideshow, this.Info.adwidth);
+				MainWindow.SoftInfoJob.SetFrameHeight(this.Owner.AdSlideshow, this.Info.adheight);
+				MainWindow.SoftInfoJob.SetFrameWidth(this.Owner.AdSlideshow, this.Info.adwidth);
 			}
 		}
 
@@ -146,18 +146,18 @@ public partial class MainWindow : Window
 		public MainWindow Owner;
 	}
 
-	private sealed class CycleSendContext
+	private sealed class UpgradeStartContext
 	{
 		internal void Start()
 		{
 			// Disables ContentGrid and resets progress to zero. The progress panel appears only when
 			// Connected.
-			MainWindow.CycleSendContext.SetEnabled(this.Owner.ContentGrid, false);
-			MainWindow.CycleSendContext.SetProgressValue(this.Owner.SendProgress, 0.0);
-			MainWindow.CycleSendContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
+			MainWindow.UpgradeStartContext.SetEnabled(this.Owner.ContentGrid, false);
+			MainWindow.UpgradeStartContext.SetProgressValue(this.Owner.SendProgress, 0.0);
+			MainWindow.UpgradeStartContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
 			if (this.Connected)
 			{
-				MainWindow.CycleSendContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
+				MainWindow.UpgradeStartContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
 			}
 		}
 
@@ -220,9 +220,9 @@ public partial class MainWindow : Window
 		public double Progress;
 	}
 
-	private sealed class BulkWriteJob
+	private sealed class LabelAnimationJob
 	{
-		internal void WriteBlock()
+		internal void Play()
 		{
 			// Nothing is written when no progress controller exists.
 			bool flag = this.Owner.progressController != null;
@@ -252,11 +252,11 @@ public partial class MainWindow : Window
 	{
 		internal void LoadDocumentInfo()
 		{
-			this.Document = GetDocument(this.forwarders.Owner.LogEditor);
+			this.Document = GetDocument(this.job.Owner.LogEditor);
 			this.LineCount = this.Document.LineCount;
 		}
 
-		public MainWindow.CallForwarders forwarders;
+		public MainWindow.LogSaveJob job;
 
 		public ICSharpCode.AvalonEdit.Document.TextDocument Document;
 
@@ -269,17 +269,17 @@ public partial class MainWindow : Window
 	{
 		internal void ReadText()
 		{
-			this.SelectedText = this.state.forwarders.Owner.GetDocumentText(this.state.Document, this.state.StartLine, this.SelectionLength);
+			this.SelectedText = this.state.job.Owner.GetDocumentText(this.state.Document, this.state.StartLine, this.EndLine);
 		}
 
 		public MainWindow.DocumentState state;
 
-		public int SelectionLength;
+		public int EndLine;
 
 		public string SelectedText;
 	}
 
-	private sealed partial class CallForwarders
+	private sealed partial class LogSaveJob
 	{
 		/// <summary>
 		/// Writes the document to the chosen file in chunks of maxLogLength lines, reading each
@@ -290,7 +290,7 @@ public partial class MainWindow : Window
 		internal void SaveFile()
 		{
 			MainWindow.DocumentState fileData = new MainWindow.DocumentState();
-			fileData.forwarders = this;
+			fileData.job = this;
 			StreamWriter streamWriter;
 			try
 			{
@@ -322,7 +322,7 @@ public partial class MainWindow : Window
 				chunk.state = fileData;
 				// End of this chunk, capped at LineCount. With 1,200,000 lines and maxLogLength
 				// 100,000 this gives 12 chunks, the last ending exactly at 1,200,000.
-				chunk.SelectionLength = Min(chunk.state.StartLine + this.Owner.maxLogLength, chunk.state.LineCount);
+				chunk.EndLine = Min(chunk.state.StartLine + this.Owner.maxLogLength, chunk.state.LineCount);
 				chunk.SelectedText = "";
 				InvokeOnDispatcher(GetDispatcher(this.Owner), new Action(chunk.ReadText));
 				try
@@ -344,7 +344,7 @@ public partial class MainWindow : Window
 					return;
 				}
 				// Moving StartLine to the chunk end is what ends the loop.
-				chunk.state.StartLine = chunk.SelectionLength;
+				chunk.state.StartLine = chunk.EndLine;
 				if (showProgress)
 				{
 					// Percent of lines written so far. For example, 100,000 of 1,200,000 gives
