@@ -88,10 +88,10 @@ public partial class MainWindow : Window
         }
 
         // The check above reads GroupComboBox, but the group is taken by State.GroupSelectIndex.
-        PacketGroupDialog GroupDetail = new PacketGroupDialog(packetGroups[State.GroupSelectIndex]);
-        GroupDetail.Owner = this;
+        PacketGroupDialog groupDialog = new PacketGroupDialog(packetGroups[State.GroupSelectIndex]);
+        groupDialog.Owner = this;
         // ShowDialog blocks until the editor closes. Owner keeps the dialog above this window.
-        GroupDetail.ShowDialog();
+        groupDialog.ShowDialog();
     }
 
     /// <summary>
@@ -505,9 +505,9 @@ public partial class MainWindow : Window
     {
         // The button's DataContext must be the PacketSendL1 it stands for. The dialog edits that
         // same object.
-        PacketNameDialog addControlPanel = new PacketNameDialog((PacketSendL1)(sender as Button).DataContext);
-        addControlPanel.Owner = this;// 固定写法.
-        addControlPanel.ShowDialog();
+        PacketNameDialog nameDialog = new PacketNameDialog((PacketSendL1)(sender as Button).DataContext);
+        nameDialog.Owner = this;// 固定写法.
+        nameDialog.ShowDialog();
     }
 
     /// <summary>

@@ -97,17 +97,17 @@ public partial class MainWindow : System.Windows.Window
 		{
 			return;
 		}
-		publicType.msg_struct msg_struct = (publicType.msg_struct)StructMarshal.BytesToStructure(buffer, typeof(publicType.msg_struct));
+		publicType.msg_struct header = (publicType.msg_struct)StructMarshal.BytesToStructure(buffer, typeof(publicType.msg_struct));
 		// Replies carry direction 1. The header length field plus 6 must equal the bytes received,
 		// or the packet is dropped.
-		if (msg_struct.fix_code != FrameHeader || msg_struct.trasc_dir != 1 || msg_struct.payload_len + 6 != length)
+		if (header.fix_code != FrameHeader || header.trasc_dir != 1 || header.payload_len + 6 != length)
 		{
 			return;
 		}
 		// Packets that don't match the pending device and message id are dropped.
-		if (State.IsWaitingResponse && State.WaitingDeviceType == (publicType.device_id_enum)msg_struct.device_id && msg_struct.msg_id == State.WaitingResponseType)
+		if (State.IsWaitingResponse && State.WaitingDeviceType == (publicType.device_id_enum)header.device_id && header.msg_id == State.WaitingResponseType)
 		{
-			receiveBuffer = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(buffer, 6), (int)msg_struct.payload_len));
+			receiveBuffer = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(buffer, 6), (int)header.payload_len));
 			waitHandles[0].Set();
 		}
 	}
@@ -141,19 +141,19 @@ public partial class MainWindow : System.Windows.Window
 		{
 			return;
 		}
-		publicType.msg_struct msg_struct = (publicType.msg_struct)StructMarshal.BytesToStructure(buffer, typeof(publicType.msg_struct));
-		if (msg_struct.fix_code != FrameHeader || msg_struct.trasc_dir != 1 || msg_struct.payload_len + 6 != length)
+		publicType.msg_struct header = (publicType.msg_struct)StructMarshal.BytesToStructure(buffer, typeof(publicType.msg_struct));
+		if (header.fix_code != FrameHeader || header.trasc_dir != 1 || header.payload_len + 6 != length)
 		{
 			return;
 		}
 		// Only device 5 with message 255 carries bus frame data.
-		if (msg_struct.device_id != 5 || msg_struct.msg_id != 255)
+		if (header.device_id != 5 || header.msg_id != 255)
 		{
 			return;
 		}
 		lock (receiveQueue)
 		{
-			for (int i = 6; i < msg_struct.payload_len + 6; i++)
+			for (int i = 6; i < header.payload_len + 6; i++)
 			{
 				receiveQueue.Enqueue(buffer[i]);
 			}
