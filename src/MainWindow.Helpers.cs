@@ -65,7 +65,7 @@ public partial class MainWindow : System.Windows.Window
         {ConsoleKey.F12,@"\x1B[24~"},
     };
 
-    private void SafeRefresh()
+    private void TryLoadSoftInfo()
     {
         try
         {
@@ -78,7 +78,7 @@ public partial class MainWindow : System.Windows.Window
 
     private void ResetView()
     {
-        SetEnabled(RootGrid2, true);
+        SetEnabled(ContentGrid, true);
         SetProgressValue(SendProgress, 0);
         SetText(StatusText, "");
         SetVisibility(ProgressPanel, System.Windows.Visibility.Hidden);
@@ -87,12 +87,12 @@ public partial class MainWindow : System.Windows.Window
     {
         lock (inputLock)
         {
-            if (State.FullClear && (GetEditorExtent(InputEditor) != 0d))
+            if (State.FullClear && (GetEditorExtent(LogEditor) != 0d))
             {
-                ClearEditor(InputEditor);
+                ClearEditor(LogEditor);
             }
-            AppendEditorText(InputEditor, ToStringValue(inputBuffer));
-            ScrollEditorToEnd(InputEditor);
+            AppendEditorText(LogEditor, ToStringValue(inputBuffer));
+            ScrollEditorToEnd(LogEditor);
             ClearBuilder(inputBuffer);
         }
     }
@@ -100,8 +100,8 @@ public partial class MainWindow : System.Windows.Window
     {
         lock (errLogLock)
         {
-            AppendEditorText(OutputEditor, ToStringValue(errLog));
-            ScrollEditorToEnd(OutputEditor);
+            AppendEditorText(ErrorLogEditor, ToStringValue(errLog));
+            ScrollEditorToEnd(ErrorLogEditor);
             ClearBuilder(errLog);
         }
     }
@@ -153,7 +153,7 @@ public partial class MainWindow : System.Windows.Window
     }
     private void BindSendButton()
     {
-        AddClickHandler(ConnectButton, OnStartClick);
+        AddClickHandler(SendAllButton, OnStartClick);
     }
 
     internal static StringBuilder CreateStringBuilder()
@@ -710,7 +710,7 @@ public partial class MainWindow : System.Windows.Window
     {
         return BitConverter.ToBoolean(value, startIndex);
     }
-    internal static byte[] toByteArray(ushort value)
+    internal static byte[] ToByteArray(ushort value)
     {
         return BitConverter.GetBytes(value);
     }
@@ -766,37 +766,21 @@ public partial class MainWindow : System.Windows.Window
     {
         return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
     }
-    internal static IList eem(SelectionChangedEventArgs args)
+    internal static IList GetAddedItems(SelectionChangedEventArgs args)
     {
         return args.AddedItems;
     }
-    internal static int een(ICollection collection)
+    internal static int GetCount(ICollection collection)
     {
         return collection.Count;
     }
-    internal static object eeo(System.Windows.Controls.Primitives.Selector selector)
+    internal static object GetSelectedValue(System.Windows.Controls.Primitives.Selector selector)
     {
         return selector.SelectedValue;
     }
-    internal static byte[] eep(uint value)
+    internal static byte[] ToByteArray(uint value)
     {
         return BitConverter.GetBytes(value);
-    }
-    internal static uint eee(byte[] value, int startIndex)
-    {
-        return BitConverter.ToUInt32(value, startIndex);
-    }
-    internal static Encoding ebo()
-    {
-        return Encoding.UTF8;
-    }
-    internal static byte[] ebp(Encoding encoding, string text)
-    {
-        return encoding.GetBytes(text);
-    }
-    internal static void edx(byte[] source, int startIndex, IntPtr destination, int length)
-    {
-        Marshal.Copy(source, startIndex, destination, length);
     }
 }
 #pragma warning restore CS1591

@@ -19,7 +19,7 @@ public partial class MainWindow : Window
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnSaveLogClick(object sender, RoutedEventArgs e)
     {
-        CallForwarders context = new CallForwarders();
+        LogSaveJob context = new LogSaveJob();
         context.Owner = this;
 
         SaveFileDialog fileDialog = new SaveFileDialog();
@@ -41,7 +41,7 @@ public partial class MainWindow : Window
 
         if (State.RTLogSave == true)
         {
-            // One-shot timer: CloseLogFile fires after 5000 ms and re-arms itself while RTLogSave
+            // One-shot timer: FlushLogFile fires after 5000 ms and re-arms itself while RTLogSave
             // stays true, so buffered log text is written about every 5 s.
             flushTimer.Change(5000, Timeout.Infinite);
 
@@ -52,7 +52,7 @@ public partial class MainWindow : Window
                 Directory.CreateDirectory(directory);
             }
 
-            // AutoFlush pushes each Write in CloseLogFile straight to disk instead of holding it
+            // AutoFlush pushes each Write in FlushLogFile straight to disk instead of holding it
             // in the StreamWriter's own buffer.
             logWriter = new StreamWriter(directory + "\\" + date + ".log");
             logWriter.AutoFlush = true;
@@ -61,7 +61,7 @@ public partial class MainWindow : Window
         {
             // Flush whatever is still buffered before the timer is stopped and the writer is
             // closed; closing first would drop that tail of the log.
-            CloseLogFile(null);
+            FlushLogFile(null);
             // A due time of -1 disables the one-shot timer.
             flushTimer.Change(-1, Timeout.Infinite);
             // Under logLock, so a timer callback already running never writes to a closed writer.
@@ -77,7 +77,7 @@ public partial class MainWindow : Window
     /// Timer callback. It moves logBuffer into the log file under logLock and empties it, so each
     /// line is written once.
     /// </summary>
-    private void CloseLogFile(object state)
+    private void FlushLogFile(object state)
     {
         lock (logLock)
         {
@@ -97,8 +97,8 @@ public partial class MainWindow : Window
 
     private void OnClearAllClick(object sender, RoutedEventArgs e)
     {
-        InputEditor.Clear();
-        OutputEditor.Clear();
+        LogEditor.Clear();
+        ErrorLogEditor.Clear();
         State.TxCnt = 0;
         State.RxCnt = 0;
         State.RxCntFast = 0;
@@ -106,7 +106,7 @@ public partial class MainWindow : Window
 
     private void OnClearTxClick(object sender, RoutedEventArgs e)
     {
-        OutputEditor.Clear();
+        ErrorLogEditor.Clear();
     }
 
     private void OnResetRxCountClick(object sender, RoutedEventArgs e)
@@ -144,18 +144,18 @@ public partial class MainWindow : Window
         // 2.
         LogGrid.RowDefinitions[1].Height = new GridLength(2, GridUnitType.Star);
         LogGrid.RowDefinitions[2].Height = new GridLength(1, GridUnitType.Star);
-        OutputEditor.Clear();
+        ErrorLogEditor.Clear();
     }
 
     private void OnCollapseBottomClick(object sender, RoutedEventArgs e)
     {
         LogGrid.RowDefinitions[1].Height = new GridLength(1, GridUnitType.Star);
         LogGrid.RowDefinitions[2].Height = new GridLength(0, GridUnitType.Star);
-        OutputEditor.Clear();
+        ErrorLogEditor.Clear();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnConnectDeviceClick(object sender, RoutedEventArgs e)
+    private void OnSetAddressClick(object sender, RoutedEventArgs e)
     {
         ValueInputWindow inputDialog = new ValueInputWindow(State.DeviceID);
         inputDialog.Owner = this;
@@ -166,8 +166,8 @@ public partial class MainWindow : Window
             State.DeviceID = inputDialog.ParsedValue;
             // The payload is 0x80 followed by the bytes of the new address, sent to DEVICE_COMMON
             // with command 2.
-            byte[] data = new byte[] { 0x80 }.Concat(toByteArray(inputDialog.ParsedValue)).ToArray();
-            if (SendRequest(null, device_id_enum.DEVICE_COMMON, 2, data, null) != SendResult.RetOK)
+            byte[] data = new byte[] { 0x80 }.Concat(ToByteArray(inputDialog.ParsedValue)).ToArray();
+            if (SendRequest(null, device_id_enum.DEVICE_COMMON, (byte)msgid_common_out_enum.MSG_COMMON_OUT_SET_PARAM, data, null) != SendResult.RetOK)
             {
                 ShowPrompt("Info", "Set address fail!");
             }
@@ -302,7 +302,7 @@ public partial class MainWindow : Window
     [MethodImpl(MethodImplOptions.NoInlining)]
     void OnLoadGroupsClick(object sender, RoutedEventArgs e)
     {
-        ObservableCollection<PacketGroupL0> gpl;
+        ObservableCollection<PacketGroupL0> groups;
 
         var openFileDialog = new System.Windows.Forms.OpenFileDialog();
         openFileDialog.Filter = "Json file (*.json)|*.json";
@@ -323,40 +323,40 @@ public partial class MainWindow : Window
 
         try
         {
-            gpl = JsonConvert.DeserializeObject<ObservableCollection<PacketGroupL0>>(str);
+            groups = JsonConvert.DeserializeObject<ObservableCollection<PacketGroupL0>>(str);
         }
         catch (JsonException)
         {
-            gpl = null;
+            groups = null;
         }
 
         // DeserializeObject returns null for empty input or a JSON null; text that is not group
         // JSON is taken as null too.
-        if (gpl == null)
+        if (groups == null)
         {
             ShowPrompt("Info", "Import fail!");
             return;
         }
 
-        var groupDialog = new PacketGroupWindow(gpl);
+        var groupDialog = new PacketGroupWindow(groups);
         groupDialog.Owner = this;
 
         if (groupDialog.ShowDialog() == true)
         {
             // The dialog can edit the list, so it may be empty by the time it is confirmed.
-            if (gpl.Count == 0)
+            if (groups.Count == 0)
                 return;
 
-            foreach (var item in gpl)
+            foreach (var item in groups)
             {
                 packetGroups.Add(item);
             }
             // The groups were appended, so this selects the last imported one.
-            State.GroupSelectIndex = CommandComboBox.Items.Count - 1;
+            State.GroupSelectIndex = GroupComboBox.Items.Count - 1;
         }
     }
 
-    void OnManageGroupsClick(object sender, RoutedEventArgs e)
+    void OnExportGroupsClick(object sender, RoutedEventArgs e)
     {
         var exportDialog = new PacketExportWindow(packetGroups);
         exportDialog.Owner = this;
@@ -365,17 +365,17 @@ public partial class MainWindow : Window
 
     private void OnAddGroupClick(object sender, RoutedEventArgs e)
     {
-        var a = new PacketGroupL0();
-        packetGroups.Add(a);
-        CommandComboBox.SelectedItem = a;
+        var group = new PacketGroupL0();
+        packetGroups.Add(group);
+        GroupComboBox.SelectedItem = group;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnEditGroupClick(object sender, RoutedEventArgs e)
+    private void OnCopyGroupClick(object sender, RoutedEventArgs e)
     {
-        int selectIndex = CommandComboBox.SelectedIndex;
+        int selectIndex = GroupComboBox.SelectedIndex;
 
-        if (CommandComboBox.SelectedIndex == -1)
+        if (GroupComboBox.SelectedIndex == -1)
         {
             ShowMessage("No corresponding data!");
             return;
@@ -389,15 +389,15 @@ public partial class MainWindow : Window
 
         // The copy goes right after the source group.
         packetGroups.Insert(selectIndex + 1, item);
-        CommandComboBox.SelectedItem = item;
+        GroupComboBox.SelectedItem = item;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnRemoveGroupClick(object sender, RoutedEventArgs e)
     {
-        int selectIndex = CommandComboBox.SelectedIndex;
+        int selectIndex = GroupComboBox.SelectedIndex;
 
-        if (CommandComboBox.SelectedIndex == -1)
+        if (GroupComboBox.SelectedIndex == -1)
         {
             ShowMessage("No corresponding data!");
             return;
@@ -406,7 +406,7 @@ public partial class MainWindow : Window
         packetGroups.RemoveAt(selectIndex);
     }
 
-    private sealed partial class CallForwarders
+    private sealed partial class LogSaveJob
     {
         public SaveFileDialog SaveDialog;
         public MainWindow Owner;

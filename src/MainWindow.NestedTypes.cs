@@ -10,10 +10,10 @@ using Microsoft.Win32;
 
 public partial class MainWindow : Window
 {
-	private sealed class FirmwareUpgradeJob
+	private sealed class SoftInfoJob
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void RunUpgrade()
+		internal void ApplyInfo()
 		{
 			this.Owner.State.FirmVersionUpgrade = this.Info.firmversion;
 			this.Owner.State.SoftVersionUpgrade = this.Info.softversion;
@@ -22,23 +22,22 @@ public partial class MainWindow : Window
 			bool softNotice = Lengths.IsNewerVersion(this.Owner.State.SoftVersion, this.Owner.State.SoftVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.SoftVersionNotNotice, this.Owner.State.SoftVersionUpgrade);
 			if (softNotice)
 			{
-				this.Owner.CloseOtherWindows(null, null);
+				this.Owner.ShowAboutWindow(null, null);
 			}
 			// When the firmware version is empty, the firmware notice is skipped.
-			bool firmNotice = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
+			bool firmNotice = MainWindow.SoftInfoJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
 			if (firmNotice)
 			{
-				this.Owner.CloseOtherWindows(null, null);
+				this.Owner.ShowAboutWindow(null, null);
 			}
 			bool adAllow = false;
-			bool flag2 = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Info.adimages, "");
-			if (flag2)
+			if (MainWindow.SoftInfoJob.IsNotEqual(this.Info.adimages, ""))
 			{
-				string[] imgNames = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adimages, new char[]
+				string[] imgNames = MainWindow.SoftInfoJob.SplitText(this.Info.adimages, new char[]
 				{
 					','
 				});
-				string[] adLinksArry = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adlinks, new char[]
+				string[] adLinks = MainWindow.SoftInfoJob.SplitText(this.Info.adlinks, new char[]
 				{
 					','
 				});
@@ -48,20 +47,18 @@ public partial class MainWindow : Window
 				while (i < imgNames.Length)
 				{
 					string imgName = imgNames[i];
-					bool flag3 = MainWindow.FirmwareUpgradeJob.IsNotEqual(imgName, "");
-					if (flag3)
+					if (MainWindow.SoftInfoJob.IsNotEqual(imgName, ""))
 					{
 						// A failure on one image is ignored so the remaining images still load.
 						try
 						{
-							string imgpath = MainWindow.FirmwareUpgradeJob.ConcatText(Module.ei<string>(-1049276958), imgName);
-							string adLn = "";
-							bool flag4 = i < adLinksArry.Length;
-							if (flag4)
+							string imgpath = MainWindow.SoftInfoJob.ConcatText(Module.ei<string>(-1049276958), imgName);
+							string adLink = "";
+							if (i < adLinks.Length)
 							{
-								adLn = adLinksArry[i];
+								adLink = adLinks[i];
 							}
-							this.Owner.FrameViewModelInstance.AddSlide(imgpath, adLn);
+							this.Owner.AdSlideshow.AddSlide(imgpath, adLink);
 							adAllow = true;
 						}
 						catch (Exception)
@@ -72,11 +69,11 @@ public partial class MainWindow : Window
 				}
 			}
 			// The frame is sized only if at least one image was added and Start() returns true.
-			bool adWatchEnabled = adAllow && this.Owner.FrameViewModelInstance.Start();
+			bool adWatchEnabled = adAllow && this.Owner.AdSlideshow.Start();
 			if (adWatchEnabled)
 			{
-				MainWindow.FirmwareUpgradeJob.SetFrameHeight(this.Owner.FrameViewModelInstance, this.Info.adheight);
-				MainWindow.FirmwareUpgradeJob.SetFrameWidth(this.Owner.FrameViewModelInstance, this.Info.adwidth);
+				MainWindow.SoftInfoJob.SetFrameHeight(this.Owner.AdSlideshow, this.Info.adheight);
+				MainWindow.SoftInfoJob.SetFrameWidth(this.Owner.AdSlideshow, this.Info.adwidth);
 			}
 		}
 
@@ -114,13 +111,11 @@ public partial class MainWindow : Window
 	{
 		internal void HandleEvent()
 		{
-			bool flag = this.UsbEvent.Type == USBEventType.DeviceRemoval;
-			if (flag)
+			if (this.UsbEvent.Type == USBEventType.DeviceRemoval)
 			{
 				// Both paths are upper-cased first, so a path that differs only in case still
 				// matches the open device.
-				bool iSnumb = MainWindow.UsbEventContext.StringsEqual(MainWindow.UsbEventContext.ToUpperText(this.Owner.State.DevicePath), MainWindow.UsbEventContext.ToUpperText(this.UsbEvent.DevicePath));
-				if (iSnumb)
+				if (MainWindow.UsbEventContext.StringsEqual(MainWindow.UsbEventContext.ToUpperText(this.Owner.State.DevicePath), MainWindow.UsbEventContext.ToUpperText(this.UsbEvent.DevicePath)))
 				{
 					this.Owner.CloseDevice();
 				}
@@ -151,19 +146,18 @@ public partial class MainWindow : Window
 		public MainWindow Owner;
 	}
 
-	private sealed class CycleSendContext
+	private sealed class UpgradeStartContext
 	{
 		internal void Start()
 		{
-			// Disables RootGrid2 and resets progress to zero. The progress panel appears only when
+			// Disables ContentGrid and resets progress to zero. The progress panel appears only when
 			// Connected.
-			MainWindow.CycleSendContext.SetEnabled(this.Owner.RootGrid2, false);
-			MainWindow.CycleSendContext.SetProgressValue(this.Owner.SendProgress, 0.0);
-			MainWindow.CycleSendContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
-			bool connected = this.Connected;
-			if (connected)
+			MainWindow.UpgradeStartContext.SetEnabled(this.Owner.ContentGrid, false);
+			MainWindow.UpgradeStartContext.SetProgressValue(this.Owner.SendProgress, 0.0);
+			MainWindow.UpgradeStartContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
+			if (this.Connected)
 			{
-				MainWindow.CycleSendContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
+				MainWindow.UpgradeStartContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
 			}
 		}
 
@@ -226,9 +220,9 @@ public partial class MainWindow : Window
 		public double Progress;
 	}
 
-	private sealed class BulkWriteJob
+	private sealed class LabelAnimationJob
 	{
-		internal void WriteBlock()
+		internal void Play()
 		{
 			// Nothing is written when no progress controller exists.
 			bool flag = this.Owner.progressController != null;
@@ -258,11 +252,11 @@ public partial class MainWindow : Window
 	{
 		internal void LoadDocumentInfo()
 		{
-			this.Document = GetDocument(this.forwarders.Owner.InputEditor);
+			this.Document = GetDocument(this.job.Owner.LogEditor);
 			this.LineCount = this.Document.LineCount;
 		}
 
-		public MainWindow.CallForwarders forwarders;
+		public MainWindow.LogSaveJob job;
 
 		public ICSharpCode.AvalonEdit.Document.TextDocument Document;
 
@@ -275,17 +269,17 @@ public partial class MainWindow : Window
 	{
 		internal void ReadText()
 		{
-			this.SelectedText = this.state.forwarders.Owner.GetDocumentText(this.state.Document, this.state.StartLine, this.SelectionLength);
+			this.SelectedText = this.state.job.Owner.GetDocumentText(this.state.Document, this.state.StartLine, this.EndLine);
 		}
 
 		public MainWindow.DocumentState state;
 
-		public int SelectionLength;
+		public int EndLine;
 
 		public string SelectedText;
 	}
 
-	private sealed partial class CallForwarders
+	private sealed partial class LogSaveJob
 	{
 		/// <summary>
 		/// Writes the document to the chosen file in chunks of maxLogLength lines, reading each
@@ -296,7 +290,7 @@ public partial class MainWindow : Window
 		internal void SaveFile()
 		{
 			MainWindow.DocumentState fileData = new MainWindow.DocumentState();
-			fileData.forwarders = this;
+			fileData.job = this;
 			StreamWriter streamWriter;
 			try
 			{
@@ -317,23 +311,23 @@ public partial class MainWindow : Window
 			// Progress is shown only above 500,000 lines, so smaller documents save without the
 			// progress panel.
 			bool showProgress = fileData.LineCount > 500000;
-			this.Owner.SetCycleSendState(showProgress);
+			this.Owner.ShowTaskbarProgress(showProgress);
 			if (showProgress)
 			{
 				this.Owner.ShowStatusText(Module.ei<string>(869045888));
 			}
 			while (fileData.StartLine < fileData.LineCount)
 			{
-				MainWindow.SelectedTextState nClass = new MainWindow.SelectedTextState();
-				nClass.state = fileData;
+				MainWindow.SelectedTextState chunk = new MainWindow.SelectedTextState();
+				chunk.state = fileData;
 				// End of this chunk, capped at LineCount. With 1,200,000 lines and maxLogLength
 				// 100,000 this gives 12 chunks, the last ending exactly at 1,200,000.
-				nClass.SelectionLength = Min(nClass.state.StartLine + this.Owner.maxLogLength, nClass.state.LineCount);
-				nClass.SelectedText = "";
-				InvokeOnDispatcher(GetDispatcher(this.Owner), new Action(nClass.ReadText));
+				chunk.EndLine = Min(chunk.state.StartLine + this.Owner.maxLogLength, chunk.state.LineCount);
+				chunk.SelectedText = "";
+				InvokeOnDispatcher(GetDispatcher(this.Owner), new Action(chunk.ReadText));
 				try
 				{
-					WriteText(streamWriter, nClass.SelectedText);
+					WriteText(streamWriter, chunk.SelectedText);
 					FlushWriter(streamWriter);
 				}
 				catch
@@ -350,12 +344,12 @@ public partial class MainWindow : Window
 					return;
 				}
 				// Moving StartLine to the chunk end is what ends the loop.
-				nClass.state.StartLine = nClass.SelectionLength;
+				chunk.state.StartLine = chunk.EndLine;
 				if (showProgress)
 				{
 					// Percent of lines written so far. For example, 100,000 of 1,200,000 gives
 					// 8.33.
-					this.Owner.UpdateProgress((double)nClass.state.StartLine / (double)nClass.state.LineCount * 100.0);
+					this.Owner.UpdateProgress((double)chunk.state.StartLine / (double)chunk.state.LineCount * 100.0);
 				}
 				Sleep(10);
 			}
