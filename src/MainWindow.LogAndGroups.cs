@@ -19,7 +19,7 @@ public partial class MainWindow : Window
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnSaveLogClick(object sender, RoutedEventArgs e)
     {
-        LogSaveJob context = new LogSaveJob();
+        CallForwarders context = new CallForwarders();
         context.Owner = this;
 
         SaveFileDialog fileDialog = new SaveFileDialog();
@@ -406,7 +406,7 @@ public partial class MainWindow : Window
         packetGroups.RemoveAt(selectIndex);
     }
 
-    private sealed partial class LogSaveJob
+    private sealed partial class CallForwarders
     {
         public SaveFileDialog SaveDialog;
         public MainWindow Owner;

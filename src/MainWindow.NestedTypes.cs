@@ -10,7 +10,7 @@ using Microsoft.Win32;
 
 public partial class MainWindow : Window
 {
-	private sealed class SoftInfoJob
+	private sealed class FirmwareUpgradeJob
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void ApplyInfo()
@@ -25,19 +25,19 @@ public partial class MainWindow : Window
 				this.Owner.ShowAboutWindow(null, null);
 			}
 			// When the firmware version is empty, the firmware notice is skipped.
-			bool firmNotice = MainWindow.SoftInfoJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
+			bool firmNotice = MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Owner.State.FirmVersion, "") && Lengths.IsNewerVersion(this.Owner.State.FirmVersion, this.Owner.State.FirmVersionUpgrade) && Lengths.IsNewerVersion(this.Owner.State.FirmVersionNotNotice, this.Owner.State.FirmVersionUpgrade);
 			if (firmNotice)
 			{
 				this.Owner.ShowAboutWindow(null, null);
 			}
 			bool adAllow = false;
-			if (MainWindow.SoftInfoJob.IsNotEqual(this.Info.adimages, ""))
+			if (MainWindow.FirmwareUpgradeJob.IsNotEqual(this.Info.adimages, ""))
 			{
-				string[] imgNames = MainWindow.SoftInfoJob.SplitText(this.Info.adimages, new char[]
+				string[] imgNames = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adimages, new char[]
 				{
 					','
 				});
-				string[] adLinks = MainWindow.SoftInfoJob.SplitText(this.Info.adlinks, new char[]
+				string[] adLinks = MainWindow.FirmwareUpgradeJob.SplitText(this.Info.adlinks, new char[]
 				{
 					','
 				});
@@ -47,12 +47,12 @@ public partial class MainWindow : Window
 				while (i < imgNames.Length)
 				{
 					string imgName = imgNames[i];
-					if (MainWindow.SoftInfoJob.IsNotEqual(imgName, ""))
+					if (MainWindow.FirmwareUpgradeJob.IsNotEqual(imgName, ""))
 					{
 						// A failure on one image is ignored so the remaining images still load.
 						try
 						{
-							string imgpath = MainWindow.SoftInfoJob.ConcatText(Module.ei<string>(-1049276958), imgName);
+							string imgpath = MainWindow.FirmwareUpgradeJob.ConcatText(Module.ei<string>(-1049276958), imgName);
 							string adLink = "";
 							if (i < adLinks.Length)
 							{
@@ -72,8 +72,8 @@ public partial class MainWindow : Window
 			bool adWatchEnabled = adAllow && this.Owner.AdSlideshow.Start();
 			if (adWatchEnabled)
 			{
-				MainWindow.SoftInfoJob.SetFrameHeight(this.Owner.AdSlideshow, this.Info.adheight);
-				MainWindow.SoftInfoJob.SetFrameWidth(this.Owner.AdSlideshow, this.Info.adwidth);
+				MainWindow.FirmwareUpgradeJob.SetFrameHeight(this.Owner.AdSlideshow, this.Info.adheight);
+				MainWindow.FirmwareUpgradeJob.SetFrameWidth(this.Owner.AdSlideshow, this.Info.adwidth);
 			}
 		}
 
@@ -146,18 +146,18 @@ public partial class MainWindow : Window
 		public MainWindow Owner;
 	}
 
-	private sealed class UpgradeStartContext
+	private sealed class CycleSendContext
 	{
 		internal void Start()
 		{
 			// Disables ContentGrid and resets progress to zero. The progress panel appears only when
 			// Connected.
-			MainWindow.UpgradeStartContext.SetEnabled(this.Owner.ContentGrid, false);
-			MainWindow.UpgradeStartContext.SetProgressValue(this.Owner.SendProgress, 0.0);
-			MainWindow.UpgradeStartContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
+			MainWindow.CycleSendContext.SetEnabled(this.Owner.ContentGrid, false);
+			MainWindow.CycleSendContext.SetProgressValue(this.Owner.SendProgress, 0.0);
+			MainWindow.CycleSendContext.SetStatusText(this.Owner.StatusText, "正在执行OTA升级...");
 			if (this.Connected)
 			{
-				MainWindow.UpgradeStartContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
+				MainWindow.CycleSendContext.SetVisibility(this.Owner.ProgressPanel, Visibility.Visible);
 			}
 		}
 
@@ -220,7 +220,7 @@ public partial class MainWindow : Window
 		public double Progress;
 	}
 
-	private sealed class LabelAnimationJob
+	private sealed class BulkWriteJob
 	{
 		internal void Play()
 		{
@@ -256,7 +256,7 @@ public partial class MainWindow : Window
 			this.LineCount = this.Document.LineCount;
 		}
 
-		public MainWindow.LogSaveJob job;
+		public MainWindow.CallForwarders job;
 
 		public ICSharpCode.AvalonEdit.Document.TextDocument Document;
 
@@ -279,7 +279,7 @@ public partial class MainWindow : Window
 		public string SelectedText;
 	}
 
-	private sealed partial class LogSaveJob
+	private sealed partial class CallForwarders
 	{
 		/// <summary>
 		/// Writes the document to the chosen file in chunks of maxLogLength lines, reading each
