@@ -225,8 +225,7 @@ public partial class MainWindow : Window
 		internal void Play()
 		{
 			// Nothing is written when no progress controller exists.
-			bool flag = this.Owner.progressController != null;
-			if (flag)
+			if (this.Owner.progressController != null)
 			{
 				this.Owner.progressController.PlayLabelAnimation(this.Path, 2000u, 2u, 0u, false, "");
 			}

@@ -161,25 +161,25 @@ public partial class ParamEditorView : UserControl
 
             // The uint's bytes, in BitConverter order, are cut or zero-padded to the content size;
             // size 2 keeps its first two bytes.
-            byte[] array = new byte[param.ParamDesc.param_contentsize];
-            for (int i = 0; i < array.Length; i++)
+            byte[] content = new byte[param.ParamDesc.param_contentsize];
+            for (int i = 0; i < content.Length; i++)
             {
-                array[i] = 0;
+                content[i] = 0;
             }
 
-            byte[] array2 = BitConverter.GetBytes((uint)EnumComboBox.SelectedValue);
+            byte[] valueBytes = BitConverter.GetBytes((uint)EnumComboBox.SelectedValue);
 
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < content.Length; i++)
             {
-                if (i >= array2.Length)
+                if (i >= valueBytes.Length)
                 {
                     break;
                 }
 
-                array[i] = array2[i];
+                content[i] = valueBytes[i];
             }
 
-            ParamChanged(this, param.ParamName, array);
+            ParamChanged(this, param.ParamName, content);
         }
     }
 
@@ -187,14 +187,14 @@ public partial class ParamEditorView : UserControl
     {
         if (ParamChanged != null)
         {
-            byte[] array = new byte[param.ParamDesc.param_contentsize];
+            byte[] content = new byte[param.ParamDesc.param_contentsize];
             // The flag is written as 1 in the first byte, the rest zero.
             if (BoolCheckBox.IsChecked ?? false)
             {
-                array[0] = 1;
+                content[0] = 1;
             }
 
-            ParamChanged(this, param.ParamName, array);
+            ParamChanged(this, param.ParamName, content);
         }
     }
 

@@ -634,23 +634,23 @@ namespace publicType {
                 if(item.DataConvert.CurveOrderByChannel) {
                     //按通道排列：先是第一个通道的全部数据，再是下一个通道
                     for(int j = 0; j < fifol; j++) {
-                        CurveChannelInfo item2 = item.DataConvert.FifoList[j];
-                        int unitsize = unitcnt_table[(int)item2.datatype];
+                        CurveChannelInfo channel = item.DataConvert.FifoList[j];
+                        int unitsize = unitcnt_table[(int)channel.datatype];
                         for(int i = 0; i < fifocnt; i++) {
                             byte[] field_content_cut = fifo_array_all.Take(unitsize).ToArray();
                             fifo_array_all.RemoveRange(0, unitsize);
-                            coll_list_double_all.Last()[j].Add(ReadFifoValue(item2, field_content_cut));
+                            coll_list_double_all.Last()[j].Add(ReadFifoValue(channel, field_content_cut));
                         }
                     }
                 } else {
                     //按组合排列：每组依次包含各个元素
                     for(int i = 0; i < fifocnt; i++) {
                         for(int j = 0; j < fifol; j++) {
-                            CurveChannelInfo item2 = item.DataConvert.FifoList[j];
-                            int unitsize = unitcnt_table[(int)item2.datatype];
+                            CurveChannelInfo channel = item.DataConvert.FifoList[j];
+                            int unitsize = unitcnt_table[(int)channel.datatype];
                             byte[] field_content_cut = fifo_array_all.Take(unitsize).ToArray();
                             fifo_array_all.RemoveRange(0, unitsize);
-                            coll_list_double_all.Last()[j].Add(ReadFifoValue(item2, field_content_cut));
+                            coll_list_double_all.Last()[j].Add(ReadFifoValue(channel, field_content_cut));
                         }
                     }
                 }
