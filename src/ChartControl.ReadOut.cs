@@ -272,7 +272,7 @@ public partial class ChartControl : Control
 				}
 				if (item.IsSeriesRow)
 				{
-					// Selected rows get a 15 px colored bar at the row's mid-height, one font size
+					// Series rows get a 15 px colored bar at the row's mid-height, one font size
 					// in from the text start.
 					Pen barPen = CreatePen(item.Foreground, 6f);
 					try
@@ -292,8 +292,8 @@ public partial class ChartControl : Control
 					SolidBrush markerBrush = CreateSolidBrush(item.Foreground);
 					try
 					{
-						// Locked rows get a small left-pointing triangle, 6 px tall, just before
-						// the bar position.
+						// Rows near the mouse get a small left-pointing triangle, 6 px tall, just
+						// before the bar position.
 						PointF[] points = new PointF[]
 						{
 							new PointF(5 + state.BoxLocation.X + (int)GetFontSize(GetControlFont(this)) - 3, 5 + state.BoxLocation.Y + row * GetFontHeight(GetControlFont(this)) + 6 - 3),

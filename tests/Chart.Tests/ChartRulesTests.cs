@@ -17,13 +17,13 @@ public class ChartRulesTests
     [InlineData(340, 0, 600, 50u)]
     [InlineData(10, 0, 300, 5u)]
     [InlineData(99.9999999, 0, 300, 25u)]
-    public void TickStepIsTheFirstNiceStepAtLeast50PxApart(double maximum, double minimum, int height, uint seed)
+    public void TickStepIsTheFirstNiceStepAtLeast50PxApart(double maximum, double minimum, int height, uint tickStep)
     {
         CurveChart chart = CurveChart.OneRedLine();
         chart.Height = height;
         chart.SetRange(0, maximum, minimum);
 
-        Assert.Equal(seed, chart.Columns[0].TickStep);
+        Assert.Equal(tickStep, chart.Columns[0].TickStep);
         Assert.Equal((int)Math.Round(maximum), chart.Columns[0].StartIndex);
     }
 
