@@ -319,11 +319,10 @@ public partial class ChartControl : Control
 
     private void RebuildBuckets()
     {
-        object lockObject = syncRoot;
         bool lockTaken = false;
         try
         {
-            EnterLock(lockObject, ref lockTaken);
+            EnterLock(syncRoot, ref lockTaken);
             try
             {
                 double max = 0d;
@@ -411,7 +410,7 @@ public partial class ChartControl : Control
         {
             if (lockTaken)
             {
-                ExitLock(lockObject);
+                ExitLock(syncRoot);
             }
         }
     }

@@ -645,7 +645,6 @@ namespace publicType
                 return;
             }
 
-            System.Threading.Timer lockTimer = TimerDataIn;
             bool lockTaken = false;
             try
             {
@@ -653,7 +652,7 @@ namespace publicType
                 // acquired. The lock order is TimerDataIn, then lockerLogSave.
                 // timerLogSaveCallback takes only lockerLogSave, so keep this order when adding
                 // more locking.
-                Monitor.Enter(lockTimer, ref lockTaken);
+                Monitor.Enter(TimerDataIn, ref lockTaken);
                 for (int i = 0; i < length; i++)
                 {
                     PendingData[i].Add(samples[i]);
@@ -684,7 +683,7 @@ namespace publicType
             finally
             {
                 if (lockTaken)
-                    Monitor.Exit(lockTimer);
+                    Monitor.Exit(TimerDataIn);
             }
 
             // swRefresh measures the time since the previous batch in whole milliseconds. A gap of
