@@ -155,15 +155,15 @@ public partial class ChartControl : Control
     int last = (int)FloorValue(((double)scrollOffset + viewportWidth - 1.0) / cellWidth) + 1;
     lastVisibleIndex = last - 1;
     long lastStart = lastVisibleIndex * cellWidth + 1;
-    minSpacing = (int)(viewportWidth - (lastStart - scrollOffset));
+    lastCellRoom = (int)(viewportWidth - (lastStart - scrollOffset));
     // Leftover room past the last start means one more partial cell is shown.
-    if (minSpacing > 0)
+    if (lastCellRoom > 0)
       lastVisibleIndex++;
 
     if (lastVisibleIndex > pointCount - 1L)
     {
       lastVisibleIndex = (int)pointCount - 1;
-      minSpacing = 0;
+      lastCellRoom = 0;
     }
   }
 

@@ -18,7 +18,7 @@ public partial class ChartControl : Control
             scrollOffset = 0L;
             dataWidth = 0L;
             firstCellOffset = 0;
-            minSpacing = 0;
+            lastCellRoom = 0;
             cellWidth = 1;
             stepCount = 1;
             firstVisibleIndex = 0;
@@ -83,7 +83,7 @@ public partial class ChartControl : Control
         scrollOffset = 0L;
         dataWidth = 0L;
         firstCellOffset = 0;
-        minSpacing = 0;
+        lastCellRoom = 0;
         cellWidth = 1;
         stepCount = 1;
         firstVisibleIndex = 0;
@@ -112,7 +112,7 @@ public partial class ChartControl : Control
                 scrollOffset = 0L;
                 dataWidth = 0L;
                 firstCellOffset = 0;
-                minSpacing = 0;
+                lastCellRoom = 0;
                 cellWidth = 1;
                 stepCount = 1;
                 firstVisibleIndex = 0;

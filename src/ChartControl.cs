@@ -802,7 +802,7 @@ public partial class ChartControl : Control
 	protected int firstVisibleIndex;
 	protected int lastVisibleIndex;
 	protected int firstCellOffset;
-	protected int minSpacing;
+	protected int lastCellRoom;
 	protected int DigitCount;
 	protected int DragOffset;
 	protected bool IsPressed;
