@@ -10,12 +10,12 @@ public class HexBytesConverter2 : IMultiValueConverter
         if (value != null)
         {
             byte[] hexData = (byte[])value[0];
-            bool isBigEndian = (bool)value[1];
-            bool isChecked = (bool)value[2];
+            bool hasBigEndian = (bool)value[1];
+            bool isBigEndian = (bool)value[2];
 
             // Kept in order only when big-endian is offered and chosen, the rule HexFieldEditor
             // writes the bits back by; otherwise reversed. Example: {1,2} becomes {2,1}.
-            if (!isBigEndian || !isChecked)
+            if (!hasBigEndian || !isBigEndian)
             {
                 hexData = hexData.Reverse().ToArray();
             }
