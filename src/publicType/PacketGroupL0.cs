@@ -94,18 +94,18 @@ public class PacketGroupL0 : ObservableObject
 			// carries no NewItems, so enumerating it would fail.
 			if (args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Replace)
 			{
-				IEnumerator enumerator2 = args.NewItems.GetEnumerator();
+				IEnumerator newItemEnumerator = args.NewItems.GetEnumerator();
 				try
 				{
-					while (enumerator2.MoveNext())
+					while (newItemEnumerator.MoveNext())
 					{
-						((PacketSendL1)enumerator2.Current).ControlCreateEvent -= InitControlCreateChanged;
-						((PacketSendL1)enumerator2.Current).ControlCreateEvent += InitControlCreateChanged;
+						((PacketSendL1)newItemEnumerator.Current).ControlCreateEvent -= InitControlCreateChanged;
+						((PacketSendL1)newItemEnumerator.Current).ControlCreateEvent += InitControlCreateChanged;
 					}
 				}
 				finally
 				{
-					(enumerator2 as IDisposable)?.Dispose();
+					(newItemEnumerator as IDisposable)?.Dispose();
 				}
 			}
 			// Renumbering runs first, so listeners see current numbers. Replace raises no rebuild
@@ -132,18 +132,18 @@ public class PacketGroupL0 : ObservableObject
 			}
 			if (args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Replace)
 			{
-				IEnumerator enumerator2 = args.NewItems.GetEnumerator();
+				IEnumerator newItemEnumerator = args.NewItems.GetEnumerator();
 				try
 				{
-					while (enumerator2.MoveNext())
+					while (newItemEnumerator.MoveNext())
 					{
-						((PacketSendL1)enumerator2.Current).ControlCreateEvent -= CycleControlCreateChanged;
-						((PacketSendL1)enumerator2.Current).ControlCreateEvent += CycleControlCreateChanged;
+						((PacketSendL1)newItemEnumerator.Current).ControlCreateEvent -= CycleControlCreateChanged;
+						((PacketSendL1)newItemEnumerator.Current).ControlCreateEvent += CycleControlCreateChanged;
 					}
 				}
 				finally
 				{
-					(enumerator2 as IDisposable)?.Dispose();
+					(newItemEnumerator as IDisposable)?.Dispose();
 				}
 			}
 			if ((args.Action == NotifyCollectionChangedAction.Add || args.Action == NotifyCollectionChangedAction.Move || args.Action == NotifyCollectionChangedAction.Remove || args.Action == NotifyCollectionChangedAction.Reset) && _GroupControlCreateEvent != null)

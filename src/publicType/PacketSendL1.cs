@@ -155,8 +155,8 @@ namespace publicType
                 }
                 else if (DataLen > value.Length)
                 {
-                    byte[] b = new byte[DataLen - value.Length];
-                    value = value.Concat(b).ToArray();
+                    byte[] padding = new byte[DataLen - value.Length];
+                    value = value.Concat(padding).ToArray();
                 }
                 this.SetProperty(ref _HexByteData, value, CreatePropertyChangedAction());
             }
@@ -179,8 +179,8 @@ namespace publicType
                 }
                 else if (HexByteData.Length < length)
                 {
-                    byte[] b = new byte[length - HexByteData.Length];
-                    HexByteData = HexByteData.Concat(b).ToArray();
+                    byte[] padding = new byte[length - HexByteData.Length];
+                    HexByteData = HexByteData.Concat(padding).ToArray();
                 }
             }
             get => _DataLen;

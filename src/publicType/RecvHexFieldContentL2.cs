@@ -212,8 +212,8 @@ namespace publicType{
 					}
 					else if (HexData.Length < value)
 					{
-						byte[] b = new byte[value - HexData.Length];
-						HexData = HexData.Concat(b).ToArray<byte>();//不够就补0
+						byte[] padding = new byte[value - HexData.Length];
+						HexData = HexData.Concat(padding).ToArray<byte>();//不够就补0
 					}
 				}
 				NeedBigEndian();
@@ -331,8 +331,8 @@ namespace publicType{
 					}
 					else if (value.Length < CntLimit)
 					{
-						byte[] b = new byte[CntLimit - value.Length];
-						value = value.Concat(b).ToArray<byte>();//不足则补零
+						byte[] padding = new byte[CntLimit - value.Length];
+						value = value.Concat(padding).ToArray<byte>();//不足则补零
 					}
 					_HexData = value;
 				}
