@@ -151,7 +151,7 @@ public class BitTimingConfig : ObservableObject
 #region 波特率
         {
             // Bit time in quanta is one sync quantum plus Seg1 and Seg2.
-            double val = (double)CANFDClk / (double)Prescal / (double)(1 /*初始段*/ + Seg1 + Seg2);
+            double val = (double)CANFDClk / Prescal / (1 /*初始段*/ + Seg1 + Seg2);
             // Below 1000 the number has no unit suffix. For example, 500000 shows as "500Kbps".
             if (val<1000)
                 tmpString+= (Math.Round(val, 2)).ToString();

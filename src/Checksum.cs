@@ -76,7 +76,7 @@ public static class Checksum
     static byte ComputeCrc8(byte[] data, byte poly, byte init,
         byte xorOut, bool refIn, bool refOut)
     {
-        var crc = (byte)(init);
+        var crc = init;
 
         for (var i = 0; i < data.Length; ++i)
         {
