@@ -6,7 +6,7 @@ public class TypeDefToIntConverter : IValueConverter
     public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
         // Every nonzero ID type collapses to 1.
-        if ((int)(publicType.IDTypeDef)value != 0)
+        if ((publicType.IDTypeDef)value != publicType.IDTypeDef.STANDARD_ID)
         {
             return 1;
         }
