@@ -166,20 +166,19 @@ namespace publicType
         {
             set
             {
-                var length = value;
                 // Without FD, no length above 8 survives.
-                if (length > 8 && !FD) length = 8;
-                else if (!Lengths.DefaultLengths.Any(v => v.Len == length)) length = 8;
-                this.SetProperty(ref _DataLen, length, CreatePropertyChangedAction());
+                if (value > 8 && !FD) value = 8;
+                else if (!Lengths.DefaultLengths.Any(v => v.Len == value)) value = 8;
+                this.SetProperty(ref _DataLen, value, CreatePropertyChangedAction());
                 // HexByteData always ends up DataLen bytes long: going from 3 bytes to a length of
                 // 8 appends five zero bytes.
-                if (HexByteData.Length > length)
+                if (HexByteData.Length > value)
                 {
-                    HexByteData = HexByteData.Take(length).ToArray();
+                    HexByteData = HexByteData.Take(value).ToArray();
                 }
-                else if (HexByteData.Length < length)
+                else if (HexByteData.Length < value)
                 {
-                    byte[] padding = new byte[length - HexByteData.Length];
+                    byte[] padding = new byte[value - HexByteData.Length];
                     HexByteData = HexByteData.Concat(padding).ToArray();
                 }
             }
