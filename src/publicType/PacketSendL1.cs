@@ -155,8 +155,8 @@ namespace publicType
                 }
                 else if (DataLen > value.Length)
                 {
-                    byte[] b = new byte[DataLen - value.Length];
-                    value = value.Concat(b).ToArray();
+                    byte[] padding = new byte[DataLen - value.Length];
+                    value = value.Concat(padding).ToArray();
                 }
                 this.SetProperty(ref _HexByteData, value, CreatePropertyChangedAction());
             }
@@ -166,21 +166,20 @@ namespace publicType
         {
             set
             {
-                var length = value;
                 // Without FD, no length above 8 survives.
-                if (length > 8 && !FD) length = 8;
-                else if (!Lengths.DefaultLengths.Any(v => v.Len == length)) length = 8;
-                this.SetProperty(ref _DataLen, length, CreatePropertyChangedAction());
+                if (value > 8 && !FD) value = 8;
+                else if (!Lengths.DefaultLengths.Any(v => v.Len == value)) value = 8;
+                this.SetProperty(ref _DataLen, value, CreatePropertyChangedAction());
                 // HexByteData always ends up DataLen bytes long: going from 3 bytes to a length of
                 // 8 appends five zero bytes.
-                if (HexByteData.Length > length)
+                if (HexByteData.Length > value)
                 {
-                    HexByteData = HexByteData.Take(length).ToArray();
+                    HexByteData = HexByteData.Take(value).ToArray();
                 }
-                else if (HexByteData.Length < length)
+                else if (HexByteData.Length < value)
                 {
-                    byte[] b = new byte[length - HexByteData.Length];
-                    HexByteData = HexByteData.Concat(b).ToArray();
+                    byte[] padding = new byte[value - HexByteData.Length];
+                    HexByteData = HexByteData.Concat(padding).ToArray();
                 }
             }
             get => _DataLen;
