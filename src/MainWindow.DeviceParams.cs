@@ -232,7 +232,7 @@ public partial class MainWindow : Window
             State.FirmVersion = ReplaceText(GetString(GetEncoding(), hardParam.ParamContent), Module.eh<string>(984605158), "");
         }
         // An empty firmware version skips the upgrade check. Both comparisons against
-        // FirmVersionUpgrade must hold before other windows are closed.
+        // FirmVersionUpgrade must hold before the about window is shown.
         if (NotEqualStrings(State.FirmVersion, "")
             && Lengths.IsNewerVersion(State.FirmVersion, State.FirmVersionUpgrade)
             && Lengths.IsNewerVersion(State.FirmVersionNotNotice, State.FirmVersionUpgrade))
