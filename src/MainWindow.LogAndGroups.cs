@@ -104,7 +104,7 @@ public partial class MainWindow : Window
         State.RxCntFast = 0;
     }
 
-    private void OnClearTxClick(object sender, RoutedEventArgs e)
+    private void OnClearErrorLogClick(object sender, RoutedEventArgs e)
     {
         ErrorLogEditor.Clear();
     }
