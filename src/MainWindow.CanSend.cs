@@ -17,7 +17,7 @@ public partial class MainWindow
             if (StringsEqual(value, Module.eg<string>(134043171)))
             {
                 byte[] byte_value;
-                content = new byte[hardParam3.ParamDesc.param_contentsize];
+                content = new byte[baudParam.ParamDesc.param_contentsize];
                 byte_value = ToByteArray((uint)GetSelectedValue(ModeComboBox));
                 int i;
                 int length;

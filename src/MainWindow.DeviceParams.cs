@@ -149,14 +149,14 @@ public partial class MainWindow : Window
     {
         // Each parameter is queried by name with command 1. A failed query leaves that control
         // unchanged and the rest still run.
-        if (SendRequest(hardParam3, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(1212270421)), null) == SendResult.RetOK)
+        if (SendRequest(baudParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(1212270421)), null) == SendResult.RetOK)
         {
-            SetItemsSource(ModeComboBox, hardParam3.EnumList);
+            SetItemsSource(ModeComboBox, baudParam.EnumList);
             SetDisplayMemberPath(ModeComboBox, Module.ek<string>(-1639755632));
             SetSelectedValuePath(ModeComboBox, Module.eh<string>(-1024186126));
             // Four zero bytes are appended so content shorter than four bytes can still be read as
             // a 32-bit value. The missing bytes count as zero.
-            SetSelectedValue(ModeComboBox, ToUInt32(hardParam3.ParamContent.Concat(new byte[4]).ToArray(), 0));
+            SetSelectedValue(ModeComboBox, ToUInt32(baudParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
         if (SendRequest(dataBaudParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.eg<string>(-2054145639)), null) == SendResult.RetOK)
         {
@@ -172,17 +172,17 @@ public partial class MainWindow : Window
             SetSelectedValuePath(ChannelComboBox, Module.ei<string>(-48785412));
             SetSelectedValue(ChannelComboBox, ToUInt32(clockParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
-        if (SendRequest(hardParam6, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
+        if (SendRequest(terminalParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
         {
-            SetIsChecked(AutoScrollCheckBox, ToBoolean(hardParam6.ParamContent, 0));
+            SetIsChecked(AutoScrollCheckBox, ToBoolean(terminalParam.ParamContent, 0));
         }
         if (SendRequest(brsParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ei<string>(-209443682)), null) == SendResult.RetOK)
         {
             SetIsChecked(ShowTimestampCheckBox, ToBoolean(brsParam.ParamContent, 0));
         }
-        if (SendRequest(hardParam7, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
+        if (SendRequest(retransmitParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
         {
-            SetIsChecked(FilterCheckBox, ToBoolean(hardParam7.ParamContent, 0));
+            SetIsChecked(FilterCheckBox, ToBoolean(retransmitParam.ParamContent, 0));
         }
         if (SendRequest(dataIncParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(871540905)), null) == SendResult.RetOK)
         {
@@ -251,7 +251,7 @@ public partial class MainWindow : Window
         // hardParam1 and hardParam2 are cleared here although LoadDeviceParams does not fill them.
         hardParam1.EnumList.Clear();
         hardParam2.EnumList.Clear();
-        hardParam3.EnumList.Clear();
+        baudParam.EnumList.Clear();
         dataBaudParam.EnumList.Clear();
         clockParam.EnumList.Clear();
         State.ImportList.Clear();

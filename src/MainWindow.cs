@@ -133,15 +133,15 @@ public partial class MainWindow : Window
 
     publicType.HardParam hardParam2 = new publicType.HardParam();
 
-    publicType.HardParam hardParam3 = new publicType.HardParam();
+    publicType.HardParam baudParam = new publicType.HardParam();
 
     publicType.HardParam dataBaudParam = new publicType.HardParam();
 
     publicType.HardParam clockParam = new publicType.HardParam();
 
-    publicType.HardParam hardParam6 = new publicType.HardParam();
+    publicType.HardParam terminalParam = new publicType.HardParam();
 
-    publicType.HardParam hardParam7 = new publicType.HardParam();
+    publicType.HardParam retransmitParam = new publicType.HardParam();
 
     publicType.HardParam brsParam = new publicType.HardParam();
 
