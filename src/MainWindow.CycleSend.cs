@@ -16,7 +16,7 @@ public partial class MainWindow : System.Windows.Window
     {
         // Holds the timer while this frame is handled. It is re-armed only after a successful
         // send, so a failed or finished cycle simply stops firing.
-        ChangeTimer(CycleTimer, -1, 0);
+        ChangeTimer(CycleTimer, System.Threading.Timeout.Infinite, 0);
         if (!State.OpenStatus)
         {
             ShowMessage(Module.eg<string>(-2050972208));

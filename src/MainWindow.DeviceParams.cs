@@ -77,7 +77,7 @@ public partial class MainWindow : Window
         {
             SendRequest(null, publicType.device_id_enum.DEVICE_CAN, 4, null, null);
         }
-        ChangeTimer(refreshTimer, -1, 0);
+        ChangeTimer(refreshTimer, System.Threading.Timeout.Infinite, 0);
         // The stopwatch is stopped but not reset, so the last run time stays shown.
         StopStopwatch(cycleStopwatch);
     }

@@ -62,8 +62,8 @@ public partial class MainWindow : Window
             // Flush whatever is still buffered before the timer is stopped and the writer is
             // closed; closing first would drop that tail of the log.
             FlushLogFile(null);
-            // A due time of -1 disables the one-shot timer.
-            flushTimer.Change(-1, Timeout.Infinite);
+            // A due time of Timeout.Infinite disables the one-shot timer.
+            flushTimer.Change(Timeout.Infinite, Timeout.Infinite);
             // Under logLock, so a timer callback already running never writes to a closed writer.
             lock (logLock)
             {

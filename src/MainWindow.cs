@@ -179,19 +179,19 @@ public partial class MainWindow : Window
     [MethodImpl(MethodImplOptions.NoInlining)]
     public MainWindow()
     {
-        // A due time of -1 disables a System.Threading.Timer, so the cyclic sender does not run
+        // A due time of Timeout.Infinite disables the timer, so the cyclic sender does not run
         // until it is restarted. The 1000 ms period given at creation is replaced by the change
         // call.
         CycleTimer = CreateTimer(new TimerCallback(RunCycleSend), null, 0, 1000);
-        ChangeTimer(CycleTimer, -1, 0);//不启动线程
+        ChangeTimer(CycleTimer, Timeout.Infinite, 0);//不启动线程
 
         flushTimer = CreateTimer(new TimerCallback(FlushLogFile), null, 0, 100);
-        ChangeTimer(flushTimer, -1, 0);
+        ChangeTimer(flushTimer, Timeout.Infinite, 0);
         pollTimer = CreateTimer(new TimerCallback(UpdateCounters), null, 0, 100);
         ChangeTimer(flushTimer, 10, 0);
 
         refreshTimer = CreateTimer(new TimerCallback(UpdateCycleTime), null, 0, 100);
-        ChangeTimer(refreshTimer, -1, 0);
+        ChangeTimer(refreshTimer, Timeout.Infinite, 0);
 
         InitializeComponent();
 
