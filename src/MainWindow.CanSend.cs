@@ -155,7 +155,7 @@ public partial class MainWindow
                 // Four zero bytes are appended so ToUInt32 always has bytes to read from offset 0, even
                 // for a counter shorter than four bytes. Take(CntLimit) cuts the result back to
                 // the field's width, so the count wraps within that width.
-                counter = ToByteArray(ToUInt32(counter, 0) + 1u).Take((int)current.CntLimit).ToArray();
+                counter = ToByteArray(ToUInt32(counter, 0) + 1u).Take(current.CntLimit).ToArray();
                 if (current.HasBigEndian && current.IsBigEndian)
                 {
                     counter = counter.Reverse().ToArray();

@@ -348,7 +348,7 @@ public partial class MainWindow : Window
 				{
 					// Percent of lines written so far. For example, 100,000 of 1,200,000 gives
 					// 8.33.
-					this.Owner.UpdateProgress((double)chunk.state.StartLine / (double)chunk.state.LineCount * 100.0);
+					this.Owner.UpdateProgress((double)chunk.state.StartLine / chunk.state.LineCount * 100.0);
 				}
 				Sleep(10);
 			}

@@ -89,7 +89,7 @@ public partial class MainWindow : System.Windows.Window
 							}
 							else
 							{
-								text = ConcatStrings(text, Lengths.ToHexString(data.Take((int)frame.len).ToArray()).Replace(Module.ei<string>(1472256958), Module.eh<string>(500310110)));
+								text = ConcatStrings(text, Lengths.ToHexString(data.Take(frame.len).ToArray()).Replace(Module.ei<string>(1472256958), Module.eh<string>(500310110)));
 							}
 							LogRx(text);
 						}
@@ -126,7 +126,7 @@ public partial class MainWindow : System.Windows.Window
 							{
 								if (frameN.datasin != 1)
 								{
-									text = ConcatStrings(text, Lengths.ToHexString(data.Take((int)frameN.len).ToArray()).Replace(Module.eg<string>(771533157), Module.ej<string>(1461104771)));
+									text = ConcatStrings(text, Lengths.ToHexString(data.Take(frameN.len).ToArray()).Replace(Module.eg<string>(771533157), Module.ej<string>(1461104771)));
 								}
 								else
 								{

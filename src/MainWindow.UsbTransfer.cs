@@ -107,7 +107,7 @@ public partial class MainWindow : System.Windows.Window
 		// Packets that don't match the pending device and message id are dropped.
 		if (State.IsWaitingResponse && State.WaitingDeviceType == (publicType.device_id_enum)header.device_id && header.msg_id == State.WaitingResponseType)
 		{
-			receiveBuffer = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(buffer, 6), (int)header.payload_len));
+			receiveBuffer = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(buffer, 6), header.payload_len));
 			waitHandles[0].Set();
 		}
 	}
