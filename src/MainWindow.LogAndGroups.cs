@@ -138,7 +138,7 @@ public partial class MainWindow : Window
     }
 
     //设置txt1伸展
-    private void OnExpandTopClick(object sender, RoutedEventArgs e)
+    private void OnShowErrorLogClick(object sender, RoutedEventArgs e)
     {
         // Rows 1 and 2 get a 2:1 height split; a star height of 0 in the other handlers hides row
         // 2.
@@ -147,7 +147,7 @@ public partial class MainWindow : Window
         ErrorLogEditor.Clear();
     }
 
-    private void OnCollapseBottomClick(object sender, RoutedEventArgs e)
+    private void OnHideErrorLogClick(object sender, RoutedEventArgs e)
     {
         LogGrid.RowDefinitions[1].Height = new GridLength(1, GridUnitType.Star);
         LogGrid.RowDefinitions[2].Height = new GridLength(0, GridUnitType.Star);
