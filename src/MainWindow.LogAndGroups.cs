@@ -62,8 +62,8 @@ public partial class MainWindow : Window
             // Flush whatever is still buffered before the timer is stopped and the writer is
             // closed; closing first would drop that tail of the log.
             FlushLogFile(null);
-            // A due time of -1 disables the one-shot timer.
-            flushTimer.Change(-1, Timeout.Infinite);
+            // A due time of Timeout.Infinite disables the one-shot timer.
+            flushTimer.Change(Timeout.Infinite, Timeout.Infinite);
             // Under logLock, so a timer callback already running never writes to a closed writer.
             lock (logLock)
             {
@@ -104,7 +104,7 @@ public partial class MainWindow : Window
         State.RxCntFast = 0;
     }
 
-    private void OnClearTxClick(object sender, RoutedEventArgs e)
+    private void OnClearErrorLogClick(object sender, RoutedEventArgs e)
     {
         ErrorLogEditor.Clear();
     }
@@ -138,7 +138,7 @@ public partial class MainWindow : Window
     }
 
     //设置txt1伸展
-    private void OnExpandTopClick(object sender, RoutedEventArgs e)
+    private void OnShowErrorLogClick(object sender, RoutedEventArgs e)
     {
         // Rows 1 and 2 get a 2:1 height split; a star height of 0 in the other handlers hides row
         // 2.
@@ -147,7 +147,7 @@ public partial class MainWindow : Window
         ErrorLogEditor.Clear();
     }
 
-    private void OnCollapseBottomClick(object sender, RoutedEventArgs e)
+    private void OnHideErrorLogClick(object sender, RoutedEventArgs e)
     {
         LogGrid.RowDefinitions[1].Height = new GridLength(1, GridUnitType.Star);
         LogGrid.RowDefinitions[2].Height = new GridLength(0, GridUnitType.Star);
