@@ -172,17 +172,17 @@ public partial class MainWindow : Window
             SetSelectedValuePath(ChannelComboBox, Module.ei<string>(-48785412));
             SetSelectedValue(ChannelComboBox, ToUInt32(clockParam.ParamContent.Concat(new byte[4]).ToArray(), 0));
         }
-        if (SendRequest(terminalParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam6, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-1803968217)), null) == SendResult.RetOK)
         {
-            SetIsChecked(AutoScrollCheckBox, ToBoolean(terminalParam.ParamContent, 0));
+            SetIsChecked(AutoScrollCheckBox, ToBoolean(hardParam6.ParamContent, 0));
         }
         if (SendRequest(brsParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ei<string>(-209443682)), null) == SendResult.RetOK)
         {
             SetIsChecked(ShowTimestampCheckBox, ToBoolean(brsParam.ParamContent, 0));
         }
-        if (SendRequest(retransmitParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
+        if (SendRequest(hardParam7, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(-501595408)), null) == SendResult.RetOK)
         {
-            SetIsChecked(FilterCheckBox, ToBoolean(retransmitParam.ParamContent, 0));
+            SetIsChecked(FilterCheckBox, ToBoolean(hardParam7.ParamContent, 0));
         }
         if (SendRequest(dataIncParam, publicType.device_id_enum.DEVICE_COMMON, (byte)publicType.msgid_common_out_enum.MSG_COMMON_OUT_GET_PARAM, GetBytes(GetEncoding(), Module.ek<string>(871540905)), null) == SendResult.RetOK)
         {

@@ -139,9 +139,9 @@ public partial class MainWindow : Window
 
     publicType.HardParam clockParam = new publicType.HardParam();
 
-    publicType.HardParam terminalParam = new publicType.HardParam();
+    publicType.HardParam hardParam6 = new publicType.HardParam();
 
-    publicType.HardParam retransmitParam = new publicType.HardParam();
+    publicType.HardParam hardParam7 = new publicType.HardParam();
 
     publicType.HardParam brsParam = new publicType.HardParam();
 
