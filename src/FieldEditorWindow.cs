@@ -184,8 +184,8 @@ public partial class FieldEditorWindow : Window
 		if (this.packet.hexFieldContent[index].FieldWeight > this.packet.hexFieldContent[index - 1].FieldWeight)
 		{
 			string fieldName = this.packet.hexFieldContent[index].FieldName;
-			string fieldName2 = this.packet.hexFieldContent[index - 1].FieldName;
-			this.ShowMessage(fieldName + "을 " + fieldName2 + " 위로 이동시켰습니다.");
+			string neighbourName = this.packet.hexFieldContent[index - 1].FieldName;
+			this.ShowMessage(fieldName + "을 " + neighbourName + " 위로 이동시켰습니다.");
 			return;
 		}
 		// Keep the item so it can be reselected after the move and refresh.
@@ -215,8 +215,8 @@ public partial class FieldEditorWindow : Window
 		if (this.packet.hexFieldContent[index].FieldWeight < this.packet.hexFieldContent[index + 1].FieldWeight)
 		{
 			string fieldName = this.packet.hexFieldContent[index].FieldName;
-			string fieldName2 = this.packet.hexFieldContent[index + 1].FieldName;
-			this.ShowMessage(fieldName + "을 " + fieldName2 + " 아래로 이동시켰습니다.");
+			string neighbourName = this.packet.hexFieldContent[index + 1].FieldName;
+			this.ShowMessage(fieldName + "을 " + neighbourName + " 아래로 이동시켰습니다.");
 			return;
 		}
 		HexFieldContentL2 field = this.packet.hexFieldContent[index];

@@ -82,7 +82,7 @@ public partial class LinkAnimationControl : UserControl
 		}
 		this.gradientStopEnd.Offset = 0.43;
 		this.gradientStopMiddle.Offset = 0.08;
-		object[] array = new DependencyProperty[]
+		object[] pathProperties = new DependencyProperty[]
 		{
 			Panel.BackgroundProperty,
 			GradientBrush.GradientStopsProperty,
@@ -95,7 +95,7 @@ public partial class LinkAnimationControl : UserControl
 		// This is integer division, so any delay under 8 ms gives a zero-length sweep.
 		animation.Duration = TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
-		Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)[2].(2)", array));
+		Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)[2].(2)", pathProperties));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();
 		animation.From = 0.08;
@@ -103,7 +103,7 @@ public partial class LinkAnimationControl : UserControl
 		animation.BeginTime = TimeSpan.FromMilliseconds(0.0);
 		animation.Duration = TimeSpan.FromMilliseconds((double)(showDelay / 8U));
 		Storyboard.SetTarget(animation, this.canvasRoot);
-		Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)[1].(2)", array));
+		Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)[1].(2)", pathProperties));
 		storyboard.Children.Add(animation);
 		animation = new DoubleAnimation();
 		animation.From = 0.5;

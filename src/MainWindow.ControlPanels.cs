@@ -33,33 +33,33 @@ public partial class MainWindow : Window
 		// bindings cleared so they stop sending and release the field objects, which outlive the
 		// panel. Matching is by exact type, so separator borders and any derived control types are
 		// passed over.
-		foreach (UIElement uielement in panel.Children)
+		foreach (UIElement child in panel.Children)
 		{
-			Type elementType = uielement.GetType();
+			Type elementType = child.GetType();
 			if (elementType == typeof(TextFieldControl))
 			{
-				TextFieldControl textFieldControl = (TextFieldControl)uielement;
+				TextFieldControl textFieldControl = (TextFieldControl)child;
 				textFieldControl.ValueChanged -= this.ProcessPacket;
 				BindingOperations.ClearAllBindings(textFieldControl.ValueBox);
 				BindingOperations.ClearAllBindings(textFieldControl.HeaderText);
 			}
 			else if (elementType == typeof(BitFlagsControl))
 			{
-				BitFlagsControl bitFlagsControl = (BitFlagsControl)uielement;
+				BitFlagsControl bitFlagsControl = (BitFlagsControl)child;
 				bitFlagsControl.PacketSent -= this.ProcessPacket;
 				BindingOperations.ClearAllBindings(bitFlagsControl.HeaderText);
 				BindingOperations.ClearAllBindings(bitFlagsControl.ValueBox);
 			}
 			else if (elementType == typeof(ValueSliderControl))
 			{
-				ValueSliderControl valueSliderControl = (ValueSliderControl)uielement;
+				ValueSliderControl valueSliderControl = (ValueSliderControl)child;
 				valueSliderControl.ValueChanged -= this.ProcessPacket;
 				BindingOperations.ClearAllBindings(valueSliderControl.ValueSlider);
 				BindingOperations.ClearAllBindings(valueSliderControl.ValueLabel);
 			}
 			else if (elementType == typeof(PacketSenderView))
 			{
-				PacketSenderView packetSenderView = (PacketSenderView)uielement;
+				PacketSenderView packetSenderView = (PacketSenderView)child;
 				packetSenderView.PacketSent -= this.ProcessPacket;
 				BindingOperations.ClearAllBindings(packetSenderView.PacketTypeBox);
 				BindingOperations.ClearAllBindings(packetSenderView.StatusText);
@@ -67,7 +67,7 @@ public partial class MainWindow : Window
 			}
 			else if (elementType == typeof(HexFieldEditor))
 			{
-				HexFieldEditor hexFieldEditor = (HexFieldEditor)uielement;
+				HexFieldEditor hexFieldEditor = (HexFieldEditor)child;
 				hexFieldEditor.PacketNotified -= this.ProcessPacket;
 				BindingOperations.ClearAllBindings(hexFieldEditor.BitList);
 				BindingOperations.ClearAllBindings(hexFieldEditor.HeaderText);
@@ -88,14 +88,14 @@ public partial class MainWindow : Window
 			bool hasControl = false;
 			for (int j = 0; j < sendList[i].hexFieldContent.Count; j++)
 			{
-				publicType.HexFieldContentL2 hexFieldContentL = sendList[i].hexFieldContent[j];
+				publicType.HexFieldContentL2 field = sendList[i].hexFieldContent[j];
 				// Fields without a CreateControl, and those set to None, add nothing and leave
 				// hasControl unchanged.
-				if (hexFieldContentL.CreateControl == null)
+				if (field.CreateControl == null)
 				{
 					continue;
 				}
-				switch (hexFieldContentL.CreateControl.SelectItem)
+				switch (field.CreateControl.SelectItem)
 				{
 				case publicType.CreateControlTypeDef.None:
 					break;
@@ -114,11 +114,11 @@ public partial class MainWindow : Window
 					// its parameter, alongside HexData.
 					valueSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new HexValueConverter(),
-						ConverterParameter = hexFieldContentL,
+						ConverterParameter = field,
 						Delay = 16,
 						UpdateSourceTrigger = UpdateSourceTrigger.Explicit
 					});
@@ -126,23 +126,23 @@ public partial class MainWindow : Window
 					// adjusts the live slider.
 					valueSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl.Slider,
+						Source = field.CreateControl.Slider,
 						Path = new PropertyPath("SliderMax")
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl.Slider,
+						Source = field.CreateControl.Slider,
 						Path = new PropertyPath("SliderMin")
 					});
 					valueSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl.Slider,
+						Source = field.CreateControl.Slider,
 						Path = new PropertyPath("SliderTick")
 					});
 					// Every control's header shows the name given to its control.
 					valueSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					valueSliderControl.ValueChanged += this.ProcessPacket;
@@ -150,22 +150,22 @@ public partial class MainWindow : Window
 				}
 				case publicType.CreateControlTypeDef.Checkbox:
 				{
-					TextFieldControl textFieldControl = new TextFieldControl(hexFieldContentL.CntLimit);
+					TextFieldControl textFieldControl = new TextFieldControl(field.CntLimit);
 					textFieldControl.ContentBorder.Background = solidColorBrush;
 					textFieldControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					// With the PropertyChanged trigger, every edit in the text box writes back to
 					// HexData straight away, and each write passes through the converter.
 					textFieldControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new HexStringConverter(),
-						ConverterParameter = hexFieldContentL,
+						ConverterParameter = field,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					textFieldControl.ValueChanged += this.ProcessPacket;
@@ -176,20 +176,20 @@ public partial class MainWindow : Window
 				}
 				case publicType.CreateControlTypeDef.Radiobox:
 				{
-					BitFlagsControl bitFlagsControl = new BitFlagsControl(hexFieldContentL.CntLimit);
+					BitFlagsControl bitFlagsControl = new BitFlagsControl(field.CntLimit);
 					bitFlagsControl.ContentBorder.Background = solidColorBrush;
 					bitFlagsControl.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					bitFlagsControl.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new HexStringConverter(),
-						ConverterParameter = hexFieldContentL,
+						ConverterParameter = field,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					bitFlagsControl.PacketSent += this.ProcessPacket;
@@ -200,12 +200,12 @@ public partial class MainWindow : Window
 				}
 				case publicType.CreateControlTypeDef.Switch:
 				{
-					HexFieldEditor hexFieldEditor = new HexFieldEditor(hexFieldContentL, hexFieldContentL.CntLimit);
+					HexFieldEditor hexFieldEditor = new HexFieldEditor(field, field.CntLimit);
 					hexFieldEditor.RowBorder.Background = solidColorBrush;
 					hexFieldEditor.Packet = sendList[i];
 					hexFieldEditor.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					// The bit list is rebuilt from HexData, HasBigEndian and IsBigEndian together,
@@ -214,17 +214,17 @@ public partial class MainWindow : Window
 					multiBinding.Converter = new HexBytesConverter2();
 					multiBinding.Bindings.Add(new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData")
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HasBigEndian")
 					});
 					multiBinding.Bindings.Add(new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("IsBigEndian")
 					});
 					hexFieldEditor.BitList.SetBinding(ItemsControl.ItemsSourceProperty, multiBinding);
@@ -232,33 +232,33 @@ public partial class MainWindow : Window
 					panel.Children.Add(hexFieldEditor);
 					hasControl = true;
 					// Set so item templates in the bit list can bind to the field itself.
-					hexFieldEditor.BitList.DataContext = hexFieldContentL;
+					hexFieldEditor.BitList.DataContext = field;
 					continue;
 				}
 				case publicType.CreateControlTypeDef.Enum:
 				{
-					PacketSenderView packetSenderView = new PacketSenderView(hexFieldContentL.CntLimit);
+					PacketSenderView packetSenderView = new PacketSenderView(field.CntLimit);
 					packetSenderView.PreviewBorder.Background = solidColorBrush;
 					packetSenderView.StatusText.SetBinding(TextBlock.TextProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					packetSenderView.PacketSent += this.ProcessPacket;
 					// The drop-down items come from the VNEnum list and are never written back.
 					packetSenderView.PacketTypeBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("VNEnum"),
 						Mode = BindingMode.OneWay
 					});
 					packetSenderView.PacketInput.SetBinding(TextBox.TextProperty, new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new HexStringConverter(),
-						ConverterParameter = hexFieldContentL,
+						ConverterParameter = field,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
 					// The text box and the drop-down selection are both bound two-way to the same
@@ -266,11 +266,11 @@ public partial class MainWindow : Window
 					// selection.
 					packetSenderView.PacketTypeBox.SetBinding(Selector.SelectedValueProperty, new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new BytesToIntegerConverter(),
-						ConverterParameter = hexFieldContentL
+						ConverterParameter = field
 					});
 					packetSenderView.Packet = sendList[i];
 					panel.Children.Add(packetSenderView);
@@ -287,32 +287,32 @@ public partial class MainWindow : Window
 					panel.Children.Add(bcdSliderControl);
 					bcdSliderControl.ValueSlider.SetBinding(Slider.ValueProperty, new Binding
 					{
-						Source = hexFieldContentL,
+						Source = field,
 						Path = new PropertyPath("HexData"),
 						Mode = BindingMode.TwoWay,
 						Converter = new BcdConverter(),
-						ConverterParameter = hexFieldContentL,
+						ConverterParameter = field,
 						Delay = 16,
 						UpdateSourceTrigger = UpdateSourceTrigger.Explicit
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MaximumProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl.Slider,
+						Source = field.CreateControl.Slider,
 						Path = new PropertyPath("SliderMax")
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.MinimumProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl.Slider,
+						Source = field.CreateControl.Slider,
 						Path = new PropertyPath("SliderMin")
 					});
 					bcdSliderControl.ValueSlider.SetBinding(Slider.TickFrequencyProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl.Slider,
+						Source = field.CreateControl.Slider,
 						Path = new PropertyPath("SliderTick")
 					});
 					bcdSliderControl.ValueLabel.SetBinding(TextBlock.TextProperty, new Binding
 					{
-						Source = hexFieldContentL.CreateControl,
+						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					bcdSliderControl.ValueChanged += this.ProcessPacket;
