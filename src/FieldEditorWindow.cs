@@ -242,10 +242,10 @@ public partial class FieldEditorWindow : Window
 	private void ShowFieldDetails(HexFieldContentL2 field)
 	{
 		this.DetailGrid.DataContext = field;
-		this.TypeComboBox.DataContext = field;
+		this.LengthComboBox.DataContext = field;
 		this.ValuePanel.DataContext = field;
-		this.EnumTypeComboBox.DataContext = field;
-		this.EnumGrid.DataContext = field;
+		this.ControlTypeComboBox.DataContext = field;
+		this.ControlNameGrid.DataContext = field;
 		this.NameTextBox.DataContext = field;
 		// With no field or no CreateControl, valueNames is null, and every enum button then
 		// returns without acting.
@@ -268,13 +268,13 @@ public partial class FieldEditorWindow : Window
 			}
 		}
 		this.EnumListView.DataContext = this.valueNames;
-		this.NameGrid.DataContext = field;
-		this.WeightTextBox.DataContext = field;
-		this.DescriptionTextBox.DataContext = field;
-		this.ValueTextBox.DataContext = field;
-		this.EnumPanel.DataContext = field;
-		this.EnabledCheckBox.DataContext = field;
-		this.WeightGrid.DataContext = field;
+		this.SliderGrid.DataContext = field;
+		this.SliderMaxTextBox.DataContext = field;
+		this.SliderMinTextBox.DataContext = field;
+		this.SliderTickTextBox.DataContext = field;
+		this.EndianPanel.DataContext = field;
+		this.BigEndianCheckBox.DataContext = field;
+		this.SwitchGrid.DataContext = field;
 	}
 
 	public void ShowMessage(string message)
@@ -283,9 +283,9 @@ public partial class FieldEditorWindow : Window
 		// delegate has run.
 		Dispatcher.Invoke(delegate
 		{
-			if (this.LogWriterHost != null)
+			if (this.MessageBanner != null)
 			{
-				this.LogWriterHost.PlayLabelAnimation(message, 2000u, 2u, 0u, false, "");
+				this.MessageBanner.PlayLabelAnimation(message, 2000u, 2u, 0u, false, "");
 			}
 		});
 	}

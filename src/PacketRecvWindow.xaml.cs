@@ -281,11 +281,11 @@ public partial class PacketRecvWindow : Window
     private void ShowFieldDetails(RecvHexFieldContentL2 item)
     {
         FieldDetailGrid.DataContext = item;
-        FieldTypeCombo.DataContext = item;
+        LengthCombo.DataContext = item;
         FieldNameBox.DataContext = item;
         ConvertPanel.DataContext = item;
-        OnlyOneCheck.DataContext = item;
-        AnyCheck.DataContext = item;
+        CurveCheck.DataContext = item;
+        CurveByChannelCheck.DataContext = item;
         FieldWeightPanel.DataContext = item;
         ValueTypeCombo.DataContext = item;
         ValueGrid.DataContext = item;
@@ -320,9 +320,9 @@ public partial class PacketRecvWindow : Window
     {
         void act()
         {
-            if (editorHost != null)
+            if (MessageBanner != null)
             {
-                editorHost.PlayLabelAnimation(msg, 2000u, 2u, 0u, false, "");
+                MessageBanner.PlayLabelAnimation(msg, 2000u, 2u, 0u, false, "");
             }
         }
         // Dispatcher.Invoke runs the animation synchronously on the UI thread, so this may be
