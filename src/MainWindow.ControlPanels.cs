@@ -61,9 +61,9 @@ public partial class MainWindow : Window
 			{
 				PacketSenderView packetSenderView = (PacketSenderView)child;
 				packetSenderView.PacketSent -= this.ProcessPacket;
-				BindingOperations.ClearAllBindings(packetSenderView.PacketTypeBox);
-				BindingOperations.ClearAllBindings(packetSenderView.StatusText);
-				BindingOperations.ClearAllBindings(packetSenderView.PacketInput);
+				BindingOperations.ClearAllBindings(packetSenderView.ValueNameBox);
+				BindingOperations.ClearAllBindings(packetSenderView.HeaderText);
+				BindingOperations.ClearAllBindings(packetSenderView.ValueBox);
 			}
 			else if (elementType == typeof(HexFieldEditor))
 			{
@@ -238,21 +238,21 @@ public partial class MainWindow : Window
 				case publicType.CreateControlTypeDef.Enum:
 				{
 					PacketSenderView packetSenderView = new PacketSenderView(field.CntLimit);
-					packetSenderView.PreviewBorder.Background = solidColorBrush;
-					packetSenderView.StatusText.SetBinding(TextBlock.TextProperty, new Binding
+					packetSenderView.ContainerBorder.Background = solidColorBrush;
+					packetSenderView.HeaderText.SetBinding(TextBlock.TextProperty, new Binding
 					{
 						Source = field.CreateControl,
 						Path = new PropertyPath("Name")
 					});
 					packetSenderView.PacketSent += this.ProcessPacket;
 					// The drop-down items come from the VNEnum list and are never written back.
-					packetSenderView.PacketTypeBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
+					packetSenderView.ValueNameBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 					{
 						Source = field.CreateControl,
 						Path = new PropertyPath("VNEnum"),
 						Mode = BindingMode.OneWay
 					});
-					packetSenderView.PacketInput.SetBinding(TextBox.TextProperty, new Binding
+					packetSenderView.ValueBox.SetBinding(TextBox.TextProperty, new Binding
 					{
 						Source = field,
 						Path = new PropertyPath("HexData"),
@@ -264,7 +264,7 @@ public partial class MainWindow : Window
 					// The text box and the drop-down selection are both bound two-way to the same
 					// HexData, so picking an entry updates the text and typing a value moves the
 					// selection.
-					packetSenderView.PacketTypeBox.SetBinding(Selector.SelectedValueProperty, new Binding
+					packetSenderView.ValueNameBox.SetBinding(Selector.SelectedValueProperty, new Binding
 					{
 						Source = field,
 						Path = new PropertyPath("HexData"),

@@ -16,14 +16,14 @@ public partial class PacketSenderView : UserControl
         this.id = id;
     }
 
-    private void OnPacketTypeClick(object sender, RoutedEventArgs e)
+    private void OnValueNameClick(object sender, RoutedEventArgs e)
     {
-        // Only clicks from buttons bound to a ValueNameClass count; the click selects that type,
+        // Only clicks from buttons bound to a ValueNameClass count; the click selects that entry,
         // then raises PacketSent with the current Packet.
         ValueNameClass item = (e.OriginalSource as System.Windows.Controls.Button)?.DataContext as ValueNameClass;
         if (item != null)
         {
-            PacketTypeBox.SelectedItem = item;
+            ValueNameBox.SelectedItem = item;
 
             if (PacketSent != null)
             {
