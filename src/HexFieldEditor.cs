@@ -13,13 +13,13 @@ public partial class HexFieldEditor : UserControl
     {
         InitializeComponent();
 
-        this.hexData = hexFieldContentL2;
+        this.field = hexFieldContentL2;
         this.subOrder = subOrder;
     }
 
     //控件
     public publicType.PacketSendL1 Packet;
-    private publicType.HexFieldContentL2 hexData;
+    private publicType.HexFieldContentL2 field;
 
     //回调函数
     public event PacketNotifyHandler PacketNotified;//当值改变时返回的传感器数据集
@@ -33,11 +33,11 @@ public partial class HexFieldEditor : UserControl
     private void changeFieldValue(object sender, RoutedEventArgs e)
     {
         // Without a switch definition, nothing is stored or reported.
-        if (hexData != null && hexData.CreateControl != null && hexData.CreateControl.Switch != null)
+        if (field != null && field.CreateControl != null && field.CreateControl.Switch != null)
         {
             System.Collections.Generic.List<byte> hexDataTmp = new System.Collections.Generic.List<byte>();
-            byte on = hexData.CreateControl.Switch.On;
-            byte off = hexData.CreateControl.Switch.Off;
+            byte on = field.CreateControl.Switch.On;
+            byte off = field.CreateControl.Switch.Off;
             // One byte per realized checkbox, in item order. An item without a generated checkbox
             // is skipped, so the array can be shorter than Items.Count.
             for (int i = 0; i < BitList.Items.Count; i++)
@@ -52,7 +52,7 @@ public partial class HexFieldEditor : UserControl
             // Item order is kept only when big-endian is supported and selected; otherwise it is
             // reversed. Example: checks on, off, off with On=1 and Off=0 give {1,0,0}, stored as
             // {0,0,1}.
-            hexData.HexData = hexData.HasBigEndian && hexData.IsBigEndian ?
+            field.HexData = field.HasBigEndian && field.IsBigEndian ?
                 hexDataTmp.ToArray() : hexDataTmp.ToArray().AsEnumerable().Reverse().ToArray();
 
             // A null sender updates HexData without notifying.

@@ -338,7 +338,7 @@ public partial class MainWindow : Window
 	/// <summary>
 	/// Sends the configured message using its own FD and BRS flags.
 	/// </summary>
-	private void OnStartClicked(object sender, RoutedEventArgs e)
+	private void OnSenderSendClick(object sender, RoutedEventArgs e)
 	{
 		this.SendCanPacket(this.State.PacketSender, this.State.PacketSender.FD, this.State.PacketSender.BRS, null);
 	}
