@@ -39,6 +39,6 @@ public class AutoRepeatButton : Button
         if (!pressed) return;
         timer.Change(30, 0);
         // The timer callback runs on a pool thread, so OnClick is invoked on the UI thread.
-        Dispatcher!.Invoke(new Action(OnClick));
+        Dispatcher.Invoke(new Action(OnClick));
     }
 }

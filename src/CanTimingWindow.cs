@@ -43,8 +43,7 @@ public partial class CanTimingWindow : Window
 		{
 			Owner = this
 		};
-		bool? result = dialog.ShowDialog();
-		return result == true;
+		return dialog.ShowDialog() == true;
 	}
 
 	private void NumberInput_PreviewTextInput(object sender, TextCompositionEventArgs e)

@@ -43,22 +43,20 @@ public partial class PacketLogWindow : Window
 
 	public void AppendLog(string str)
 	{
-		Action invoke = delegate
+		// Invoke is synchronous, so a caller on another thread waits until the text is appended
+		// and scrolled.
+		Dispatcher.Invoke(delegate
 		{
 			TextWindow.AppendText(str + "");
 			TextWindow.ScrollToEnd();
-		};
-		// Invoke is synchronous, so a caller on another thread waits until the text is appended
-		// and scrolled.
-		Dispatcher.Invoke(invoke);
+		});
 	}
 
 	public void SetStatus(string str)
 	{
-		Action invoke = delegate
+		Dispatcher.Invoke(delegate
 		{
 			StatusText.Text = str;
-		};
-		Dispatcher.Invoke(invoke);
+		});
 	}
 }
