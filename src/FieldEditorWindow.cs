@@ -184,8 +184,8 @@ public partial class FieldEditorWindow : Window
 		if (this.packet.hexFieldContent[index].FieldWeight > this.packet.hexFieldContent[index - 1].FieldWeight)
 		{
 			string fieldName = this.packet.hexFieldContent[index].FieldName;
-			string fieldName2 = this.packet.hexFieldContent[index - 1].FieldName;
-			this.ShowMessage(fieldName + "을 " + fieldName2 + " 위로 이동시켰습니다.");
+			string neighbourName = this.packet.hexFieldContent[index - 1].FieldName;
+			this.ShowMessage(fieldName + "을 " + neighbourName + " 위로 이동시켰습니다.");
 			return;
 		}
 		// Keep the item so it can be reselected after the move and refresh.
@@ -215,8 +215,8 @@ public partial class FieldEditorWindow : Window
 		if (this.packet.hexFieldContent[index].FieldWeight < this.packet.hexFieldContent[index + 1].FieldWeight)
 		{
 			string fieldName = this.packet.hexFieldContent[index].FieldName;
-			string fieldName2 = this.packet.hexFieldContent[index + 1].FieldName;
-			this.ShowMessage(fieldName + "을 " + fieldName2 + " 아래로 이동시켰습니다.");
+			string neighbourName = this.packet.hexFieldContent[index + 1].FieldName;
+			this.ShowMessage(fieldName + "을 " + neighbourName + " 아래로 이동시켰습니다.");
 			return;
 		}
 		HexFieldContentL2 field = this.packet.hexFieldContent[index];
@@ -242,10 +242,10 @@ public partial class FieldEditorWindow : Window
 	private void ShowFieldDetails(HexFieldContentL2 field)
 	{
 		this.DetailGrid.DataContext = field;
-		this.TypeComboBox.DataContext = field;
+		this.LengthComboBox.DataContext = field;
 		this.ValuePanel.DataContext = field;
-		this.EnumTypeComboBox.DataContext = field;
-		this.EnumGrid.DataContext = field;
+		this.ControlTypeComboBox.DataContext = field;
+		this.ControlNameGrid.DataContext = field;
 		this.NameTextBox.DataContext = field;
 		// With no field or no CreateControl, valueNames is null, and every enum button then
 		// returns without acting.
@@ -268,13 +268,13 @@ public partial class FieldEditorWindow : Window
 			}
 		}
 		this.EnumListView.DataContext = this.valueNames;
-		this.NameGrid.DataContext = field;
-		this.WeightTextBox.DataContext = field;
-		this.DescriptionTextBox.DataContext = field;
-		this.ValueTextBox.DataContext = field;
-		this.EnumPanel.DataContext = field;
-		this.EnabledCheckBox.DataContext = field;
-		this.WeightGrid.DataContext = field;
+		this.SliderGrid.DataContext = field;
+		this.SliderMaxTextBox.DataContext = field;
+		this.SliderMinTextBox.DataContext = field;
+		this.SliderTickTextBox.DataContext = field;
+		this.EndianPanel.DataContext = field;
+		this.BigEndianCheckBox.DataContext = field;
+		this.SwitchGrid.DataContext = field;
 	}
 
 	public void ShowMessage(string message)
@@ -283,9 +283,9 @@ public partial class FieldEditorWindow : Window
 		// delegate has run.
 		Dispatcher.Invoke(delegate
 		{
-			if (this.LogWriterHost != null)
+			if (this.MessageBanner != null)
 			{
-				this.LogWriterHost.PlayLabelAnimation(message, 2000u, 2u, 0u, false, "");
+				this.MessageBanner.PlayLabelAnimation(message, 2000u, 2u, 0u, false, "");
 			}
 		});
 	}
